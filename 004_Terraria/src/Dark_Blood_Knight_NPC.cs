@@ -1,0 +1,890 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Terraria;
+
+namespace Terraria
+{
+    /// <summary>
+    /// Per-NPC state for one jungle knight. The npc.ai slots carry state between ticks. ai[3] is
+    /// the stuck counter, and is set to -120 right after a teleport. ai[1] is the attack countdown.
+    /// ai[2] is the attack direction code (1 to 5), or 0 when idle. ai[0] marks a first stop before
+    /// turning around.
+    /// </summary>
+    public class Dark_Blood_Knight_NPC
+    {
+        public NPC npc;
+
+        private float customAi1 = 0f;
+
+        private int drownTimerMax = 3000;
+
+        /// <summary>
+        /// Counts down while wet and is refilled to drownTimerMax when dry. It is only read when
+        /// handleFleeing is on.
+        /// </summary>
+        private int drownTimer = 3000;
+        /// <summary>
+        /// Once drownTimer falls to this value or below, the fleeing branch stops chasing and heads
+        /// up and out. At 3000 starting frames, that happens after 1800 wet ticks.
+        /// </summary>
+        private int drowningRisk = 1200;
+
+        public Dark_Blood_Knight_NPC() { } //Do not set the npc here, there is no npc to set.
+        public Dark_Blood_Knight_NPC(NPC npc) { this.npc = npc; }//When you get a new class instance, it will already have an npc set.  This is for NewNPC and the like.  You NEED both of these constructors.
+
+        /// <summary>
+        /// Each rule below rolls its own random number, in order. The first one that passes returns
+        /// true. Main.rand.Next(n) == 1 hits 1 time in n, so in a qualifying jungle the chances are
+        /// 1/30, then 1/9 on a blood moon, 1/15 at night, and 1/20 for the last rule.
+        /// </summary>
+        public bool SpawnNPC(int x, int y, int PID)
+        {
+            Player player = Main.player[PID];
+            bool flag = player.zoneMeteor;
+            bool zoneJungle = player.zoneJungle;
+            bool zoneDungeon = player.zoneDungeon;
+            bool zoneEvil = player.zoneEvil;
+            bool skyCheck = player.position.Y < Main.worldSurface;
+            // Positions are in pixels and tiles are 16 px. This is true when the player is within
+            // the leftmost 225 tiles or the rightmost 100 tiles of the world, and no rule spawns
+            // there.
+            bool flag5 = (player.position.X < (225 * 16)) || (player.position.X > ((Main.maxTilesX - 100) * 16));
+
+            //... Mountains
+            if (ModWorld.superHardmode && zoneJungle && !zoneDungeon && !zoneEvil && !skyCheck && !flag5 && Main.rand.Next(30) == 1) { return true; }
+
+            //... Blood Moon
+            if (ModWorld.superHardmode && Main.bloodMoon && zoneJungle && !flag && !zoneDungeon && !zoneEvil && !skyCheck && !flag5 && Main.rand.Next(9) == 1) { return true; }
+
+            //... Night Time
+            if (ModWorld.superHardmode && !Main.dayTime && zoneJungle && !zoneDungeon && !zoneEvil && !skyCheck && !flag5 && Main.rand.Next(15) == 1) { return true; }
+
+            //... Underground
+            if (ModWorld.superHardmode && !Main.dayTime && zoneJungle && !zoneDungeon && !zoneEvil && skyCheck && !flag5 && Main.rand.Next(20) == 1) { return true; }
+            return false;
+        }
+
+        /// <summary>
+        /// Runs once per game tick. Most of the flags below are fixed, so several branches never
+        /// run for this NPC: door opening, bolts, fleeing, drowning and hopping in place.
+        /// </summary>
+        public void AI()
+        {
+            //Ai flags
+            bool attacking = true; // handles the attacking AI.  If this is false, the npc is NEVER in attack mode.  If true, then there is a chance.  Useful for specific npcs who always attack and creatures to come later.
+            bool opensDoors = false; //Does the NPC work on doors in its way?
+            bool shootsBolts = false; //Does the NPC shoot bolts at the player?
+            bool teleports = true; //Does the NPC teleport near the player when stuck?
+            //Jumping
+            int HandlJumpMax = 80;//How many frames you are stuck before you jump.
+            // Hard cap on the stuck counter: 80 * 10 = 800 ticks. Above it the counter wraps back
+            // to 0.
+            int HandlJumpMaxFrame = HandlJumpMax * 10;
+            bool sunBlock = false;
+            bool jumpUnderground = false; //Resets the door progress outside of blood moons
+            bool jumpDay = false; //Makes the NPC hop whenever it stands still
+            //Plays
+            int playsound = 0; //This plays when the npc is spawned [change to 0 to deactivate, change the 0 to a sound, example: -23 is a zombie sound spawn]
+            int chance = 1000; //Chance for sound to play (1/#game updates)
+            //More Jumping
+            float jumpHeight = 2F; //Top speed
+            float acceleration = 1F;
+            float deceleration = .4F;
+            float emergencyAcceleration = 2F;
+            float emergencyDeceleration = 4F; //Top speed in emergency mode
+
+            //fleeing AI
+            float whenToFlee = 0f;//This allows you to change the acceleration and top speed if the monster is at X% health.  The formula is this: if (npc.life < npc.lifeMax * WhenToFlee) {Use emergency stuff}.  If 0f, emergency mode is never used.
+
+            //Broken Stuff:
+            bool handleFleeing = false;
+
+            //Platform related Stuff:
+            bool lookFurtherAhead = false; //Checks for blocks further ahead
+            bool jumpsGaps = true; //Jumps over gaps when going upwards
+            float doubleJumpSpeed = 1f; //How fast npc needs to go before jumping near the target
+            float platformSizeX = 100f; //How close to target platform horizontally to kill it
+            float platformSizeY = 50f;  //How close to target platform vertically to kill it
+            int chopAttackMax = 110;
+            float chopAttackSpeed = 4f; //How fast npc jumps when chopping platform
+            float chopTriggerSpeed = 3f; //How fast npc needs to go to trigger platform chop
+            float fireWaveSpeed = 13f; //How fast the fire wave flies
+            float doorDamage = 2f; //How much each hit on a door counts
+            bool breaksDoors = false; //Does the NPC break doors instead of opening them?
+
+            bool swimsInLava = true; //Rises in lava
+            bool fliesWhenAbovePlayer = false; //Jumps when close to the player
+
+
+
+            //AI - Here is where the AI of the npc is actually coded
+            bool dead = false;
+            // This is true on the ground when velocity points against the facing direction, for
+            // example after the NPC turns while still sliding. It counts as being stuck.
+            if (npc.velocity.Y == 0)
+            {
+                if (npc.velocity.X > 0 && npc.direction < 0 || npc.velocity.X < 0 && npc.direction > 0)
+                {
+                    dead = true; //Moving against the direction it faces
+                }
+            }
+
+            if (jumpDay)
+            {
+                if (npc.velocity.Y == 0 && npc.velocity.X == 0 && npc.direction < 0)
+                {
+                    npc.velocity.Y -= 8f;
+                    npc.velocity.X -= 2f;
+                }
+                else if (npc.velocity.Y == 0 && npc.velocity.X == 0 && npc.direction > 0)
+                {
+                    npc.velocity.Y -= 8f;
+                    npc.velocity.X += 2f;
+                }
+
+            }
+
+            //Swim in lava
+            if (swimsInLava && npc.lavaWet)
+            {
+                // Applied every tick in lava, on top of gravity, so the NPC keeps rising until it
+                // leaves the lava.
+                npc.velocity.Y -= 2f;
+            }
+
+            //Main AI
+            //Teleport effect
+            #region general behavior
+            if (teleports && npc.ai[3] == -120)
+            {
+                // ai[3] equals -120 only on the tick after a teleport. This block freezes the NPC,
+                // resets the counter to 0, and plays the teleport sound and dust once.
+                npc.velocity *= 0;
+                npc.ai[3] = 0;
+                Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 8);
+                Vector2 vector8 = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
+                // oldPos[2] is where the NPC stood two ticks ago, before the jump. The dust at the
+                // old spot flies toward the new spot, and the dust at the new spot flies the
+                // opposite way.
+                float num47 = npc.oldPos[2].X + npc.width * 0.5f - vector8.X;
+                float num48 = npc.oldPos[2].Y + npc.height * 0.5f - vector8.Y;
+                float num49 = (float)Math.Sqrt(num47 * num47 + num48 * num48);
+                // Scales the offset to length 2. For example, an offset of (300, 400) has length
+                // 500, so the factor is 0.004 and the dust speed becomes (1.2, 1.6).
+                num49 = 2f / num49;
+                num47 *= num49;
+                num48 *= num49;
+                for (int num50 = 0; num50 < 20; num50++)
+                {
+                    int num51 = Dust.NewDust(npc.position, npc.width, npc.height, 71, num47, num48, 200, default(Color), 2f);
+                    Main.dust[num51].noGravity = true;
+                    Dust dust = Main.dust[num51];
+                    dust.velocity.X *= 2f;
+                }
+                for (int num52 = 0; num52 < 20; num52++)
+                {
+                    int num53 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -num47, -num48, 200, default(Color), 2f);
+                    Main.dust[num53].noGravity = true;
+                    Dust dust = Main.dust[num53];
+                    dust.velocity.X *= 2f;
+                }
+            }
+
+            //Jump Handler
+            if (!attacking || npc.ai[2] <= 0f)
+            {
+                // Once the counter reaches 80 it keeps rising every tick, even while moving. Only
+                // justHit, the 800 cap, or a teleport brings it back down.
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= HandlJumpMax || dead)
+                {
+                    //Stuck if you don't move or if you are slipping
+                    npc.ai[3]++;
+                }
+                else if ((double)Math.Abs(npc.velocity.X) > .9 && npc.ai[3] > 0f)
+                {
+                    //Is not stuck at speed of .9, does not bother checking for speed lower than that.
+                    npc.ai[3]--;
+                }
+                if (npc.justHit)
+                {
+                    npc.ai[3] = 0f;//Can't be stuck while taking damage.
+                }
+                // After the teleport block below has had its chance at 80, a counter that climbs
+                // past 800 restarts at 0.
+                if (npc.ai[3] > HandlJumpMaxFrame)
+                {
+                    npc.ai[3] = 0f;//If it has been stuck a lot, it's not likely that it will be stuck forever.
+                }
+                // Sync the moment the NPC first counts as stuck, because the teleport decision
+                // depends on it.
+                if (npc.ai[3] == HandlJumpMax)
+                {
+                    npc.netUpdate = true;
+                }
+            }
+
+            //Sound Handler
+            if ((!sunBlock || !Main.dayTime || !((double)npc.position.Y <= Main.worldSurface * 16.0)) && npc.ai[3] < HandlJumpMax)
+            {
+                if (playsound > 0 && Main.rand.Next(chance) <= 0)
+                {
+                    Main.PlaySound(playsound, (int)npc.position.X, (int)npc.position.Y, 1);
+                }
+                if (!handleFleeing)
+                {
+                    npc.TargetClosest();
+                }
+                //Swim handling
+                if (handleFleeing && !npc.wet)
+                {
+                    npc.TargetClosest();
+                }
+            }
+            else if (!attacking || npc.ai[2] <= 0f)
+            {
+                //Day time exceptions
+                if (sunBlock && Main.dayTime && (npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
+                {
+                    //Shade burn handler bit
+                    npc.timeLeft = 10;
+                }
+                if (npc.velocity.X == 0)
+                {
+                    if (npc.velocity.Y == 0)
+                    {
+                        if (npc.ai[0] == 0)
+                        {
+                            npc.ai[0] = 1;
+                        }
+                        else
+                        {
+                            npc.direction *= -1; //Selects different way to travel
+                            npc.spriteDirection = npc.direction;
+                            npc.ai[0] = 0;
+                        }
+                    }
+                }
+                else
+                {
+                    npc.ai[0] = 0;
+                }
+                if (npc.direction == 0)
+                {
+                    npc.direction = 1;
+                }
+            }
+
+            //Emergency activator
+            bool emergencyEscape = false;
+            // whenToFlee is 0, so this never turns on. If it were 0.25, it would start below a
+            // quarter of full life.
+            if (whenToFlee > 0 && npc.life < npc.lifeMax * whenToFlee)
+            {
+                emergencyEscape = true;
+            }
+            if (emergencyEscape)
+            {
+                //Activates emergency pathing, velocity decision
+                acceleration = emergencyAcceleration;
+                // jumpHeight acts as the top walking speed, so this raises the speed cap in
+                // emergency mode.
+                jumpHeight = emergencyDeceleration;
+            }
+
+            //Pathing
+            if (!attacking || npc.ai[2] <= 0f && !npc.confused)
+            {
+                //Velocity thresholds
+                if (Math.Abs(npc.velocity.X) > jumpHeight)
+                {
+                    //Fixes speed
+                    if (npc.velocity.Y == 0)
+                    {
+                        //Slow down if on ground
+                        npc.velocity *= 1f - deceleration;
+                    }
+                }
+                else if (npc.velocity.X < jumpHeight && npc.direction == 1 || npc.velocity.X > -jumpHeight && npc.direction == -1)
+                {
+                    //Speed up
+                    if (teleports && dead)
+                    {
+                        //Makes the pathing more fun.  Without it, bug rushes and then runs in place after hitting wall.
+                        npc.velocity.X *= .99f;
+                    }
+                    // Acceleration 1 against a cap of 2, so the NPC reaches full speed in two
+                    // ticks from a stop.
+                    npc.velocity.X += npc.direction * acceleration;
+                    if (npc.direction * npc.velocity.X > jumpHeight)
+                    {
+                        //Fix speed
+                        npc.velocity.X = npc.direction * jumpHeight;
+                    }
+                }
+            }
+
+            //Run direction effect.  Wanted a random dust storm trail effect, but it worked out to be a fiery effect, which is pretty cool.  I left it like that as unintented but cool features go.
+            if (attacking)
+            {
+                // This trail is spawned every tick while attacking is true, which is always the
+                // case for this NPC.
+                int num427 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, npc.velocity.X, npc.velocity.Y, 150, Color.Red, 1f);
+                Main.dust[num427].noGravity = true;
+                if (npc.confused)
+                {
+                    npc.ai[2] = 0f;
+                }
+                else
+                {
+                    if (npc.ai[1] > 0f)
+                    {
+                        npc.ai[1] -= 1f;
+                    }
+                    if (npc.justHit)
+                    {
+                        // Being hit cancels any attack in progress. It also blocks a new one for
+                        // 30 ticks while ai[1] counts down.
+                        npc.ai[1] = 30f;
+                        npc.ai[2] = 0f;
+                    }
+                    if (npc.ai[2] > 0f)
+                    {
+
+                        npc.TargetClosest(true);
+                        // An attack starts with ai[1] = 110 and loses 1 per tick. The fire wave is
+                        // launched once, at the halfway tick, when ai[1] reaches 55.
+                        if (npc.ai[1] == chopAttackMax / 2)
+                        {
+                            //Get direction
+                            Vector2 vector27 = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
+                            float num159 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - vector27.X;
+                            // Aims above the target by 10% of the horizontal gap. For example, a
+                            // player 200 px to the right is aimed 20 px higher, to allow for the
+                            // wave's arc.
+                            float num160 = Math.Abs(num159) * 0.1f;
+                            float num161 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - vector27.Y - num160;
+
+                            num159 += Main.rand.Next(-40, 41);
+                            num161 += Main.rand.Next(-40, 41);
+
+                            float num162 = (float)Math.Sqrt((num159 * num159) + (num161 * num161));
+
+
+                            npc.netUpdate = true;
+                            // Normalises the aim to a speed of 13 px per tick. The spawn point is
+                            // then moved one step along that path, out of the NPC's centre.
+                            num162 = fireWaveSpeed / num162;
+                            num159 *= num162;
+                            num161 *= num162;
+                            vector27.X += num159;
+                            vector27.Y += num161;
+                            // Projectiles are created only on the server or in single player.
+                            // netMode 1 is a client, and 90 is the damage.
+                            if (Main.netMode != 1)
+                            {
+                                Projectile.NewProjectile(vector27.X, vector27.Y, num159, num161, Config.projectileID["Enemy Black Fire Wave"], 90, 0f, Main.myPlayer);
+                            }
+
+
+                            //Attack direction
+                            if (Math.Abs(num161) > Math.Abs(num159) * 2f)
+                            {
+                                if (num161 > 0f)
+                                {
+                                    npc.ai[2] = 1f;
+                                }
+                                else
+                                {
+                                    npc.ai[2] = 5f;
+                                }
+                            }
+                            else if (Math.Abs(num159) > Math.Abs(num161) * 2f)
+                            {
+                                npc.ai[2] = 3f;
+                            }
+                            else if (num161 > 0f)
+                            {
+                                npc.ai[2] = 2f;
+                            }
+                            else
+                            {
+                                npc.ai[2] = 4f;
+                            }
+                        }
+                        // The attack holds only while grounded with time left. Leaving the ground
+                        // or running the countdown out clears both slots and ends it.
+                        if (npc.velocity.Y == 0f && npc.ai[1] > 0)
+                        {
+                            //Slow down and stop platform jump
+                            npc.velocity.X *= 0.9f;
+                            npc.spriteDirection = npc.direction;
+                        }
+                        else
+                        {
+                            npc.ai[2] = 0;
+                            npc.ai[1] = 0;
+                        }
+                    }
+                    //Platform jump
+                    if (npc.ai[2] <= 0f && npc.velocity.Y == 0f && npc.ai[1] <= 0f && !Main.player[npc.target].dead && Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height))
+                    {
+                        float num165 = 10f;
+                        Vector2 vector28 = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
+                        float num166 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - vector28.X;
+                        float num167 = Math.Abs(num166) * 0.1f;
+                        float num168 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - vector28.Y - num167;
+                        num166 += Main.rand.Next(-40, 41);
+                        num168 += Main.rand.Next(-40, 41);
+                        float num169 = (float)Math.Sqrt((num166 * num166) + (num168 * num168));
+                        // Measured after the random jitter of up to ±40 px per axis, so targets
+                        // near 700 px trigger an attack only some of the time.
+                        if (num169 < 700f)
+                        {
+                            npc.netUpdate = true;
+                            npc.velocity.X *= 0.5f;
+                            num169 = num165 / num169;
+                            num166 *= num169;
+                            num168 *= num169;
+                            npc.ai[2] = 3f;
+                            // Starts the 110-tick countdown that leads to the fire wave at 55.
+                            npc.ai[1] = chopAttackMax;
+                            if (Math.Abs(num168) > Math.Abs(num166) * 2f)
+                            {
+                                if (num168 > 0f)
+                                {
+                                    npc.ai[2] = 1f;
+                                }
+                                else
+                                {
+                                    npc.ai[2] = 5f;
+                                }
+                            }
+                            else if (Math.Abs(num166) > Math.Abs(num168) * 2f)
+                            {
+                                npc.ai[2] = 3f;
+                            }
+                            else if (num168 > 0f)
+                            {
+                                npc.ai[2] = 2f;
+                            }
+                            else
+                            {
+                                npc.ai[2] = 4f;
+                            }
+                        }
+                    }
+                }
+
+            }
+            #endregion
+
+            #region custom behavior
+            if (shootsBolts && Main.netMode != 1 && !Main.player[npc.target].dead)
+            {
+                // Each tick adds 0.2 to 0.4 times the scale. At scale 1, the 10 threshold is
+                // reached after about 25 to 50 ticks.
+                customAi1 += Main.rand.Next(2, 5) * 0.1f * npc.scale;
+                if (customAi1 >= 10f)
+                {
+                    npc.TargetClosest(true);
+                    if (Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height) && Main.rand.Next(90) == 1)
+                    {
+                        float num8 = 13f;
+                        Vector2 value2 = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height / 2);
+                        float value3 = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - value2.X + Main.rand.Next(-20, 21);
+                        float value4 = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - value2.Y + Main.rand.Next(-20, 21);
+                        // Fires only when the NPC is already moving toward the target. If not,
+                        // customAi1 stays at or above 10, so a shot can be tried again on the next
+                        // tick.
+                        if (value3 < 0f && npc.velocity.X < 0f || value3 > 0f && npc.velocity.X > 0f)
+                        {
+                            float scaleFactor = (float)Math.Sqrt(value3 * value3 + value4 * value4);
+                            scaleFactor = num8 / scaleFactor;
+                            value3 *= scaleFactor;
+                            value4 *= scaleFactor;
+                            int num9 = 85;
+                            int num10 = Config.projectileID["Archer Bolt"];
+                            int num11 = Projectile.NewProjectile(value2.X, value2.Y, value3, value4, num10, num9, 0f, Main.myPlayer);
+                            Main.projectile[num11].timeLeft = 600; // Projectiles From npc
+                            Main.projectile[num11].aiStyle = 1;
+                            Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
+                            customAi1 = 1f;
+                        }
+                        npc.netUpdate = true;
+                    }
+                }
+            }
+            #endregion
+
+            #region Handle Sun Block and fleeing
+
+            //Fleeing eligibility
+            bool standingOnFloor = false;
+            if (npc.velocity.Y == 0)
+            {
+                // Checks the tile row just under the feet, across every column the hitbox covers.
+                int yTile = (int)(npc.position.Y + npc.height + 8) / 16;
+                int x = (int)npc.position.X / 16;
+                for (int xTile = (int)(npc.position.X + npc.width) / 16; x <= xTile; x++)
+                {
+                    if (Main.tile[x, yTile] == null)
+                    {
+                        // An unloaded tile ends the whole tick here. Door handling, the teleport
+                        // and fleeing are all skipped until the tile exists.
+                        return;
+                    }
+                    if (Main.tile[x, yTile].active && Main.tileSolid[(int)Main.tile[x, yTile].type])
+                    {
+                        standingOnFloor = true;
+                        break;
+                    }
+                }
+            }
+
+            if (standingOnFloor)
+            {
+                //Determine position for reference
+                int xPos = (int)((npc.position.X + (npc.width / 2) + (15 * npc.direction)) / 16f);
+                int yPos = (int)((npc.position.Y + npc.height - 15f) / 16f);
+                if (lookFurtherAhead)
+                {
+                    xPos = (int)((npc.position.X + (npc.width / 2) + (((npc.width / 2) + 16) * npc.direction)) / 16f);
+                }
+                //Initializes reference variables
+                if (Main.tile[xPos, yPos] == null)
+                {
+                    // Fills every tile read below, so none of the reads hit null.
+                    Main.tile[xPos, yPos] = new Tile();
+                }
+                if (Main.tile[xPos, yPos - 1] == null)
+                {
+                    Main.tile[xPos, yPos - 1] = new Tile();
+                }
+                if (Main.tile[xPos, yPos - 2] == null)
+                {
+                    Main.tile[xPos, yPos - 2] = new Tile();
+                }
+                if (Main.tile[xPos, yPos - 3] == null)
+                {
+                    Main.tile[xPos, yPos - 3] = new Tile();
+                }
+                if (Main.tile[xPos, yPos + 1] == null)
+                {
+                    Main.tile[xPos, yPos + 1] = new Tile();
+                }
+                if (Main.tile[xPos + npc.direction, yPos - 1] == null)
+                {
+                    Main.tile[xPos + npc.direction, yPos - 1] = new Tile();
+                }
+                if (Main.tile[xPos + npc.direction, yPos + 1] == null)
+                {
+                    Main.tile[xPos + npc.direction, yPos + 1] = new Tile();
+                }
+
+                //Block and platform interaction
+                if (Main.tile[xPos, yPos - 1].active && Main.tile[xPos, yPos - 1].type == 10 && opensDoors != false)
+                {
+                    //Door handler
+                    npc.ai[2] = npc.ai[2] + 1;
+                    npc.ai[3] = 0;
+                    // A door is worked on once per 60 ticks. Each time adds doorDamage to ai[1],
+                    // so at 2 per hit it takes 5 hits to reach 10.
+                    if (npc.ai[2] >= 60)
+                    {
+                        if (!Main.bloodMoon && jumpUnderground)
+                        {
+                            npc.ai[1] = 0;
+                        }
+                        npc.velocity.X = .5F * ((float)(-(float)npc.direction));
+                        npc.ai[1] += doorDamage;
+                        npc.ai[2] = 0f;
+                        bool startChop = false;
+                        if (npc.ai[1] >= 10)
+                        {
+                            startChop = true;
+                            npc.ai[1] = 10;
+                        }
+                        WorldGen.KillTile(xPos, yPos - 1, true, false, false, null);
+                        if (startChop && Main.netMode != 1)
+                        {
+                            if (breaksDoors)
+                            {
+                                //Manual door breaker
+                                WorldGen.KillTile(xPos, yPos - 1, false, false, false, null);
+                                if (Main.netMode == 2)
+                                {
+                                    NetMessage.SendData(17, -1, -1, "", 0, (float)xPos, (float)(yPos - 1), 0f, 0);
+                                }
+                            }
+                            else
+                            {
+                                //Bash door down
+                                bool meHappy = WorldGen.OpenDoor(xPos, yPos, npc.direction);
+                                // If the door cannot open, the counter is set to the stuck value
+                                // so the teleport can take over.
+                                if (!meHappy)
+                                {
+                                    //Specific to each npc
+                                    npc.ai[3] = HandlJumpMax;
+                                    npc.netUpdate = true;
+                                    npc.velocity.X = 0;
+                                }
+                                if (Main.netMode == 2)
+                                {
+                                    if (meHappy)
+                                    {
+                                        NetMessage.SendData(19, -1, -1, "", 0, (float)xPos, (float)yPos, (float)npc.direction, 0);
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    //If no Door
+                    if ((npc.velocity.X < 0 && npc.spriteDirection == -1) || (npc.velocity.X > 0 && npc.spriteDirection == 1))
+                    {
+                        //What is it attached to?
+                        if (Main.tile[xPos, yPos - 2].active && Main.tileSolid[Main.tile[xPos, yPos - 2].type])
+                        {
+                            if (Main.tile[xPos, yPos - 3].active && Main.tileSolid[Main.tile[xPos, yPos - 3].type])
+                            {
+                                npc.velocity.Y = -8F;
+                                npc.netUpdate = true;
+                            }
+                            else
+                            {
+                                npc.velocity.Y = -7F;
+                                npc.netUpdate = true;
+                            }
+                        }
+                        else if (Main.tile[xPos, yPos - 1].active && Main.tileSolid[Main.tile[xPos, yPos - 1].type])
+                        {
+                            npc.velocity.Y = -6f;
+                            npc.netUpdate = true;
+                        }
+                        else if (Main.tile[xPos, yPos].active && Main.tileSolid[Main.tile[xPos, yPos].type])
+                        {
+                            npc.velocity.Y = -5f;
+                            npc.netUpdate = true;
+                        }
+                        else
+                        {
+                            bool jumpedGap = false;
+                            // directionY < 0 means the target is above. The NPC only leaps over
+                            // holes when heading upward.
+                            if (npc.directionY < 0)
+                            {
+                                //Jump over gaps
+                                if (jumpsGaps && (!Main.tile[xPos, yPos + 1].active || !Main.tileSolid[Main.tile[xPos, yPos + 1].type]))
+                                {
+                                    if (!Main.tile[xPos + npc.direction, yPos + 1].active || !Main.tileSolid[Main.tile[xPos + npc.direction, yPos + 1].type])
+                                    {
+                                        npc.velocity.Y = -8f;
+                                        // A gap jump also speeds the NPC up by half, for example
+                                        // from 2 to 3 px per tick, so it clears the hole.
+                                        npc.velocity.X = npc.velocity.X * 1.5f;
+                                        npc.netUpdate = true;
+                                        jumpedGap = true;
+                                    }
+                                }
+                            }
+                            if (opensDoors && !jumpedGap)
+                            {
+                                npc.ai[1] = 0;
+                                npc.ai[2] = 0;
+                            }
+                        }
+                    }
+
+
+                    if (fliesWhenAbovePlayer && npc.velocity.Y == 0f && Math.Abs((npc.position.X + (npc.width / 2)) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < platformSizeX && Math.Abs((npc.position.Y + (npc.height / 2)) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < platformSizeY)
+                    {
+                        //Double jump handler
+                        if (((npc.direction > 0) && (npc.velocity.X >= doubleJumpSpeed)) || ((npc.direction < 0) && (npc.velocity.X <= -doubleJumpSpeed)))
+                        {
+                            //Jump into air
+                            npc.velocity.X = npc.velocity.X * 2f;
+                            // Clamps the double-jump horizontal speed to ±3.
+                            if (npc.velocity.X > chopTriggerSpeed)
+                            {
+                                npc.velocity.X = chopTriggerSpeed;
+                            }
+                            else if (npc.velocity.X < -chopTriggerSpeed)
+                            {
+                                npc.velocity.X = -chopTriggerSpeed;
+                            }
+                            npc.velocity.Y = -chopAttackSpeed;
+                            npc.netUpdate = true;
+                        }
+                    }
+
+                    //Gliding handler
+                    if (teleports && npc.velocity.Y < 0f)
+                    {
+                        // Only reached while grounded, so this boosts a jump started earlier in
+                        // this same tick by 10%. For example, -8 becomes -8.8.
+                        npc.velocity.Y = npc.velocity.Y * 1.1f;
+                    }
+                }
+            }
+            else if (opensDoors)
+            {
+                npc.ai[1] = 0;
+                npc.ai[2] = 0;
+            }
+            #endregion
+
+            // Teleport placement runs only on the server or in single player. Clients get the new
+            // position through netUpdate.
+            if (Main.netMode != 1)
+            {
+                if (teleports && npc.ai[3] >= HandlJumpMax)
+                {
+                    #region teleport
+                    int targetX = (int)Main.player[npc.target].position.X / 16;
+                    int targetY = (int)Main.player[npc.target].position.Y / 16;
+                    int npcX = (int)npc.position.X / 16;
+                    int npcY = (int)npc.position.Y / 16;
+                    int maxTeleportDistance = 60;
+                    int checks = 0;
+                    bool teleported = false;
+
+                    // A Manhattan distance check in pixels. Beyond 100000 px, the teleport is
+                    // skipped for this stuck cycle.
+                    if (Math.Abs(npc.position.X - Main.player[npc.target].position.X) + Math.Abs(npc.position.Y - Main.player[npc.target].position.Y) > 100000f)
+                    {
+                        //Too far away, don't try
+                        checks = 100;
+                        teleported = true;
+                    }
+
+                    // Up to 100 random tries. Main.rand.Next excludes its upper bound, so columns
+                    // range from -60 to +59 tiles around the target.
+                    while (!teleported && checks < 100)
+                    {
+                        checks++; //Teleport frequency
+                        int teleportX = Main.rand.Next(targetX - maxTeleportDistance, targetX + maxTeleportDistance);
+                        int teleportY = Main.rand.Next(targetY - maxTeleportDistance, targetY + maxTeleportDistance);
+
+                        // Scans downward from the random row toward the bottom of the search box,
+                        // looking for ground.
+                        for (int j = teleportY; j < targetY + maxTeleportDistance; j++)
+                        {
+                            //'Player check'
+                            if (j < targetY - 30 || j > targetY + 30 || teleportX < targetX - 30 || teleportX > targetX + 30)
+                            {
+                                //'NPC check'
+                                if (j < npcY - 1 || j > npcY + 1 || teleportX < npcX - 1 || teleportX > npcX + 1)
+                                {
+                                    //'Exists check' & 'Main loop'
+                                    if (Main.tile[teleportX, j].active)
+                                    {
+                                        bool ableToTeleport = true;
+                                        bool needsWall = false;
+                                        if (needsWall && Main.tile[teleportX, j - 1].wall == 0)
+                                        {
+                                            ableToTeleport = false;
+                                        }
+                                        else if (Main.tile[teleportX, j - 1].lava)
+                                        {
+                                            //Don't lava
+                                            ableToTeleport = false;
+                                        }
+                                        //'Special ground check' and 'Empty space check'
+                                        if (ableToTeleport && Main.tileSolid[Main.tile[teleportX, j].type] && !Collision.SolidTiles(teleportX - 1, teleportX + 1, j - 4, j - 1))
+                                        {
+                                            //Movement
+                                            npc.position.X = teleportX * 16 - (npc.width / 2);
+                                            npc.position.Y = j * 16 - npc.height;
+                                            npc.netUpdate = true;
+                                            // Marks the teleport so the effect block at the start
+                                            // of the next tick plays the sound and dust.
+                                            npc.ai[3] = -120f;
+                                            teleported = true;
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                    #endregion
+                }
+            }
+
+            #region emergency flee
+            if (handleFleeing)
+            {
+                if (!npc.wet)
+                {
+                    //Attack when safe
+                    npc.TargetClosest();
+                    // Being dry refills the drown timer to its maximum.
+                    drownTimer = drownTimerMax; //Handles swimming
+                }
+                if (npc.wet)
+                {
+                    drownTimer--;
+                }
+                //Player attack handler, runs differently when drowning
+                if (npc.wet && drownTimer > drowningRisk)
+                {
+                    npc.TargetClosest();
+                }
+                else if (npc.wet && drownTimer <= drowningRisk)
+                {
+                    npc.TargetClosest(false);
+                    if (npc.timeLeft > 10)
+                    {
+                        npc.timeLeft = 10;
+                    }
+                    npc.directionY = -1;
+                    if (npc.velocity.Y > 0f)
+                    {
+                        npc.direction = 1;
+                    }
+                    npc.direction = -1;
+                    if (npc.velocity.X > 0f)
+                    {
+                        npc.direction = 1;
+                    }
+                }
+
+                //Drowning damage update
+                if (drownTimer <= 0)
+                {
+                    // After the timer runs out, the NPC loses 1 life per tick while the timer
+                    // stays at or below 0.
+                    npc.life -= 1;
+
+                    //Drowning death update
+                    if (npc.life <= 0)
+                    {
+                        Main.PlaySound(4, (int)npc.position.X, (int)npc.position.Y, 1);
+                        npc.NPCLoot();
+                        npc.netUpdate = true;
+                    }
+                }
+            }
+            #endregion
+        }
+
+        /// <summary>
+        /// Spawns the gores of the NPC when it dies.
+        /// </summary>
+        public void NPCLoot()
+        {
+            //Gore
+            if (npc.life <= 0)
+            {
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Man Hunter Gore 1", 1.1f, -1);
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Man Hunter Gore 2", 1.1f, -1);
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Man Hunter Gore 3", 1.1f, -1);
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Man Hunter Gore 2", 1.1f, -1);
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Man Hunter Gore 3", 1.1f, -1);
+            }
+        }
+    }
+}

@@ -1,0 +1,101 @@
+using System;
+using Microsoft.Xna.Framework;
+
+namespace Terraria
+{
+	/// <summary>
+	/// Same flight as the Armageddon ball; Kill spawns the Blast projectile with damage 150 and
+	/// applies the same end-of-life contact debuff.
+	/// </summary>
+	public class Enemy_Spell_Armageddon_Blast_Ball_Projectile
+	{
+		public Projectile projectile;
+		public Enemy_Spell_Armageddon_Blast_Ball_Projectile(Projectile projectile)
+		{
+			this.projectile = projectile;
+		}
+		public void AI()
+		{
+			if ((double)this.projectile.soundDelay == 0.0 && (Math.Abs(this.projectile.velocity.X) + Math.Abs(this.projectile.velocity.Y) > 2f))
+			{
+				this.projectile.soundDelay = 10;
+				Main.PlaySound(2, (int)this.projectile.position.X, (int)this.projectile.position.Y, 9);
+			}
+			Vector2 position = new Vector2(this.projectile.position.X, this.projectile.position.Y);
+			int width = this.projectile.width;
+			int height = this.projectile.height;
+			int type = 15;
+			float speedX = 0f;
+			float speedY = 0f;
+			int alpha = 100;
+			int index = Dust.NewDust(position, width, height, type, speedX, speedY, alpha, default(Color), 2f);
+			Dust dust = Main.dust[index];
+			dust.velocity *= 0.3f;
+			Main.dust[index].position.X = this.projectile.position.X + (float)(this.projectile.width / 2) + 4f + (float)Main.rand.Next(-4, 5);
+			Main.dust[index].position.Y = this.projectile.position.Y + (float)(this.projectile.height / 2) + (float)Main.rand.Next(-4, 5);
+			Main.dust[index].noGravity = true;
+			// Rotation is updated only when moving, so a stopped ball keeps its last facing.
+			if ((double)this.projectile.velocity.X != 0.0 || (double)this.projectile.velocity.Y != 0.0)
+			{
+				this.projectile.rotation = (float)Math.Atan2((double)this.projectile.velocity.Y, (double)this.projectile.velocity.X) - 2.355f;
+			}
+			if ((double)this.projectile.velocity.Y > 16.0)
+			{
+				this.projectile.velocity.Y = 16f;
+			}
+		}
+		public void Kill()
+		{
+			if (!this.projectile.active)
+			{
+				return;
+			}
+			this.projectile.timeLeft = 0;
+			Main.PlaySound(2, (int)this.projectile.position.X, (int)this.projectile.position.Y, 10);
+			if (this.projectile.owner == Main.myPlayer)
+			{
+				int projectileIndex = Projectile.NewProjectile(this.projectile.position.X + (float)(this.projectile.width * 3), this.projectile.position.Y + (float)(this.projectile.height * 5) + (float)((double)((float)this.projectile.height) * 0.5), 0f, 0f, "Enemy Spell Armageddon Blast", 150, 8f, this.projectile.owner, null);
+			}
+			Vector2 position = new Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
+			int width = this.projectile.width;
+			int height = this.projectile.height;
+			int type = 15;
+			float speedX = 0f;
+			float speedY = 0f;
+			int alpha = 100;
+			int dustIndex = Dust.NewDust(position, width, height, type, speedX, speedY, alpha, default(Color), 2f);
+			Main.dust[dustIndex].noGravity = true;
+			Dust dust = Main.dust[dustIndex];
+			dust.velocity *= 2f;
+			Vector2 position2 = new Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
+			int width2 = this.projectile.width;
+			int height2 = this.projectile.height;
+			int type2 = 15;
+			speedX = 0f;
+			speedY = 0f;
+			alpha = 100;
+			dustIndex = Dust.NewDust(position2, width2, height2, type2, speedX, speedY, alpha, default(Color), 1f);
+			this.projectile.active = false;
+			// Tested after deactivation, using the final position pushed ahead by one velocity
+			// step.
+			Rectangle rectangle = new Rectangle
+			{
+				X = (int)this.projectile.position.X + (int)this.projectile.velocity.X,
+				Y = (int)this.projectile.position.Y + (int)this.projectile.velocity.Y,
+				Width = this.projectile.width,
+				Height = this.projectile.height
+			};
+			Rectangle value = new Rectangle
+			{
+				X = (int)Main.player[Main.myPlayer].position.X,
+				Y = (int)Main.player[Main.myPlayer].position.Y,
+				Width = Main.player[Main.myPlayer].width,
+				Height = Main.player[Main.myPlayer].height
+			};
+			if (rectangle.Intersects(value))
+			{
+				Main.player[Main.myPlayer].AddBuff(24, 900, false);
+			}
+		}
+	}
+}

@@ -1,0 +1,198 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace Terraria
+{
+    /// <summary>
+    /// Mid-strength ice ball: same flight as the first, but each burst spawns two icicles of the
+    /// stronger kind.
+    /// </summary>
+    public class Spell_Ice_2_Ball_Projectile
+    {
+        public Projectile projectile;
+
+
+        public Spell_Ice_2_Ball_Projectile(Projectile projectile)
+        {
+            this.projectile = projectile;
+        }
+
+        public void AI()
+        {
+            // Flight sound at most every ten ticks, only above a combined axis speed of 2.
+            if (projectile.soundDelay == 0 && (System.Math.Abs(projectile.velocity.X) + System.Math.Abs(projectile.velocity.Y)) > 2f)
+            {
+                projectile.soundDelay = 10;
+                Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 9);
+            }
+            Microsoft.Xna.Framework.Vector2 vector2_1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X, projectile.position.Y);
+            int width = (int)projectile.width;
+            int height = (int)projectile.height;
+            int num2 = 15;
+            float speedX = 0.0f;
+            float speedY = 0.0f;
+            int Alpha = 100;
+            // One frost dust per tick, set near the centre with 4 of offset and up to 4 of random
+            // jitter.
+            int index1 = Dust.NewDust(vector2_1, width, height, num2, speedX, speedY, Alpha, new Color(), 2f);
+            Dust dust = Main.dust[index1];
+            dust.velocity = dust.velocity * 0.3f;
+            Main.dust[index1].position.X = projectile.position.X + projectile.width / 2 + 4f + (float)Main.rand.Next(-4, 5);
+            Main.dust[index1].position.Y = projectile.position.Y + projectile.height / 2 + (float)Main.rand.Next(-4, 5);
+            Main.dust[index1].noGravity = true;
+            // Steering runs only on the owning client before launch (ai[0] is 0); other clients
+            // rely on netUpdate.
+            if (Main.myPlayer == projectile.owner && projectile.ai[0] == 0.0f)
+            {
+                if (Main.player[projectile.owner].channel)
+                {
+                    float num3 = 12f;
+                    Microsoft.Xna.Framework.Vector2 vector2_2 = new Microsoft.Xna.Framework.Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
+                    float num4 = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)vector2_2.X);
+                    float num5 = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)vector2_2.Y);
+                    float num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                    float num7 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                    // Caps the follow speed at 12, e.g. an offset of (30, 40) becomes (7.2, 9.6);
+                    // within 12 the ball snaps onto the cursor.
+                    if ((double)num7 > (double)num3)
+                    {
+                        float num8 = num3 / num7;
+                        float num9 = num4 * num8;
+                        float num10 = num5 * num8;
+                        // A comparison at 1/1000 precision avoids sending network updates for
+                        // negligible float changes.
+                        int num11 = (int)((double)num9 * 1000.0);
+                        int num12 = (int)((float)((double)projectile.velocity.X * 1000.0));
+                        int num13 = (int)((double)num10 * 1000.0);
+                        int num14 = (int)((float)((double)projectile.velocity.Y * 1000.0));
+                        if (num11 != num12 || num13 != num14)
+                            projectile.netUpdate = true;
+                        projectile.velocity.X = num9;
+                        projectile.velocity.Y = num10;
+                    }
+                    else
+                    {
+                        int num11 = (int)((double)num4 * 1000.0);
+                        int num12 = (int)((float)((double)projectile.velocity.X * 1000.0));
+                        int num13 = (int)((double)num5 * 1000.0);
+                        int num14 = (int)((float)((double)projectile.velocity.Y * 1000.0));
+                        if (num11 != num12 || num13 != num14)
+                            projectile.netUpdate = true;
+                        projectile.velocity.X = num4;
+                        projectile.velocity.Y = num5;
+                    }
+                }
+                else if (projectile.ai[0] == 0.0f)
+                {
+                    projectile.ai[0] = 1f;
+                    projectile.netUpdate = true;
+                    float num3 = 12f;
+                    Microsoft.Xna.Framework.Vector2 vector2_2 = new Microsoft.Xna.Framework.Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
+                    float num4 = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)vector2_2.X);
+                    float num5 = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)vector2_2.Y);
+                    float num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                    // With the cursor on the centre, two icicles are dropped, one at the centre
+                    // and one offset by two widths and one height, and the ball aims away from the
+                    // owner. If it also sits on the owner, the division below is by zero.
+                    if ((double)num6 == 0.0f)
+                    {
+                        Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+                        Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 2), projectile.position.Y + (float)(int)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+                        vector2_2 = new Microsoft.Xna.Framework.Vector2((float)((double)Main.player[projectile.owner].position.X + (double)(Main.player[projectile.owner].width / 2)), (float)((double)Main.player[projectile.owner].position.Y + (double)(Main.player[projectile.owner].height / 2)));
+                        num4 = (float)((double)projectile.position.X + (double)projectile.width * 0.5f - (double)vector2_2.X);
+                        num5 = (float)((double)projectile.position.Y + (double)projectile.height * 0.5f - (double)vector2_2.Y);
+                        num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                    }
+                    float num7 = num3 / num6;
+                    float num8 = num4 * num7;
+                    float num9 = num5 * num7;
+                    projectile.velocity.X = num8;
+                    projectile.velocity.Y = num9;
+                    if ((double)projectile.velocity.X == 0.0f && (double)projectile.velocity.Y == 0.0f)
+                        projectile.Kill();
+                }
+            }
+            if (projectile.type == 34)
+                projectile.rotation += 0.3f * (float)projectile.direction;
+            else if ((double)projectile.velocity.X != 0.0 || (double)projectile.velocity.Y != 0.0)
+                projectile.rotation = (float)System.Math.Atan2((double)projectile.velocity.Y, (double)projectile.velocity.X) - 2.355f;
+            // Limits falling speed to 16 per tick.
+            if ((double)projectile.velocity.Y <= 16.0)
+                return;
+            projectile.velocity.Y = 16f;
+        }
+
+        /// <summary>
+        /// The active check ensures the burst of 40 icicles and the messages happen only once.
+        /// </summary>
+        public void Kill()
+        {
+            if (!this.projectile.active)
+                return;
+            this.projectile.timeLeft = 0;
+            Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
+            // Each of the 20 rounds spawns two downward icicles at the same two offsets as the
+            // launch fallback, plus two dusts.
+            for (int index3 = 0; index3 < 20; ++index3)
+            {
+                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 2), projectile.position.Y + (float)(int)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+                Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
+                int width1 = (int)projectile.width;
+                int height1 = (int)projectile.height;
+                int newColor = 15;
+                float speedX1 = 0.0f;
+                float speedY1 = 0.0f;
+                int Alpha1 = 100;
+                int index1 = Dust.NewDust(position1, width1, height1, newColor, speedX1, speedY1, Alpha1, new Color(), 2f);
+                Main.dust[index1].noGravity = true;
+                Dust dust = Main.dust[index1];
+                dust.velocity = dust.velocity * 2f;
+                Microsoft.Xna.Framework.Vector2 position2 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
+                int width2 = (int)projectile.width;
+                int height2 = (int)projectile.height;
+                int num2 = 15;
+                float speedX2 = 0.0f;
+                float speedY2 = 0.0f;
+                int Alpha2 = 100;
+                index1 = Dust.NewDust(position2, width2, height2, num2, speedX2, speedY2, Alpha2, new Color(), 1f);
+            }
+            // Owner only: announce the kill and handle the aiStyle 10 tile/item drop a single
+            // time.
+            if (projectile.owner == Main.myPlayer)
+            {
+                if (Main.netMode != 0)
+                    NetMessage.SendData(29, -1, -1, "", (int)projectile.identity, (float)projectile.owner, 0.0f, 0.0f, 0);
+                int number = -1;
+                if (projectile.aiStyle == 10)
+                {
+                    // Tile coordinates are pixels divided by 16. Y uses width, so it equals the
+                    // centre only for square sizes.
+                    int i = (int)(projectile.position.X + projectile.width / 2) / 16;
+                    int j = (int)(projectile.position.Y + projectile.width / 2) / 16;
+                    int type = 0;
+                    int newItem = 2;
+                    if (!Main.tile[i, j].active)
+                    {
+                        WorldGen.PlaceTile(i, j, type, false, true, -1, 0);
+                        if (Main.tile[i, j].active && Main.tile[i, j].type == type)
+                            NetMessage.SendData(17, -1, -1, "", 1, (float)i, (float)j, (float)type, 0);
+                        else if (newItem > 0)
+                            number = Item.NewItem((int)projectile.position.X, (int)projectile.position.Y, (int)projectile.width, (int)projectile.height, newItem, 1, false, 0);
+                    }
+                    else if (newItem > 0)
+                        number = Item.NewItem((int)projectile.position.X, (int)projectile.position.Y, (int)projectile.width, (int)projectile.height, newItem, 1, false, 0);
+                }
+                // Clients forward the dropped item to the server.
+                if (Main.netMode == 1 && number >= 0)
+                    NetMessage.SendData(21, -1, -1, "", number, 0.0f, 0.0f, 0.0f, 0);
+            }
+            // Deactivated last so the owner logic above still sees the projectile as active.
+            projectile.active = false;
+        }
+    }
+}

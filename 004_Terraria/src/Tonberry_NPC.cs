@@ -1,0 +1,754 @@
+using System;
+using tConfig;
+using Microsoft.Xna.Framework;
+
+namespace Terraria
+{
+    public class Tonberry_NPC
+    {
+        public NPC npc;
+
+		float customAi1 = 0;
+		int drownTimerMax = 5000;
+        int drownTimer = 5000;
+        int drowningRisk = 1000;
+
+		public Tonberry_NPC()
+		{
+		}
+
+		public Tonberry_NPC(NPC npc)
+		{
+			this.npc = npc;
+		}
+		/// <summary>
+		/// Decides whether this creature may spawn for the given player. Each test rolls
+		/// separately, so matching more than one zone gives more chances. Next(n) == 1 hits one
+		/// value in n.
+		/// </summary>
+		public bool SpawnNPC(int x, int y, int PID)
+        {
+            Player player = Main.player[PID];
+            bool zoneJungle = player.zoneJungle;
+            bool zoneDungeon = player.zoneDungeon;
+            bool zoneEvil = player.zoneEvil;
+            // Positions are in pixels while maxTilesY counts tiles, hence the times 16. With 1200
+            // tile rows, the lowest band starts at 16000 pixels.
+            bool num5 = player.position.Y >= Main.rockLayer && player.position.Y < (float)((Main.maxTilesY - 200) * 16);
+            bool flag = player.position.Y >= (float)((Main.maxTilesY - 200) * 16);
+
+            // Hardmode in the lowest 200 tile rows: 1 in 150 per call.
+            if (Main.hardMode && flag && Main.rand.Next(150) == 1)
+            {
+                return true;
+            }
+            // Hardmode jungle or dungeon between rockLayer and that band, outside evil zones: 1 in
+            // 300 each.
+            if (Main.hardMode && zoneJungle && !zoneEvil && num5 && Main.rand.Next(300) == 1)
+            {
+                return true;
+            }
+            if (Main.hardMode && zoneDungeon && !zoneEvil && num5 && Main.rand.Next(300) == 1)
+            {
+                return true;
+            }
+            // Before hardmode the dungeon alone qualifies, at 1 in 700.
+            if (!Main.hardMode && zoneDungeon && Main.rand.Next(700) == 1)
+            {
+                return true;
+            }
+            return false;
+        }
+
+		/// <summary>
+		/// Runs once per tick. Every tuning value below is a local rebuilt on each call, so only
+		/// the fields and npc.ai carry state between ticks.
+		/// </summary>
+		public void AI()
+		{
+            // The booleans choose which optional behaviours below run.
+            bool doesLookTowardStep = false;
+			bool willDiveItself = false;
+			bool stopsInDay = false;
+			int stopsCheckForTargets = 1;
+			int stopsCheckForTargetsMax = 10 * stopsCheckForTargets;
+			bool doesFlameAfterDeath = false;
+			bool doesLatelyStart = false;
+			int customMelt = 0;
+			int customMeltMax = 1000;
+			float zig_running_speed = 0.07f;
+			float max_zig_running_speed = 1f;
+			float EarlyZigRun = 0.5f;
+			double customIdleTimer = 0.5;
+			float customBoolVisibility = 0.0f;
+			float customAttackSpeedWhenEnraged = 0.14f;
+			float customAttackRangeWhenEnraged = 1f;
+			bool customFleeing = false;
+			bool doesDefyGravityUp = true;
+			bool doesMiniJumpInTheAir = true;
+			float customJumpHeight = 1f;
+			float customTargetHeight = 100f;
+			float customTargetRange = 50f;
+			float customCustomSpeedX = 4f;
+			float maxJumpSpeedX = 3f;
+			int attackRate = 70;
+			int projectileDamage = 35;
+			int customProjectile = Config.projectileID["Enemy Spell Meteor"];
+			float customProjectileSpeed = 11f;
+			float behaviorStuckHPSpeed = 2f;
+			bool customIsDigger = false;
+			bool customWater = true;
+			bool doesFlipItself = true;
+			bool spawnsNearWater = false;
+			bool customRotation = false;
+			// Set when standing on ground while moving against the facing direction, which counts
+			// as being stuck below.
+			bool flag9 = false;
+			if (npc.velocity.Y == (float)0)
+			{
+				if ((npc.velocity.X > (float)0 && npc.direction < 0) || (npc.velocity.X < (float)0 && npc.direction > 0))
+				{
+					flag9 = true;
+				}
+			}
+			// A grounded creature with no horizontal speed hops 8 up and 2 toward its facing, so
+			// it does not stay still on flat ground.
+			if (doesFlipItself)
+			{
+				if (npc.velocity.Y == (float)0 && npc.velocity.X == (float)0 && npc.direction < 0)
+				{
+					npc.velocity.Y = npc.velocity.Y - 8f;
+					npc.velocity.X = npc.velocity.X - 2f;
+				}
+				else if (npc.velocity.Y == (float)0 && npc.velocity.X == (float)0 && npc.direction > 0)
+				{
+					npc.velocity.Y = npc.velocity.Y - 8f;
+					npc.velocity.X = npc.velocity.X + 2f;
+				}
+			}
+			// Each tick in lava adds 2 of upward speed, so the push builds over time.
+			if (customWater && npc.lavaWet)
+			{
+				npc.velocity.Y = npc.velocity.Y - 2f;
+			}
+			if (doesFlameAfterDeath && npc.ai[3] == -120f)
+			{
+				npc.velocity *= 0f;
+				npc.ai[3] = 0f;
+				Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 8);
+				Vector2 val = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
+				float num = npc.oldPos[2].X + (float)npc.width * 0.5f - val.X;
+				float num2 = npc.oldPos[2].Y + (float)npc.height * 0.5f - val.Y;
+				float num3 = (float)Math.Sqrt(num * num + num2 * num2);
+				num3 = 2f / num3;
+				num *= num3;
+				num2 *= num3;
+
+				for (int i = 0; i < 20; i++)
+				{
+					int num4 = Dust.NewDust(npc.position, npc.width, npc.height, 71, num, num2, 200, default(Color), 2f);
+					Main.dust[num4].noGravity = true;
+					Main.dust[num4].velocity.X *= 2f;
+				}
+				for (int j = 0; j < 20; j++)
+				{
+					int num5 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -num, -num2, 200, default(Color), 2f);
+					Main.dust[num5].noGravity = true;
+					Main.dust[num5].velocity.X *= 2f;
+				}
+			}
+
+			// npc.ai[3] is a stuck counter. Once it reaches stopsCheckForTargets it climbs every
+			// tick until it passes stopsCheckForTargetsMax, then drops to 0. With 1 and 10 that
+			// gives ten ticks of wandering before it targets again. Getting hit cuts this short.
+			if (!customFleeing || npc.ai[2] <= (float)0)
+			{
+				if (npc.position.X == npc.oldPosition.X || (double)npc.ai[3] >= stopsCheckForTargets || flag9)
+				{
+					npc.ai[3]++;
+				}
+				else if ((double)Math.Abs(npc.velocity.X) > customIdleTimer && npc.ai[3] > (float)0)
+				{
+					// Moving faster than customIdleTimer wears the counter down, never below 0.
+					npc.ai[3]--;
+				}
+
+				if (npc.justHit || (double)npc.ai[3] > stopsCheckForTargetsMax)
+				{
+					npc.ai[3] = 0;
+				}
+				// Synced once, on the tick the counter first reaches the threshold.
+				if ((double)npc.ai[3] == stopsCheckForTargets)
+				{
+					npc.netUpdate = true;
+				}
+			}
+
+			// Retargeting, and turning to face the target, happen only while not stuck.
+			if ((!stopsInDay || !Main.dayTime || npc.position.Y > (float)(Main.worldSurface * 16.0)) && npc.ai[3] < (float)stopsCheckForTargets)
+            {
+				if (customMelt > 0 && Main.rand.Next(customMeltMax) <= 0)
+				{
+					Main.PlaySound(customMelt, (int)npc.position.X, (int)npc.position.Y, 1);
+				}
+				if (!spawnsNearWater)
+				{
+					npc.TargetClosest(true);
+				}
+				else if (!npc.wet)
+				{
+					npc.TargetClosest(true);
+				}
+			}
+			else if (!customFleeing || npc.ai[2] <= (float)0)
+			{
+				if (stopsInDay && Main.dayTime && (npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
+				{
+					npc.timeLeft = 10;
+				}
+				// While stuck and standing still on ground, it waits one tick with ai[0] set, then
+				// turns around on the next.
+				if (npc.velocity.X == (float)0)
+				{
+					if (npc.velocity.Y == (float)0)
+					{
+						if (npc.ai[0] == 0f)
+						{
+							npc.ai[0] = 1f;
+						}
+						else
+						{
+							npc.direction *= -1;
+							npc.spriteDirection = npc.direction;
+							npc.ai[0] = 0f;
+						}
+					}
+				}
+				else
+				{
+					npc.ai[0] = 0;
+				}
+				// A zero direction would stop the acceleration below, so it defaults to right.
+				if (npc.direction == 0)
+				{
+					npc.direction = 1;
+				}
+			}
+			bool flag11 = false;
+			// customBoolVisibility is a life fraction, and 0 turns this off. With 0.5 and lifeMax
+			// 200, the enraged speed and cap apply below 100 life.
+			if (customBoolVisibility > 0f && (float)npc.life < (float)npc.lifeMax * customBoolVisibility)
+            {
+                flag11 = true;
+            }
+            if (flag11)
+            {
+                zig_running_speed = customAttackSpeedWhenEnraged;
+                max_zig_running_speed = customAttackRangeWhenEnraged;
+            }
+            if (!customFleeing || (npc.ai[2] <= (float)0 && !npc.confused))
+            {
+                // Over the cap on the ground, speed is cut by EarlyZigRun, so 1.2 becomes 0.6. In
+                // the air it keeps its speed.
+                if (Math.Abs(npc.velocity.X) > max_zig_running_speed)
+                {
+                    if (npc.velocity.Y == (float)0)
+                    {
+                        npc.velocity *= 1f - EarlyZigRun;
+                    }
+                }
+                else if ((npc.velocity.X < max_zig_running_speed && npc.direction == 1) || (npc.velocity.X > -max_zig_running_speed && npc.direction == -1))
+                {
+                    if (doesFlameAfterDeath)
+                    {
+                        if (flag9)
+                        {
+                            npc.velocity.X = npc.velocity.X * 0.99f;
+                        }
+                    }
+                    // Accelerate toward the facing and clamp: 0.95 plus 0.07 gives 1.02, which is
+                    // clamped to 1.
+                    npc.velocity.X = npc.velocity.X + (float)npc.direction * zig_running_speed;
+                    if ((float)npc.direction * npc.velocity.X > max_zig_running_speed)
+                    {
+                        npc.velocity.X = (float)npc.direction * max_zig_running_speed;
+                    }
+                }
+            }
+            if (customFleeing)
+			{
+				if (npc.confused)
+					{
+						npc.ai[2] = 0;
+					}
+					else
+					{
+						if (npc.ai[1] > (float)0)
+						{
+							npc.ai[1]--;
+						}
+						if (npc.justHit)
+						{
+							npc.ai[1] = 30;
+							npc.ai[2] = 0;
+						}
+						if (npc.ai[2] > (float)0)
+						{
+							npc.TargetClosest();
+							if (npc.ai[1] == attackRate / 2)
+							{
+								Vector2 val4 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
+								float num6 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val4.X;
+								float num7 = Math.Abs(num6) * 0.1f;
+								float num8 = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - val4.Y - num7;
+								num6 += (float)Main.rand.Next(-40, 41);
+								num8 += (float)Main.rand.Next(-40, 41);
+								float num9 = (float)Math.Sqrt(num6 * num6 + num8 * num8);
+								npc.netUpdate = true;
+								num9 = customProjectileSpeed / num9;
+								num6 *= num9;
+								num8 *= num9;
+								val4.X += num6;
+								val4.Y += num8;
+								if (Main.netMode != 1)
+								{
+									Projectile.NewProjectile(val4.X, val4.Y, num6, num8, customProjectile, projectileDamage, 0f, Main.myPlayer);
+								}
+								if (Math.Abs(num8) > Math.Abs(num6) * 2f)
+								{
+									if (num8 > (float)0)
+									{
+										npc.ai[2] = 1f;
+									}
+									else
+									{
+										npc.ai[2] = 5f;
+									}
+								}
+								else if (Math.Abs(num6) > Math.Abs(num8) * 2f)
+								{
+									npc.ai[2] = 3f;
+								}
+								else if (num8 > (float)0)
+								{
+									npc.ai[2] = 2f;
+								}
+								else
+								{
+									npc.ai[2] = 4f;
+								}
+							}
+							if (npc.velocity.Y != (float)0 || npc.ai[1] <= (float)0)
+							{
+								npc.ai[2] = 0;
+								npc.ai[1] = 0;
+							}
+							else
+							{
+								npc.velocity.X = npc.velocity.X * 0.9f;
+								npc.spriteDirection = npc.direction;
+							}
+						}
+						if (npc.ai[2] <= (float)0 && npc.velocity.Y == (float)0 && npc.ai[1] <= (float)0 && !Main.player[npc.target].dead && Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height))
+						{
+							float num10 = 10f;
+							Vector2 val5 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
+							float num11 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val5.X;
+							float num12 = Math.Abs(num11) * 0.1f;
+							float num13 = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - val5.Y - num12;
+							num11 += (float)Main.rand.Next(-40, 41);
+							num13 += (float)Main.rand.Next(-40, 41);
+							float num14 = (float)Math.Sqrt(num11 * num11 + num13 * num13);
+							if (num14 < 700f)
+							{
+								npc.netUpdate = true;
+								npc.velocity.X = npc.velocity.X * 0.5f;
+								num14 = num10 / num14;
+								num11 *= num14;
+								num13 *= num14;
+								npc.ai[2] = 3f;
+								npc.ai[1] = attackRate;
+								if (Math.Abs(num13) > Math.Abs(num11) * 2f)
+								{
+									if (num13 > (float)0)
+									{
+										npc.ai[2] = 1f;
+									}
+									else
+									{
+										npc.ai[2] = 5f;
+									}
+								}
+								else if (Math.Abs(num11) > Math.Abs(num13) * 2f)
+								{
+									npc.ai[2] = 3f;
+								}
+								else if (num13 > (float)0)
+								{
+									npc.ai[2] = 2f;
+								}
+								else
+								{
+									npc.ai[2] = 4f;
+								}
+							}
+						}
+				}
+			}
+			// Knife throw, decided only on the server or in single player (netMode 1 is a client).
+			// customAi1 is a field, so the charge survives between ticks.
+			if (doesDefyGravityUp && Main.netMode != 1 && !Main.player[npc.target].dead)
+			{
+				// Next(2, 5) yields 2 to 4. At scale 1 the charge gains 0.2 to 0.4 a tick and
+				// reaches 40 in about 100 to 200 ticks.
+				customAi1 += (float)Main.rand.Next(2, 5) * 0.1f * npc.scale;
+				if (customAi1 >= 40f)
+				{
+					npc.TargetClosest();
+					// Once charged, each tick with line of sight has a 1 in 150 chance. The charge
+					// is spent only when a knife actually leaves.
+					if (Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height) && Main.rand.Next(150) == 1)
+					{
+						float num17 = 8f;
+						Vector2 val6 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
+						float num18 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val6.X + (float)Main.rand.Next(-20, 21);
+						float num19 = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - val6.Y + (float)Main.rand.Next(-20, 21);
+						// Throws only toward the side it is moving. Otherwise the charge stays
+						// full and the roll repeats next tick.
+						if ((num18 < (float)0 && npc.velocity.X < (float)0) || (num18 > (float)0 && npc.velocity.X > (float)0))
+						{
+							float num20 = (float)Math.Sqrt(num18 * num18 + num19 * num19);
+							num20 = num17 / num20;
+							num18 *= num20;
+							num19 *= num20;
+							// The knife flies at 8 per tick for 15 ticks, about 120 pixels, with
+							// its aim jittered by up to 20 pixels each way.
+							int damage7 = 9999;
+							int num21 = Config.projectileID["Enemy Throwing Knife"];
+							int num22 = Projectile.NewProjectile(val6.X, val6.Y, num18, num19, num21, damage7, 0f, Main.myPlayer);
+							Main.projectile[num22].timeLeft = 15;
+							Main.projectile[num22].aiStyle = 1;
+							Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
+							customAi1 = 1f;
+						}
+						npc.netUpdate = true;
+					}
+
+               	}
+            }
+			bool fallingResults = false;
+			// Checks the tile row 8 pixels below the feet across every column the body covers.
+			if (npc.velocity.Y == (float)0)
+			{
+				int num24 = (int)((npc.position.Y + (float)npc.height + 8f) / 16f);
+				int num25 = (int)npc.position.X / 16;
+				int num26 = (int)(npc.position.X + (float)npc.width) / 16;
+				for (int i = num25; i <= num26; i++)
+				{
+					Tile tile = Main.tile[i, num24];
+					// A missing tile ends the whole AI call for this tick, so the lighting at the
+					// end is skipped as well.
+					if (tile == null)
+						return;
+
+					if (Main.tile[i, num24].active && Main.tileSolid[Main.tile[i, num24].type])
+					{
+						fallingResults = true;
+						break;
+					}
+				}
+			}
+			if (fallingResults)
+			{
+				// The probe column is 15 pixels ahead of the centre, and the probe row is 15
+				// pixels above the feet. With X 100, width 18, facing right: (100 + 9 + 15) / 16 =
+				// 7.
+				int num27 = (int)((npc.position.X + (float)(npc.width / 2) + (float)(15 * npc.direction)) / 16f);
+				int num28 = (int)((npc.position.Y + (float)npc.height - 15f) / 16f);
+				if (doesLookTowardStep)
+				{
+					num27 = (int)((npc.position.X + (float)(npc.width / 2) + (float)(npc.width / 2 + 16) * npc.direction) / 16f);
+				}
+                // Missing tiles around the probe are filled in so the checks below can read active
+                // and type.
+                Tile tile = Main.tile[num27, num28];
+				if (tile == null)
+				{
+					tile = Main.tile[num27, num28] = new Tile();
+				}
+                tile = Main.tile[num27, num28 - 1];
+				if (tile == null)
+				{
+					tile = Main.tile[num27, num28 - 1] = new Tile();
+				}
+                tile = Main.tile[num27, num28 - 2];
+				if (tile == null)
+				{
+					tile = Main.tile[num27, num28 - 2] = new Tile();
+				}
+
+				tile = Main.tile[num27, num28 - 3];
+				if (tile == null)
+				{
+					tile = Main.tile[num27, num28 - 3] = new Tile();
+				}
+
+				tile = Main.tile[num27, num28 + 1];
+				if (tile == null)
+				{
+					tile = Main.tile[num27, num28 + 1] = new Tile();
+				}
+
+				tile = Main.tile[num27 + npc.direction, num28 - 1];
+				if (tile == null)
+				{
+					tile = Main.tile[num27 + npc.direction, num28 - 1] = new Tile();
+				}
+
+				tile = Main.tile[num27 + npc.direction, num28 + 1];
+				if (tile == null)
+				{
+					tile = Main.tile[num27 + npc.direction, num28 + 1] = new Tile();
+				}
+				// Only with willDiveItself. ai[2] counts ticks spent at the door, and ai[3] is
+				// held at 0 so it never counts as stuck. Every 60th tick lands a hit that shows
+				// damage without breaking the door (fail: true).
+				if (Main.tile[num27, num28 - 1].active && Main.tile[num27, num28 - 1].type == 10 && willDiveItself)
+				{
+					npc.ai[2] += 1f;
+					npc.ai[3] = 0f;
+					if (npc.ai[2] >= 60f)
+					{
+						if (!Main.bloodMoon && doesLatelyStart)
+						{
+							npc.ai[1] = 0f;
+						}
+						npc.velocity.X = 0.5f * (float)(-npc.direction);
+						// Each hit adds behaviorStuckHPSpeed to ai[1]. At 2 per hit, the fifth hit
+						// reaches the cap of 10 and opens or breaks the door.
+						npc.ai[1] += behaviorStuckHPSpeed;
+						npc.ai[2] = 0f;
+						bool flag10 = false;
+						if (npc.ai[1] >= 10f)
+						{
+							flag10 = true;
+							npc.ai[1] = 10f;
+						}
+						WorldGen.KillTile(num27, num28 - 1, fail: true);
+						if (flag10 && Main.netMode != 1)
+						{
+							if (customIsDigger)
+							{
+								WorldGen.KillTile(num27, num28 - 1);
+								// Only the server tells clients about the tile change.
+								if (Main.netMode == 2)
+								{
+									NetMessage.SendData(17, -1, -1, "", 0, num27, num28 - 1);
+								}
+							}
+							else
+							{
+								bool flag14 = WorldGen.OpenDoor(num27, num28, npc.direction);
+								// A door that will not open puts the creature into the stuck state
+								// so it turns away.
+								if (!flag14)
+								{
+									npc.ai[3] = stopsCheckForTargets;
+									npc.netUpdate = true;
+									npc.velocity.X = 0f;
+								}
+								if (Main.netMode == 2 && flag14)
+								{
+									NetMessage.SendData(19, -1, -1, "", 0, num27, num28, npc.direction);
+								}
+							}
+						}
+					}
+				}
+				else
+				{
+					// Jumps only while moving the way the sprite faces, and taller obstacles get
+					// stronger jumps: solid two and three tiles up gives 8, two up gives 7, one up
+					// gives 6, and foot level gives 5.
+					if ((npc.velocity.X < 0f && npc.spriteDirection == -1) || (npc.velocity.X > 0f && npc.spriteDirection == 1))
+					{
+						if (Main.tile[num27, num28 - 2].active && Main.tileSolid[Main.tile[num27, num28 - 2].type])
+						{
+							if (Main.tile[num27, num28 - 3].active && Main.tileSolid[Main.tile[num27, num28 - 3].type])
+							{
+								npc.velocity.Y = -8f;
+								npc.netUpdate = true;
+							}
+							else
+							{
+								npc.velocity.Y = -7f;
+								npc.netUpdate = true;
+							}
+						}
+						else if (Main.tile[num27, num28 - 1].active && Main.tileSolid[Main.tile[num27, num28 - 1].type])
+						{
+							npc.velocity.Y = -6f;
+							npc.netUpdate = true;
+						}
+						else if (Main.tile[num27, num28].active && Main.tileSolid[Main.tile[num27, num28].type])
+						{
+							npc.velocity.Y = -5f;
+							npc.netUpdate = true;
+						}
+						else
+						{
+							// Target above and no solid floor ahead: leap 8 up and increase
+							// sideways speed by half.
+							if (npc.directionY < 0 && doesMiniJumpInTheAir && (!Main.tile[num27, num28 + 1].active || !Main.tileSolid[Main.tile[num27, num28 + 1].type]) && (!Main.tile[num27 + npc.direction, num28 + 1].active || !Main.tileSolid[Main.tile[num27 + npc.direction, num28 + 1].type]))
+							{
+								npc.velocity.Y = -8f;
+								npc.velocity.X = npc.velocity.X * 1.5f;
+								npc.netUpdate = true;
+							}
+							else if (willDiveItself)
+							{
+								npc.ai[1] = 0f;
+								npc.ai[2] = 0f;
+							}
+						}
+					}
+					if (customRotation && npc.velocity.Y == (float)0 && Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < customTargetHeight && Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < customTargetRange && ((npc.direction > 0 && npc.velocity.X >= customJumpHeight) || (npc.direction < 0 && npc.velocity.X <= 0f - customJumpHeight)))
+					{
+						npc.velocity.X = npc.velocity.X * 2f;
+						if (npc.velocity.X > maxJumpSpeedX)
+						{
+							npc.velocity.X = maxJumpSpeedX;
+						}
+						else if (npc.velocity.X < (float)(0 - maxJumpSpeedX))
+						{
+							npc.velocity.X = (float)(0 - maxJumpSpeedX);
+						}
+						npc.velocity.Y = (float)(0 - customCustomSpeedX);
+						npc.netUpdate = true;
+					}
+					if (doesFlameAfterDeath)
+					{
+						if (npc.velocity.Y < (float)0)
+						{
+							npc.velocity.Y = npc.velocity.Y * 1.1f;
+						}
+					}
+				}
+			}
+			else if (willDiveItself)
+			{
+				npc.ai[1] = 0f;
+				npc.ai[2] = 0f;
+			}
+			// Relocation on the server makes up to 100 random tries within 20 tiles of the target.
+			// It rejects spots close to the target or itself, spots under lava, and spots without
+			// open tiles above. Beyond 2000 pixels of combined X and Y distance it does not try.
+			if (Main.netMode != 1 && doesFlameAfterDeath && npc.ai[3] >= (float)stopsCheckForTargets)
+			{
+				int num37 = (int)Main.player[npc.target].position.X / 16;
+				int num38 = (int)Main.player[npc.target].position.Y / 16;
+				int num39 = (int)npc.position.X / 16;
+				int num40 = (int)npc.position.Y / 16;
+				int num41 = 20;
+				int num42 = 0;
+				bool flag12 = false;
+				if (Math.Abs(npc.position.X - Main.player[npc.target].position.X) + Math.Abs(npc.position.Y - Main.player[npc.target].position.Y) > 2000f)
+				{
+					num42 = 100;
+					flag12 = true;
+				}
+				while (!flag12 && num42 < 100)
+				{
+					num42++;
+					int num43 = Main.rand.Next(num37 - num41, num37 + num41);
+					int num44 = Main.rand.Next(num38 - num41, num38 + num41);
+					for (int num45 = num44; num45 < num38 + num41; num45++)
+					{
+						if ((num45 >= num38 - 4 && num45 <= num38 + 4 && num43 >= num37 - 4 && num43 <= num37 + 4) || (num45 >= num40 - 1 && num45 <= num40 + 1 && num43 >= num39 - 1 && num43 <= num39 + 1) || !Main.tile[num43, num45].active)
+						{
+							continue;
+						}
+						bool flag13 = true;
+						if (Main.tile[num43, num45 - 1].lava)
+						{
+							flag13 = false;
+						}
+						if (flag13 && Main.tileSolid[Main.tile[num43, num45].type] && !Collision.SolidTiles(num43 - 1, num43 + 1, num45 - 4, num45 - 1))
+						{
+							npc.position.X = num43 * 16 - npc.width / 2;
+							npc.position.Y = num45 * 16 - npc.height;
+							npc.netUpdate = true;
+							// ai[3] of -120 triggers the dust burst at the top on the next tick.
+							npc.ai[3] = -120f;
+							flag12 = true;
+						}
+					}
+				}
+			}
+			// drownTimer resets whenever out of water and falls by one each wet tick.
+			if (spawnsNearWater)
+			{
+				if (!npc.wet)
+				{
+					npc.TargetClosest();
+					drownTimer = drownTimerMax;
+				}
+				if (npc.wet)
+				{
+					drownTimer--;
+				}
+				if (npc.wet && drownTimer > drowningRisk)
+				{
+					npc.TargetClosest();
+				}
+				else if (npc.wet && drownTimer <= drowningRisk)
+				{
+					// Below drowningRisk it is set to despawn within 10 ticks and steered upward,
+					// facing its horizontal movement.
+					npc.TargetClosest(faceTarget: false);
+					if (npc.timeLeft > 10)
+					{
+						npc.timeLeft = 10;
+					}
+					npc.directionY = -1;
+					if (npc.velocity.Y > 0f)
+					{
+						npc.direction = 1;
+					}
+					npc.direction = -1;
+					if (npc.velocity.X > 0f)
+					{
+						npc.direction = 1;
+					}
+				}
+				// Once drownTimer runs out it loses 1 life per tick. At 0 life it plays the death
+				// sound and drops its loot.
+				if (drownTimer <= 0)
+				{
+					npc.life--;
+					if (npc.life <= 0)
+					{
+						Main.PlaySound(4, (int)npc.position.X, (int)npc.position.Y, 1);
+						npc.NPCLoot();
+						npc.netUpdate = true;
+					}
+				}
+			}
+			// Light is placed at the tile of the top-left corner.
+			Lighting.addLight((int)npc.position.X / 16, (int)npc.position.Y / 16, 0.5f, 0.4f, 0.4f);
+		}
+		/// <summary>
+		/// Debris appears only on death. Each of the three pieces gets a random speed of -6 to 6 on
+		/// each axis (-30 to 30 times 0.2). Gore is looked up by these names.
+		/// </summary>
+		public void NPCLoot()
+        {
+           	if (npc.life <= 0)
+            {
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Tonberry Gore 1", 1f);
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Tonberry Gore 2", 1f);
+                Gore.NewGore(npc.position, new Vector2(Main.rand.Next(-30, 31) * 0.2f, Main.rand.Next(-30, 31) * 0.2f), "Tonberry Gore 3", 1f);
+            }
+        }
+	}
+}

@@ -1,0 +1,23 @@
+namespace Terraria {
+	/// <summary>
+	/// Runs the off-hand item before the main item check.
+	/// </summary>
+	public class Global_Item {
+		public Item item;
+		public Global_Item(Item item) {
+			this.item = item;
+		}
+
+		public void PreItemCheck(Player P, int i) {
+			ModPlayer.DWSet DW = ModPlayer.GetSet(P);
+			if (DW.INDW) return;
+			DW.INDW = true;
+			ModPlayer.ExecuteOffhand(P);
+			DW.INDW = false;
+			if (DW.NoMain) {
+				P.inventory[P.selectedItem] = new Item();
+				DW.NoMain = false;
+			}
+		}
+	}
+}

@@ -1,0 +1,402 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Terraria {
+	public class ModPlayer {
+		public class DWSet {
+			public bool NoMain = false;//true: the main slot was empty and holds a placeholder item
+			public bool INDW = false; // AKA: currently overridden
+			public int heldProj;
+			public int selectedItem;
+			public int reuseDelay;
+			public int attackCD;
+			public bool channel;
+			public bool releaseUseItem;
+			public bool controlUseItem;
+			public int itemAnimation;
+			public int itemAnimationMax;
+			public int itemTime;
+			public int toolTime;
+			public float itemRotation;
+			public int itemWidth;
+			public int itemHeight;
+			public Vector2 itemLocation;
+			public int direction;//direction the player is strafing; 1 for right -1 for left
+
+			public DWSet() {
+			}
+
+			public void Copy(Player P) {
+				heldProj = P.heldProj;
+				reuseDelay = P.reuseDelay;
+				attackCD = P.attackCD;
+				channel = P.channel;
+				selectedItem = P.selectedItem;
+				releaseUseItem = P.releaseUseItem;
+				controlUseItem = P.controlUseItem;
+				itemAnimation = P.itemAnimation;
+				itemAnimationMax = P.itemAnimationMax;
+				itemTime = P.itemTime;
+				toolTime = P.toolTime;
+				itemRotation = P.itemRotation;
+				itemWidth = P.itemWidth;
+				itemHeight = P.itemHeight;
+				itemLocation = new Vector2(P.itemLocation.X, P.itemLocation.Y);
+				direction = P.direction;
+			}
+
+			public void Paste(Player P) {
+				P.heldProj = heldProj;
+				P.reuseDelay = reuseDelay;
+				P.attackCD = attackCD;
+				P.channel = channel;
+				P.selectedItem = selectedItem;
+				P.releaseUseItem = releaseUseItem;
+				P.controlUseItem = controlUseItem;
+				P.itemAnimation = itemAnimation;
+				P.itemAnimationMax = itemAnimationMax;
+				P.itemTime = itemTime;
+				P.toolTime = toolTime;
+				P.itemRotation = itemRotation;
+				P.itemWidth = itemWidth;
+				P.itemHeight = itemHeight;
+				P.itemLocation = new Vector2(itemLocation.X, itemLocation.Y);
+				P.direction = direction;
+			}
+		}
+
+		/// <summary>
+		/// The DualWielding set of each player.
+		/// </summary>
+		public static DWSet[] OFF = new DWSet[Main.player.Length];
+
+		public static DWSet TMP = new DWSet();
+
+		public static bool[] press = new bool[Main.player.Length];
+
+		public const int OFIX = 9;
+
+		const int net_external_used = 1;
+
+		public static bool LST = false;//whether mouse right was up last frame
+
+		public static void ShiftAmmo(Player P) {
+			Item T = P.inventory[44];
+			P.inventory[44] = P.inventory[47];
+			P.inventory[47] = T;
+			T = P.inventory[45];
+			P.inventory[45] = P.inventory[46];
+			P.inventory[46] = T;
+		}
+
+		public static void TakeCrits(Player P) {
+			P.meleeCrit -= P.inventory[P.selectedItem].crit;
+			P.magicCrit -= P.inventory[P.selectedItem].crit;
+			P.rangedCrit -= P.inventory[P.selectedItem].crit;
+		}
+
+		public static void GiveCrits(Player P) {
+			P.meleeCrit += P.inventory[P.selectedItem].crit;
+			P.magicCrit += P.inventory[P.selectedItem].crit;
+			P.rangedCrit += P.inventory[P.selectedItem].crit;
+		}
+
+		public static void Initialize() {
+			OFF = new DWSet[Main.player.Length];
+			for (int i = 0; i < OFF.Length; i++) {
+				OFF[i] = new DWSet();
+			}
+			TMP = new DWSet();
+			LST = false;
+		}
+
+		/// <summary>
+		/// Retrieves the DualWielding data set of a player.
+		/// </summary>
+		public static DWSet GetSet(Player P) {
+			return OFF[P.whoAmi];
+		}
+
+		/// <summary>
+		/// Puts a placeholder item in the main slot when it is empty.
+		/// </summary>
+		public static void UpdatePlayer(Player P) {
+			ModPlayer.DWSet DW = GetSet(P);
+			if (P.inventory[P.selectedItem].type == 0) {
+				DW.NoMain = true;
+				P.inventory[P.selectedItem].SetDefaults("Hermes Boots", false, false);
+			}
+		}
+
+		/// <summary>
+		/// Executes a single frame of an item at the offhand slot. Uses temporary memory to record data used in Player.ItemCheck, then restores it.
+		/// </summary>
+		public static void ExecuteOffhand(Player P) {
+			DWSet DW = GetSet(P);
+			int pid = P.whoAmi;
+
+			// Copying Player.ItemCheck
+			TMP = new DWSet();
+			DW.heldProj = -1;
+			if (DW.itemAnimation == 0 && DW.itemTime == 0 || P.inventory[OFIX].useTurn) DW.direction = P.direction;
+			DW.controlUseItem = false;//so the main hand's attack does not fire the vanilla way
+			if (P.manaRegenDelay > 0 && !P.channel && DW.channel) {
+				P.manaRegenDelay++;
+				if (P.velocity.X == 0f && P.velocity.Y == 0f || P.grappling[0] >= 0 || P.manaRegenBuff) P.manaRegenDelay++;
+			}
+			if (DW.attackCD > 0) DW.attackCD--;
+			if (P.tongued) DW.controlUseItem = false;
+			if (pid != Main.myPlayer) {
+				DW.controlUseItem = press[pid];
+			}
+			else {
+				bool MUP = Main.mouseRight && !P.mouseInterface;
+				if (P.selectedItem != OFIX) {
+					if (MUP != LST && Main.netMode == 1) {
+						NetMessage.SendModData(ModWorld.MIX, net_external_used, -1, -1, (byte)pid, MUP);//the controlUseItem may need to be sent over on several occasions, especially endlessly-usables
+					}
+					if (MUP) DW.controlUseItem = true;
+				}
+				LST = MUP;
+			}
+			TMP.Copy(P);
+			TakeCrits(P);
+			DW.Paste(P);
+			P.selectedItem = OFIX;
+			GiveCrits(P);
+			ShiftAmmo(P);
+			P.ItemCheck(P.whoAmi);
+			ShiftAmmo(P);
+			TakeCrits(P);
+			DW.Copy(P);
+			TMP.Paste(P);
+			GiveCrits(P);
+		}
+		
+		
+
+		public void PreDraw(Player P, SpriteBatch SP, ref bool LetDraw) {
+			if (P.selectedItem == OFIX) {
+				LetDraw = true;
+			}
+			DWSet DW = GetSet(P);
+			TMP = new DWSet();
+			TMP.Copy(P);
+			TakeCrits(P);
+			DW.Paste(P);
+			P.selectedItem = OFIX;//ready to draw
+			GiveCrits(P);
+			ShiftAmmo(P);
+			SpriteEffects SPE = SpriteEffects.FlipHorizontally;//unnecessary
+			if (P.gravDir == 1f) {
+				if (P.direction == 1) {
+					SPE = SpriteEffects.None;
+				}
+				else {
+					SPE = SpriteEffects.FlipHorizontally;
+				}
+			}
+			else if (P.direction == 1) {
+				SPE = SpriteEffects.FlipVertically;
+			}
+			else {
+				SPE = SpriteEffects.FlipHorizontally | SpriteEffects.FlipVertically;
+			}
+			try { if(P.heldProj>=0){Config.mainInstance.DrawProj(P.heldProj);}} catch(Exception e) {}// the projectile must be drawn before the offhand weapon
+			Vector2 Jar = new Vector2(P.direction * -4f, P.gravDir * -2f);
+			P.itemLocation += Jar;
+			Color P3Color = Lighting.GetColor((int)(P.position.X + P.width * 0.5) / 16, (int)((P.position.Y + P.height * 0.5) / 16.0));
+			if (P.itemAnimation > 0 || P.inventory[P.selectedItem].holdStyle > 0) {
+				if (P.inventory[P.selectedItem].type > 0 && !P.dead && !P.inventory[P.selectedItem].noUseGraphic) {
+					if (!P.wet || !P.inventory[P.selectedItem].noWet) {
+						int atr = P.inventory[P.selectedItem].type; int htr = atr;
+						try{
+							if(Config.itemDefs.drawPretendType.TryGetValue(P.inventory[P.selectedItem].name,out htr)) {
+								P.inventory[P.selectedItem].type = htr;
+							}
+						}catch{}
+						
+						if (P.inventory[P.selectedItem].useStyle == 5) {
+							int num147 = 10;
+							Vector2 vector8 = new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width / 2, Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2);
+							if (P.inventory[P.selectedItem].type == 95) {
+								num147 = 10;
+								vector8.Y += 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 96) {
+								num147 = -5;
+							}
+							else if (P.inventory[P.selectedItem].type == 98) {
+								num147 = -5;
+								vector8.Y -= 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 534) {
+								num147 = -2;
+								vector8.Y += 1f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 533) {
+								num147 = -7;
+								vector8.Y -= 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 506) {
+								num147 = 0;
+								vector8.Y -= 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 494 || P.inventory[P.selectedItem].type == 508) {
+								num147 = -2;
+							}
+							else if (P.inventory[P.selectedItem].type == 434) {
+								num147 = 0;
+								vector8.Y -= 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 514) {
+								num147 = 0;
+								vector8.Y += 3f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 435 || P.inventory[P.selectedItem].type == 436 || P.inventory[P.selectedItem].type == 481 || P.inventory[P.selectedItem].type == 578) {
+								num147 = -2;
+								vector8.Y -= 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 197) {
+								num147 = -5;
+								vector8.Y += 4f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 126) {
+								num147 = 4;
+								vector8.Y += 4f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 127) {
+								num147 = 4;
+								vector8.Y += 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 157) {
+								num147 = 6;
+								vector8.Y += 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 160) {
+								num147 = -8;
+							}
+							else if (P.inventory[P.selectedItem].type == 164 || P.inventory[P.selectedItem].type == 219) {
+								num147 = 2;
+								vector8.Y += 4f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 165 || P.inventory[P.selectedItem].type == 272) {
+								num147 = 4;
+								vector8.Y += 4f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 266) {
+								num147 = 0;
+								vector8.Y += 2f * P.gravDir;
+							}
+							else if (P.inventory[P.selectedItem].type == 281) {
+								num147 = 6;
+								vector8.Y -= 6f * P.gravDir;
+							}
+							Item I=P.inventory[P.selectedItem];
+							string S="DrawBeforeShooting";
+							if(((Codable)I).RunMethodRef(S,P,Config.mainInstance.spriteBatch,num147,vector8)&&(object[])Codable.customMethodRefReturn!=null) {
+								object[] res = (object[])Codable.customMethodRefReturn;
+								num147=(int)res[2];
+							}
+							Vector2 pos = new Vector2(-(float)num147, (float)(Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2));
+							if (P.direction == -1) {
+								pos = new Vector2((float)(Main.itemTexture[P.inventory[P.selectedItem].type].Width + num147), (float)(Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2));
+							}
+							Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
+								new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X + vector8.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y + vector8.Y))),
+								new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
+								P.inventory[P.selectedItem].GetAlpha(P3Color),
+								P.itemRotation,
+								pos,
+								P.inventory[P.selectedItem].scale,
+								SPE,
+								0f);
+							if (P.inventory[P.selectedItem].color != default(Color)) {
+								Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
+									new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X + vector8.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y + vector8.Y))),
+									new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
+									P.inventory[P.selectedItem].GetColor(P3Color),
+									P.itemRotation,
+									pos,
+									P.inventory[P.selectedItem].scale,
+									SPE,
+									0f);
+							}
+						}
+						else if (P.gravDir == -1f) {
+							Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
+								new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
+								new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
+								P.inventory[P.selectedItem].GetAlpha(P3Color),
+								P.itemRotation,
+								new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, 0f),
+								P.inventory[P.selectedItem].scale,
+								SPE,
+								0f);
+							if (P.inventory[P.selectedItem].color != default(Color)) {
+								Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
+									new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
+									new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
+									P.inventory[P.selectedItem].GetColor(P3Color),
+									P.itemRotation,
+									new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, 0f),
+									P.inventory[P.selectedItem].scale,
+									SPE,
+									0f);
+							}
+						}
+						else {
+							if (P.inventory[P.selectedItem].type == 425 || P.inventory[P.selectedItem].type == 507) {
+								if (P.gravDir == 1f) {
+									if (P.direction == 1) {
+										SPE = SpriteEffects.FlipVertically;
+									}
+									else {
+										SPE = SpriteEffects.FlipVertically | SpriteEffects.FlipHorizontally;
+									}
+								}
+								else if (P.direction == 1) {
+									SPE = SpriteEffects.None;
+								}
+								else {
+									SPE = SpriteEffects.FlipHorizontally; 
+								}
+							}
+			
+							Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
+								new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
+								new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
+								P.inventory[P.selectedItem].GetAlpha(P3Color),
+								P.itemRotation,
+								new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, (float)Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+								P.inventory[P.selectedItem].scale,
+								SPE,
+								0f);
+
+							if (P.inventory[P.selectedItem].color != default(Color)) {
+								Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
+									new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
+									new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
+									P.inventory[P.selectedItem].GetColor(P3Color),
+									P.itemRotation,
+									new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, (float)Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+									P.inventory[P.selectedItem].scale,
+									SPE,
+									0f);
+							}
+						}
+						try{ if(atr!=htr){P.inventory[P.selectedItem].type = atr;}} catch{}
+					}
+				}
+			}
+			P.itemLocation -= Jar;
+			ShiftAmmo(P);
+			TakeCrits(P);
+			DW.Copy(P);
+			TMP.Paste(P);
+			GiveCrits(P);
+			LetDraw = true;
+		}
+    }
+}

@@ -1,0 +1,58 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Terraria;
+
+namespace XInput
+{
+    public class XInputButtonRenderer : IItemSlotRender
+    {
+        public void PreDrawItemInSlot(SpriteBatch sb, Color color, Item item, Vector2 pos, float sc, ref bool letDraw)
+        {
+            
+        }
+
+        public Rectangle GetRect(int i, Vector2 pos, float sc)
+        {
+            // 52 is the slot size at scale 1, and the icon is a 20-unit square. At sc 1 the
+            // rectangle starts at pos plus 42 with size 20, so it sits over the slot's lower-right
+            // corner.
+            float width = 52 * sc;
+            float height = 20 * sc;
+            return new Rectangle((int)(pos.X + width - height / 2f), (int)(pos.Y + width - height / 2f), (int)height, (int)height);
+        }
+
+        public void PostDrawItemInSlot(SpriteBatch sb, Color color, Item item, Vector2 pos, float sc, bool ranVanilla) {
+            // Only the first five inventory slots, which are hotbar slots, get a button icon. They
+            // are matched by reference against the item being drawn, and each index maps to X, Y,
+            // B, LB and RB in order.
+            for(int i = 0; i < 5; i++)
+            {
+                if(item == Main.player[Main.myPlayer].inventory[i])
+                {
+                    if (i == 0)
+                    {
+                        ModWorld.RectX = GetRect(i, pos, sc);
+                    }
+                    else if (i == 1)
+                    {
+                        ModWorld.RectY = GetRect(i, pos, sc);
+                    }
+                    else if (i == 2)
+                    {
+                        ModWorld.RectB = GetRect(i, pos, sc);
+                    }
+                    else if (i == 3)
+                    {
+                        ModWorld.RectLB = GetRect(i, pos, sc);
+                    }
+                    else if (i == 4)
+                    {
+                        ModWorld.RectRB = GetRect(i, pos, sc);
+                    }
+                    break;
+                }
+            }
+        }
+    }
+}
