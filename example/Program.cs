@@ -1,19 +1,20 @@
 using System;
 using System.Reflection;
 
-// The examples: "gli FILE [FIELD VALUE]" for the launcher-file library.
+// The examples: "gli FILE [FIELD VALUE]" for the launcher-file library; "run PARTDIR EVENTS" runs a hosted part.
 public static class Program
 {
   public static int Main(string[] args)
   {
     if (args.Length < 2)
     {
-      Console.WriteLine("usage: gli FILE [FIELD VALUE]");
+      Console.WriteLine("usage: gli FILE [FIELD VALUE] | run PARTDIR EVENTS");
       return 1;
     }
     switch (args[0])
     {
       case "gli": return Gli(args);
+      case "run": return Host.Run(args[1], args[2]);
       default: Console.WriteLine("unknown command " + args[0]); return 1;
     }
   }

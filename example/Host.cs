@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Terraria;
+
+// Does the mod loader's part for a hosted part: loads it, registers it with the host stand-in, sets up the player
+// and calls its hooks frame by frame, as the game would, from a file of per-frame events. Prints what the part did.
+public static class Host
+{
+  private static readonly HashSet<Keys> keys = new HashSet<Keys>();
+  private static SpriteBatch batch = new SpriteBatch();
+  private static List<string> lastDrawn = new List<string>();
+  private static int frame;
+
+  // Every line printed, for a caller that reads them back.
+  public static readonly List<string> Output = new List<string>();
+
+  public static int Run(string partDir, string inputFile)
+  {
+    // Settings lines change the part's settings before it loads them.
+    List<string[]> events = new List<string[]>();
+    List<string[]> settings = new List<string[]>();
+    foreach (string raw in File.ReadAllLines(inputFile))
+    {
+      string[] w = raw.Split('#')[0].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+      if (w.Length > 0) (w[0] == "setting" ? settings : events).Add(w);
+    }
+    Start(LoadPart(partDir), partDir, settings.ToArray());
+    foreach (string[] w in events) Do(w);
+    return 0;
+  }
+
+  // Registers the part with the host, sets up a fresh world with the local player, and runs the load hooks.
+  public static void Start(Assembly part, string partDir, params string[][] settings)
+  {
+    Config.LoadMod(part, partDir);
+    foreach (string[] w in settings) Settings.Set(w[1], w[2]);
+    frame = 0;
+    keys.Clear();
+    Output.Clear();
+    Main.netMode = 0;
+    Main.playerInventory = false;
+    Main.updateTimer.Elapsed = TimeSpan.Zero;
+    for (int i = 0; i < Main.player.Length; i++) Main.player[i] = new Player { whoAmi = i };
+    for (int i = 0; i < Main.item.Length; i++) Main.item[i] = new Item();
+    Player me = Main.player[Main.myPlayer];
+    me.active = true;
+    me.name = "Example";
+    Config.RunGlobal("ModGeneric", "OnLoad");
+    Config.RunGlobal("ModWorld", "Load");
+    Config.RunGlobal("ModWorld", "Initialize", 0);
+    Report();
+  }
+
+  public static Assembly LoadPart(string partDir)
+  {
+    string project = Directory.GetFiles(partDir, "*.csproj")[0];
+    // The part is built beside this program, in the same configuration.
+    string config = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+    string dll = Path.Combine(partDir, "bin", config, "net10.0", Path.GetFileNameWithoutExtension(project) + ".dll");
+    return Assembly.LoadFrom(Path.GetFullPath(dll));
+  }
+
+  // One line of the events file, as "frames 20" or "key Home".
+  public static void Do(params string[] w)
+  {
+    Player me = Main.player[Main.myPlayer];
+    switch (w[0])
+    {
+      case "frame": Frames(1); break;
+      case "frames": Frames(int.Parse(w[1])); break;
+      case "netmode": Main.netMode = int.Parse(w[1]); break;
+      case "player": Main.player[int.Parse(w[1])].active = true; break;
+      case "key": keys.Add(Enum.Parse<Keys>(w[1])); break;
+      case "keyup": keys.Remove(Enum.Parse<Keys>(w[1])); break;
+      case "inventory": Main.playerInventory = w[1] == "open"; break;
+      case "loadplayer":
+        // The game loads another character into the local slot.
+        Main.player[Main.myPlayer] = new Player { active = true, name = w[1], whoAmi = Main.myPlayer };
+        break;
+      case "pickup":
+        PickUp(int.Parse(w[1]), w.Length > 2 ? int.Parse(w[2]) : Main.myPlayer);
+        break;
+      case "die":
+        if ((bool)(Config.RunGlobal("ModPlayer", "PreKill", me, 10.0, 1, false, " was slain") ?? true))
+        {
+          me.statLife = 0;
+          Print("  player died");
+        }
+        break;
+      default: throw new ArgumentException("unknown event: " + string.Join(" ", w));
+    }
+  }
+
+  // A world item of the given rarity lands by a player, who grabs it unless the part's OverrideItemGrab says it did.
+  private static void PickUp(int rarity, int who)
+  {
+    int index = Array.FindIndex(Main.item, i => i.type == 0);
+    Item item = new Item { type = 1, name = "Gem", stack = 1, rare = rarity };
+    Main.item[index] = item;
+    Player p = Main.player[who];
+    if (!item.RunMethod("OverrideItemGrab", p, who, index))
+    {
+      p.inventory[Array.FindIndex(p.inventory, i => i.type == 0)] = item;
+      Main.item[index] = new Item();
+    }
+    Print("  player " + who + " picked up an item of rarity " + rarity);
+  }
+
+  private static void Frames(int count)
+  {
+    for (int n = 0; n < count; n++)
+    {
+      frame++;
+      Main.keyState = new KeyboardState(keys.ToArray());
+      Main.updateTimer.Elapsed += TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+      foreach (Player p in Main.player)
+      {
+        if (p.active) Config.RunGlobal("ModPlayer", "PreUpdatePlayer", p);
+      }
+      batch = new SpriteBatch();
+      Config.RunGlobal("ModWorld", "PostDraw", batch);
+      // Of a run of frames, the draws are printed for the last one.
+      Report(n == count - 1);
+    }
+  }
+
+  private static void Print(string line)
+  {
+    Output.Add(line);
+    Console.WriteLine(line);
+  }
+
+  // Prints what the part did since the last report: files written, chat lines, sounds, and draws when they change.
+  private static void Report(bool draws = true)
+  {
+    foreach (string file in Player.saved) Print("frame " + frame + ": saved player file " + file);
+    foreach (string line in Main.chatLines) Print("frame " + frame + ": chat: " + line);
+    foreach (string sound in SoundEffect.Played) Print("frame " + frame + ": sound " + sound);
+    Player.saved.Clear();
+    Main.chatLines.Clear();
+    SoundEffect.Played.Clear();
+    if (draws && !batch.Drawn.SequenceEqual(lastDrawn))
+    {
+      foreach (string d in batch.Drawn) Print("frame " + frame + ": " + d);
+    }
+    lastDrawn = batch.Drawn;
+  }
+}

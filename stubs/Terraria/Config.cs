@@ -1,0 +1,93 @@
+// Stand-in for the mod loader's registry (Config) and a mod's settings (Settings). The example registers a built part
+// here: its hook classes, its art in Gore/ (textures by name) and its settings file.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Terraria
+{
+  public static class Config
+  {
+    public static Assembly mod;
+    public static Dictionary<string, int> goreID = new Dictionary<string, int>();
+    // The part's global hook objects (ModGeneric, ModWorld, ModPlayer), made once when the part loads.
+    public static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
+
+    public static Type ModType(string name)
+    {
+      if (mod == null) return null;
+      foreach (Type type in mod.GetTypes())
+      {
+        if (type.Name == name && !type.IsNested) return type;
+      }
+      return null;
+    }
+
+    // Loads a built part from its folder: hook classes, the PNGs in Gore/ as gore textures, and settings.txt.
+    public static void LoadMod(Assembly assembly, string partDir)
+    {
+      mod = assembly;
+      globals.Clear();
+      string gore = Path.Combine(partDir, "Gore");
+      if (Directory.Exists(gore))
+      {
+        string[] files = Directory.GetFiles(gore, "*.png");
+        Array.Sort(files, StringComparer.Ordinal);
+        foreach (string file in files)
+        {
+          goreID[Path.GetFileNameWithoutExtension(file)] = Main.AddTexture(ref Main.goreTexture, LoadTexture(file));
+        }
+      }
+      Settings.Load(Path.Combine(partDir, "settings.txt"));
+      foreach (string name in new[] { "ModGeneric", "ModWorld", "ModPlayer" })
+      {
+        Type type = ModType(name);
+        if (type != null) globals[name] = Activator.CreateInstance(type);
+      }
+    }
+
+    // Calls a global hook by name (as "ModWorld", "PostDraw"); the result is null when the part lacks it.
+    public static object RunGlobal(string className, string method, params object[] args)
+    {
+      object target;
+      if (!globals.TryGetValue(className, out target)) return null;
+      MethodInfo info = Codable.FindMethod(target.GetType(), method, args.Length);
+      return info == null ? null : info.Invoke(info.IsStatic ? null : target, args);
+    }
+
+    // A texture named as its file, sized as the PNG's header says.
+    public static Texture2D LoadTexture(string file)
+    {
+      byte[] head = new byte[24];
+      using (FileStream stream = File.OpenRead(file)) stream.Read(head, 0, 24);
+      int width = head[16] << 24 | head[17] << 16 | head[18] << 8 | head[19];
+      int height = head[20] << 24 | head[21] << 16 | head[22] << 8 | head[23];
+      return new Texture2D(Path.GetFileNameWithoutExtension(file), width, height);
+    }
+  }
+
+  // A mod's settings, read from the "name = value" lines of the file the part ships.
+  public static class Settings
+  {
+    private static readonly Dictionary<string, string> values = new Dictionary<string, string>();
+
+    public static void Load(string file)
+    {
+      values.Clear();
+      if (!File.Exists(file)) return;
+      foreach (string line in File.ReadAllLines(file))
+      {
+        int eq = line.IndexOf('=');
+        if (eq > 0 && !line.TrimStart().StartsWith("#")) values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+      }
+    }
+
+    public static void Set(string name, string value) { values[name] = value; }
+    public static string GetString(string name, string mod = null) { return values[name]; }
+    public static string GetChoice(string name, string mod = null) { return values[name]; }
+    public static int GetInt(string name, string mod = null) { return int.Parse(values[name]); }
+    public static bool GetBool(string name, string mod = null) { return bool.Parse(values[name]); }
+  }
+}

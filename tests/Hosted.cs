@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Terraria;
+
+// Starts a hosted part through the example's host, as "example run" does, with the player file in a fresh folder.
+public static class Hosted
+{
+  public static void Start(string part, Type partType, params string[] settings)
+  {
+    string dir = AppContext.BaseDirectory;
+    while (!File.Exists(Path.Combine(dir, "Mods.slnx"))) dir = Path.GetDirectoryName(dir);
+    Main.PlayerPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+    Host.Start(partType.Assembly, Path.Combine(dir, part), settings.Select(s => ("setting " + s).Split(' ')).ToArray());
+  }
+
+  // Runs the events, one a line, and returns what the host printed for them.
+  public static string[] Do(params string[] events)
+  {
+    int before = Host.Output.Count;
+    foreach (string e in events) Host.Do(e.Split(' '));
+    return Host.Output.Skip(before).ToArray();
+  }
+
+  public static int Saves(string[] output)
+  {
+    return output.Count(l => l.Contains("saved player file"));
+  }
+}
