@@ -1,20 +1,22 @@
 using System;
 using System.Reflection;
 
-// The examples: "gli FILE [FIELD VALUE]" for the launcher-file library; "run PARTDIR EVENTS" runs a hosted part.
+// The examples: "gli FILE [FIELD VALUE]" for the launcher-file library; "run PARTDIR EVENTS" runs a hosted part;
+// "xinput FILE COMMAND" the controller bindings library.
 public static class Program
 {
   public static int Main(string[] args)
   {
     if (args.Length < 2)
     {
-      Console.WriteLine("usage: gli FILE [FIELD VALUE] | run PARTDIR EVENTS");
+      Console.WriteLine("usage: gli FILE [FIELD VALUE] | run PARTDIR EVENTS | xinput FILE COMMAND");
       return 1;
     }
     switch (args[0])
     {
       case "gli": return Gli(args);
       case "run": return Host.Run(args[1], args[2]);
+      case "xinput": return XInputExample.Run(args);
       default: Console.WriteLine("unknown command " + args[0]); return 1;
     }
   }

@@ -31,6 +31,12 @@ namespace Microsoft.Xna.Framework
     public override string ToString() { return "{X:" + X + " Y:" + Y + "}"; }
   }
 
+  public struct Vector4
+  {
+    public float X, Y, Z, W;
+    public Vector4(float x, float y, float z, float w) { X = x; Y = y; Z = z; W = w; }
+  }
+
   public struct Point
   {
     public int X, Y;
@@ -72,6 +78,7 @@ namespace Microsoft.Xna.Framework
     public static Color Green { get { return new Color(0, 128, 0, 255); } }
     public static Color Blue { get { return new Color(0, 0, 255, 255); } }
     public static Color Transparent { get { return new Color(0, 0, 0, 0); } }
+    public Vector4 ToVector4() { return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f); }
     public static Color operator *(Color c, float s) { return new Color((int)(c.R * s), (int)(c.G * s), (int)(c.B * s), (int)(c.A * s)); }
     public static bool operator ==(Color a, Color b) { return a.R == b.R && a.G == b.G && a.B == b.B && a.A == b.A; }
     public static bool operator !=(Color a, Color b) { return !(a == b); }
