@@ -44,7 +44,13 @@ public static class Host
     keys.Clear();
     Output.Clear();
     Main.netMode = 0;
+    Main.dedServ = false;
     Main.playerInventory = false;
+    Main.mouseLeft = Main.mouseRight = false;
+    NetMessage.sent.Clear();
+    sentReported = 0;
+    for (int i = 0; i < Main.projectile.Length; i++) Main.projectile[i] = new Projectile();
+    for (int i = 0; i < Main.npc.Length; i++) Main.npc[i] = new NPC();
     Main.updateTimer.Elapsed = TimeSpan.Zero;
     for (int i = 0; i < Main.player.Length; i++) Main.player[i] = new Player { whoAmi = i };
     for (int i = 0; i < Main.item.Length; i++) Main.item[i] = new Item();
@@ -54,6 +60,8 @@ public static class Host
     Config.RunGlobal("ModGeneric", "OnLoad");
     Config.RunGlobal("ModWorld", "Load");
     Config.RunGlobal("ModWorld", "Initialize", 0);
+    Config.RunGlobal("ModPlayer", "Initialize");
+    lastPlayer = Fields(me);
     Report();
   }
 
@@ -74,7 +82,46 @@ public static class Host
     {
       case "frame": Frames(1); break;
       case "frames": Frames(int.Parse(w[1])); break;
-      case "netmode": Main.netMode = int.Parse(w[1]); break;
+      case "netmode":
+        // Net mode 2 is a dedicated server.
+        Main.netMode = int.Parse(w[1]);
+        Main.dedServ = Main.netMode == 2;
+        break;
+      case "mouse":
+        Main.mouseX = int.Parse(w[1]);
+        Main.mouseY = int.Parse(w[2]);
+        break;
+      case "left": Main.mouseLeft = w[1] == "down"; break;
+      case "right": Main.mouseRight = w[1] == "down"; break;
+      case "interface": me.mouseInterface = w[1] == "on"; break;
+      case "select": me.selectedItem = int.Parse(w[1]); break;
+      case "item":
+        // An item by name into an inventory index (9 is hotbar slot 10).
+        me.inventory[int.Parse(w[1])] = new Item();
+        me.inventory[int.Parse(w[1])].SetDefaults(string.Join(" ", w.Skip(2)));
+        break;
+      case "tile":
+        Main.tile[int.Parse(w[1]), int.Parse(w[2])].active = true;
+        Main.tile[int.Parse(w[1]), int.Parse(w[2])].type = byte.Parse(w[3]);
+        break;
+      case "npc":
+        NPC npc = Main.npc[Array.FindIndex(Main.npc, n => !n.active)];
+        npc.active = true;
+        npc.type = int.Parse(w[1]);
+        npc.position = new Microsoft.Xna.Framework.Vector2(float.Parse(w[2]), float.Parse(w[3]));
+        break;
+      case "deliver":
+        // The messages sent so far arrive at the other side, which is this host in its present net mode.
+        NetMessage.ModData[] arrived = NetMessage.sent.ToArray();
+        NetMessage.sent.Clear();
+        sentReported = 0;
+        foreach (NetMessage.ModData m in arrived)
+        {
+          Print("  delivered " + m + " in net mode " + Main.netMode);
+          Config.RunGlobal("ModWorld", "NetReceive", m.type, new BinaryReader(new MemoryStream(m.data)));
+        }
+        Report();
+        break;
       case "player": Main.player[int.Parse(w[1])].active = true; break;
       case "key": keys.Add(Enum.Parse<Keys>(w[1])); break;
       case "keyup": keys.Remove(Enum.Parse<Keys>(w[1])); break;
@@ -119,15 +166,52 @@ public static class Host
       frame++;
       Main.keyState = new KeyboardState(keys.ToArray());
       Main.updateTimer.Elapsed += TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+      Player me = Main.player[Main.myPlayer];
+      me.controlUseItem = Main.mouseLeft;
+      me.controlUseTile = Main.mouseRight;
       foreach (Player p in Main.player)
       {
-        if (p.active) Config.RunGlobal("ModPlayer", "PreUpdatePlayer", p);
+        if (!p.active) continue;
+        Config.RunGlobal("ModPlayer", "PreUpdatePlayer", p);
+        Config.RunGlobal("ModPlayer", "UpdatePlayer", p);
+        p.ItemCheck(p.whoAmi);
+        p.releaseUseTile = !p.controlUseTile;
       }
-      batch = new SpriteBatch();
+      foreach (Projectile p in Main.projectile)
+      {
+        if (p.active) p.Update();
+      }
+      batch = Config.mainInstance.spriteBatch = new SpriteBatch();
+      for (int i = 0; i < Main.projectile.Length; i++)
+      {
+        if (Main.projectile[i].active) Config.mainInstance.DrawProj(i);
+      }
+      foreach (Player p in Main.player)
+      {
+        if (p.active) Config.RunGlobal("ModPlayer", "PreDraw", p, batch, false);
+      }
       Config.RunGlobal("ModWorld", "PostDraw", batch);
       // Of a run of frames, the draws are printed for the last one.
       Report(n == count - 1);
     }
+  }
+
+  private static Dictionary<string, string> lastPlayer = new Dictionary<string, string>();
+  private static HashSet<Projectile> projectiles = new HashSet<Projectile>();
+  private static int sentReported;
+
+  // The player's plain fields (numbers, switches, names and positions) as text.
+  private static Dictionary<string, string> Fields(Player p)
+  {
+    return typeof(Player).GetFields().Where(f => !f.IsStatic && (f.FieldType.IsPrimitive || f.FieldType == typeof(string) || f.FieldType.IsValueType))
+      .ToDictionary(f => f.Name, f => Convert.ToString(f.GetValue(p)));
+  }
+
+  // The public fields of the part's hook objects bound to an entity, as " {Global_Projectile offhand=True}".
+  private static string Hooks(Codable c)
+  {
+    return string.Concat(c.subClasses.Select(o => " {" + o.GetType().Name + string.Concat(o.GetType().GetFields()
+      .Where(f => !f.IsStatic && (f.FieldType.IsPrimitive || f.FieldType == typeof(string))).Select(f => " " + f.Name + "=" + f.GetValue(o))) + "}"));
   }
 
   private static void Print(string line)
@@ -142,6 +226,25 @@ public static class Host
     foreach (string file in Player.saved) Print("frame " + frame + ": saved player file " + file);
     foreach (string line in Main.chatLines) Print("frame " + frame + ": chat: " + line);
     foreach (string sound in SoundEffect.Played) Print("frame " + frame + ": sound " + sound);
+    foreach (NetMessage.ModData m in NetMessage.sent.Skip(sentReported)) Print("frame " + frame + ": sent " + m);
+    sentReported = NetMessage.sent.Count;
+    Dictionary<string, string> now = Fields(Main.player[Main.myPlayer]);
+    // A counter stepping down by one is no news.
+    foreach (var f in now.Where(f => lastPlayer.ContainsKey(f.Key) && lastPlayer[f.Key] != f.Value && !(int.TryParse(f.Value, out int v) && lastPlayer[f.Key] == (v + 1).ToString())))
+    {
+      Print("frame " + frame + ": player " + f.Key + " " + lastPlayer[f.Key] + " -> " + f.Value);
+    }
+    lastPlayer = now;
+    for (int i = 0; i < Main.projectile.Length; i++)
+    {
+      Projectile p = Main.projectile[i];
+      if (p.active && !projectiles.Contains(p))
+      {
+        Print("frame " + frame + ": projectile " + i + " " + p.name + " of player " + p.owner + Hooks(p));
+      }
+      if (!p.active && projectiles.Contains(p)) Print("frame " + frame + ": projectile " + i + " " + p.name + " gone");
+    }
+    projectiles = new HashSet<Projectile>(Main.projectile.Where(p => p.active));
     Player.saved.Clear();
     Main.chatLines.Clear();
     SoundEffect.Played.Clear();

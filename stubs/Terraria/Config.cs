@@ -10,19 +10,21 @@ namespace Terraria
 {
   public static class Config
   {
+    // First, as making mainInstance below makes the world's entities, which look their hook classes up here.
+    private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
     public static Assembly mod;
     public static Dictionary<string, int> goreID = new Dictionary<string, int>();
+    public static Main mainInstance = new Main();
+    public static TileDefs tileDefs = new TileDefs();
+    public static ItemDefs itemDefs = new ItemDefs();
     // The part's global hook objects (ModGeneric, ModWorld, ModPlayer), made once when the part loads.
     public static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 
     public static Type ModType(string name)
     {
-      if (mod == null) return null;
-      foreach (Type type in mod.GetTypes())
-      {
-        if (type.Name == name && !type.IsNested) return type;
-      }
-      return null;
+      Type type;
+      types.TryGetValue(name, out type);
+      return type;
     }
 
     // Loads a built part from its folder: hook classes, the PNGs in Gore/ as gore textures, and settings.txt.
@@ -30,6 +32,11 @@ namespace Terraria
     {
       mod = assembly;
       globals.Clear();
+      types.Clear();
+      foreach (Type type in assembly.GetTypes())
+      {
+        if (!type.IsNested) types[type.Name] = type;
+      }
       string gore = Path.Combine(partDir, "Gore");
       if (Directory.Exists(gore))
       {
@@ -66,6 +73,19 @@ namespace Terraria
       int height = head[20] << 24 | head[21] << 16 | head[22] << 8 | head[23];
       return new Texture2D(Path.GetFileNameWithoutExtension(file), width, height);
     }
+  }
+
+  // The loaded tile definitions: the assembly that holds each mod tile type's class, and the vanilla type it acts as.
+  public class TileDefs
+  {
+    public Dictionary<int, Assembly> assemblyByType = new Dictionary<int, Assembly>();
+    public Dictionary<int, int> pretendType = new Dictionary<int, int>();
+  }
+
+  public class ItemDefs
+  {
+    // A mod item's name, and the type whose texture it is drawn with.
+    public Dictionary<string, int> drawPretendType = new Dictionary<string, int>();
   }
 
   // A mod's settings, read from the "name = value" lines of the file the part ships.

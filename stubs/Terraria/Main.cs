@@ -22,14 +22,27 @@ namespace Terraria
     public static int myPlayer;
     public static Player[] player = new Player[256];
     public static Item[] item = new Item[201];
+    public static NPC[] npc = new NPC[201];
+    public static Projectile[] projectile = new Projectile[1000];
+    public static int maxTilesX = 200, maxTilesY = 150;
+    public static Tile[,] tile = new Tile[maxTilesX, maxTilesY];
+    public static string[] tileName = new string[256];
 
-    public static bool playerInventory;
+    public static bool playerInventory, gamePaused;
+    public static int mouseX, mouseY;
+    public static bool mouseLeft, mouseRight;
+    public static Vector2 screenPosition;
     public static KeyboardState keyState;
     public static GameStopwatch updateTimer = new GameStopwatch();
 
     public static int screenWidth = 800;
     public static int screenHeight = 600;
     public static Texture2D[] goreTexture = new Texture2D[0];
+    public static Texture2D[] itemTexture = Textures("Item", 10, 32, 32);
+    public static Texture2D[] projectileTexture = Textures("Projectile", 10, 16, 16);
+
+    // The host's own drawing, for the parts that draw through it.
+    public SpriteBatch spriteBatch = new SpriteBatch();
 
     public static string PlayerPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "My Games", "Terraria", "Players");
     public static string playerPathName = "player1.plr";
@@ -44,6 +57,30 @@ namespace Terraria
         player[i].whoAmi = i;
       }
       for (int i = 0; i < item.Length; i++) item[i] = new Item();
+      for (int i = 0; i < npc.Length; i++) npc[i] = new NPC();
+      for (int i = 0; i < projectile.Length; i++) projectile[i] = new Projectile();
+      for (int i = 0; i < maxTilesX; i++)
+      {
+        for (int j = 0; j < maxTilesY; j++) tile[i, j] = new Tile();
+      }
+    }
+
+    private static Texture2D[] Textures(string kind, int count, int width, int height)
+    {
+      Texture2D[] table = new Texture2D[count];
+      for (int i = 0; i < count; i++) table[i] = new Texture2D(kind + "_" + i, width, height);
+      return table;
+    }
+
+    // Draws a projectile with its PreDraw and PostDraw hooks around it.
+    public void DrawProj(int i)
+    {
+      Projectile p = projectile[i];
+      if (p.RunMethod("PreDraw", spriteBatch))
+      {
+        spriteBatch.Draw(projectileTexture[p.type], p.position - screenPosition, null, Color.White);
+      }
+      p.RunMethod("PostDraw", spriteBatch);
     }
 
     public static void NewText(string text, byte r, byte g, byte b)

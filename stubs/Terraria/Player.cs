@@ -1,7 +1,9 @@
-// Stand-in for the game's Player: the fields the loaded parts read and set, and SavePlayer writing a plain player file.
+// Stand-in for the game's Player: the fields the loaded parts read and set, a plain item use (ItemCheck) and
+// SavePlayer writing a plain player file.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using Microsoft.Xna.Framework;
 
 namespace Terraria
 {
@@ -9,12 +11,24 @@ namespace Terraria
   {
     // The files SavePlayer wrote, in order, so that a run can print them.
     public static readonly List<string> saved = new List<string>();
+    public static int tileRangeX = 5, tileRangeY = 4;
 
-    public bool active;
+    public bool active, dead, wet, tongued, manaRegenBuff, mouseInterface;
     public int whoAmi;
     public string name = "";
     public int statLife = 100, statLifeMax = 100;
     public Item[] inventory = new Item[48];
+    public Vector2 position = new Vector2(1600f, 800f), velocity;
+    public int width = 20, height = 42, direction = 1, blockRange;
+    public float gravDir = 1f;
+    public int[] grappling = { -1, -1, -1 };
+
+    public int selectedItem, heldProj = -1, reuseDelay, attackCD, toolTime, manaRegenDelay;
+    public bool controlUseItem, controlUseTile, controlTorch, releaseUseItem = true, releaseUseTile = true, channel;
+    public int itemAnimation, itemAnimationMax, itemTime, itemWidth, itemHeight;
+    public float itemRotation;
+    public Vector2 itemLocation;
+    public int meleeCrit = 4, magicCrit = 4, rangedCrit = 4;
 
     public Player()
     {
@@ -22,6 +36,34 @@ namespace Terraria
     }
 
     public Player(bool unused) : this() { }
+
+    public Vector2 Center { get { return position + new Vector2(width / 2f, height / 2f); } }
+
+    // A plain stand-in of the game's item use. The held item's PreItemCheck hook runs first; then, while
+    // controlUseItem is held, the item's animation and use time start (again only after a release, unless it
+    // reuses or channels), count down, and the item's projectile is shot toward the facing side.
+    public void ItemCheck(int i)
+    {
+      inventory[selectedItem].RunMethod("PreItemCheck", this, i);
+      Item item = inventory[selectedItem];
+      if (itemTime > 0) itemTime--;
+      if (itemAnimation > 0) itemAnimation--;
+      else if (controlUseItem && item.type > 0 && item.useAnimation > 0 && (releaseUseItem || item.autoReuse || item.channel))
+      {
+        itemAnimation = itemAnimationMax = item.useAnimation;
+        itemTime = item.useTime;
+        itemWidth = 32;
+        itemHeight = 32;
+        channel = item.channel;
+        if (item.shoot > 0)
+        {
+          Projectile.NewProjectile(Center.X, Center.Y, direction * item.shootSpeed, 0f, item.shoot, item.damage, 0f, whoAmi);
+        }
+      }
+      if (!controlUseItem) channel = false;
+      itemLocation = Center;
+      releaseUseItem = !controlUseItem;
+    }
 
     public static void SavePlayer(Player player, string path)
     {

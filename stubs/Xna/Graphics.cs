@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace Microsoft.Xna.Framework.Graphics
 {
+  [System.Flags]
   public enum SpriteEffects { None = 0, FlipHorizontally = 1, FlipVertically = 2 }
 
   public class Texture2D
