@@ -12,7 +12,6 @@ using Terraria;
 // and calls its hooks frame by frame, as the game would, from a file of per-frame events. Prints what the part did.
 public static class Host
 {
-  private static readonly HashSet<Keys> keys = new HashSet<Keys>();
   private static SpriteBatch batch = new SpriteBatch();
   private static List<string> lastDrawn = new List<string>();
   private static int frame;
@@ -22,31 +21,34 @@ public static class Host
 
   public static int Run(string partDir, string inputFile)
   {
-    // Settings lines change the part's settings before it loads them.
+    // Settings lines, and the pad lines before any other event, set up the game before the part loads.
     List<string[]> events = new List<string[]>();
-    List<string[]> settings = new List<string[]>();
+    List<string[]> setup = new List<string[]>();
     foreach (string raw in File.ReadAllLines(inputFile))
     {
       string[] w = raw.Split('#')[0].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-      if (w.Length > 0) (w[0] == "setting" ? settings : events).Add(w);
+      if (w.Length > 0) (w[0] == "setting" || w[0] == "pad" && events.Count == 0 ? setup : events).Add(w);
     }
-    Start(LoadPart(partDir), partDir, settings.ToArray());
+    Start(LoadPart(partDir), partDir, setup.ToArray());
     foreach (string[] w in events) Do(w);
     return 0;
   }
 
-  // Registers the part with the host, sets up a fresh world with the local player, and runs the load hooks.
-  public static void Start(Assembly part, string partDir, params string[][] settings)
+  // Registers the part with the host, sets up a fresh world with the local player and the setup lines (settings
+  // and the pad), and runs the load hooks.
+  public static void Start(Assembly part, string partDir, params string[][] setup)
   {
     Config.LoadMod(part, partDir);
-    foreach (string[] w in settings) Settings.Set(w[1], w[2]);
     frame = 0;
-    keys.Clear();
+    Keyboard.SetState(new KeyboardState());
+    Mouse.SetState(new MouseState());
     Output.Clear();
     Main.netMode = 0;
     Main.dedServ = false;
     Main.playerInventory = false;
-    Main.mouseLeft = Main.mouseRight = false;
+    Main.gameMenu = false;
+    Main.menuMode = 0;
+    GamePad.SetState(Microsoft.Xna.Framework.PlayerIndex.One, new GamePadState());
     NetMessage.sent.Clear();
     sentReported = 0;
     for (int i = 0; i < Main.projectile.Length; i++) Main.projectile[i] = new Projectile();
@@ -57,11 +59,15 @@ public static class Host
     Player me = Main.player[Main.myPlayer];
     me.active = true;
     me.name = "Example";
+    foreach (string[] w in setup) Do(w);
     Config.RunGlobal("ModGeneric", "OnLoad");
     Config.RunGlobal("ModWorld", "Load");
     Config.RunGlobal("ModWorld", "Initialize", 0);
     Config.RunGlobal("ModPlayer", "Initialize");
+    ItemSlotRender.renderers.Clear();
+    Config.RunGlobal("ModWorld", "OnSetup");
     lastPlayer = Fields(me);
+    lastHost = HostFields();
     Report();
   }
 
@@ -87,12 +93,17 @@ public static class Host
         Main.netMode = int.Parse(w[1]);
         Main.dedServ = Main.netMode == 2;
         break;
-      case "mouse":
-        Main.mouseX = int.Parse(w[1]);
-        Main.mouseY = int.Parse(w[2]);
+      case "mouse": Mouse.SetPosition(int.Parse(w[1]), int.Parse(w[2])); break;
+      case "setting": Settings.Set(w[1], w[2]); break;
+      case "pad": GamePad.SetState(Microsoft.Xna.Framework.PlayerIndex.One, XInputExample.PadState(w[1])); break;
+      case "nopad": GamePad.SetState(Microsoft.Xna.Framework.PlayerIndex.One, new GamePadState()); break;
+      case "menu": MenuFrame(int.Parse(w[1]), int.Parse(w[2])); break;
+      case "left":
+      case "right":
+        MouseState mouse = Mouse.GetState();
+        ButtonState state = w[1] == "down" ? ButtonState.Pressed : ButtonState.Released;
+        Mouse.SetState(new MouseState(mouse.X, mouse.Y, 0, w[0] == "left" ? state : mouse.LeftButton, ButtonState.Released, w[0] == "right" ? state : mouse.RightButton, 0, 0));
         break;
-      case "left": Main.mouseLeft = w[1] == "down"; break;
-      case "right": Main.mouseRight = w[1] == "down"; break;
       case "interface": me.mouseInterface = w[1] == "on"; break;
       case "select": me.selectedItem = int.Parse(w[1]); break;
       case "item":
@@ -123,8 +134,11 @@ public static class Host
         Report();
         break;
       case "player": Main.player[int.Parse(w[1])].active = true; break;
-      case "key": keys.Add(Enum.Parse<Keys>(w[1])); break;
-      case "keyup": keys.Remove(Enum.Parse<Keys>(w[1])); break;
+      case "key":
+      case "keyup":
+        Keys key = Enum.Parse<Keys>(w[1]);
+        Keyboard.SetState(new KeyboardState(Keyboard.GetState().GetPressedKeys().Where(k => k != key).Concat(w[0] == "key" ? new[] { key } : new Keys[0]).ToArray()));
+        break;
       case "inventory": Main.playerInventory = w[1] == "open"; break;
       case "loadplayer":
         // The game loads another character into the local slot.
@@ -159,12 +173,41 @@ public static class Host
     Print("  player " + who + " picked up an item of rarity " + rarity);
   }
 
+  // The game reads its keyboard and mouse at the start of each frame.
+  private static void ReadDevices()
+  {
+    // The camera follows the local player.
+    Main.screenPosition = Main.player[Main.myPlayer].Center - new Microsoft.Xna.Framework.Vector2(Main.screenWidth / 2, Main.screenHeight / 2);
+    MouseState m = Mouse.GetState();
+    Main.keyState = Keyboard.GetState();
+    Main.mouseX = m.X;
+    Main.mouseY = m.Y;
+    Main.mouseLeft = m.LeftButton == ButtonState.Pressed;
+    Main.mouseRight = m.RightButton == ButtonState.Pressed;
+  }
+
+  // One frame of the main menu: the menu MODE with CHOICES entries, the part choosing the selection, then drawing.
+  private static void MenuFrame(int mode, int choices)
+  {
+    frame++;
+    ReadDevices();
+    Main.gameMenu = true;
+    Main.menuMode = mode;
+    Main main = Config.mainInstance;
+    main.selectedMenu = main.selectedMenu2 = -1;
+    batch = main.spriteBatch = new SpriteBatch();
+    Config.RunGlobal("ModGeneric", "OverrideMenuSelection", -1, choices, main);
+    Config.RunGlobal("ModGeneric", "PostDrawMenu", main, batch);
+    Report();
+  }
+
   private static void Frames(int count)
   {
+    Main.gameMenu = false;
     for (int n = 0; n < count; n++)
     {
       frame++;
-      Main.keyState = new KeyboardState(keys.ToArray());
+      ReadDevices();
       Main.updateTimer.Elapsed += TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
       Player me = Main.player[Main.myPlayer];
       me.controlUseItem = Main.mouseLeft;
@@ -182,6 +225,14 @@ public static class Host
         if (p.active) p.Update();
       }
       batch = Config.mainInstance.spriteBatch = new SpriteBatch();
+      if (Main.playerInventory) Config.RunGlobal("ModWorld", "PreDrawInventorySlots", batch);
+      // The hotbar: slots 1 to 10 through the registered slot renderers.
+      Config.RunGlobal("ModWorld", "PreDrawHotbarInventory", batch);
+      for (int i = 0; i < 10; i++)
+      {
+        Main.hotbarScale[i] = i == me.selectedItem ? 1f : 0.75f;
+        ItemSlotRender.DrawSlot(batch, me.inventory[i], new Microsoft.Xna.Framework.Vector2(20 + i * 56, 20), Main.hotbarScale[i]);
+      }
       for (int i = 0; i < Main.projectile.Length; i++)
       {
         if (Main.projectile[i].active) Config.mainInstance.DrawProj(i);
@@ -197,6 +248,21 @@ public static class Host
   }
 
   private static Dictionary<string, string> lastPlayer = new Dictionary<string, string>();
+  private static Dictionary<string, string> lastHost = new Dictionary<string, string>();
+
+  // The game's own fields that the parts set: cursor, mouse, inventory and main menu.
+  private static Dictionary<string, string> HostFields()
+  {
+    Main main = Config.mainInstance;
+    return new Dictionary<string, string>
+    {
+      { "cursor", Main.cursorTexture.Name }, { "mouse", Main.mouseX + "," + Main.mouseY },
+      { "mouseLeft", Main.mouseLeft.ToString() }, { "mouseRight", Main.mouseRight.ToString() },
+      { "inventory", Main.playerInventory.ToString() }, { "focusMenu", main.focusMenu.ToString() },
+      { "selectedMenu", main.selectedMenu.ToString() }, { "selectedMenu2", main.selectedMenu2.ToString() },
+    };
+  }
+
   private static HashSet<Projectile> projectiles = new HashSet<Projectile>();
   private static int sentReported;
 
@@ -235,6 +301,9 @@ public static class Host
       Print("frame " + frame + ": player " + f.Key + " " + lastPlayer[f.Key] + " -> " + f.Value);
     }
     lastPlayer = now;
+    Dictionary<string, string> host = HostFields();
+    foreach (var f in host.Where(f => lastHost[f.Key] != f.Value)) Print("frame " + frame + ": " + f.Key + " " + lastHost[f.Key] + " -> " + f.Value);
+    lastHost = host;
     for (int i = 0; i < Main.projectile.Length; i++)
     {
       Projectile p = Main.projectile[i];

@@ -7,12 +7,13 @@ using Terraria;
 // Starts a hosted part through the example's host, as "example run" does, with the player file in a fresh folder.
 public static class Hosted
 {
-  public static void Start(string part, Type partType, params string[] settings)
+  // The setup lines (as "setting NAME VALUE" or "pad A") apply before the part's load hooks.
+  public static void Start(string part, Type partType, params string[] setup)
   {
     string dir = AppContext.BaseDirectory;
     while (!File.Exists(Path.Combine(dir, "Mods.slnx"))) dir = Path.GetDirectoryName(dir);
     Main.PlayerPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-    Host.Start(partType.Assembly, Path.Combine(dir, part), settings.Select(s => ("setting " + s).Split(' ')).ToArray());
+    Host.Start(partType.Assembly, Path.Combine(dir, part), setup.Select(s => s.Split(' ')).ToArray());
   }
 
   // Runs the events, one a line, and returns what the host printed for them.

@@ -17,6 +17,7 @@ namespace Terraria
     public static Main mainInstance = new Main();
     public static TileDefs tileDefs = new TileDefs();
     public static ItemDefs itemDefs = new ItemDefs();
+    public static InterfaceObj tileInterface;
     // The part's global hook objects (ModGeneric, ModWorld, ModPlayer), made once when the part loads.
     public static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 

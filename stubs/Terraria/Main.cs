@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -28,9 +29,18 @@ namespace Terraria
     public static Tile[,] tile = new Tile[maxTilesX, maxTilesY];
     public static string[] tileName = new string[256];
 
-    public static bool playerInventory, gamePaused;
+    public static bool playerInventory, gamePaused, gameMenu, hasFocus = true;
+    public static int menuMode;
     public static int mouseX, mouseY;
-    public static bool mouseLeft, mouseRight;
+    public static bool mouseLeft, mouseRight, mouseLeftRelease, mouseRightRelease;
+    public static bool npcChatFocus1, npcChatFocus2, npcChatFocus3;
+    public static Texture2D cursorTexture = new Texture2D("Cursor", 14, 14);
+    public static Color cursorColor = Color.White;
+    public static Texture2D inventoryBackTexture = new Texture2D("Inventory_Back", 52, 52);
+    public static float[] hotbarScale = { 1f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f };
+    public static SoundEffect soundMenuTick = new SoundEffect("MenuTick");
+    public static SoundEffect soundMenuOpen = new SoundEffect("MenuOpen");
+    public static SoundEffect soundMenuClose = new SoundEffect("MenuClose");
     public static Vector2 screenPosition;
     public static KeyboardState keyState;
     public static GameStopwatch updateTimer = new GameStopwatch();
@@ -43,6 +53,8 @@ namespace Terraria
 
     // The host's own drawing, for the parts that draw through it.
     public SpriteBatch spriteBatch = new SpriteBatch();
+    // The main menu: the entry chosen this frame (-1 for none), the second choice, and the entry with focus.
+    public int selectedMenu = -1, selectedMenu2 = -1, focusMenu = -1;
 
     public static string PlayerPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "My Games", "Terraria", "Players");
     public static string playerPathName = "player1.plr";

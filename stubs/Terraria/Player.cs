@@ -24,6 +24,8 @@ namespace Terraria
     public int[] grappling = { -1, -1, -1 };
 
     public int selectedItem, heldProj = -1, reuseDelay, attackCD, toolTime, manaRegenDelay;
+    public bool controlJump, controlHook, controlThrow, controlUp, controlDown, controlLeft, controlRight, showItemIcon;
+    public float moveSpeed = 1f;
     public bool controlUseItem, controlUseTile, controlTorch, releaseUseItem = true, releaseUseTile = true, channel;
     public int itemAnimation, itemAnimationMax, itemTime, itemWidth, itemHeight;
     public float itemRotation;
@@ -38,6 +40,14 @@ namespace Terraria
     public Player(bool unused) : this() { }
 
     public Vector2 Center { get { return position + new Vector2(width / 2f, height / 2f); } }
+
+    // Where the player is on the screen.
+    public Vector2 ScreenPosition { get { return position - Main.screenPosition; } }
+
+    public void toggleInv()
+    {
+      Main.playerInventory = !Main.playerInventory;
+    }
 
     // A plain stand-in of the game's item use. The held item's PreItemCheck hook runs first; then, while
     // controlUseItem is held, the item's animation and use time start (again only after a release, unless it

@@ -11,7 +11,7 @@ public class AutoSaveTests
   private const string Part = "002_AutoSavePlayer";
 #endif
 
-  private static void Start(params string[] settings)
+  private static void Start(params string[] setup)
   {
     AutoSaveMod.SaveTime = TimeSpan.Zero;
     AutoSaveMod.ItemGrabTime = TimeSpan.Zero;
@@ -22,13 +22,13 @@ public class AutoSaveTests
     AutoSaveMod.IconAlpha = 0f;
     AutoSaveMod.IconScale = 0f;
     AutoSaveMod.IconScaleDirection = 1;
-    Hosted.Start(Part, typeof(AutoSaveMod), settings);
+    Hosted.Start(Part, typeof(AutoSaveMod), setup);
   }
 
   [Fact]
   public void SavesOnInventoryKeyDeathTimerAndPickUp()
   {
-    Start("Config_TimerMinute 0", "Config_TimerSecond 1", "Config_SaveOnItemGrab True", "Config_ItemGrabInstantSaveRarity 3");
+    Start("setting Config_TimerMinute 0", "setting Config_TimerSecond 1", "setting Config_SaveOnItemGrab True", "setting Config_ItemGrabInstantSaveRarity 3");
     Assert.Equal(1, Hosted.Saves(Hosted.Do("inventory open", "frame")));
     Assert.Equal(1, Hosted.Saves(Hosted.Do("inventory close", "frame")));
     Assert.Equal(1, Hosted.Saves(Hosted.Do("key Home", "frames 5")));
@@ -43,22 +43,22 @@ public class AutoSaveTests
   [Fact]
   public void EachSwitchOffStopsItsSave()
   {
-    Start("Config_SaveOnTimer False", "Config_TimerMinute 0", "Config_TimerSecond 1", "Config_SaveOnInventory False",
-      "Config_SaveOnKey False", "Config_SaveOnDeath False", "Config_SaveOnItemGrab False");
+    Start("setting Config_SaveOnTimer False", "setting Config_TimerMinute 0", "setting Config_TimerSecond 1", "setting Config_SaveOnInventory False",
+      "setting Config_SaveOnKey False", "setting Config_SaveOnDeath False", "setting Config_SaveOnItemGrab False");
     Assert.Equal(0, Hosted.Saves(Hosted.Do("inventory open", "key Home", "pickup 9", "die", "frames 70")));
   }
 
   [Fact]
   public void NoSaveOnAServerOrForAnotherPlayersPickUp()
   {
-    Start("Config_SaveOnItemGrab True");
+    Start("setting Config_SaveOnItemGrab True");
     Assert.Equal(0, Hosted.Saves(Hosted.Do("pickup 5 1", "frame", "netmode 2", "inventory open", "die", "frame")));
   }
 
   [Fact]
   public void PickUpsBelowTheInstantRarityWaitForQuiet()
   {
-    Start("Config_SaveOnItemGrab True", "Config_ItemGrabInstantSaveRarity 3", "Config_ItemGrabTimerMinute 0", "Config_ItemGrabTimerSecond 1");
+    Start("setting Config_SaveOnItemGrab True", "setting Config_ItemGrabInstantSaveRarity 3", "setting Config_ItemGrabTimerMinute 0", "setting Config_ItemGrabTimerSecond 1");
     Assert.Equal(0, Hosted.Saves(Hosted.Do("pickup 1", "frames 40", "pickup 1", "frames 60")));
     Assert.Equal(1, Hosted.Saves(Hosted.Do("frame")));
     Assert.Equal(0, Hosted.Saves(Hosted.Do("frames 120")));
@@ -67,10 +67,10 @@ public class AutoSaveTests
   [Fact]
   public void IgnoredRaritiesDoNotStartTheDelayedSave()
   {
-    Start("Config_SaveOnItemGrab True", "Config_ItemGrabInstant False", "Config_ItemGrabIgnoreSaveRarity 2", "Config_ItemGrabTimerMinute 0", "Config_ItemGrabTimerSecond 1");
+    Start("setting Config_SaveOnItemGrab True", "setting Config_ItemGrabInstant False", "setting Config_ItemGrabIgnoreSaveRarity 2", "setting Config_ItemGrabTimerMinute 0", "setting Config_ItemGrabTimerSecond 1");
     Assert.Equal(0, Hosted.Saves(Hosted.Do("pickup 2", "frames 100")));
     Assert.Equal(1, Hosted.Saves(Hosted.Do("pickup 3", "frames 61")));
-    Start("Config_SaveOnItemGrab True", "Config_ItemGrabInstant False", "Config_ItemGrabIgnore False", "Config_ItemGrabTimerMinute 0", "Config_ItemGrabTimerSecond 1");
+    Start("setting Config_SaveOnItemGrab True", "setting Config_ItemGrabInstant False", "setting Config_ItemGrabIgnore False", "setting Config_ItemGrabTimerMinute 0", "setting Config_ItemGrabTimerSecond 1");
     Assert.Equal(1, Hosted.Saves(Hosted.Do("pickup 0", "frames 61")));
   }
 

@@ -17,13 +17,11 @@ public class Slot10Tests
   private static void Start()
   {
     Hosted.Start("007_Terraria", typeof(ModPlayer));
-    Main.mouseX = 1608;
-    Main.mouseY = 808;
     for (int i = 0; i < Main.maxTilesX; i++)
     {
       for (int j = 0; j < Main.maxTilesY; j++) Main.tile[i, j].type = 0;
     }
-    Hosted.Do("item 0 Wooden Sword", "item 9 Space Gun");
+    Hosted.Do("item 0 Wooden Sword", "item 9 Space Gun", "mouse 398 287");
   }
 
   [Fact]
