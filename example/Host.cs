@@ -51,6 +51,10 @@ public static class Host
     GamePad.SetState(Microsoft.Xna.Framework.PlayerIndex.One, new GamePadState());
     NetMessage.sent.Clear();
     sentReported = 0;
+    Config.messages.Clear();
+    Main.soundsPlayed.Clear();
+    Array.Clear(Main.chest);
+    Array.Clear(Main.sign);
     for (int i = 0; i < Main.projectile.Length; i++) Main.projectile[i] = new Projectile();
     for (int i = 0; i < Main.npc.Length; i++) Main.npc[i] = new NPC();
     Main.updateTimer.Elapsed = TimeSpan.Zero;
@@ -60,12 +64,13 @@ public static class Host
     me.active = true;
     me.name = "Example";
     foreach (string[] w in setup) Do(w);
+    // The loader sets the part up, then loads it.
+    ItemSlotRender.renderers.Clear();
+    Config.RunGlobal("ModWorld", "OnSetup");
     Config.RunGlobal("ModGeneric", "OnLoad");
     Config.RunGlobal("ModWorld", "Load");
     Config.RunGlobal("ModWorld", "Initialize", 0);
     Config.RunGlobal("ModPlayer", "Initialize");
-    ItemSlotRender.renderers.Clear();
-    Config.RunGlobal("ModWorld", "OnSetup");
     lastPlayer = Fields(me);
     lastHost = HostFields();
     Report();
@@ -115,11 +120,34 @@ public static class Host
         Main.tile[int.Parse(w[1]), int.Parse(w[2])].active = true;
         Main.tile[int.Parse(w[1]), int.Parse(w[2])].type = byte.Parse(w[3]);
         break;
+      case "hurt":
+        // The player is hit for DAMAGE; the part's BeforeHurt may stop it.
+        object[] hurt = { me, true, true, true, int.Parse(w[1]), 1, false, false, " was hit", false, 2f };
+        Config.RunGlobal("ModPlayer", "BeforeHurt", hurt);
+        if ((bool)hurt[1]) me.statLife -= (int)hurt[4];
+        break;
+      case "hitnpc":
+        // The held item hits the first active NPC (or another player, with "hitnpc pvp").
+        Item held = me.inventory[me.selectedItem];
+        if (w.Length > 1) held.RunMethod("DamagePVP", me, 10, Main.player[1]);
+        else held.RunMethod("DamageNPC", me, Main.npc.First(n => n.active), 10, 1f);
+        break;
+      case "chest":
+        Main.chest[Array.IndexOf(Main.chest, null)] = new Chest { x = int.Parse(w[1]), y = int.Parse(w[2]) };
+        if (w.Length > 3) Main.chest[Array.IndexOf(Main.chest, null) - 1].item[0].SetDefaults(string.Join(" ", w.Skip(3)));
+        break;
+      case "sign": Main.sign[Array.IndexOf(Main.sign, null)] = new Sign { x = int.Parse(w[1]), y = int.Parse(w[2]), text = string.Join(" ", w.Skip(3)) }; break;
+      case "move": me.position = new Microsoft.Xna.Framework.Vector2(float.Parse(w[1]), float.Parse(w[2])); break;
+      case "recipes": Main.numAvailableRecipes = int.Parse(w[1]); break;
+      case "pause": Main.gamePaused = w[1] == "on"; break;
+      case "townnpc":
       case "npc":
         NPC npc = Main.npc[Array.FindIndex(Main.npc, n => !n.active)];
         npc.active = true;
         npc.type = int.Parse(w[1]);
         npc.position = new Microsoft.Xna.Framework.Vector2(float.Parse(w[2]), float.Parse(w[3]));
+        npc.townNPC = w[0] == "townnpc";
+        npc.name = string.Join(" ", w.Skip(4));
         break;
       case "deliver":
         // The messages sent so far arrive at the other side, which is this host in its present net mode.
@@ -220,12 +248,19 @@ public static class Host
         p.ItemCheck(p.whoAmi);
         p.releaseUseTile = !p.controlUseTile;
       }
+      // The game shows the text of the sign the player reads.
+      if (me.sign >= 0 && !Main.editSign) Main.npcChatText = Main.sign[me.sign].text;
       foreach (Projectile p in Main.projectile)
       {
         if (p.active) p.Update();
       }
       batch = Config.mainInstance.spriteBatch = new SpriteBatch();
-      if (Main.playerInventory) Config.RunGlobal("ModWorld", "PreDrawInventorySlots", batch);
+      if (Main.playerInventory)
+      {
+        Config.RunGlobal("ModWorld", "PreDrawInventoryTitle", batch);
+        Config.RunGlobal("ModWorld", "PreDrawInventorySlots", batch);
+      }
+      Config.RunGlobal("ModWorld", "PreDrawHotbarLock", batch);
       // The hotbar: slots 1 to 10 through the registered slot renderers.
       Config.RunGlobal("ModWorld", "PreDrawHotbarInventory", batch);
       for (int i = 0; i < 10; i++)
@@ -260,6 +295,9 @@ public static class Host
       { "mouseLeft", Main.mouseLeft.ToString() }, { "mouseRight", Main.mouseRight.ToString() },
       { "inventory", Main.playerInventory.ToString() }, { "focusMenu", main.focusMenu.ToString() },
       { "selectedMenu", main.selectedMenu.ToString() }, { "selectedMenu2", main.selectedMenu2.ToString() },
+      { "motors", string.Join("/", GamePad.Vibration[0].Select(v => v.ToString("0.###"))) }, { "logo", Main.logoTexture.Name },
+      { "chat text", Main.npcChatText }, { "npcShop", Main.npcShop.ToString() }, { "editSign", Main.editSign.ToString() },
+      { "focusRecipe", Main.focusRecipe.ToString() },
     };
   }
 
@@ -292,6 +330,10 @@ public static class Host
     foreach (string file in Player.saved) Print("frame " + frame + ": saved player file " + file);
     foreach (string line in Main.chatLines) Print("frame " + frame + ": chat: " + line);
     foreach (string sound in SoundEffect.Played) Print("frame " + frame + ": sound " + sound);
+    foreach (string sound in Main.soundsPlayed) Print("frame " + frame + ": sound " + sound);
+    foreach (string message in Config.messages) Print("frame " + frame + ": message: " + message);
+    Main.soundsPlayed.Clear();
+    Config.messages.Clear();
     foreach (NetMessage.ModData m in NetMessage.sent.Skip(sentReported)) Print("frame " + frame + ": sent " + m);
     sentReported = NetMessage.sent.Count;
     Dictionary<string, string> now = Fields(Main.player[Main.myPlayer]);
@@ -319,7 +361,13 @@ public static class Host
     SoundEffect.Played.Clear();
     if (draws && !batch.Drawn.SequenceEqual(lastDrawn))
     {
-      foreach (string d in batch.Drawn) Print("frame " + frame + ": " + d);
+      // A run of draws of one texture is printed as its first, with the count.
+      for (int i = 0, n; i < batch.Drawn.Count; i += n)
+      {
+        string texture = batch.Drawn[i].Split(' ')[1];
+        for (n = 1; i + n < batch.Drawn.Count && batch.Drawn[i + n].Split(' ')[1] == texture; n++) { }
+        Print("frame " + frame + ": " + batch.Drawn[i] + (n > 1 ? " (and " + (n - 1) + " more of " + texture + ")" : ""));
+      }
     }
     lastDrawn = batch.Drawn;
   }

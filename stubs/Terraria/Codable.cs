@@ -34,7 +34,7 @@ namespace Terraria
       foreach (object sub in subClasses.ToArray())
       {
         MethodInfo method = FindMethod(sub.GetType(), name, args.Length);
-        if (method != null) result = method.Invoke(method.IsStatic ? null : sub, args);
+        if (method != null) result = Config.Invoke(sub, method, args);
       }
       return result;
     }

@@ -18,6 +18,8 @@ namespace Terraria
     public static TileDefs tileDefs = new TileDefs();
     public static ItemDefs itemDefs = new ItemDefs();
     public static InterfaceObj tileInterface;
+    // Messages the loader shows on its own screen.
+    public static List<string> messages = new List<string>();
     // The part's global hook objects (ModGeneric, ModWorld, ModPlayer), made once when the part loads.
     public static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 
@@ -61,8 +63,21 @@ namespace Terraria
     {
       object target;
       if (!globals.TryGetValue(className, out target)) return null;
-      MethodInfo info = Codable.FindMethod(target.GetType(), method, args.Length);
-      return info == null ? null : info.Invoke(info.IsStatic ? null : target, args);
+      return Invoke(target, Codable.FindMethod(target.GetType(), method, args.Length), args);
+    }
+
+    // Calls a hook; one that throws is reported in the loader's messages and the game goes on.
+    public static object Invoke(object target, MethodInfo method, object[] args)
+    {
+      try
+      {
+        return method == null ? null : method.Invoke(method.IsStatic ? null : target, args);
+      }
+      catch (TargetInvocationException e)
+      {
+        messages.Add("error in " + method.DeclaringType.Name + "." + method.Name + ": " + e.InnerException.Message);
+        return null;
+      }
     }
 
     // A texture named as its file, sized as the PNG's header says.

@@ -38,6 +38,20 @@ namespace Terraria
     public static Color cursorColor = Color.White;
     public static Texture2D inventoryBackTexture = new Texture2D("Inventory_Back", 52, 52);
     public static float[] hotbarScale = { 1f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f, 0.75f };
+    public static Texture2D logoTexture = new Texture2D("Logo", 486, 142), logo2Texture = new Texture2D("Logo2", 486, 142), logo3Texture = new Texture2D("Logo3", 486, 142);
+    public static int LogoA = 255, LogoB;
+    public static bool LogoT;
+    public static Color tileColor = Color.White;
+    public static float inventoryScale = 0.85f;
+    public static SpriteFont fontItemStack = new SpriteFont("ItemStack"), fontMouseText = new SpriteFont("MouseText");
+    public static Random rand = new Random(1);
+    public static Chest[] chest = new Chest[1000];
+    public static Sign[] sign = new Sign[1000];
+    public static int npcShop, signX, signY, focusRecipe, numAvailableRecipes;
+    public static bool editSign, craftGuide, mouseHC, mouseReforge;
+    public static string npcChatText = "";
+    // The sounds of the game's own sound table that were played, by number.
+    public static readonly List<string> soundsPlayed = new List<string>();
     public static SoundEffect soundMenuTick = new SoundEffect("MenuTick");
     public static SoundEffect soundMenuOpen = new SoundEffect("MenuOpen");
     public static SoundEffect soundMenuClose = new SoundEffect("MenuClose");
@@ -55,6 +69,8 @@ namespace Terraria
     public SpriteBatch spriteBatch = new SpriteBatch();
     // The main menu: the entry chosen this frame (-1 for none), the second choice, and the entry with focus.
     public int selectedMenu = -1, selectedMenu2 = -1, focusMenu = -1;
+    public float logoRotation, logoScale = 1f;
+    public int mouseNPC = -1;
 
     public static string PlayerPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "My Games", "Terraria", "Players");
     public static string playerPathName = "player1.plr";
@@ -93,6 +109,11 @@ namespace Terraria
         spriteBatch.Draw(projectileTexture[p.type], p.position - screenPosition, null, Color.White);
       }
       p.RunMethod("PostDraw", spriteBatch);
+    }
+
+    public static void PlaySound(int type, int x = -1, int y = -1, int style = 1)
+    {
+      soundsPlayed.Add(type + (style != 1 ? "/" + style : ""));
     }
 
     public static void NewText(string text, byte r, byte g, byte b)

@@ -12,11 +12,15 @@ namespace Terraria
     // The files SavePlayer wrote, in order, so that a run can print them.
     public static readonly List<string> saved = new List<string>();
     public static int tileRangeX = 5, tileRangeY = 4;
+    // The tile the player aims at.
+    public static int tileTargetX, tileTargetY;
 
     public bool active, dead, wet, tongued, manaRegenBuff, mouseInterface;
     public int whoAmi;
     public string name = "";
-    public int statLife = 100, statLifeMax = 100;
+    public int statLife = 100, statLifeMax = 100, statMana = 20, statManaMax = 20;
+    public int chest = -1, chestX, chestY, talkNPC = -1, sign = -1, showItemIcon2;
+    public int[] buffType = new int[10], buffTime = new int[10];
     public Item[] inventory = new Item[48];
     public Vector2 position = new Vector2(1600f, 800f), velocity;
     public int width = 20, height = 42, direction = 1, blockRange;
@@ -43,6 +47,25 @@ namespace Terraria
 
     // Where the player is on the screen.
     public Vector2 ScreenPosition { get { return position - Main.screenPosition; } }
+
+    public Rectangle PlayerRect { get { return new Rectangle((int)position.X, (int)position.Y, width, height); } }
+
+    // The quick keys: the plain effect of the potion each would drink.
+    public void QuickHeal() { statLife = statLifeMax; }
+    public void QuickMana() { statMana = statManaMax; }
+    public void QuickBuff() { AddBuff(1, 7200); }
+
+    public void AddBuff(int type, int time)
+    {
+      int i = System.Array.IndexOf(buffType, type);
+      if (i < 0) i = System.Array.IndexOf(buffType, 0);
+      if (i < 0) return;
+      buffType[i] = type;
+      buffTime[i] = System.Math.Max(buffTime[i], time);
+    }
+
+    // Drops what the mouse holds when the inventory closes; the stand-in's mouse holds nothing.
+    public void dropItemCheck() { }
 
     public void toggleInv()
     {

@@ -9,13 +9,14 @@ namespace Terraria
 {
   public class Projectile : Codable
   {
-    public static readonly Dictionary<int, string> vanillaNames = new Dictionary<int, string>
+    // type: name and AI style of the few vanilla projectiles this project's runs use.
+    public static readonly Dictionary<int, (string, int)> vanilla = new Dictionary<int, (string, int)>
     {
-      { 1, "Bullet" }, { 2, "Magic Missile" }, { 3, "Green Laser" },
+      { 1, ("Bullet", 1) }, { 2, ("Magic Missile", 9) }, { 3, ("Green Laser", 1) },
     };
 
     public bool active, hide;
-    public int type, owner, identity, whoAmI, damage, timeLeft, width = 10, height = 10;
+    public int type, owner, identity, whoAmI, damage, timeLeft, aiStyle, width = 10, height = 10;
     public string name = "";
     public float knockBack;
     public Vector2 position, velocity;
@@ -28,7 +29,7 @@ namespace Terraria
       p.active = true;
       p.identity = p.whoAmI = i;
       p.type = type;
-      p.name = vanillaNames[type];
+      (p.name, p.aiStyle) = vanilla[type];
       p.position = new Vector2(x, y);
       p.velocity = new Vector2(speedX, speedY);
       p.damage = damage;

@@ -15,10 +15,39 @@ namespace Terraria
 
   public class NPC : Codable
   {
-    public bool active;
-    public int type, width = 18, height = 40;
+    public bool active, townNPC;
+    public int type, width = 18, height = 40, chats;
     public string name = "";
     public Vector2 position;
+
+    // What the NPC says when spoken to: a plain line, numbered as it is asked again.
+    public string GetChat()
+    {
+      return name + ": hello (" + ++chats + ")";
+    }
+  }
+
+  public class Chest
+  {
+    public int x, y;
+    public Item[] item = new Item[20];
+
+    public Chest()
+    {
+      for (int i = 0; i < item.Length; i++) item[i] = new Item();
+    }
+  }
+
+  public class Sign
+  {
+    public int x, y;
+    public string text = "";
+  }
+
+  // The game's crafting list; the host sets how many recipes are available, and finding them keeps that.
+  public static class Recipe
+  {
+    public static void FindRecipes() { }
   }
 
   public static class Lighting

@@ -1016,8 +1016,8 @@ namespace XInputMod
 					bool menuAccept = GetControl(GameControl.MenuAccept);
 					bool menuAcceptAlt = GetControl(GameControl.MenuAcceptAlt);
 
-					// These assignments run after the repeat logic and overwrite Main.mouseRight
-					// with the raw button state.
+					// Main.mouseRight keeps the repeated clicks set above; the rest follow the raw
+					// button state.
 					MyPlayer.controlUseItem = menuAccept;
 					Main.mouseLeft = menuAccept;
 					Main.mouseHC = menuAccept;
@@ -1025,7 +1025,6 @@ namespace XInputMod
 					MyPlayer.mouseInterface = menuAccept;
 
 					MyPlayer.controlUseTile = menuAcceptAlt;
-					Main.mouseRight = menuAcceptAlt;
 
 					// Accumulates fractional scroll so slow stick movement still moves the recipe
 					// focus.
