@@ -55,6 +55,13 @@ public static class Host
     Main.soundsPlayed.Clear();
     Array.Clear(Main.chest);
     Array.Clear(Main.sign);
+    Main.rand = new Random(1);
+    Main.hardMode = Main.bloodMoon = false;
+    Main.dayTime = true;
+    foreach (Tile t in Main.tile) t.active = false;
+    npcs.Clear();
+    items.Clear();
+    projectiles.Clear();
     for (int i = 0; i < Main.projectile.Length; i++) Main.projectile[i] = new Projectile();
     for (int i = 0; i < Main.npc.Length; i++) Main.npc[i] = new NPC();
     Main.updateTimer.Elapsed = TimeSpan.Zero;
@@ -118,7 +125,7 @@ public static class Host
         break;
       case "tile":
         Main.tile[int.Parse(w[1]), int.Parse(w[2])].active = true;
-        Main.tile[int.Parse(w[1]), int.Parse(w[2])].type = byte.Parse(w[3]);
+        Main.tile[int.Parse(w[1]), int.Parse(w[2])].type = ushort.Parse(w[3]);
         break;
       case "hurt":
         // The player is hit for DAMAGE; the part's BeforeHurt may stop it.
@@ -138,6 +145,54 @@ public static class Host
         break;
       case "sign": Main.sign[Array.IndexOf(Main.sign, null)] = new Sign { x = int.Parse(w[1]), y = int.Parse(w[2]), text = string.Join(" ", w.Skip(3)) }; break;
       case "move": me.position = new Microsoft.Xna.Framework.Vector2(float.Parse(w[1]), float.Parse(w[2])); break;
+      case "world":
+        // A world flag: superhard (the part's own), hardmode, bloodmoon, night or day.
+        if (w[1] == "superhard") Config.ModType("ModWorld").GetField("superHardmode").SetValue(null, w[2] == "on");
+        if (w[1] == "hardmode") Main.hardMode = w[2] == "on";
+        if (w[1] == "bloodmoon") Main.bloodMoon = w[2] == "on";
+        if (w[1] == "night" || w[1] == "day") Main.dayTime = w[1] == "day";
+        break;
+      case "zone": typeof(Player).GetField("zone" + char.ToUpper(w[1][0]) + w[1].Substring(1)).SetValue(me, w[2] == "on"); break;
+      case "townnpcs": me.townNPCs = float.Parse(w[1]); break;
+      case "slayed": ((System.Collections.IDictionary)Config.ModType("ModWorld").GetField("Slayed").GetValue(null))[string.Join(" ", w.Skip(1))] = true; break;
+      case "seed": Main.rand = new Random(int.Parse(w[1])); break;
+      case "channel": me.channel = w[1] == "on"; break;
+      case "buff":
+        // "buff TIME NAME" or "buff TIME NUMBER" on the player.
+        string buff = string.Join(" ", w.Skip(2));
+        me.AddBuff(Config.buffDefs.ID.ContainsKey(buff) ? Config.buffDefs.ID[buff] : int.Parse(buff), int.Parse(w[1]));
+        break;
+      case "spawncheck":
+        // The NPC's spawn rule, asked TIMES for the player's tile: "spawncheck 100 Dark Knight".
+        string spawnName = string.Join(" ", w.Skip(2));
+        Type script = Config.ModType(Codable.ParseName(spawnName) + "_NPC");
+        System.Reflection.MethodInfo rule = script == null ? null : script.GetMethod("SpawnNPC");
+        int allowed = 0;
+        for (int i = 0; rule != null && i < int.Parse(w[1]); i++)
+        {
+          object[] at = { (int)(me.Center.X / 16), (int)(me.Center.Y / 16), me.whoAmi };
+          if ((bool)rule.Invoke(rule.IsStatic ? null : Activator.CreateInstance(script), at)) allowed++;
+        }
+        Print("  spawn " + spawnName + ": " + (rule == null ? "no rule" : "allowed " + allowed + " of " + w[1]));
+        break;
+      case "spawn":
+        // An NPC by name at a place in world pixels: "spawn 1700 800 Dark Knight".
+        NPC.NewNPC(int.Parse(w[1]), int.Parse(w[2]), string.Join(" ", w.Skip(3)));
+        break;
+      case "shoot":
+        // A projectile by name from a place with a velocity: "shoot 1700 800 -4 0 Spell Ice 1 Ball".
+        Projectile.NewProjectile(float.Parse(w[1]), float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4]), string.Join(" ", w.Skip(5)), 10, 0f, Main.myPlayer);
+        break;
+      case "hurtnpc": Main.npc[int.Parse(w[1])].StrikeNPC(int.Parse(w[2]), me); break;
+      case "killnpc": Main.npc[int.Parse(w[1])].StrikeNPC(Main.npc[int.Parse(w[1])].life, me); break;
+      case "killproj": Main.projectile[int.Parse(w[1])].Kill(); break;
+      case "npchit":
+        // NPC INDEX hits the player: its DamagePlayer hears of it, then the player loses the damage.
+        NPC hitter = Main.npc[int.Parse(w[1])];
+        object[] hit = { me, hitter.damage };
+        hitter.RunMethod("DamagePlayer", hit);
+        me.statLife -= (int)hit[1];
+        break;
       case "recipes": Main.numAvailableRecipes = int.Parse(w[1]); break;
       case "pause": Main.gamePaused = w[1] == "on"; break;
       case "townnpc":
@@ -250,6 +305,10 @@ public static class Host
       }
       // The game shows the text of the sign the player reads.
       if (me.sign >= 0 && !Main.editSign) Main.npcChatText = Main.sign[me.sign].text;
+      foreach (NPC npc in Main.npc)
+      {
+        if (npc.active) npc.Update();
+      }
       foreach (Projectile p in Main.projectile)
       {
         if (p.active) p.Update();
@@ -277,8 +336,21 @@ public static class Host
         if (p.active) Config.RunGlobal("ModPlayer", "PreDraw", p, batch, false);
       }
       Config.RunGlobal("ModWorld", "PostDraw", batch);
-      // Of a run of frames, the draws are printed for the last one.
+      // Of a run of frames, the draws and the NPCs are printed for the last one.
       Report(n == count - 1);
+      if (n == count - 1)
+      {
+        foreach (NPC npc in Main.npc.Where(x => x.active))
+        {
+          Print(string.Format("frame {0}: npc {1} {2} at ({3:0},{4:0}) velocity ({5:0.##},{6:0.##}) life {7}/{8} target {9} ai [{10}]", frame, npc.whoAmI, npc.name,
+            npc.position.X, npc.position.Y, npc.velocity.X, npc.velocity.Y, npc.life, npc.lifeMax, npc.target, string.Join(" ", npc.ai.Select(a => a.ToString("0.##")))));
+        }
+        foreach (Projectile p in Main.projectile.Where(x => x.active))
+        {
+          Print(string.Format("frame {0}: projectile {1} {2} at ({3:0},{4:0}) velocity ({5:0.##},{6:0.##}) ai [{7}]", frame, p.whoAmI, p.name,
+            p.position.X, p.position.Y, p.velocity.X, p.velocity.Y, string.Join(" ", p.ai.Select(a => a.ToString("0.##")))));
+        }
+      }
     }
   }
 
@@ -298,9 +370,12 @@ public static class Host
       { "motors", string.Join("/", GamePad.Vibration[0].Select(v => v.ToString("0.###"))) }, { "logo", Main.logoTexture.Name },
       { "chat text", Main.npcChatText }, { "npcShop", Main.npcShop.ToString() }, { "editSign", Main.editSign.ToString() },
       { "focusRecipe", Main.focusRecipe.ToString() },
+      { "buffs", string.Join(" ", Main.player[Main.myPlayer].buffType.Where(b => b != 0)) },
     };
   }
 
+  private static HashSet<NPC> npcs = new HashSet<NPC>();
+  private static HashSet<Item> items = new HashSet<Item>();
   private static HashSet<Projectile> projectiles = new HashSet<Projectile>();
   private static int sentReported;
 
@@ -351,11 +426,26 @@ public static class Host
       Projectile p = Main.projectile[i];
       if (p.active && !projectiles.Contains(p))
       {
-        Print("frame " + frame + ": projectile " + i + " " + p.name + " of player " + p.owner + Hooks(p));
+        Print("frame " + frame + ": projectile " + i + " " + p.name + " of player " + p.owner + " damage " + p.damage + " at (" + p.position.X.ToString("0") + "," + p.position.Y.ToString("0") + ")" + Hooks(p));
       }
       if (!p.active && projectiles.Contains(p)) Print("frame " + frame + ": projectile " + i + " " + p.name + " gone");
     }
     projectiles = new HashSet<Projectile>(Main.projectile.Where(p => p.active));
+    for (int i = 0; i < Main.npc.Length; i++)
+    {
+      NPC n = Main.npc[i];
+      if (n.active && !npcs.Contains(n)) Print("frame " + frame + ": npc " + i + " " + n.name + " spawned at (" + n.position.X + "," + n.position.Y + ")" + Hooks(n));
+      if (!n.active && npcs.Contains(n)) Print("frame " + frame + ": npc " + i + " " + n.name + " gone" + (n.life <= 0 ? " (slain)" : ""));
+    }
+    npcs = new HashSet<NPC>(Main.npc.Where(n => n.active));
+    // Dust, gore, lights and dropped items the part made since the last report.
+    int dusts = Main.dust.Count(d => d.active), gores = Main.gore.Count(g => g.active);
+    if (gores > 0 || draws && dusts + Lighting.lights.Count > 0) Print("frame " + frame + ": " + dusts + " dust, " + Lighting.lights.Count + " lights" + string.Concat(Main.gore.Where(g => g.active).Select(g => ", gore " + (g.type < Main.goreTexture.Length ? Main.goreTexture[g.type].Name : g.type.ToString()))));
+    Array.ForEach(Main.dust, d => d.active = false);
+    Array.ForEach(Main.gore, g => g.active = false);
+    Lighting.lights.Clear();
+    foreach (Item item in Main.item.Where(it => it.type != 0 && !items.Contains(it))) Print("frame " + frame + ": item dropped: " + item.name + " x" + item.stack);
+    items = new HashSet<Item>(Main.item.Where(it => it.type != 0));
     Player.saved.Clear();
     Main.chatLines.Clear();
     SoundEffect.Played.Clear();

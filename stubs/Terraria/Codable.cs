@@ -44,6 +44,12 @@ namespace Terraria
       return HasMethod(name, args.Length) && Truthy(Call(name, args));
     }
 
+    // A "Pre" hook lets the game go on unless a bound object has it and it answers false.
+    public bool Allows(string name, params object[] args)
+    {
+      return !HasMethod(name, args.Length) || RunMethod(name, args);
+    }
+
     public bool RunMethodRef(string name, params object[] args)
     {
       bool found = HasMethod(name, args.Length);
@@ -82,3 +88,6 @@ namespace Terraria
     }
   }
 }
+
+// The loader's namespace, which the content mod names in its using directives.
+namespace tConfig { internal static class Namespace { } }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -18,6 +19,11 @@ namespace Terraria
     public static TileDefs tileDefs = new TileDefs();
     public static ItemDefs itemDefs = new ItemDefs();
     public static InterfaceObj tileInterface;
+    // The content registry by name: NPCs, projectiles and buffs, from the part's script classes and its content.txt.
+    public static Defs<NPC> npcDefs = new Defs<NPC>(200);
+    public static Defs<Projectile> projDefs = new Defs<Projectile>(100);
+    public static Dictionary<string, int> projectileID = new Dictionary<string, int>();
+    public static BuffDefs buffDefs = new BuffDefs();
     // Messages the loader shows on its own screen.
     public static List<string> messages = new List<string>();
     // The part's global hook objects (ModGeneric, ModWorld, ModPlayer), made once when the part loads.
@@ -51,10 +57,45 @@ namespace Terraria
         }
       }
       Settings.Load(Path.Combine(partDir, "settings.txt"));
+      LoadContent(Path.Combine(partDir, "content.txt"));
       foreach (string name in new[] { "ModGeneric", "ModWorld", "ModPlayer" })
       {
         Type type = ModType(name);
         if (type != null) globals[name] = Activator.CreateInstance(type);
+      }
+    }
+
+    // The vanilla content the parts name, the part's script classes ("Dark_Knight_NPC" is the NPC "Dark Knight") and
+    // the names in its content.txt, by kind under [NPC], [Projectile], [Buff] and [Gore].
+    private static void LoadContent(string file)
+    {
+      npcDefs = new Defs<NPC>(200);
+      projDefs = new Defs<Projectile>(100);
+      projectileID.Clear();
+      buffDefs.ID.Clear();
+      foreach (var v in NPC.vanilla) npcDefs.Add(v.Key, v.Value);
+      foreach (var v in Projectile.vanilla) projectileID[v.Value.Item1] = projDefs.Add(v.Value.Item1, v.Key);
+      List<string[]> names = new List<string[]>();
+      foreach (string name in types.Keys)
+      {
+        if (name.EndsWith("_NPC") && name != "Global_NPC") names.Add(new[] { "NPC", name.Substring(0, name.Length - 4).Replace('_', ' ') });
+        if (name.EndsWith("_Projectile") && name != "Global_Projectile") names.Add(new[] { "Projectile", name.Substring(0, name.Length - 11).Replace('_', ' ') });
+      }
+      string kind = "";
+      foreach (string line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+      {
+        string t = line.Trim();
+        if (t.StartsWith("[")) kind = t.Trim('[', ']');
+        else if (t != "" && !t.StartsWith("#")) names.Add(new[] { kind, t });
+      }
+      foreach (string[] n in names)
+      {
+        // "Name: aiStyle 6" gives the NPC the game's AI style by number.
+        if (n[0] == "NPC") npcDefs.Add(n[1].Split(':')[0]);
+        if (n[0] == "NPC" && n[1].Contains(": aiStyle ")) npcDefs.byName[n[1].Split(':')[0]].aiStyle = int.Parse(n[1].Split(' ').Last());
+        if (n[0] == "Projectile") projectileID[n[1]] = projDefs.Add(n[1]);
+        if (n[0] == "Buff" && !buffDefs.ID.ContainsKey(n[1])) buffDefs.ID[n[1]] = 100 + buffDefs.ID.Count;
+        if (n[0] == "Gore" && !goreID.ContainsKey(n[1])) goreID[n[1]] = Main.AddTexture(ref Main.goreTexture, new Texture2D(n[1], 16, 16));
       }
     }
 
@@ -89,6 +130,44 @@ namespace Terraria
       int height = head[20] << 24 | head[21] << 16 | head[22] << 8 | head[23];
       return new Texture2D(Path.GetFileNameWithoutExtension(file), width, height);
     }
+  }
+
+  // Content of one kind by name; mod content takes the types from the first mod type on.
+  public class Defs<T> where T : new()
+  {
+    public Dictionary<string, T> byName = new Dictionary<string, T>();
+    private readonly int first;
+
+    public Defs(int firstModType) { first = firstModType; }
+
+    private int next;
+
+    public int Add(string name, int type = -1)
+    {
+      if (!byName.ContainsKey(name))
+      {
+        T def = new T();
+        typeof(T).GetField("type").SetValue(def, type >= 0 ? type : first + next++);
+        typeof(T).GetField("name").SetValue(def, name);
+        byName[name] = def;
+      }
+      return (int)typeof(T).GetField("type").GetValue(byName[name]);
+    }
+
+    // The name of a type; a vanilla type no part names is called by its kind and number.
+    public string Name(int type)
+    {
+      foreach (var d in byName)
+      {
+        if ((int)typeof(T).GetField("type").GetValue(d.Value) == type) return d.Key;
+      }
+      return typeof(T).Name + " " + type;
+    }
+  }
+
+  public class BuffDefs
+  {
+    public Dictionary<string, int> ID = new Dictionary<string, int>();
   }
 
   // The loaded tile definitions: the assembly that holds each mod tile type's class, and the vanilla type it acts as.

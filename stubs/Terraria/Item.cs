@@ -18,7 +18,7 @@ namespace Terraria
       { "Wooden Sword", new object[] { 5, 1, 25, 25, false, false, 0, 0f, 7, 0 } },
     };
 
-    public int type, stack, rare, crit, damage, useStyle, useAnimation, useTime, holdStyle, shoot;
+    public int type, stack, rare, crit, damage, useStyle, useAnimation, useTime, holdStyle, shoot, width = 20, height = 20;
     public string name = "";
     public bool autoReuse, channel, useTurn, noUseGraphic, noWet;
     public float scale = 1f, shootSpeed;
@@ -38,6 +38,23 @@ namespace Terraria
       autoReuse = (bool)d[4]; channel = (bool)d[5]; shoot = (int)d[6]; shootSpeed = (float)d[7];
       damage = (int)d[8]; crit = (int)d[9];
       Bind("Global_Item");
+    }
+
+    // A world item of the given type at a place, in the first free slot; items the stand-in does not know are named by
+    // their type.
+    public static int NewItem(int x, int y, int width, int height, int type, int stack = 1, bool noBroadcast = false, int prefix = 0)
+    {
+      int i = Array.FindIndex(Main.item, it => it.type == 0);
+      if (i < 0) return Main.item.Length - 1;
+      Item item = new Item { type = type, stack = stack, width = width, height = height };
+      foreach (var d in vanilla)
+      {
+        if ((int)d.Value[0] == type) item.SetDefaults(d.Key);
+      }
+      if (item.name == "") item.name = "Item " + type;
+      item.stack = stack;
+      Main.item[i] = item;
+      return i;
     }
 
     // The item's colour in the given light, as the game draws it.

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
@@ -25,7 +26,15 @@ namespace Terraria
     public static Item[] item = new Item[201];
     public static NPC[] npc = new NPC[201];
     public static Projectile[] projectile = new Projectile[1000];
-    public static int maxTilesX = 200, maxTilesY = 150;
+    public static int maxTilesX = 1000, maxTilesY = 600;
+    public static double worldSurface = 200, rockLayer = 300;
+    public static bool dayTime = true, bloodMoon, hardMode;
+    public static Dust[] dust = new Dust[2000];
+    public static Gore[] gore = new Gore[500];
+    // Tile types that are solid: dirt, stone, grass and the closed door.
+    public static bool[] tileSolid = Solid(0, 1, 2, 10);
+    public static int[] npcFrameCount = Enumerable.Repeat(1, 600).ToArray();
+    public static Texture2D[] npcTexture = Textures("NPC", 600, 40, 56);
     public static Tile[,] tile = new Tile[maxTilesX, maxTilesY];
     public static string[] tileName = new string[256];
 
@@ -62,8 +71,8 @@ namespace Terraria
     public static int screenWidth = 800;
     public static int screenHeight = 600;
     public static Texture2D[] goreTexture = new Texture2D[0];
-    public static Texture2D[] itemTexture = Textures("Item", 10, 32, 32);
-    public static Texture2D[] projectileTexture = Textures("Projectile", 10, 16, 16);
+    public static Texture2D[] itemTexture = Textures("Item", 1000, 32, 32);
+    public static Texture2D[] projectileTexture = Textures("Projectile", 1000, 16, 16);
 
     // The host's own drawing, for the parts that draw through it.
     public SpriteBatch spriteBatch = new SpriteBatch();
@@ -87,10 +96,19 @@ namespace Terraria
       for (int i = 0; i < item.Length; i++) item[i] = new Item();
       for (int i = 0; i < npc.Length; i++) npc[i] = new NPC();
       for (int i = 0; i < projectile.Length; i++) projectile[i] = new Projectile();
+      for (int i = 0; i < dust.Length; i++) dust[i] = new Dust();
+      for (int i = 0; i < gore.Length; i++) gore[i] = new Gore();
       for (int i = 0; i < maxTilesX; i++)
       {
         for (int j = 0; j < maxTilesY; j++) tile[i, j] = new Tile();
       }
+    }
+
+    private static bool[] Solid(params int[] types)
+    {
+      bool[] solid = new bool[1000];
+      foreach (int t in types) solid[t] = true;
+      return solid;
     }
 
     private static Texture2D[] Textures(string kind, int count, int width, int height)
@@ -104,7 +122,7 @@ namespace Terraria
     public void DrawProj(int i)
     {
       Projectile p = projectile[i];
-      if (p.RunMethod("PreDraw", spriteBatch))
+      if (p.Allows("PreDraw", spriteBatch))
       {
         spriteBatch.Draw(projectileTexture[p.type], p.position - screenPosition, null, Color.White);
       }

@@ -21,6 +21,8 @@ namespace Terraria
     public int statLife = 100, statLifeMax = 100, statMana = 20, statManaMax = 20;
     public int chest = -1, chestX, chestY, talkNPC = -1, sign = -1, showItemIcon2;
     public int[] buffType = new int[10], buffTime = new int[10];
+    public bool zoneDungeon, zoneEvil, zoneHoly, zoneJungle, zoneMeteor;
+    public float townNPCs, magicDamage = 1f;
     public Item[] inventory = new Item[48];
     public Vector2 position = new Vector2(1600f, 800f), velocity;
     public int width = 20, height = 42, direction = 1, blockRange;
@@ -55,7 +57,12 @@ namespace Terraria
     public void QuickMana() { statMana = statManaMax; }
     public void QuickBuff() { AddBuff(1, 7200); }
 
-    public void AddBuff(int type, int time)
+    public void AddBuff(string name, int time, bool quiet = true)
+    {
+      AddBuff(Config.buffDefs.ID[name], time, quiet);
+    }
+
+    public void AddBuff(int type, int time, bool quiet = true)
     {
       int i = System.Array.IndexOf(buffType, type);
       if (i < 0) i = System.Array.IndexOf(buffType, 0);
