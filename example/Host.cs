@@ -185,7 +185,7 @@ public static class Host
         break;
       case "hurtnpc": Main.npc[int.Parse(w[1])].StrikeNPC(int.Parse(w[2]), me); break;
       case "killnpc": Main.npc[int.Parse(w[1])].StrikeNPC(Main.npc[int.Parse(w[1])].life, me); break;
-      case "killproj": Main.projectile[int.Parse(w[1])].Kill(); break;
+      case "killproj": Main.projectile.First(p => p.active && p.name == string.Join(" ", w.Skip(1))).Kill(); break;
       case "npchit":
         // NPC INDEX hits the player: its DamagePlayer hears of it, then the player loses the damage.
         NPC hitter = Main.npc[int.Parse(w[1])];
@@ -440,7 +440,7 @@ public static class Host
     npcs = new HashSet<NPC>(Main.npc.Where(n => n.active));
     // Dust, gore, lights and dropped items the part made since the last report.
     int dusts = Main.dust.Count(d => d.active), gores = Main.gore.Count(g => g.active);
-    if (gores > 0 || draws && dusts + Lighting.lights.Count > 0) Print("frame " + frame + ": " + dusts + " dust, " + Lighting.lights.Count + " lights" + string.Concat(Main.gore.Where(g => g.active).Select(g => ", gore " + (g.type < Main.goreTexture.Length ? Main.goreTexture[g.type].Name : g.type.ToString()))));
+    if (gores > 0 || draws && dusts + Lighting.lights.Count > 0) Print("frame " + frame + ": " + dusts + " dust, " + Lighting.lights.Count + " lights" + string.Concat(Main.gore.Where(g => g.active).Select(g => ", gore " + Main.goreTexture[g.type].Name)));
     Array.ForEach(Main.dust, d => d.active = false);
     Array.ForEach(Main.gore, g => g.active = false);
     Lighting.lights.Clear();

@@ -14,7 +14,7 @@ namespace Terraria
         /// One update of a worm part. The head, on its first update, spawns the rest of its chain; then it steers
         /// toward its target, freely through the tiles (or anywhere, with ignoreWall or a negative fallSpeed), and
         /// through open air only falls, by turnSpeed an update up to fallSpeed. Its speed is at most maxFallSpeed.
-        /// A body part or the tail keeps its own length behind the part ahead and, with rotations, turns to face
+        /// A body part or the tail trails the part ahead at its own length and, with rotations, turns to face
         /// it; one whose part ahead is gone dies. mainBody and extensionToggle are the same in every caller and
         /// change nothing here.
         /// </summary>
@@ -43,10 +43,13 @@ namespace Terraria
             }
             Vector2 toAhead = ahead.Center - npc.Center;
             float distance = toAhead.Length();
+            if (distance > npc.width)
+            {
+                // Trails the part ahead at this part's own length, on the line between them.
+                npc.position += toAhead * ((distance - npc.width) / distance);
+            }
             if (distance > 0f)
             {
-                // Keeps this part's own length from the part ahead, on the line between them.
-                npc.position += toAhead * ((distance - npc.width) / distance);
                 if (rotations)
                 {
                     npc.rotation = (float)Math.Atan2(toAhead.Y, toAhead.X) + MathHelper.PiOver2;

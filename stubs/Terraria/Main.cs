@@ -70,7 +70,7 @@ namespace Terraria
 
     public static int screenWidth = 800;
     public static int screenHeight = 600;
-    public static Texture2D[] goreTexture = new Texture2D[0];
+    public static Texture2D[] goreTexture = Textures("Gore", 100, 16, 16);
     public static Texture2D[] itemTexture = Textures("Item", 1000, 32, 32);
     public static Texture2D[] projectileTexture = Textures("Projectile", 1000, 16, 16);
 

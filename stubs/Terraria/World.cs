@@ -94,7 +94,7 @@ namespace Terraria
     }
 
     // The vanilla AI stand-in: it moves the NPC by its velocity, once an update. A worm segment (AI style 6) instead
-    // keeps its own length behind the segment ahead (ai[1]), and dies when that one is gone.
+    // trails the segment ahead (ai[1]) at its own length, and dies when that one is gone.
     public void AI(bool fromScript)
     {
       if (moved) return;
@@ -108,7 +108,7 @@ namespace Terraria
       Vector2 toAhead = ahead.Center - Center;
       if (!ahead.active) life = 0;
       active = ahead.active;
-      if (ahead.active && toAhead.Length() > 0f) position += toAhead * ((toAhead.Length() - width) / toAhead.Length());
+      if (ahead.active && toAhead.Length() > width) position += toAhead * ((toAhead.Length() - width) / toAhead.Length());
     }
 
     // The hit's visual effect; the stand-in shows none.
