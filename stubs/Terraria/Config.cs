@@ -1,5 +1,6 @@
 // Stand-in for the mod loader's registry (Config) and a mod's settings (Settings). The example registers a built part
-// here: its hook classes, its art in Gore/ (textures by name) and its settings file.
+// here: its hook classes, its art in Gore/ (textures by name), its content by name and its settings file. A hook
+// that throws is reported in the loader's messages, and the game goes on.
 using System;
 using System.Collections.Generic;
 using System.IO;
