@@ -24,6 +24,13 @@ public static class Hosted
     return Host.Output.Skip(before).ToArray();
   }
 
+  // Runs the events and returns the main menu's entry with focus.
+  public static int MenuFocus(params string[] events)
+  {
+    Do(events);
+    return Config.mainInstance.focusMenu;
+  }
+
   public static int Saves(string[] output)
   {
     return output.Count(l => l.Contains("saved player file"));

@@ -21,27 +21,22 @@ public class GamepadTests
     Hosted.Start("012_XInput", typeof(XInputControl), pad);
   }
 
-  private static int Focus(params string[] events)
-  {
-    Hosted.Do(events);
-    return Config.mainInstance.focusMenu;
-  }
 
   [Fact]
   public void MenuStickMovesOnePerPushWithWrapAndButtonsChoose()
   {
     Start();
-    Assert.Equal(1, Focus("menu 0 4"));
+    Assert.Equal(1, Hosted.MenuFocus("menu 0 4"));
     Assert.Contains("frame 2: sound MenuTick", Hosted.Do("pad LS=0,-1", "menu 0 4"));
-    Assert.Equal(2, Focus("menu 0 4"));
-    Assert.Equal(3, Focus("pad -", "menu 0 4", "pad LS=0,-1", "menu 0 4"));
-    Assert.Equal(0, Focus("pad -", "menu 0 4", "pad LS=0,-1", "menu 0 4"));
-    Assert.Equal(3, Focus("pad LS=0,1", "menu 0 4"));
+    Assert.Equal(2, Hosted.MenuFocus("menu 0 4"));
+    Assert.Equal(3, Hosted.MenuFocus("pad -", "menu 0 4", "pad LS=0,-1", "menu 0 4"));
+    Assert.Equal(0, Hosted.MenuFocus("pad -", "menu 0 4", "pad LS=0,-1", "menu 0 4"));
+    Assert.Equal(3, Hosted.MenuFocus("pad LS=0,1", "menu 0 4"));
     Hosted.Do("pad A", "menu 0 4");
     Assert.Equal(3, Config.mainInstance.selectedMenu);
     Hosted.Do("pad B", "menu 0 4");
     Assert.Equal(-1, Config.mainInstance.selectedMenu);
-    Assert.Equal(0, Focus("pad -", "menu 2 5"));
+    Assert.Equal(0, Hosted.MenuFocus("pad -", "menu 2 5"));
     Hosted.Do("pad B+X", "menu 2 5");
     Assert.Equal((4, 0), (Config.mainInstance.selectedMenu, Config.mainInstance.selectedMenu2));
     Assert.False((bool)Config.RunGlobal("ModGeneric", "OverrideMenuSelection", -1, 5, Config.mainInstance));

@@ -105,10 +105,10 @@ public class Part2Tests
   {
     DefaultFile("Jump=B");
     Start();
-    Assert.Equal(1, Menu("menu 0 3"));
-    Assert.Equal(2, Menu("pad LS=0,-1", "menu 0 3"));
-    Assert.Equal(0, Menu("pad -", "menu 0 3", "pad LS=0,-1", "menu 0 3"));
-    Assert.Equal(2, Menu("pad LS=0,1", "menu 0 3"));
+    Assert.Equal(1, Hosted.MenuFocus("menu 0 3"));
+    Assert.Equal(2, Hosted.MenuFocus("pad LS=0,-1", "menu 0 3"));
+    Assert.Equal(0, Hosted.MenuFocus("pad -", "menu 0 3", "pad LS=0,-1", "menu 0 3"));
+    Assert.Equal(2, Hosted.MenuFocus("pad LS=0,1", "menu 0 3"));
     Hosted.Do("pad A", "menu 0 3");
     Assert.Equal(2, Config.mainInstance.selectedMenu);
     Hosted.Do("pad B", "menu 0 3");
@@ -125,11 +125,6 @@ public class Part2Tests
     Assert.Contains(Host.Output, l => l.EndsWith("message: Config file has been defaulted."));
   }
 
-  private static int Menu(params string[] events)
-  {
-    Hosted.Do(events);
-    return Config.mainInstance.focusMenu;
-  }
 
   [Fact]
   public void HintIconsCycleWithAFadeInTheChosenStyle()
