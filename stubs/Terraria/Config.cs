@@ -21,14 +21,17 @@ namespace Terraria
     public static ItemDefs itemDefs = new ItemDefs();
     public static InterfaceObj tileInterface;
     // The content registry by name: NPCs, projectiles and buffs, from the part's script classes and its content.txt.
-    public static Defs<NPC> npcDefs = new Defs<NPC>(200);
-    public static Defs<Projectile> projDefs = new Defs<Projectile>(100);
+    public static Defs<NPC> npcDefs = NewNpcDefs();
+    public static Defs<Projectile> projDefs = NewProjDefs();
     public static Dictionary<string, int> projectileID = new Dictionary<string, int>();
     public static BuffDefs buffDefs = new BuffDefs();
     // Messages the loader shows on its own screen.
     public static List<string> messages = new List<string>();
     // The part's global hook objects (ModGeneric, ModWorld, ModPlayer), made once when the part loads.
     public static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
+
+    private static Defs<NPC> NewNpcDefs() { return new Defs<NPC>(200, (name, type) => new NPC { name = name, type = type }); }
+    private static Defs<Projectile> NewProjDefs() { return new Defs<Projectile>(100, (name, type) => new Projectile { name = name, type = type }); }
 
     public static Type ModType(string name)
     {
@@ -70,8 +73,8 @@ namespace Terraria
     // the names in its content.txt, by kind under [NPC], [Projectile], [Buff] and [Gore].
     private static void LoadContent(string file)
     {
-      npcDefs = new Defs<NPC>(200);
-      projDefs = new Defs<Projectile>(100);
+      npcDefs = NewNpcDefs();
+      projDefs = NewProjDefs();
       projectileID.Clear();
       buffDefs.ID.Clear();
       foreach (var v in NPC.vanilla) npcDefs.Add(v.Key, v.Value);
@@ -134,35 +137,38 @@ namespace Terraria
   }
 
   // Content of one kind by name; mod content takes the types from the first mod type on.
-  public class Defs<T> where T : new()
+  public class Defs<T>
   {
     public Dictionary<string, T> byName = new Dictionary<string, T>();
-    private readonly int first;
-
-    public Defs(int firstModType) { first = firstModType; }
-
+    private readonly Dictionary<int, string> names = new Dictionary<int, string>();
+    private readonly Dictionary<string, int> types = new Dictionary<string, int>();
+    private readonly Func<string, int, T> make;
     private int next;
+
+    // make builds the definition of a name and type.
+    public Defs(int firstModType, Func<string, int, T> make)
+    {
+      next = firstModType;
+      this.make = make;
+    }
 
     public int Add(string name, int type = -1)
     {
       if (!byName.ContainsKey(name))
       {
-        T def = new T();
-        typeof(T).GetField("type").SetValue(def, type >= 0 ? type : first + next++);
-        typeof(T).GetField("name").SetValue(def, name);
-        byName[name] = def;
+        if (type < 0) type = next++;
+        byName[name] = make(name, type);
+        names[type] = name;
+        types[name] = type;
       }
-      return (int)typeof(T).GetField("type").GetValue(byName[name]);
+      return types[name];
     }
 
     // The name of a type; a vanilla type no part names is called by its kind and number.
     public string Name(int type)
     {
-      foreach (var d in byName)
-      {
-        if ((int)typeof(T).GetField("type").GetValue(d.Value) == type) return d.Key;
-      }
-      return typeof(T).Name + " " + type;
+      string name;
+      return names.TryGetValue(type, out name) ? name : typeof(T).Name + " " + type;
     }
   }
 
