@@ -9,15 +9,18 @@ using static Mod009;
 public class Part1Tests
 {
   [Fact]
-  public void FirstStartWritesTheDefaultFile()
+  public void FirstStartWritesTheDefaultFileAndSetsUpOnIt()
   {
     XInputConfig.FilePath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "XInput_Config.ini");
     Start();
     Assert.Contains("The structure of XInput: Total Conversion configuration files has changed. :D", Host.Output.Select(l => l.Substring(l.IndexOf(':') + 2).Replace("message: ", "")));
     Assert.Equal("1.5", XInputConfig.GetString("INI", "VERSION", ""));
     Assert.Equal("A", XInputConfig.GetString("Controls", "Jump", ""));
+    Assert.DoesNotContain(Host.Output, l => l.Contains("error in"));
     Hosted.Do("pad A", "frame");
     Assert.True(Me.controlJump);
+    Hosted.Do("nopad", "key A", "menu 0 4");
+    Assert.Equal("Logo", Main.logoTexture.Name);
   }
 
   [Fact]

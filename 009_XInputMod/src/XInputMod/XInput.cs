@@ -1910,9 +1910,6 @@ namespace XInputMod
 			ControlDisplayTimers.Clear();
 			ControlDisplayAlphas.Clear();
 
-			// Load settings in INI into appropriate dictionaries
-			Settings = LoadConfigSettings();
-
 			// Regenerate the file with defaults if its version doesn't match
 			if (XInputConfig.GetString("INI", "VERSION", "0.0.0") != CONFIG_FILE_VERSION)
 			{
@@ -1935,10 +1932,11 @@ namespace XInputMod
 					Config.messages.Add("The structure of XInput: Total Conversion configuration files has changed. :D");
 					Config.messages.Add("Any previous settings have been replaced with defaults, sorry. D:");
 				}
-				// Config settings were read before this rewrite, so Settings keeps the old file's
-				// values until the next load.
 				XInputConfig.SaveDefaultFile();
 			}
+
+			// Load settings in INI into appropriate dictionaries
+			Settings = LoadConfigSettings();
 
 			// Load controls into their dictionary
 			Controls = LoadControls();
