@@ -50,7 +50,8 @@ namespace AutoSavePlayer
                     }
                 }
 
-                OldPlayer = MyPlayer;
+                // Keeps the slots as they are now, in an array of its own, for the next update.
+                OldPlayer.inventory = (Item[])MyPlayer.inventory.Clone();
             }
         }
 

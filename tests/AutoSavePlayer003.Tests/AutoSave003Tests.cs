@@ -19,6 +19,8 @@ public class AutoSave003Tests
     Assert.Contains(first, l => l.EndsWith("chat: Player 'Example' has been saved to \"" + System.IO.Path.Combine(Terraria.Main.PlayerPath, "player1.plr") + "\" (Inventory Change)"));
     Assert.Equal(0, Hosted.Saves(Hosted.Do("frames 2447")));
     Assert.Contains(Hosted.Do("frame"), l => l.EndsWith("(Timer)"));
+    Assert.Contains(Hosted.Do("item 3 Wooden Sword", "frame"), l => l.EndsWith("(Inventory Change)"));
+    Assert.Equal(0, Hosted.Saves(Hosted.Do("frame")));
     Assert.Contains(Hosted.Do("loadplayer Other", "frame"), l => l.Contains("'Other'") && l.EndsWith("(Inventory Change)"));
   }
 
