@@ -613,7 +613,7 @@ namespace Terraria
                                 int num104 = 100; //projectile damage
                                 int num105 = Config.projectileID["Enemy Spell Great Energy Beam Ball"];
                                 int num106 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num105, num104, 0f, Main.myPlayer);
-                                Main.projectile[num106].timeLeft = 0; //little time
+                                Main.projectile[num106].timeLeft = 100; //little time
                                 Main.projectile[num106].aiStyle = 1; //vanilla projectile ai
                                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                 customAi1 = 1f;
@@ -996,6 +996,7 @@ namespace Terraria
                                             npc.netUpdate = true;
                                             npc.ai[3] = -120f;
                                             flag21 = true;
+                                            break;
                                         }
                                     }
                                 }

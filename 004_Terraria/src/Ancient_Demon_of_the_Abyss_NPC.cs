@@ -522,7 +522,7 @@ namespace Terraria
                             int damage = 110;
                             int type = Config.projectileID["Enemy Spell Great Energy Beam Ball"];
                             int index = Projectile.NewProjectile(shootFrom.X, shootFrom.Y, targetX, targetY, type, damage, 0f, Main.myPlayer, null);
-                            Main.projectile[index].timeLeft = 0;
+                            Main.projectile[index].timeLeft = 100;
                             Main.projectile[index].aiStyle = 1;
                             Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                             customAi1 = 1f;
@@ -881,6 +881,7 @@ namespace Terraria
                                         npc.netUpdate = true;
                                         npc.ai[3] = -120f;
                                         teleported = true;
+                                        break;
                                     }
                                 }
                             }

@@ -170,7 +170,7 @@ namespace Terraria
                 if (!this.phaseStarted)
                 {
                     this.lookMode = 2;
-                    this.phaseTime = 10;
+                    this.phaseTime = 100;
                     // X and Y each take their own random angle, placing the mimic up to 600 px
                     // from the player on each axis before the charge is aimed.
                     this.npc.position.X = Main.player[this.npc.target].position.X + ((float) ((((600d * Math.Cos((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0));

@@ -460,8 +460,14 @@ namespace Terraria
                                 this.npc.ai[3] = 1f;
                                 // Damage is applied straight to statLife, bypassing the normal
                                 // hurt path, so defense does not reduce it and no hurt sound or
-                                // effect plays.
+                                // effect plays. The caster gains the 10 life; a player left with
+                                // no life dies.
                                 Main.player[this.npc.target].statLife -= 10;
+                                this.npc.life += 10;
+                                if (Main.player[this.npc.target].statLife <= 0)
+                                {
+                                    Main.player[this.npc.target].KillMe(10.0, 0, false, " was drained of life.");
+                                }
                                 if (this.npc.life > this.npc.lifeMax)
                                 {
                                     this.npc.life = this.npc.lifeMax;
@@ -748,9 +754,8 @@ namespace Terraria
                         attempts++;
                         int tryX = Main.rand.Next(targetTileX - range, targetTileX + range);
                         int tryY = Main.rand.Next(targetTileY - range, targetTileY + range);
-                        // The inner loop does not break once a spot is found, so a lower valid
-                        // tile in the same column overwrites the position. The NPC ends up on the
-                        // lowest matching floor.
+                        // The inner loop stops at the first spot found, so the NPC lands on the
+                        // highest matching floor below the start row.
                         for (int y = tryY; y < targetTileY + range; y++)
                         {
                             if ((y < targetTileY - 6 || y > targetTileY + 6 || tryX < targetTileX - 6 || tryX > targetTileX + 6) && (y < npcTileY - 1 || y > npcTileY + 1 || tryX < npcTileX - 1 || tryX > npcTileX + 1))
@@ -777,6 +782,7 @@ namespace Terraria
                                         this.npc.netUpdate = true;
                                         this.npc.ai[3] = -120f;
                                         teleported = true;
+                                        break;
                                     }
                                 }
                             }

@@ -45,7 +45,7 @@ namespace Terraria
             bool zoneJungle = player.zoneJungle;
             bool zoneDungeon = player.zoneDungeon;
             bool zoneEvil = player.zoneEvil;
-            bool skyCheck = player.position.Y < Main.worldSurface;
+            bool skyCheck = player.position.Y < Main.worldSurface * 16;
             // Positions are in pixels and tiles are 16 px. This is true when the player is within
             // the leftmost 225 tiles or the rightmost 100 tiles of the world, and no rule spawns
             // there.
@@ -804,6 +804,7 @@ namespace Terraria
                                             // of the next tick plays the sound and dust.
                                             npc.ai[3] = -120f;
                                             teleported = true;
+                                            break;
                                         }
                                     }
                                 }

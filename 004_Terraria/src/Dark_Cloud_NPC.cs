@@ -14,6 +14,7 @@ namespace Terraria
         private float customAi1 = 0;
         private int boredTimer = 0;
         private int boredResetT = 0;
+        private bool bored = false;
         private int chargeDamage = 0;
         private bool chargeDamageFlag = false;
 
@@ -43,7 +44,7 @@ namespace Terraria
             var zoneDungeon = player.zoneDungeon;
             var zoneHoly = player.zoneHoly;
 
-            bool surLayerHeightRange = py < Main.worldSurface;
+            bool surLayerHeightRange = py < Main.worldSurface * 16;
             for (int i = 0; i < 200; i++)
             {
                 //Checks to see if a Dark Cloud is already alive. If it is it won't spawn another.
@@ -156,7 +157,6 @@ namespace Terraria
             bool breakDoors = false;
             bool canDrown = false;
             bool canGetBored = true;
-            bool bored = false;
             bool movingBackwards = false;
             if (npc.velocity.Y == 0f)
             {
@@ -532,13 +532,13 @@ namespace Terraria
                             customAi1 = 1f;
                         }
                     }
-                    // When the target dies, the NPC is set to despawn soon and this frame's
-                    // movement is skipped.
-                    if (TargetPlayer.dead && npc.timeLeft > 10)
-                    {
-                        npc.timeLeft = 5;
-                        return;
-                    }
+                }
+                // When the target dies, the NPC is set to despawn soon and this frame's
+                // movement is skipped.
+                if (TargetPlayer.dead && npc.timeLeft > 10)
+                {
+                    npc.timeLeft = 5;
+                    return;
                 }
             }
             bool onGround = false;
@@ -777,6 +777,7 @@ namespace Terraria
                                 // sound and dust.
                                 npc.ai[3] = -120f;
                                 teleported = true;
+                                break;
                             }
                         }
                     }
@@ -830,9 +831,7 @@ namespace Terraria
                 }
             }
             // tBored is 1, so two stopped frames in a row make the NPC bored. It drops its target,
-            // is set to despawn soon, and skips spells and charges for bReset (50) frames. bored
-            // is a local reset each frame, so these branches only see it within the frame that set
-            // it.
+            // is set to despawn soon, and skips spells and charges for bReset (50) frames.
             if (canGetBored)
             {
                 if (!bored && npc.velocity.X == 0f)

@@ -734,8 +734,7 @@ namespace Terraria
                         attempts++;
                         int tpX = Main.rand.Next(targetX - tpRange, targetX + tpRange);
                         int tpY = Main.rand.Next(targetY - tpRange, targetY + tpRange);
-                        // The scan does not stop after a match, so a later valid tile in the same
-                        // column overwrites the position.
+                        // The scan stops at the first valid tile in the column.
                         for (int tileY = tpY; tileY < targetY + tpRange; tileY++)
                         {
                             if ((tileY < targetY - 30 || tileY > targetY + 30 || tpX < targetX - 30 || tpX > targetX + 30) && (tileY < npcY - 1 || tileY > npcY + 1 || tpX < npcX - 1 || tpX > npcX + 1) && Main.tile[tpX, tileY].active)
@@ -761,6 +760,7 @@ namespace Terraria
                                     // delays becoming stuck again.
                                     npc.ai[3] = -120f;
                                     teleported = true;
+                                    break;
                                 }
                             }
                         }

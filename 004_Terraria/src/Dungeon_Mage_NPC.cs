@@ -193,6 +193,7 @@ namespace Terraria
                                     // Resetting ai[1] restarts both the teleport timer and the
                                     // 40-tick slowdown.
                                     npc.ai[1] = 0f;
+                                    break;
                                 }
                             }
                         }

@@ -12,6 +12,7 @@ namespace Terraria
 
         int boredTimer;
         int boredResetT;
+        bool knockingHand = false;
 
         public Great_Red_Knight_of_the_Abyss_NPC() { }
         public Great_Red_Knight_of_the_Abyss_NPC(NPC npc)
@@ -39,13 +40,13 @@ namespace Terraria
 			bool zoneEvil = player.zoneEvil;
 
 			bool surface = false;
-			if ((double)player.position.Y < Main.worldSurface)
+			if ((double)player.position.Y / 16.0 < Main.worldSurface)
 			{
 				surface = true;
 			}
 
 			bool caverns = false;
-			if ((double)player.position.Y >= (double)Main.rockLayer && (double)player.position.Y / 16.0 < (double)(Main.maxTilesY - 200))
+			if ((double)player.position.Y / 16.0 >= (double)Main.rockLayer && (double)player.position.Y / 16.0 < (double)(Main.maxTilesY - 200))
 			{
                 caverns = true;
 			}
@@ -57,7 +58,7 @@ namespace Terraria
 			}
 
 			bool outsideJungleOrSolar = false;
-			if ((double)player.position.X < (double)Main.maxTilesX * 0.4 || (double)player.position.X > (double)Main.maxTilesX * 0.6)
+			if ((double)player.position.X / 16.0 < (double)Main.maxTilesX * 0.4 || (double)player.position.X / 16.0 > (double)Main.maxTilesX * 0.6)
 			{
 				outsideJungleOrSolar = true;
 			}
@@ -157,8 +158,6 @@ namespace Terraria
             bool targetDespite = false;
 
             bool bunnyPreacher = true;
-
-            bool knockingHand = false;
 
             bool beenPushed = false;
 
@@ -755,6 +754,7 @@ namespace Terraria
                                     // and also ends the stuck state.
                                     npc.ai[3] = -120f;
                                     teleported = true;
+                                    break;
                                 }
                             }
                         }

@@ -881,8 +881,7 @@ namespace Terraria
                                         if (canStand && Main.tileSolid[(int)Main.tile[tryX, tryY].type] && !Collision.SolidTiles(tryX - 1, tryX + 1, tryY - 4, tryY - 1))
                                         {
                                             // The NPC is placed centred on the tile, feet on its
-                                            // top edge. The loop keeps scanning after this, and a
-                                            // later match in the same column moves it again.
+                                            // top edge, and the scan stops here.
                                             npc.position.X = (float)(tryX * 16 - npc.width / 2);
                                             npc.position.Y = (float)(tryY * 16 - npc.height);
                                             npc.netUpdate = true;
@@ -890,6 +889,7 @@ namespace Terraria
                                             // tick to play the teleport effect.
                                             npc.ai[3] = -120f;
                                             teleported = true;
+                                            break;
                                         }
                                     }
                                 }

@@ -501,12 +501,18 @@ namespace Terraria
                         customAi1 = 1f;
                         npc.netUpdate = true;
                     }
-                    // The drain only fires with line of sight to the target. It removes 10 life
-                    // directly from the player's statLife.
+                    // The drain only fires with line of sight to the target. It moves 10 life
+                    // directly from the player's statLife to the creature; a player left with no
+                    // life dies.
                     if (Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height) && Main.rand.Next(50) == 1)
                     {
                         npc.ai[3] = 1f;
                         Main.player[npc.target].statLife -= 10;
+                        npc.life += 10;
+                        if (Main.player[npc.target].statLife <= 0)
+                        {
+                            Main.player[npc.target].KillMe(10.0, 0, false, " was drained of life.");
+                        }
                         if (npc.life > npc.lifeMax)
                         {
                             npc.life = npc.lifeMax;
@@ -784,9 +790,8 @@ namespace Terraria
                         teleported = true;
                     }
                     // Up to 100 random columns and start rows are tried, each within 40 tiles of
-                    // the target. For each one, the scan walks down to the bottom of that window
-                    // and keeps going even after a spot is accepted, so a lower accepted tile in
-                    // the same column can overwrite the position.
+                    // the target. For each one, the scan walks down toward the bottom of that
+                    // window and stops at the first spot it accepts.
                     while (!teleported && attempts < 100)
                     {
                         attempts++;
@@ -827,6 +832,7 @@ namespace Terraria
                                     // top of AI must test for exactly -120.
                                     npc.ai[3] = -120f;
                                     teleported = true;
+                                    break;
                                 }
                             }
                         }

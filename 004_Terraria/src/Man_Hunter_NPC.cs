@@ -53,12 +53,13 @@ namespace Terraria
                 bool jungle = player.zoneJungle;
                 bool dungeon = player.zoneDungeon;
                 bool corruption = player.zoneEvil;
-                // The three depth bands compare player.position.Y against Main.worldSurface,
-                // Main.rockLayer and a pixel bound. The cavern band stops (Main.maxTilesY - 200) *
-                // 16 pixels down, so the bottom 200 tile rows never count as cavern.
-                bool surface = player.position.Y < Main.worldSurface;
-                bool underground = player.position.Y >= Main.worldSurface && player.position.Y < Main.rockLayer;
-                bool cavern = player.position.Y >= Main.rockLayer && player.position.Y < (Main.maxTilesY - 200) * 16;
+                // The three depth bands compare player.position.Y, in pixels, against
+                // Main.worldSurface, Main.rockLayer and the underworld row times 16. The cavern band
+                // stops (Main.maxTilesY - 200) * 16 pixels down, so the bottom 200 tile rows never
+                // count as cavern.
+                bool surface = player.position.Y < Main.worldSurface * 16;
+                bool underground = player.position.Y >= Main.worldSurface * 16 && player.position.Y < Main.rockLayer * 16;
+                bool cavern = player.position.Y >= Main.rockLayer * 16 && player.position.Y < (Main.maxTilesY - 200) * 16;
                 // The outer edges of the world count as outskirts: the first 3600 pixels (225
                 // tiles) and the last 100 tiles. The hardmode spawn below is blocked there.
                 bool outskirts = player.position.X < 3600f || player.position.X > (float)((Main.maxTilesX - 100) * 16);
@@ -799,6 +800,7 @@ namespace Terraria
                                         // next tick.
                                         npc.ai[3] = -120f;
                                         teleported = true;
+                                        break;
                                     }
                                 }
                             }

@@ -23,6 +23,7 @@ namespace Terraria
         /// </summary>
         int boredTimer = 0;
         int boredResetT = 0;
+        bool holdItemProjectile = false;//Black knights spear
         /// <summary>
         /// With openSecretDoors set, drownTimer runs down from drownTimerMax while wet; at
         /// drowningRisk (800 ticks under water) it turns to leave, and at 0 it starts losing life.
@@ -142,7 +143,6 @@ namespace Terraria
             bool openSecretDoors = false;
             bool npcBreaksDoors = true;
 
-            bool holdItemProjectile = false;//Black knights spear
             bool stopMovingWhenSwinging = false;
 
             // horizontal direction flip
@@ -779,14 +779,15 @@ namespace Terraria
                                             // count can build again.
                                             npc.ai[3] = -120.0f;
                                             succeed = true;
+                                            break;
                                         }
                                     }
                                 }
                             }
                         }
 
-                        // The for loop keeps going after a hit, so the lowest good row in that
-                        // column wins; break only leaves the outer tries.
+                        // The for loop stops at the first good row in that column; this break
+                        // leaves the outer tries.
                         if (succeed)
                         {
                             break;
@@ -847,8 +848,6 @@ namespace Terraria
 
             if(npcBreaksDoors)
             {
-                // holdItemProjectile is a local reset to false every tick, so this bored state
-                // lasts one tick at a time and boredResetT never gets past 1.
                 if (!holdItemProjectile && npc.velocity.X == 0) // Too bored
                 {
                     boredTimer++;

@@ -143,11 +143,11 @@ namespace Terraria
                 return;
             this.projectile.timeLeft = 0;
             Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
-            // Twenty rounds; each spawns one falling icicle (speed 5 down) plus a large, fast dust
-            // and a small dust near the last position.
+            // One falling icicle (speed 5 down), then twenty rounds of a large, fast dust and a
+            // small dust near the last position.
+            Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 1 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
             for (int index3 = 0; index3 < 20; ++index3)
             {
-                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 1 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
                 Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
                 int width1 = (int)projectile.width;
                 int height1 = (int)projectile.height;

@@ -135,12 +135,12 @@ namespace Terraria
                 return;
             this.projectile.timeLeft = 0;
             Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
-            // Each of the 20 rounds spawns two downward icicles at the same two offsets as the
-            // launch fallback, plus two dusts.
+            // Two downward icicles at the same two offsets as the launch fallback, then 20 rounds
+            // of two dusts.
+            Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+            Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 2), projectile.position.Y + (float)(int)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
             for (int index3 = 0; index3 < 20; ++index3)
             {
-                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
-                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 2), projectile.position.Y + (float)(int)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
                 Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
                 int width1 = (int)projectile.width;
                 int height1 = (int)projectile.height;

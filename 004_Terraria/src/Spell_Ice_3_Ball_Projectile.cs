@@ -142,12 +142,12 @@ namespace Terraria
                 return;
             projectile.timeLeft = 0;
             Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
-            // Twenty rounds of three downward icicles give 60, plus two dusts per round.
+            // Three downward icicles, then twenty rounds of two dusts.
+            Projectile.NewProjectile(projectile.position.X + (float)projectile.width, projectile.position.Y + (float)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 3 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+            Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 4), projectile.position.Y + (float)(projectile.height * 2), 0.0f, 5f, Config.projectileID["Spell Ice 3 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
+            Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * -2), projectile.position.Y + (float)(projectile.height * 2), 0.0f, 5f, Config.projectileID["Spell Ice 3 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
             for (int index = 0; index < 20; ++index)
             {
-                Projectile.NewProjectile(projectile.position.X + (float)projectile.width, projectile.position.Y + (float)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 3 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
-                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 4), projectile.position.Y + (float)(projectile.height * 2), 0.0f, 5f, Config.projectileID["Spell Ice 3 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
-                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * -2), projectile.position.Y + (float)(projectile.height * 2), 0.0f, 5f, Config.projectileID["Spell Ice 3 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
                 Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
                 int width1 = (int)projectile.width;
                 int height1 = (int)projectile.height;

@@ -211,14 +211,13 @@ namespace Terraria
                 // Zeroing timeLeft keeps the expiry path from requesting another kill.
                 projectile.timeLeft = 0;
                 Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
-                // Each of the 20 passes spawns all four icicles again at the same spots, so the
-                // burst makes 80 icicles.
+                // The burst makes four icicles, then 20 passes of dust.
+                Projectile.NewProjectile(projectile.position.X + (float)projectile.width, projectile.position.Y + (float)projectile.height, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
+                Projectile.NewProjectile(projectile.position.X + (float)projectile.width * 5, projectile.position.Y + (float)projectile.height * 4, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
+                Projectile.NewProjectile(projectile.position.X + (float)projectile.width * -3, projectile.position.Y + (float)projectile.height * 7, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
+                Projectile.NewProjectile(projectile.position.X + (float)projectile.width, projectile.position.Y + (float)projectile.height * 10, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
                 for (int i_16_0 = 0; i_16_0 < 20; i_16_0++)
                 {
-                    Projectile.NewProjectile(projectile.position.X + (float)projectile.width, projectile.position.Y + (float)projectile.height, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
-                    Projectile.NewProjectile(projectile.position.X + (float)projectile.width * 5, projectile.position.Y + (float)projectile.height * 4, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
-                    Projectile.NewProjectile(projectile.position.X + (float)projectile.width * -3, projectile.position.Y + (float)projectile.height * 7, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
-                    Projectile.NewProjectile(projectile.position.X + (float)projectile.width, projectile.position.Y + (float)projectile.height * 10, 0f, 5f, Config.projectileID["Spell Ice 4 Icicle"], projectile.damage, 3f, projectile.owner);
                     {
                         // Dust starts one tick's travel behind the projectile, where it was on the
                         // previous tick.

@@ -191,11 +191,10 @@ namespace Terraria
             {
                 projectile.timeLeft = 0;
                 Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
-                // Each of the 20 passes spawns a bolt at the same centre point, so 20 bolts stack
-                // there.
+                // One bolt at the centre point, then 20 passes of dust.
+                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0f, 0f, Config.projectileID["Spell Lightning 1 Bolt"], projectile.damage, 8f, projectile.owner);
                 for (int i_16_0 = 0; i_16_0 < 20; i_16_0++)
                 {
-                    Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0f, 0f, Config.projectileID["Spell Lightning 1 Bolt"], projectile.damage, 8f, projectile.owner);
                     {
                         // Dust starts one tick's travel behind the projectile.
                         Vector2 pos_0_0 = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);

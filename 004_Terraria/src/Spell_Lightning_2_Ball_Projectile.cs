@@ -142,9 +142,9 @@ namespace Terraria
                             direction_length_7_0 = (float)Math.Sqrt((double)(direction_x_7_0 * direction_x_7_0 + direction_y_7_0 * direction_y_7_0));
                         }
 
-                        // If the player's centre also matches the projectile's centre, this
-                        // divides by zero and gives non-finite components.
-                        direction_length_7_0 = speed_6_0 / direction_length_7_0;
+                        // If the player's centre also matches the projectile's centre, the
+                        // length stays zero and so does the velocity.
+                        direction_length_7_0 = direction_length_7_0 == 0f ? 0f : speed_6_0 / direction_length_7_0;
                         direction_x_7_0 *= direction_length_7_0;
                         direction_y_7_0 *= direction_length_7_0;
                         projectile.velocity.X = direction_x_7_0;
@@ -191,11 +191,10 @@ namespace Terraria
             {
                 projectile.timeLeft = 0;
                 Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 10);
-                // Each of the 20 passes spawns a bolt at the same centre point, so 20 bolts stack
-                // there.
+                // One bolt at the centre point, then 20 passes of dust.
+                Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0f, 0f, Config.projectileID["Spell Lightning 2 Bolt 1"], projectile.damage, 8f, projectile.owner);
                 for (int i_16_0 = 0; i_16_0 < 20; i_16_0++)
                 {
-                    Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0f, 0f, Config.projectileID["Spell Lightning 2 Bolt 1"], projectile.damage, 8f, projectile.owner);
                     {
                         // Dust starts one tick's travel behind the projectile.
                         Vector2 pos_0_0 = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);

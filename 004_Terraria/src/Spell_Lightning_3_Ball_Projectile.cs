@@ -109,7 +109,7 @@ namespace Terraria
 
                     // The offset is normalised to the fixed launch speed of 12. For example, an
                     // offset of (0, 100) becomes (0, 12).
-                    num18 = num15 / num18;
+                    num18 = num18 == 0 ? 0 : num15 / num18;
                     num16 *= num18;
                     num17 *= num18;
                     projectile.velocity.X = num16;
@@ -148,11 +148,11 @@ namespace Terraria
 
             Main.PlaySound(2, (int)(projectile.position.X), (int)(projectile.position.Y), 10);
 
-            // Every client that runs Kill spawns these bolts, not only the owner.
+            // Every client that runs Kill spawns this bolt, not only the owner.
+            /// LIGHTNING-BOLT SPAWNING CODE!
+            Projectile.NewProjectile(projectile.position.X + projectile.width / 2, projectile.position.Y + projectile.height / 2, 0f, 0f, Config.projectileID["Spell Lightning 3 Bolt 1"], projectile.damage, 8f, projectile.owner, (Item)null); /// Spawn a lightning bolt when projectile dies.
             for (int index = 0; index < 20; ++index)
             {
-                /// LIGHTNING-BOLT SPAWNING CODE!
-                Projectile.NewProjectile(projectile.position.X + projectile.width / 2, projectile.position.Y + projectile.height / 2, 0f, 0f, Config.projectileID["Spell Lightning 3 Bolt 1"], projectile.damage, 8f, projectile.owner, (Item)null); /// Spawn lightning bolts when projectile dies.
                 /// DUST CODE!
                 int index2 = Dust.NewDust(new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y), projectile.width, projectile.height, 15, 0.0f, 0.0f, 100, new Color(), 2f); /// Spawn dust.
                 Main.dust[index2].noGravity = true;

@@ -106,7 +106,7 @@ namespace Terraria
                     }
 
                     // Sets the launch speed to 12 along the chosen direction.
-                    num18 = num15 / num18;
+                    num18 = num18 == 0 ? 0 : num15 / num18;
                     num16 *= num18;
                     num17 *= num18;
                     projectile.velocity.X = num16;

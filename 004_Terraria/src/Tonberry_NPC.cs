@@ -32,9 +32,9 @@ namespace Terraria
             bool zoneJungle = player.zoneJungle;
             bool zoneDungeon = player.zoneDungeon;
             bool zoneEvil = player.zoneEvil;
-            // Positions are in pixels while maxTilesY counts tiles, hence the times 16. With 1200
-            // tile rows, the lowest band starts at 16000 pixels.
-            bool num5 = player.position.Y >= Main.rockLayer && player.position.Y < (float)((Main.maxTilesY - 200) * 16);
+            // Positions are in pixels while rockLayer and maxTilesY count tiles, hence the times
+            // 16. With 1200 tile rows, the lowest band starts at 16000 pixels.
+            bool num5 = player.position.Y >= Main.rockLayer * 16 && player.position.Y < (float)((Main.maxTilesY - 200) * 16);
             bool flag = player.position.Y >= (float)((Main.maxTilesY - 200) * 16);
 
             // Hardmode in the lowest 200 tile rows: 1 in 150 per call.
@@ -681,6 +681,7 @@ namespace Terraria
 							// ai[3] of -120 triggers the dust burst at the top on the next tick.
 							npc.ai[3] = -120f;
 							flag12 = true;
+							break;
 						}
 					}
 				}

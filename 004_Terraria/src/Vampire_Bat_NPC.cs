@@ -18,13 +18,13 @@ namespace Terraria
 		}
 
 		/// <summary>
-		/// The dungeon check reads the local player. y is a tile row, so the second roll covers the
+		/// The dungeon check reads the given player. y is a tile row, so the second roll covers the
 		/// lowest 190 rows.
 		/// </summary>
 		public static bool SpawnNPC(int x, int y, int playerID)
 		{
 			bool flag5 = (double)y > Main.maxTilesY - 190;
-			if (ModWorld.superHardmode && Main.player[Main.myPlayer].zoneDungeon && Main.rand.Next(8) == 1)
+			if (ModWorld.superHardmode && Main.player[playerID].zoneDungeon && Main.rand.Next(8) == 1)
 			{
 				return true;
 			}

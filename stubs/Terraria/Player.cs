@@ -1,5 +1,5 @@
-// Stand-in for the game's Player: the fields the loaded parts read and set, a plain item use (ItemCheck) and
-// SavePlayer writing a plain player file.
+// Stand-in for the game's Player: the fields the loaded parts read and set, a plain item use (ItemCheck), a death
+// (KillMe) and SavePlayer writing a plain player file.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -69,6 +69,14 @@ namespace Terraria
       if (i < 0) return;
       buffType[i] = type;
       buffTime[i] = System.Math.Max(buffTime[i], time);
+    }
+
+    // The player dies, unless the part's PreKill says no.
+    public void KillMe(double dmg, int hitDirection, bool pvp = false, string deathText = " was slain...")
+    {
+      if (!(bool)(Config.RunGlobal("ModPlayer", "PreKill", this, dmg, hitDirection, pvp, deathText) ?? true)) return;
+      statLife = 0;
+      dead = true;
     }
 
     // Drops what the mouse holds when the inventory closes; the stand-in's mouse holds nothing.

@@ -13,9 +13,9 @@ public class Content004Tests
     Hosted.Start("004_Terraria", typeof(ModWorld));
   }
 
-  private static int Allowed(string npc)
+  private static int Allowed(string npc, int times = 400)
   {
-    string line = Hosted.Do("spawncheck 400 " + npc).Single();
+    string line = Hosted.Do("spawncheck " + times + " " + npc).Single();
     return int.Parse(line.Split(' ')[line.Split(' ').Length - 3]);
   }
 
@@ -44,6 +44,28 @@ public class Content004Tests
   }
 
   [Fact]
+  public void SpawnRulesMeasureThePlayersDepthAndPlaceInTiles()
+  {
+    // The world's surface ends at row 200 and its rock layer starts at row 300; row 125 is surface, row 250 between.
+    Start();
+    Hosted.Do("world superhard on", "world night", "move 8000 2000");
+    Assert.InRange(Allowed("Dark Cloud", 30000), 1, 30);
+    Hosted.Do("world day", "zone jungle on");
+    Assert.Equal(0, Allowed("Dark Blood Knight"));
+    Hosted.Do("zone dungeon on");
+    Assert.Equal(0, Allowed("Man Hunter"));
+    Hosted.Do("world superhard off", "world hardmode on", "zone dungeon off", "move 8000 4000");
+    Assert.Equal(0, Allowed("Tonberry", 3000));
+    Hosted.Do("move 8000 5600");
+    Assert.InRange(Allowed("Tonberry", 3000), 1, 40);
+    // Columns 400 to 600 are the middle of the world, where the knight does not come.
+    Hosted.Do("world superhard on", "world bloodmoon on", "zone jungle off", "move 8000 9000");
+    Assert.Equal(0, Allowed("Great Red Knight of the Abyss", 7000));
+    Hosted.Do("move 3000 2000");
+    Assert.InRange(Allowed("Great Red Knight of the Abyss", 20000), 1, 30);
+  }
+
+  [Fact]
   public void ACasterTargetsAndCastsItsSpellAtThePlayer()
   {
     Start();
@@ -68,14 +90,37 @@ public class Content004Tests
   }
 
   [Fact]
-  public void APlayerSpellSteersWhileHeldAndBurstsIntoIcicles()
+  public void AStuckWalkerTeleportsToTheFirstGroundBelowTheRowItTries()
+  {
+    Start();
+    Hosted.Do("move 8000 4000");
+    for (int x = 470; x <= 530; x++) Hosted.Do("tile " + x + " 240 1", "tile " + x + " 262 1");
+    Hosted.Do("seed 1", "spawn 8200 4040 Red Knight of Artorias", "frames 60");
+    Assert.Equal(240 * 16 - Main.npc[0].height, Main.npc[0].position.Y);
+  }
+
+  [Fact]
+  public void TheMimicsChargeShootsAndTheNecromancersDrainKills()
+  {
+    Start();
+    Hosted.Do("move 8000 4000", "spawn 8200 4040 Attraidies Mimic", "frames 3000");
+    Assert.Contains(Host.Output, l => l.Contains("Anti Matter Blast of player"));
+    Start();
+    Hosted.Do("move 8000 4000", "spawn 8200 4040 Hydris Necromancer", "frames 3000");
+    Assert.True(Me.dead && Me.statLife == 0);
+  }
+
+  [Fact]
+  public void APlayerSpellSteersWhileHeldAndItsBurstMakesEachIcicleOrBoltOnce()
   {
     Start();
     Hosted.Do("mouse 600 200", "channel on", "shoot 1610 820 2 0 Spell Ice 1 Ball", "frames 3");
     Projectile ball = Active("Spell Ice 1 Ball").Single();
     Assert.True(ball.velocity.X > 2f && ball.velocity.Y < 0f);
     Hosted.Do("channel off", "killproj Spell Ice 1 Ball");
-    Assert.Equal(20, Active("Spell Ice 1 Icicle").Length);
+    Assert.Single(Active("Spell Ice 1 Icicle"));
+    Hosted.Do("shoot 1610 820 2 0 Spell Ice 4 Ball", "killproj Spell Ice 4 Ball", "shoot 1610 820 2 0 Spell Lightning 1 Ball", "killproj Spell Lightning 1 Ball");
+    Assert.Equal((4, 1), (Active("Spell Ice 4 Icicle").Length, Active("Spell Lightning 1 Bolt").Length));
   }
 
   [Fact]
