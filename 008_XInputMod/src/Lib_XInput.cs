@@ -690,8 +690,8 @@ namespace XInputMod
 		/// </summary>
 		public static void SaveDefaultSettings()
 		{
-			// Writes all three sections. LoadSettings only loads keys that are already present in
-			// the file, so a freshly written default file defines which keys exist.
+			// Writes all three sections. LoadSettings only loads controls and sticks that are
+			// already present in the file, so a freshly written default file defines which exist.
 			SaveDefaultConfigSection();
 			SaveDefaultGameControls();
 			SaveDefaultGameControlSticks();
@@ -794,8 +794,8 @@ namespace XInputMod
 			Controls.Clear();
 			ControlSticks.Clear();
 			SettingTypes.Clear();
-			// Settings must load before Controls, because LoadControls calls
-			// GetSettingFloat(IconCycle_FadeLength).
+			// Settings must load before Controls, because LoadControls reads
+			// IconCycle_FadeLength.
 			Settings = LoadConfigSettings();
 			Controls = LoadControls();
 			// Writing the loaded values straight back rewrites each entry in the "Name, Name"
@@ -809,10 +809,9 @@ namespace XInputMod
 		{
 			Dictionary<Setting, string> dict = new Dictionary<Setting, string>();
 
-			// Only keys present in the file are loaded. A setting missing from the file is absent
-			// from Settings, and getters for it throw. There is no try here, so an unknown key
-			// name in "Config" throws out of LoadSettings.
-			string[] names = Lib_XInputConfig.GetIni().GetKeyNames("Config");
+			// Every setting is loaded; one missing from the file takes its default. Keys in
+			// "Config" that name no setting are not read.
+			string[] names = Enum.GetNames(typeof(Setting));
 			for (int i = 0; i < names.Length; i++)
 			{
 				Setting s = (Setting)Enum.Parse(typeof(Setting), names[i], false);
@@ -887,9 +886,17 @@ namespace XInputMod
 			{
 				try
 				{
-					// Throws ArgumentException for an unknown control name, skipping the whole
-					// action. One bad name in a list drops every binding for that action.
-					Control[] defaultVal = GetControlArray(cNames[i]); //default "None"
+					// An unknown control name in the list gives the action its default bindings;
+					// an unknown action name throws ArgumentException below, skipping it.
+					Control[] defaultVal;
+					try
+					{
+						defaultVal = GetControlArray(cNames[i]); //default "None"
+					}
+					catch (ArgumentException)
+					{
+						defaultVal = GetDefaultControl((GameControl)Enum.Parse(typeof(GameControl), cNames[i], false));
+					}
 
 					float[] cycleFades = new float[defaultVal.Length];
 					for (int j = 0; j < defaultVal.Length; j++)
@@ -900,12 +907,11 @@ namespace XInputMod
 						}
 						else
 						{
-							cycleFades[j] = GetSettingFloat(Setting.IconCycle_FadeLength); //default 1 second
+							float.TryParse(Settings[Setting.IconCycle_FadeLength], out cycleFades[j]); //default 1 second
 						}
 					}
 						
-					// Parsed after the bindings, so either an invalid action name or an invalid
-					// control name lands in the same catch below.
+					// An invalid action name lands in the catch below.
 					GameControl gc = (GameControl)Enum.Parse(typeof(GameControl), cNames[i], false);
 
 					dict.Add(gc, defaultVal);

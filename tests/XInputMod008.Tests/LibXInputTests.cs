@@ -38,17 +38,19 @@ public class LibXInputTests
   }
 
   [Fact]
-  public void LoadSettingsSkipsUnknownNamesAndWritesTheRestBack()
+  public void LoadSettingsSkipsUnknownNamesDefaultsTheMissingAndWritesTheRestBack()
   {
     Lib_XInput.SaveDefaultSettings();
     XInputConfig.Set("Controls", "Jump", "B , Start");
-    XInputConfig.Set("Controls", "Drop", "Banana");
+    XInputConfig.Set("Controls", "Inventory", "Banana");
     XInputConfig.Set("Controls", "Dance", "A");
     XInputConfig.Set("ControlSticks", "MoveCursor", "Middle");
+    XInputConfig.Set("Config", "IconCycle_FadeLength", "slow");
+    File.WriteAllLines(XInputConfig.FilePath, Lines().Where(l => !l.StartsWith("EnableRumble")));
     Lib_XInput.LoadSettings();
     Assert.Equal(new[] { Control.B, Control.Start }, Lib_XInput.Controls[GameControl.Jump]);
-    Assert.False(Lib_XInput.Controls.ContainsKey(GameControl.Drop));
-    Assert.Equal(Enum.GetNames(typeof(GameControl)).Length - 1, Lib_XInput.Controls.Count);
+    Assert.Equal(new[] { Control.Back, Control.Start }, Lib_XInput.Controls[GameControl.Inventory]);
+    Assert.Equal(Enum.GetNames(typeof(GameControl)).Length, Lib_XInput.Controls.Count);
     Assert.False(Lib_XInput.ControlSticks.ContainsKey(GameControlStick.MoveCursor));
     Assert.Equal(ControlStick.Left, Lib_XInput.ControlSticks[GameControlStick.MovePlayer]);
     Assert.Contains("Jump=B, Start", Lines());
