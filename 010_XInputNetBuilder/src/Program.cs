@@ -92,7 +92,7 @@ namespace XInput_NetBuilder
                     return "0.0.0";
                 }
             }
-            catch (StackOverflowException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 return "[FILE_LOAD_ERROR]";
             }

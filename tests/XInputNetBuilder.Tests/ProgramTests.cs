@@ -29,6 +29,10 @@ public class ProgramTests
     Assert.Equal("0.0.0", Program.GetCurrentVersion());
     File.WriteAllText(Program.VersionFile, "1.2.3\n");
     Assert.Equal("0.0.0", Program.GetCurrentVersion());
+    using (File.Open(Program.VersionFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+    {
+      Assert.Equal("[FILE_LOAD_ERROR]", Program.GetCurrentVersion());
+    }
   }
 
   [Fact]
