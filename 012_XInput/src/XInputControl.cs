@@ -578,7 +578,7 @@ namespace XInput
 				{
 					// t = 0.75 weights the old angle, so each frame moves only a quarter of the
 					// way toward the target, which smooths the stick.
-					smoothAngle						= LerpAngle(itemAim_Rotation, oldAngle, 0.75f);
+					smoothAngle						= LerpAngle(angle, oldAngle, 0.75f);
 				}
 				else
 				{
@@ -667,14 +667,15 @@ namespace XInput
 				bool noInputLeftStick2	= (Math.Abs(controller.ThumbSticks.Left.X) < 0.5f && Math.Abs(controller.ThumbSticks.Left.Y) < 0.5f);
 				bool noInputLeftStick	= (Math.Abs(controller.ThumbSticks.Left.X) == 0 && Math.Abs(controller.ThumbSticks.Left.Y) == 0);
 				
-				// This check runs even while the inventory is open, so it also reopens it.
+				// This check runs even while the inventory is open, so it also closes it; the game
+				// controls below then wait for the next frame.
 				if((controller.IsButtonDown(Buttons.Start) && !oldController.IsButtonDown(Buttons.Start) || controller.IsButtonDown(Buttons.Back) && !oldController.IsButtonDown(Buttons.Back)))
 				{
 					MyPlayer.toggleInv();
 				}
 				
 				/* IN GAME CONTROLS (NOT INVENTORY MANAGEMENT) */
-				if(controller.IsConnected && !Main.playerInventory)
+				else if(controller.IsConnected && !Main.playerInventory)
 				{
 					try
 					{

@@ -51,9 +51,9 @@ public class GamepadTests
     Assert.Equal(0.6f, Me.moveSpeed, 3);
     Hosted.Do("pad Start", "frame");
     Assert.True(Main.playerInventory);
-    // Back closes the inventory and, the game's controls back, throws.
+    // Back closes the inventory and throws nothing.
     Hosted.Do("pad Back", "frame");
-    Assert.True(!Main.playerInventory && Me.controlThrow);
+    Assert.True(!Main.playerInventory && !Me.controlThrow);
     Hosted.Do("pad B", "frame");
     Assert.Equal((2, 19), (Me.selectedItem, Me.itemAnimation));
     Hosted.Do("pad RT=0.9", "frame");
@@ -84,6 +84,9 @@ public class GamepadTests
     Hosted.Do("pad RS=0,-1", "frames 20");
     Assert.Equal(((int)Me.ScreenPosition.X + Me.width / 2, (int)Me.ScreenPosition.Y + Me.height / 2 + 2 * 16 * Player.tileRangeY), (Main.mouseX, Main.mouseY));
     Assert.Contains(Config.mainInstance.spriteBatch.Drawn, d => d.StartsWith("draw mouseAim"));
+    // A gun aims along the stick too: straight up.
+    Hosted.Do("item 1 Space Gun", "select 1", "pad RS=0,1", "frames 40");
+    Assert.Equal(((int)Me.ScreenPosition.X + Me.width / 2, (int)Me.ScreenPosition.Y + Me.height / 2 - 2 * 16 * Player.tileRangeY), (Main.mouseX, Main.mouseY));
 
     XInputControl.currentCursorState = CursorState.Precise;
     Hosted.Do("pad RS=1,-1", "frames 60");
