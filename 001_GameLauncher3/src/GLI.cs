@@ -33,8 +33,15 @@ namespace Game_Launcher_3
       this.filename = filename;
       StreamReader sr = new StreamReader(filename);
       DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(GLIData));
-      GLIData tmpV = (GLIData)serializer.ReadObject(sr.BaseStream);
-      sr.Close();
+      GLIData tmpV;
+      try
+      {
+        tmpV = (GLIData)serializer.ReadObject(sr.BaseStream);
+      }
+      finally
+      {
+        sr.Close();
+      }
 
       // A field missing from the JSON is read back as null. It is mapped to "" so the properties
       // are never null after Load.
@@ -89,18 +96,20 @@ namespace Game_Launcher_3
         }
         catch { }
       }
-      // Any write error is caught here, so Save returns normally either way.
+      // A write error is passed on to the caller; the file is closed either way.
+      FileStream filenew = null;
       try
       {
         // FileMode.Create truncates an existing file, so shorter JSON leaves no old text behind.
-        FileStream filenew = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
+        filenew = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
         StreamWriter sw = new StreamWriter(filenew);
         sw.Write(JSONFormatter.PrettyPrint(jsonString));
         sw.Close();
 
       }
-      catch
+      finally
       {
+        if (filenew != null) filenew.Close();
       }
     }
 

@@ -26,6 +26,8 @@ public class GLITests
     GLI back = new GLI();
     back.Load(path);
     Assert.Equal(("tConfig", "AB", "N", "2.0 \"beta\"", "C:\\x"), (back.AppName, back.AppHash, back.AppAuthor, back.AppVersion, back.AppPath));
+    // A file that can't be written is an error for the caller.
+    Assert.ThrowsAny<IOException>(() => gli.Save(Path.Combine(path + ".missing", "tConfig.gli3")));
   }
 
   [Fact]
