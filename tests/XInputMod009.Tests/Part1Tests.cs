@@ -32,11 +32,14 @@ public class Part1Tests
     Assert.Equal("A", XInputConfig.GetString("Controls", "Jump", ""));
     Assert.Contains(Host.Output, l => l.EndsWith("Any previous settings have been replaced with defaults, sorry. D:"));
 
+    // A binding that names no button gets the control's default; a missing setting takes its default.
     DefaultFile("Jump=B", "Grapple=Banana");
+    File.WriteAllLines(XInputConfig.FilePath, File.ReadAllLines(XInputConfig.FilePath).Where(l => !l.StartsWith("EnableRumble")));
     Start();
-    Assert.False(XInput.Controls.ContainsKey(GameControl.Grapple));
-    Hosted.Do("pad B", "frame");
-    Assert.True(Me.controlJump);
+    Assert.Equal(new[] { Control.LS }, XInput.Controls[GameControl.Grapple]);
+    Hosted.Do("pad B+LeftStick", "frame");
+    Assert.True(Me.controlJump && Me.controlHook);
+    Assert.DoesNotContain(Host.Output, l => l.Contains("error in"));
     Hosted.Do("pad A", "frame");
     Assert.False(Me.controlJump);
   }

@@ -34,16 +34,19 @@ public class Part2Tests
   {
     DefaultFile();
     Start();
-    Hosted.Do("sign 100 50 Hello there", "frame");
+    // An unused slot comes before the sign by the player.
+    Hosted.Do("sign 10 10 Far away", "sign 100 50 Hello there");
+    Main.sign[0] = null;
+    Hosted.Do("frame");
     Assert.Equal(new[] { "View Text" }, Texts());
     Hosted.Do("pad DPadUp", "frame");
-    Assert.Equal((0, "Hello there"), (Me.sign, Main.npcChatText));
+    Assert.Equal((1, "Hello there"), (Me.sign, Main.npcChatText));
     Hosted.Do("pad X", "frame");
     Assert.True(Main.editSign);
     Assert.Equal(new[] { "Close", "Save" }, Texts());
     Main.npcChatText = "Changed";
     Hosted.Do("pad -", "frame", "pad X", "frame");
-    Assert.Equal(("Changed", false), (Main.sign[0].text, Main.editSign));
+    Assert.Equal(("Changed", false), (Main.sign[1].text, Main.editSign));
     Hosted.Do("pad B", "frame");
     Assert.Equal(-1, Me.sign);
   }
@@ -53,13 +56,16 @@ public class Part2Tests
   {
     DefaultFile();
     Start();
-    Hosted.Do("chest 99 49", "frame");
+    // An unused slot comes before the chest by the player.
+    Hosted.Do("chest 10 10", "chest 99 49");
+    Main.chest[0] = null;
+    Hosted.Do("frame");
     Assert.Equal(new[] { "Open Chest (Empty)" }, Texts());
-    Main.chest[0].item[3].SetDefaults("Wooden Sword");
+    Main.chest[1].item[3].SetDefaults("Wooden Sword");
     Hosted.Do("frame");
     Assert.Equal(new[] { "Open Chest" }, Texts());
     Hosted.Do("pad DPadUp", "frame");
-    Assert.True(Main.playerInventory && Me.chest == 0 && Me.chestX == 99);
+    Assert.True(Main.playerInventory && Me.chest == 1 && Me.chestX == 99);
     Assert.Equal(new[] { "Accept", "Close" }, Texts());
   }
 

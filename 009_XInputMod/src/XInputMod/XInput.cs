@@ -799,6 +799,7 @@ namespace XInputMod
 			{
 				for (int x = 0; x < Main.chest.Length; x++)
 				{
+					if (Main.chest[x] == null) continue;
 					// Player edges are converted from pixels to tiles before being compared with
 					// the chest's tile coordinates.
 					bool isRightOfChestX = MyPlayer.PlayerRect.Right / 16 >= Main.chest[x].x - tileRangeH;
@@ -861,6 +862,7 @@ namespace XInputMod
 			{
 				for (int x = 0; x < Main.sign.Length; x++)
 				{
+					if (Main.sign[x] == null) continue;
 					bool isRightOfChestX = MyPlayer.PlayerRect.Right / 16 >= Main.sign[x].x - tileRangeH;
 					bool isLeftOfChestX = MyPlayer.PlayerRect.Left / 16 <= Main.sign[x].x + (2 + tileRangeH);
 					bool isBelowChestY = MyPlayer.PlayerRect.Bottom / 16 >= Main.sign[x].y - tileRangeV;
@@ -1952,13 +1954,12 @@ namespace XInputMod
 		}
 
 		/// <summary>
-		/// Each key in the Config section must be a Setting name, because Enum.Parse here has no
-		/// catch.
+		/// Every setting is loaded; one missing from the Config section takes its default.
 		/// </summary>
 		public static Dictionary<Setting, string> LoadConfigSettings()
 		{
 			Dictionary<Setting, string> dic = new Dictionary<Setting, string>();
-			string[] key_names = XInputConfig.GetIni().GetKeyNames("Config");
+			string[] key_names = Enum.GetNames(typeof(Setting));
 			for (int i = 0; i < key_names.Length; i++)
 			{
 				Setting setting = (Setting)Enum.Parse(typeof(Setting), key_names[i]);
@@ -2033,8 +2034,8 @@ namespace XInputMod
 		}
 
 		/// <summary>
-		/// Unknown or unparsable controls are skipped silently. The display dictionaries are filled
-		/// only for the controls kept.
+		/// Unknown controls are skipped silently, and a control whose binding names no button
+		/// takes its default. The display dictionaries are filled only for the controls kept.
 		/// </summary>
 		public static Dictionary<GameControl, Control[]> LoadControls()
 		{
@@ -2046,7 +2047,15 @@ namespace XInputMod
 			{
 				try
 				{
-					Control[] controls = GetControlArray(key_names[i]);
+					Control[] controls;
+					try
+					{
+						controls = GetControlArray(key_names[i]);
+					}
+					catch (ArgumentException)
+					{
+						controls = GetDefaultControl((GameControl)Enum.Parse(typeof(GameControl), key_names[i]));
+					}
 					float[] alphas = new float[controls.Length];
 
 					for (int p = 0; p < controls.Length; p++)
