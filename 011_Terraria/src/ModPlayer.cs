@@ -179,6 +179,7 @@ namespace Terraria {
 		public void PreDraw(Player P, SpriteBatch SP, ref bool LetDraw) {
 			if (P.selectedItem == OFIX) {
 				LetDraw = true;
+				return;
 			}
 			DWSet DW = GetSet(P);
 			TMP = new DWSet();
