@@ -1,5 +1,4 @@
 using System.IO;
-using System.Security.Cryptography;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 
@@ -33,10 +32,10 @@ namespace Game_Launcher_3
       this.filename = filename;
       StreamReader sr = new StreamReader(filename);
       DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(GLIData));
-      GLIData tmpV;
+      GLIData data;
       try
       {
-        tmpV = (GLIData)serializer.ReadObject(sr.BaseStream);
+        data = (GLIData)serializer.ReadObject(sr.BaseStream);
       }
       finally
       {
@@ -45,49 +44,48 @@ namespace Game_Launcher_3
 
       // A field missing from the JSON is read back as null. It is mapped to "" so the properties
       // are never null after Load.
-      appHash = tmpV.appHash == null ? "" : tmpV.appHash;
-      appName = tmpV.appName == null ? "" : tmpV.appName;
-      appPath = tmpV.appPath == null ? "" : tmpV.appPath;
-      appVersion = tmpV.appVersion == null ? "" : tmpV.appVersion;
-      appAuthor = tmpV.appAuthor == null ? "" : tmpV.appAuthor;
+      appHash = data.appHash == null ? "" : data.appHash;
+      appName = data.appName == null ? "" : data.appName;
+      appPath = data.appPath == null ? "" : data.appPath;
+      appVersion = data.appVersion == null ? "" : data.appVersion;
+      appAuthor = data.appAuthor == null ? "" : data.appAuthor;
 
     }
 
     public void Save(string filename)
     {
-      GLIData tmpV = new GLIData();
-      tmpV.appAuthor = appAuthor == "" ? "" : appAuthor;
-      tmpV.appHash = appHash == "" ? "" : appHash;
-      tmpV.appName = appName == "" ? "" : appName;
-      tmpV.appVersion = appVersion == "" ? "" : appVersion;
-      tmpV.appPath = appPath == "" ? "" : appPath;
+      GLIData data = new GLIData();
+      data.appAuthor = appAuthor;
+      data.appHash = appHash;
+      data.appName = appName;
+      data.appVersion = appVersion;
+      data.appPath = appPath;
       DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(GLIData));
 
-      MemoryStream msOD = new MemoryStream();
-      Game_Launcher_3.JsonFormatter JSONFormatter = new Game_Launcher_3.JsonFormatter();
-      serializer.WriteObject(msOD, tmpV);
-      string jsonString = "";
+      MemoryStream stream = new MemoryStream();
+      JsonFormatter formatter = new JsonFormatter();
+      serializer.WriteObject(stream, data);
       // Rewind so the reader starts at the beginning of the serialized JSON, not at the end where
       // WriteObject left it.
-      msOD.Position = 0;
-      StreamReader sr = new StreamReader(msOD);
-      jsonString = sr.ReadToEnd();
+      stream.Position = 0;
+      StreamReader sr = new StreamReader(stream);
+      string jsonString = sr.ReadToEnd();
       sr.Close();
-      msOD.Close();
+      stream.Close();
 
-      bool attrChanged = false;
+      bool readOnly = false;
       try
       {
         // If the file does not exist or its attributes can't be read, the read-only step is
         // skipped.
-        attrChanged = (File.GetAttributes(filename) & FileAttributes.ReadOnly)
+        readOnly = (File.GetAttributes(filename) & FileAttributes.ReadOnly)
             == FileAttributes.ReadOnly;
       }
       catch
       {
-        attrChanged = false;
+        readOnly = false;
       }
-      if (attrChanged)
+      if (readOnly)
       {
         try
         {
@@ -97,19 +95,19 @@ namespace Game_Launcher_3
         catch { }
       }
       // A write error is passed on to the caller; the file is closed either way.
-      FileStream filenew = null;
+      FileStream file = null;
       try
       {
         // FileMode.Create truncates an existing file, so shorter JSON leaves no old text behind.
-        filenew = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
-        StreamWriter sw = new StreamWriter(filenew);
-        sw.Write(JSONFormatter.PrettyPrint(jsonString));
+        file = File.Open(filename, FileMode.Create, FileAccess.ReadWrite);
+        StreamWriter sw = new StreamWriter(file);
+        sw.Write(formatter.PrettyPrint(jsonString));
         sw.Close();
 
       }
       finally
       {
-        if (filenew != null) filenew.Close();
+        if (file != null) file.Close();
       }
     }
 
