@@ -156,7 +156,7 @@ namespace AutoSavePlayer
         /// when this class is first touched.
         /// </summary>
         public static Player OldPlayer = MyPlayer;
-        public static bool oldInv = false;
+        public static bool WasInventoryOpen = false;
 
 
         public static float IconAlpha = 0f;
@@ -282,13 +282,13 @@ namespace AutoSavePlayer
             }
 
             // Fires on both opening and closing the inventory.
-            if (Main.playerInventory != oldInv)
+            if (Main.playerInventory != WasInventoryOpen)
             {
                 SaveMyPlayer(PlayerSaveType.Inventory);
             }
 
             OldPlayer = MyPlayer;
-            oldInv = Main.playerInventory;
+            WasInventoryOpen = Main.playerInventory;
 
             // Must stay after the key check, or the press edge would never be seen.
             WasPressingSaveKey = IsPressingSaveKey;

@@ -16,7 +16,7 @@ public class AutoSaveTests
     AutoSaveMod.SaveTime = TimeSpan.Zero;
     AutoSaveMod.ItemGrabTime = TimeSpan.Zero;
     AutoSaveMod.IsGrabbingItems = false;
-    AutoSaveMod.oldInv = false;
+    AutoSaveMod.WasInventoryOpen = false;
     AutoSaveMod.WasPressingSaveKey = false;
     AutoSaveMod.CurrentIconState = SaveIconState.FadeOut;
     AutoSaveMod.IconAlpha = 0f;

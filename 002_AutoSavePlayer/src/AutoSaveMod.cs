@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using Terraria;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -53,7 +52,7 @@ namespace AutoSavePlayer
 		public static bool IsGrabbingItems = true;
 
 		public static Player OldPlayer = MyPlayer;
-		public static bool oldInv = false;
+		public static bool WasInventoryOpen = false;
 
 		public static float IconAlpha = 0f;
 		public static float IconScale = 0f;
@@ -129,7 +128,7 @@ namespace AutoSavePlayer
 				{
 					// About 1/12 per frame, so fade-in takes roughly 12 frames; alpha may
 					// overshoot 1 slightly.
-					IconAlpha += 0.0833334923f;
+					IconAlpha += IconFadeInSpeedMult * 0.0166667f;
 				}
 				else
 				{
@@ -196,14 +195,14 @@ namespace AutoSavePlayer
 			}
 
 			// Saves on both opening and closing the inventory.
-			if (Main.playerInventory != oldInv)
+			if (Main.playerInventory != WasInventoryOpen)
 			{
 				SaveMyPlayer(PlayerSaveType.Inventory);
 			}
 
 			// Previous-frame state must be stored last, after all comparisons above.
 			OldPlayer = MyPlayer;
-			oldInv = Main.playerInventory;
+			WasInventoryOpen = Main.playerInventory;
 			WasPressingSaveKey = IsPressingSaveKey;
 		}
 		/// <summary>
