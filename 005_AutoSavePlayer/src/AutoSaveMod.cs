@@ -199,12 +199,12 @@ namespace AutoSavePlayer
         {
             IsPressingSaveKey = Main.keyState.IsKeyDown(Config_SaveKey);
 
-            // 166666 ticks is about 1/60 s, so the timers assume a fixed 60 updates per second
-            // rather than measuring real elapsed time.
-            SaveTime += new TimeSpan(166666);
+            // Each update adds 1/60 s, so the timers assume a fixed 60 updates per second rather
+            // than measuring real elapsed time.
+            SaveTime += new TimeSpan(TimeSpan.TicksPerSecond / 60);
             if (IsGrabbingItems)
             {
-                ItemGrabTime += new TimeSpan(166666);
+                ItemGrabTime += new TimeSpan(TimeSpan.TicksPerSecond / 60);
             }
 
             // Handle Icon fading in
@@ -214,7 +214,7 @@ namespace AutoSavePlayer
                 {
                     // Five times the frame step: alpha goes from 0 to 1 in about 12 frames, 0.2 s.
                     // It can overshoot past 1 before the state switches.
-                    IconAlpha += 5 * 0.0166667f;
+                    IconAlpha += IconFadeInSpeedMult * 0.0166667f;
                 }
                 else
                 {
@@ -240,7 +240,7 @@ namespace AutoSavePlayer
                 {
                     // Twice the frame step: a full fade out takes about 30 frames, 0.5 s. Alpha
                     // may end slightly below zero.
-                    IconAlpha -= 2 * 0.0166667f;
+                    IconAlpha -= IconFadeOutSpeedMult * 0.0166667f;
                 }
             }
 
@@ -350,9 +350,9 @@ namespace AutoSavePlayer
             Vector2 pos = new Vector2(48, Main.screenHeight - 48);
             // Origin at the centre of the 40x40 frame, so scaling pulses the icon about its
             // middle.
-            Vector2 orign = new Vector2(20, 20);
+            Vector2 origin = new Vector2(20, 20);
             Rectangle frame = new Rectangle(0, 0, 40, 40);
-            sb.Draw(Main.goreTexture[Config.goreID["SaveIcon"]], pos, frame, Color.White * IconAlpha, 0, orign, IconScale, SpriteEffects.None, 0);
+            sb.Draw(Main.goreTexture[Config.goreID["SaveIcon"]], pos, frame, Color.White * IconAlpha, 0, origin, IconScale, SpriteEffects.None, 0);
         }
     }
 
