@@ -10,7 +10,7 @@ internal class Program {
 			return 1;
 		} else {
 			if (args[0]=="hash") {
-				string hash = Program.ComputeHash(args[1]);
+				string hash = ComputeHash(args[1]);
 				// Compared as uppercase hex because ComputeHash formats each byte with "X2"; a
 				// lowercase expected value would never match and would always give exit code 2.
 				if (hash!="A803086E90166A64CC978BE7BF9E44C7022FEFF2410222973F75CA52D8BD257D") {
@@ -19,18 +19,16 @@ internal class Program {
 					return 0;
 				}
 			} else if (args[0]=="gli") {
-				string path = args[1];
-				Program.GenerateGLI(path);
+				GenerateGLI(args[1]);
 				return 0;
 			} else if (args[0]=="version") {
-				string arg = args[1];
-				System.IO.File.WriteAllText(arg, Program.version);
+				File.WriteAllText(args[1], version);
 				return 0;
 			} else if (args[0]=="isGL3") {
-				string arg = Path.Combine(args[1], "Terraria.exe");
-				FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(arg);
+				string exePath = Path.Combine(args[1], "Terraria.exe");
+				FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(exePath);
 				// Throws if the executable has no file description.
-				if (fvi.FileDescription.Equals("Game Launcher 3")) {
+				if (versionInfo.FileDescription.Equals("Game Launcher 3")) {
 					return 0;
 				} else {
 					return 1;
@@ -41,23 +39,22 @@ internal class Program {
 		}
 	}
 	public static string ComputeHash(string filepath) {
-		byte[] bytes = System.IO.File.ReadAllBytes(filepath);
+		byte[] bytes = File.ReadAllBytes(filepath);
 		HashAlgorithm sha = new SHA256Managed();
 		byte[] hashBytes = sha.ComputeHash(bytes);
-		string hash = String.Concat(Array.ConvertAll(hashBytes, x => x.ToString("X2")));
-		return hash;
+		return String.Concat(Array.ConvertAll(hashBytes, x => x.ToString("X2")));
 	}
 	public static void GenerateGLI(string path) {
 		path = Path.Combine(path, "tConfig.exe");
-		string hash = Program.ComputeHash(path);
+		string hash = ComputeHash(path);
 		// Backslashes are doubled so the path stays a valid JSON string; other characters are not
 		// escaped.
 		string json = "{"+Environment.NewLine+"    \"appAuthor\" : \"Normenex\","+Environment.NewLine+"    \"appHash\" : \""+hash+"\","+Environment.NewLine+"    \"appName\" : \"tConfig\","+Environment.NewLine+"    \"appPath\" : \""+path.Replace("\\", "\\\\")+"\","+Environment.NewLine+"    \"appVersion\" : \"1.1.2 "+version+"\""+Environment.NewLine+"}";
 		// Throws if the Game Launcher folder under the user's documents does not exist; the file
 		// is overwritten each run.
-		StreamWriter f = new StreamWriter(Path.Combine(GLPath, "tConfig.gli3"));
-		f.Write(json);
-		f.Close();
+		StreamWriter writer = new StreamWriter(Path.Combine(GLPath, "tConfig.gli3"));
+		writer.Write(json);
+		writer.Close();
 	}
 	public static string version = "0.35.3a";
 	public static string GLPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal)+Path.DirectorySeparatorChar+"My Games"+Path.DirectorySeparatorChar+"Terraria"+Path.DirectorySeparatorChar+"Game Launcher";
