@@ -7,7 +7,7 @@ namespace Terraria
 {
     public partial class ModPlayer
     {
-        private bool mainSlot = false;
+        private bool firingSlot10 = false;
         private bool mainChannel = false;
         private bool mainReuse = false;
         private bool mainUseTile = false;
@@ -29,7 +29,7 @@ namespace Terraria
 
         public void Initialize()
         {
-            mainSlot = false;
+            firingSlot10 = false;
             mainChannel = false;
             mainReuse = false;
             mainUseTile = false;
@@ -68,12 +68,12 @@ namespace Terraria
             int i = (int)((Main.mouseX + Main.screenPosition.X) / 16f);
             int j = (int)((Main.mouseY + Main.screenPosition.Y) / 16f);
             int type = Main.tile[i, j].type;
-            int pretend = 0;
-            // pretend stays 0 when the tile type has no entry.
-            Config.tileDefs.pretendType.TryGetValue(type, out pretend);
+            int pretendType = 0;
+            // pretendType stays 0 when the tile type has no entry.
+            Config.tileDefs.pretendType.TryGetValue(type, out pretendType);
             if (p.releaseUseTile)
             {
-                if (usableTiles.Contains(type) || usableTiles.Contains(pretend) || p.controlTorch)
+                if (usableTiles.Contains(type) || usableTiles.Contains(pretendType) || p.controlTorch)
                 {
                     return true;
                 }
@@ -87,7 +87,7 @@ namespace Terraria
 
             // oldSelectedItem only follows the player's choices while slot 10 is not being fired,
             // so it holds the slot chosen before.
-            if (!mainSlot)
+            if (!firingSlot10)
             {
                 oldSelectedItem = mainSelectedItem;
             }
@@ -96,11 +96,11 @@ namespace Terraria
             oldUseTile = mainUseTile;
             mainUseTile = p.controlUseTile;
 
-            if (mainSlot)
+            if (firingSlot10)
             {
                 if (mainSelectedItem != 9)
                 {
-                    mainSlot = false;
+                    firingSlot10 = false;
                     return;
                 }
                 if (p.controlUseItem)
@@ -137,7 +137,7 @@ namespace Terraria
                             mainTime = p.inventory[9].useAnimation;
                             mainReuse = p.inventory[9].autoReuse;
                             mainChannel = p.inventory[9].channel;
-                            mainSlot = true;
+                            firingSlot10 = true;
                             p.controlUseItem = true;
                             p.controlUseTile = false;
                         }
@@ -154,7 +154,7 @@ namespace Terraria
                         {
                             mainSelectedItem = 0;
                         }
-                        mainSlot = false;
+                        firingSlot10 = false;
                     }
                 }
             }
@@ -167,7 +167,7 @@ namespace Terraria
                 mainTime = p.inventory[9].useAnimation;
                 mainReuse = p.inventory[9].autoReuse;
                 mainChannel = p.inventory[9].channel;
-                mainSlot = true;
+                firingSlot10 = true;
                 oldSlot = p.selectedItem;
                 mainSelectedItem = 9;
                 p.controlUseItem = true;
