@@ -10,10 +10,10 @@ namespace Terraria {
 
 		public void PreItemCheck(Player P, int i) {
 			ModPlayer.DWSet DW = ModPlayer.GetSet(P);
-			if (DW.INDW) return;
-			DW.INDW = true;
+			if (DW.InOffhand) return;
+			DW.InOffhand = true;
 			ModPlayer.ExecuteOffhand(P);
-			DW.INDW = false;
+			DW.InOffhand = false;
 			if (DW.NoMain) {
 				P.inventory[P.selectedItem] = new Item();
 				DW.NoMain = false;

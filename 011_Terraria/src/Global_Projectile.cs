@@ -7,7 +7,7 @@ namespace Terraria {
 	/// </summary>
 	public class Global_Projectile {
 		public Projectile projectile;
-		public static bool OVF = false;
+		public static bool KillingOffhand = false;
 
 		public bool offhand = false;//whether this projectile is in the offhand itemslot
 
@@ -18,10 +18,10 @@ namespace Terraria {
 
 		public void Initialize() {
 			ModPlayer.DWSet DW = ModPlayer.GetSet(Main.player[projectile.owner]);
-			if(DW.INDW || OVF) {
+			if(DW.InOffhand || KillingOffhand) {
 				offhand = true;
 				if (Main.netMode == 1) {
-					NetMessage.SendModData(ModWorld.MIX, net_offhand_projectile, -1, -1, (byte)projectile.identity);
+					NetMessage.SendModData(ModWorld.ModIndex, net_offhand_projectile, -1, -1, (byte)projectile.identity);
 				}
 			}
 		}
@@ -32,11 +32,11 @@ namespace Terraria {
 			if (!offhand) return true;
 			Player P = Main.player[projectile.owner];
 			ModPlayer.DWSet DW = ModPlayer.GetSet(Main.player[projectile.owner]);
-			ModPlayer.TMP = new ModPlayer.DWSet();
-			ModPlayer.TMP.Copy(P);
+			ModPlayer.MainHandSet = new ModPlayer.DWSet();
+			ModPlayer.MainHandSet.Copy(P);
 			ModPlayer.TakeCrits(P);
 			DW.Paste(P);
-			P.selectedItem = ModPlayer.OFIX;
+			P.selectedItem = ModPlayer.OffhandSlot;
 			ModPlayer.GiveCrits(P);
 			ModPlayer.ShiftAmmo(P);
 			return true;
@@ -49,42 +49,42 @@ namespace Terraria {
 			ModPlayer.ShiftAmmo(P);
 			ModPlayer.TakeCrits(P);
 			DW.Copy(P);
-			ModPlayer.TMP.Paste(P);
+			ModPlayer.MainHandSet.Paste(P);
 			ModPlayer.GiveCrits(P);
 		}
 
 		public void PreKill() {
 			if (!offhand) return;
-			OVF = true;
+			KillingOffhand = true;
 		}
 
 		public void PostKill() {
 			if (!offhand) return;
-			OVF = false;
+			KillingOffhand = false;
 		}
 
-		public bool PreDraw(SpriteBatch SP) {
+		public bool PreDraw(SpriteBatch spriteBatch) {
 			if (!offhand || projectile.hide) return true;
 			Player P = Main.player[projectile.owner];
 			ModPlayer.DWSet DW = ModPlayer.GetSet(Main.player[projectile.owner]);
-			ModPlayer.TMP = new ModPlayer.DWSet();
-			ModPlayer.TMP.Copy(P);
+			ModPlayer.MainHandSet = new ModPlayer.DWSet();
+			ModPlayer.MainHandSet.Copy(P);
 			ModPlayer.TakeCrits(P);
 			DW.Paste(P);
-			P.selectedItem = ModPlayer.OFIX;
+			P.selectedItem = ModPlayer.OffhandSlot;
 			ModPlayer.GiveCrits(P);
 			ModPlayer.ShiftAmmo(P);
 			return true;
 		}
 
-		public void PostDraw(SpriteBatch SP) {
+		public void PostDraw(SpriteBatch spriteBatch) {
 			if (!offhand || projectile.hide) return;
 			Player P = Main.player[projectile.owner];
 			ModPlayer.DWSet DW = ModPlayer.GetSet(Main.player[projectile.owner]);
 			ModPlayer.ShiftAmmo(P);
 			ModPlayer.TakeCrits(P);
 			DW.Copy(P);
-			ModPlayer.TMP.Paste(P);
+			ModPlayer.MainHandSet.Paste(P);
 			ModPlayer.GiveCrits(P);
 		}
 

@@ -6,7 +6,7 @@ namespace Terraria {
 	public class ModPlayer {
 		public class DWSet {
 			public bool NoMain = false;//true: the main slot was empty and holds a placeholder item
-			public bool INDW = false; // AKA: currently overridden
+			public bool InOffhand = false; // AKA: currently overridden
 			public int heldProj;
 			public int selectedItem;
 			public int reuseDelay;
@@ -69,17 +69,17 @@ namespace Terraria {
 		/// <summary>
 		/// The DualWielding set of each player.
 		/// </summary>
-		public static DWSet[] OFF = new DWSet[Main.player.Length];
+		public static DWSet[] OffhandSets = new DWSet[Main.player.Length];
 
-		public static DWSet TMP = new DWSet();
+		public static DWSet MainHandSet = new DWSet();
 
 		public static bool[] press = new bool[Main.player.Length];
 
-		public const int OFIX = 9;
+		public const int OffhandSlot = 9;
 
 		const int net_external_used = 1;
 
-		public static bool LST = false;//whether mouse right was up last frame
+		public static bool LastMouseRight = false;//whether mouse right was down, outside the interface, last frame
 
 		public static void ShiftAmmo(Player P) {
 			Item T = P.inventory[44];
@@ -103,19 +103,19 @@ namespace Terraria {
 		}
 
 		public static void Initialize() {
-			OFF = new DWSet[Main.player.Length];
-			for (int i = 0; i < OFF.Length; i++) {
-				OFF[i] = new DWSet();
+			OffhandSets = new DWSet[Main.player.Length];
+			for (int i = 0; i < OffhandSets.Length; i++) {
+				OffhandSets[i] = new DWSet();
 			}
-			TMP = new DWSet();
-			LST = false;
+			MainHandSet = new DWSet();
+			LastMouseRight = false;
 		}
 
 		/// <summary>
 		/// Retrieves the DualWielding data set of a player.
 		/// </summary>
 		public static DWSet GetSet(Player P) {
-			return OFF[P.whoAmi];
+			return OffhandSets[P.whoAmi];
 		}
 
 		/// <summary>
@@ -137,9 +137,9 @@ namespace Terraria {
 			int pid = P.whoAmi;
 
 			// Copying Player.ItemCheck
-			TMP = new DWSet();
+			MainHandSet = new DWSet();
 			DW.heldProj = -1;
-			if (DW.itemAnimation == 0 && DW.itemTime == 0 || P.inventory[OFIX].useTurn) DW.direction = P.direction;
+			if (DW.itemAnimation == 0 && DW.itemTime == 0 || P.inventory[OffhandSlot].useTurn) DW.direction = P.direction;
 			DW.controlUseItem = false;//so the main hand's attack does not fire the vanilla way
 			if (P.manaRegenDelay > 0 && !P.channel && DW.channel) {
 				P.manaRegenDelay++;
@@ -151,199 +151,197 @@ namespace Terraria {
 				DW.controlUseItem = press[pid];
 			}
 			else {
-				bool MUP = Main.mouseRight && !P.mouseInterface;
-				if (P.selectedItem != OFIX) {
-					if (MUP != LST && Main.netMode == 1) {
-						NetMessage.SendModData(ModWorld.MIX, net_external_used, -1, -1, (byte)pid, MUP);//the controlUseItem may need to be sent over on several occasions, especially endlessly-usables
+				bool mouseRight = Main.mouseRight && !P.mouseInterface;
+				if (P.selectedItem != OffhandSlot) {
+					if (mouseRight != LastMouseRight && Main.netMode == 1) {
+						NetMessage.SendModData(ModWorld.ModIndex, net_external_used, -1, -1, (byte)pid, mouseRight);//the controlUseItem may need to be sent over on several occasions, especially endlessly-usables
 					}
-					if (MUP) DW.controlUseItem = true;
+					if (mouseRight) DW.controlUseItem = true;
 				}
-				LST = MUP;
+				LastMouseRight = mouseRight;
 			}
-			TMP.Copy(P);
+			MainHandSet.Copy(P);
 			TakeCrits(P);
 			DW.Paste(P);
-			P.selectedItem = OFIX;
+			P.selectedItem = OffhandSlot;
 			GiveCrits(P);
 			ShiftAmmo(P);
 			P.ItemCheck(P.whoAmi);
 			ShiftAmmo(P);
 			TakeCrits(P);
 			DW.Copy(P);
-			TMP.Paste(P);
+			MainHandSet.Paste(P);
 			GiveCrits(P);
 		}
 		
 		
 
-		public void PreDraw(Player P, SpriteBatch SP, ref bool LetDraw) {
-			if (P.selectedItem == OFIX) {
+		public void PreDraw(Player P, SpriteBatch spriteBatch, ref bool LetDraw) {
+			if (P.selectedItem == OffhandSlot) {
 				LetDraw = true;
 				return;
 			}
 			DWSet DW = GetSet(P);
-			TMP = new DWSet();
-			TMP.Copy(P);
+			MainHandSet = new DWSet();
+			MainHandSet.Copy(P);
 			TakeCrits(P);
 			DW.Paste(P);
-			P.selectedItem = OFIX;//ready to draw
+			P.selectedItem = OffhandSlot;//ready to draw
 			GiveCrits(P);
 			ShiftAmmo(P);
-			SpriteEffects SPE = SpriteEffects.FlipHorizontally;//unnecessary
+			SpriteEffects effects = SpriteEffects.FlipHorizontally;//unnecessary
 			if (P.gravDir == 1f) {
 				if (P.direction == 1) {
-					SPE = SpriteEffects.None;
+					effects = SpriteEffects.None;
 				}
 				else {
-					SPE = SpriteEffects.FlipHorizontally;
+					effects = SpriteEffects.FlipHorizontally;
 				}
 			}
 			else if (P.direction == 1) {
-				SPE = SpriteEffects.FlipVertically;
+				effects = SpriteEffects.FlipVertically;
 			}
 			else {
-				SPE = SpriteEffects.FlipHorizontally | SpriteEffects.FlipVertically;
+				effects = SpriteEffects.FlipHorizontally | SpriteEffects.FlipVertically;
 			}
 			try { if(P.heldProj>=0){Config.mainInstance.DrawProj(P.heldProj);}} catch(Exception e) {}// the projectile must be drawn before the offhand weapon
-			Vector2 Jar = new Vector2(P.direction * -4f, P.gravDir * -2f);
-			P.itemLocation += Jar;
-			Color P3Color = Lighting.GetColor((int)(P.position.X + P.width * 0.5) / 16, (int)((P.position.Y + P.height * 0.5) / 16.0));
+			Vector2 handOffset = new Vector2(P.direction * -4f, P.gravDir * -2f);
+			P.itemLocation += handOffset;
+			Color lightColor = Lighting.GetColor((int)(P.position.X + P.width * 0.5) / 16, (int)((P.position.Y + P.height * 0.5) / 16.0));
 			if (P.itemAnimation > 0 || P.inventory[P.selectedItem].holdStyle > 0) {
 				if (P.inventory[P.selectedItem].type > 0 && !P.dead && !P.inventory[P.selectedItem].noUseGraphic) {
 					if (!P.wet || !P.inventory[P.selectedItem].noWet) {
-						int atr = P.inventory[P.selectedItem].type; int htr = atr;
+						int actualType = P.inventory[P.selectedItem].type; int drawType = actualType;
 						try{
-							if(Config.itemDefs.drawPretendType.TryGetValue(P.inventory[P.selectedItem].name,out htr)) {
-								P.inventory[P.selectedItem].type = htr;
+							if(Config.itemDefs.drawPretendType.TryGetValue(P.inventory[P.selectedItem].name,out drawType)) {
+								P.inventory[P.selectedItem].type = drawType;
 							}
 						}catch{}
 						
 						if (P.inventory[P.selectedItem].useStyle == 5) {
-							int num147 = 10;
-							Vector2 vector8 = new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width / 2, Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2);
+							int holdoutX = 10;
+							Vector2 center = new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width / 2, Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2);
 							if (P.inventory[P.selectedItem].type == 95) {
-								num147 = 10;
-								vector8.Y += 2f * P.gravDir;
+								holdoutX = 10;
+								center.Y += 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 96) {
-								num147 = -5;
+								holdoutX = -5;
 							}
 							else if (P.inventory[P.selectedItem].type == 98) {
-								num147 = -5;
-								vector8.Y -= 2f * P.gravDir;
+								holdoutX = -5;
+								center.Y -= 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 534) {
-								num147 = -2;
-								vector8.Y += 1f * P.gravDir;
+								holdoutX = -2;
+								center.Y += 1f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 533) {
-								num147 = -7;
-								vector8.Y -= 2f * P.gravDir;
+								holdoutX = -7;
+								center.Y -= 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 506) {
-								num147 = 0;
-								vector8.Y -= 2f * P.gravDir;
+								holdoutX = 0;
+								center.Y -= 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 494 || P.inventory[P.selectedItem].type == 508) {
-								num147 = -2;
+								holdoutX = -2;
 							}
 							else if (P.inventory[P.selectedItem].type == 434) {
-								num147 = 0;
-								vector8.Y -= 2f * P.gravDir;
+								holdoutX = 0;
+								center.Y -= 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 514) {
-								num147 = 0;
-								vector8.Y += 3f * P.gravDir;
+								holdoutX = 0;
+								center.Y += 3f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 435 || P.inventory[P.selectedItem].type == 436 || P.inventory[P.selectedItem].type == 481 || P.inventory[P.selectedItem].type == 578) {
-								num147 = -2;
-								vector8.Y -= 2f * P.gravDir;
+								holdoutX = -2;
+								center.Y -= 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 197) {
-								num147 = -5;
-								vector8.Y += 4f * P.gravDir;
+								holdoutX = -5;
+								center.Y += 4f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 126) {
-								num147 = 4;
-								vector8.Y += 4f * P.gravDir;
+								holdoutX = 4;
+								center.Y += 4f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 127) {
-								num147 = 4;
-								vector8.Y += 2f * P.gravDir;
+								holdoutX = 4;
+								center.Y += 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 157) {
-								num147 = 6;
-								vector8.Y += 2f * P.gravDir;
+								holdoutX = 6;
+								center.Y += 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 160) {
-								num147 = -8;
+								holdoutX = -8;
 							}
 							else if (P.inventory[P.selectedItem].type == 164 || P.inventory[P.selectedItem].type == 219) {
-								num147 = 2;
-								vector8.Y += 4f * P.gravDir;
+								holdoutX = 2;
+								center.Y += 4f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 165 || P.inventory[P.selectedItem].type == 272) {
-								num147 = 4;
-								vector8.Y += 4f * P.gravDir;
+								holdoutX = 4;
+								center.Y += 4f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 266) {
-								num147 = 0;
-								vector8.Y += 2f * P.gravDir;
+								holdoutX = 0;
+								center.Y += 2f * P.gravDir;
 							}
 							else if (P.inventory[P.selectedItem].type == 281) {
-								num147 = 6;
-								vector8.Y -= 6f * P.gravDir;
+								holdoutX = 6;
+								center.Y -= 6f * P.gravDir;
 							}
-							Item I=P.inventory[P.selectedItem];
-							string S="DrawBeforeShooting";
-							if(((Codable)I).RunMethodRef(S,P,Config.mainInstance.spriteBatch,num147,vector8)&&(object[])Codable.customMethodRefReturn!=null) {
+							if(P.inventory[P.selectedItem].RunMethodRef("DrawBeforeShooting",P,Config.mainInstance.spriteBatch,holdoutX,center)&&Codable.customMethodRefReturn!=null) {
 								object[] res = (object[])Codable.customMethodRefReturn;
-								num147=(int)res[2];
+								holdoutX=(int)res[2];
 							}
-							Vector2 pos = new Vector2(-(float)num147, (float)(Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2));
+							Vector2 origin = new Vector2(-holdoutX, Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2);
 							if (P.direction == -1) {
-								pos = new Vector2((float)(Main.itemTexture[P.inventory[P.selectedItem].type].Width + num147), (float)(Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2));
+								origin = new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width + holdoutX, Main.itemTexture[P.inventory[P.selectedItem].type].Height / 2);
 							}
 							Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
-								new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X + vector8.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y + vector8.Y))),
-								new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
-								P.inventory[P.selectedItem].GetAlpha(P3Color),
+								new Vector2((int)(P.itemLocation.X - Main.screenPosition.X + center.X), (int)(P.itemLocation.Y - Main.screenPosition.Y + center.Y)),
+								new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+								P.inventory[P.selectedItem].GetAlpha(lightColor),
 								P.itemRotation,
-								pos,
+								origin,
 								P.inventory[P.selectedItem].scale,
-								SPE,
+								effects,
 								0f);
 							if (P.inventory[P.selectedItem].color != default(Color)) {
 								Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
-									new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X + vector8.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y + vector8.Y))),
-									new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
-									P.inventory[P.selectedItem].GetColor(P3Color),
+									new Vector2((int)(P.itemLocation.X - Main.screenPosition.X + center.X), (int)(P.itemLocation.Y - Main.screenPosition.Y + center.Y)),
+									new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+									P.inventory[P.selectedItem].GetColor(lightColor),
 									P.itemRotation,
-									pos,
+									origin,
 									P.inventory[P.selectedItem].scale,
-									SPE,
+									effects,
 									0f);
 							}
 						}
 						else if (P.gravDir == -1f) {
 							Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
-								new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
-								new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
-								P.inventory[P.selectedItem].GetAlpha(P3Color),
+								new Vector2((int)(P.itemLocation.X - Main.screenPosition.X), (int)(P.itemLocation.Y - Main.screenPosition.Y)),
+								new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+								P.inventory[P.selectedItem].GetAlpha(lightColor),
 								P.itemRotation,
 								new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, 0f),
 								P.inventory[P.selectedItem].scale,
-								SPE,
+								effects,
 								0f);
 							if (P.inventory[P.selectedItem].color != default(Color)) {
 								Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
-									new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
-									new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
-									P.inventory[P.selectedItem].GetColor(P3Color),
+									new Vector2((int)(P.itemLocation.X - Main.screenPosition.X), (int)(P.itemLocation.Y - Main.screenPosition.Y)),
+									new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+									P.inventory[P.selectedItem].GetColor(lightColor),
 									P.itemRotation,
 									new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, 0f),
 									P.inventory[P.selectedItem].scale,
-									SPE,
+									effects,
 									0f);
 							}
 						}
@@ -351,51 +349,51 @@ namespace Terraria {
 							if (P.inventory[P.selectedItem].type == 425 || P.inventory[P.selectedItem].type == 507) {
 								if (P.gravDir == 1f) {
 									if (P.direction == 1) {
-										SPE = SpriteEffects.FlipVertically;
+										effects = SpriteEffects.FlipVertically;
 									}
 									else {
-										SPE = SpriteEffects.FlipVertically | SpriteEffects.FlipHorizontally;
+										effects = SpriteEffects.FlipVertically | SpriteEffects.FlipHorizontally;
 									}
 								}
 								else if (P.direction == 1) {
-									SPE = SpriteEffects.None;
+									effects = SpriteEffects.None;
 								}
 								else {
-									SPE = SpriteEffects.FlipHorizontally; 
+									effects = SpriteEffects.FlipHorizontally; 
 								}
 							}
 			
 							Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
-								new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
-								new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
-								P.inventory[P.selectedItem].GetAlpha(P3Color),
+								new Vector2((int)(P.itemLocation.X - Main.screenPosition.X), (int)(P.itemLocation.Y - Main.screenPosition.Y)),
+								new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+								P.inventory[P.selectedItem].GetAlpha(lightColor),
 								P.itemRotation,
-								new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, (float)Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+								new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
 								P.inventory[P.selectedItem].scale,
-								SPE,
+								effects,
 								0f);
 
 							if (P.inventory[P.selectedItem].color != default(Color)) {
 								Config.mainInstance.spriteBatch.Draw(Main.itemTexture[P.inventory[P.selectedItem].type],
-									new Vector2((float)((int)(P.itemLocation.X - Main.screenPosition.X)), (float)((int)(P.itemLocation.Y - Main.screenPosition.Y))),
-									new Rectangle?(new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height)),
-									P.inventory[P.selectedItem].GetColor(P3Color),
+									new Vector2((int)(P.itemLocation.X - Main.screenPosition.X), (int)(P.itemLocation.Y - Main.screenPosition.Y)),
+									new Rectangle(0, 0, Main.itemTexture[P.inventory[P.selectedItem].type].Width, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+									P.inventory[P.selectedItem].GetColor(lightColor),
 									P.itemRotation,
-									new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, (float)Main.itemTexture[P.inventory[P.selectedItem].type].Height),
+									new Vector2(Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f - Main.itemTexture[P.inventory[P.selectedItem].type].Width * 0.5f * P.direction, Main.itemTexture[P.inventory[P.selectedItem].type].Height),
 									P.inventory[P.selectedItem].scale,
-									SPE,
+									effects,
 									0f);
 							}
 						}
-						try{ if(atr!=htr){P.inventory[P.selectedItem].type = atr;}} catch{}
+						try{ if(actualType!=drawType){P.inventory[P.selectedItem].type = actualType;}} catch{}
 					}
 				}
 			}
-			P.itemLocation -= Jar;
+			P.itemLocation -= handOffset;
 			ShiftAmmo(P);
 			TakeCrits(P);
 			DW.Copy(P);
-			TMP.Paste(P);
+			MainHandSet.Paste(P);
 			GiveCrits(P);
 			LetDraw = true;
 		}

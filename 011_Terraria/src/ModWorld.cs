@@ -1,38 +1,38 @@
 namespace Terraria {
 	public class ModWorld {
 
-		public static int MIX;
-		public void Initialize(int mi) {
-			MIX = mi;//PlayerHooks do not have access to Mod or ModWorld
-			ModPlayer.OFF = new ModPlayer.DWSet[Main.player.Length];
-			for (int i = 0; i < ModPlayer.OFF.Length; i++) {
-				ModPlayer.OFF[i] = new ModPlayer.DWSet();
+		public static int ModIndex;
+		public void Initialize(int modIndex) {
+			ModIndex = modIndex;//PlayerHooks do not have access to Mod or ModWorld
+			ModPlayer.OffhandSets = new ModPlayer.DWSet[Main.player.Length];
+			for (int i = 0; i < ModPlayer.OffhandSets.Length; i++) {
+				ModPlayer.OffhandSets[i] = new ModPlayer.DWSet();
 			}
-			ModPlayer.TMP = new ModPlayer.DWSet();
-			ModPlayer.LST = false;
+			ModPlayer.MainHandSet = new ModPlayer.DWSet();
+			ModPlayer.LastMouseRight = false;
 		}
 
 		const int net_external_used = 1;
 		const int net_offhand_projectile = 2;
 
-		public void NetReceive(int M, System.IO.BinaryReader R) {
-			if (M == net_external_used) {
-				int a = R.ReadByte();
-				bool MUP = R.ReadBoolean();
+		public void NetReceive(int messageType, System.IO.BinaryReader reader) {
+			if (messageType == net_external_used) {
+				int player = reader.ReadByte();
+				bool mouseRight = reader.ReadBoolean();
 				if (Main.dedServ) {
-					NetMessage.SendModData(MIX, net_external_used, -1, -1, (byte)a, MUP);
+					NetMessage.SendModData(ModIndex, net_external_used, -1, -1, (byte)player, mouseRight);
 				}
 				else {
-					ModPlayer.press[a] = MUP;
+					ModPlayer.press[player] = mouseRight;
 				}
 			}
-			if (M == net_offhand_projectile) {
-				int a = R.ReadByte();
+			if (messageType == net_offhand_projectile) {
+				int projectile = reader.ReadByte();
 				if (Main.dedServ) {
-					NetMessage.SendModData(MIX, net_offhand_projectile, -1, -1, (byte)a);
+					NetMessage.SendModData(ModIndex, net_offhand_projectile, -1, -1, (byte)projectile);
 				}
 				else {
-					((Codable)Main.projectile[a]).RunMethod("MakeOff");
+					Main.projectile[projectile].RunMethod("MakeOff");
 				}
 			}
 		}

@@ -11,7 +11,7 @@ public class DualWieldTests
   private static void Start()
   {
     Hosted.Start("011_Terraria", typeof(ModPlayer));
-    Global_Projectile.OVF = false;
+    Global_Projectile.KillingOffhand = false;
     Hosted.Do("item 0 Flintlock Pistol", "item 9 Space Gun");
   }
 
@@ -60,7 +60,7 @@ public class DualWieldTests
     Hosted.Do("right down", "frame", "right up");
     Projectile off = Active()[0];
     bool sawOffHand = false;
-    off.subClasses.Add(new Spy(() => sawOffHand = Me.selectedItem == ModPlayer.OFIX));
+    off.subClasses.Add(new Spy(() => sawOffHand = Me.selectedItem == ModPlayer.OffhandSlot));
     Hosted.Do("frame");
     Assert.True(sawOffHand);
     Assert.Equal(0, Me.selectedItem);
