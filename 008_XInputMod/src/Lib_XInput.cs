@@ -272,7 +272,7 @@ namespace XInputMod
 			// missing key yields "None", which gives [Control.None]. An unknown or misspelled name
 			// makes Enum.Parse throw ArgumentException, which LoadControls catches to skip that
 			// key.
-			string value = Lib_XInputConfig.GetString("Controls", key, "None").Replace(" ", "");
+			string value = XInputConfig.GetString("Controls", key, "None").Replace(" ", "");
 			string[] controls = value.Split(new char[]{ ',' });
 			Control[] controls_out = new Control[controls.Length];
 			for (int i = 0; i < controls.Length; i++)
@@ -656,7 +656,7 @@ namespace XInputMod
 				// The float defaults are written with the current culture's ToString.
 				// GetSettingFloat parses them with float.Parse, which also uses the current
 				// culture, so they read back consistently on the same machine.
-				Lib_XInputConfig.Set("Config", names[i], GetDefaultConfigSectionVal(s).ToString());
+				XInputConfig.Set("Config", names[i], GetDefaultConfigSectionVal(s).ToString());
 			}
 		}
 
@@ -671,7 +671,7 @@ namespace XInputMod
 				GameControl gc = (GameControl)Enum.Parse(typeof(GameControl), names[i]);
 				// Stores the default bindings as a single INI string per action, one entry for
 				// each GameControl member.
-				Lib_XInputConfig.Set("Controls", names[i], GetDefaultControl(gc).ToStringArray().ToIniString());
+				XInputConfig.Set("Controls", names[i], GetDefaultControl(gc).ToStringArray().ToIniString());
 			}
 		}
 
@@ -681,7 +681,7 @@ namespace XInputMod
 			for (int i = 0; i < names.Length; i++)
 			{
 				GameControlStick gcs = (GameControlStick)Enum.Parse(typeof(GameControlStick), names[i]);
-				Lib_XInputConfig.Set("ControlSticks", names[i], GetDefaultControlStick(gcs).ToString());
+				XInputConfig.Set("ControlSticks", names[i], GetDefaultControlStick(gcs).ToString());
 			}
 		}
 
@@ -816,7 +816,7 @@ namespace XInputMod
 			{
 				Setting s = (Setting)Enum.Parse(typeof(Setting), names[i], false);
 				string defaultVal = GetSettingDefault(s);
-				string val = Lib_XInputConfig.GetString("Config", names[i], defaultVal);
+				string val = XInputConfig.GetString("Config", names[i], defaultVal);
 				dict.Add(s, val);
 				SettingTypes.Add(s, GetSettingType(s));
 			}
@@ -826,7 +826,7 @@ namespace XInputMod
 		public static Dictionary<GameControlStick, ControlStick> LoadControlSticks()
 		{
 			Dictionary<GameControlStick, ControlStick> dict = new Dictionary<GameControlStick, ControlStick>();
-			string[] names = Lib_XInputConfig.GetIni().GetKeyNames("ControlSticks");
+			string[] names = XInputConfig.GetIni().GetKeyNames("ControlSticks");
 			for (int i = 0; i < names.Length; i++)
 			{
 				try
@@ -834,8 +834,8 @@ namespace XInputMod
 					GameControlStick c = (GameControlStick)Enum.Parse(typeof(GameControlStick), names[i], false);
 					// An invalid stick name throws ArgumentException and that key is skipped. A
 					// missing value parses as ControlStick.None.
-					ControlStick defaultVal = (ControlStick)Enum.Parse(typeof(ControlStick), Lib_XInputConfig.GetString("ControlSticks", names[i], "None"), false);
-					dict.Add(c, defaultVal);
+					ControlStick stick = (ControlStick)Enum.Parse(typeof(ControlStick), XInputConfig.GetString("ControlSticks", names[i], "None"), false);
+					dict.Add(c, stick);
 				}
 				catch (ArgumentException){}
 			}
@@ -856,7 +856,7 @@ namespace XInputMod
 					if (i < kvp.Value.Length - 1)
 						value += ", ";
 				}
-				Lib_XInputConfig.Set("Controls", kvp.Key.ToString("G"), value);
+				XInputConfig.Set("Controls", kvp.Key.ToString("G"), value);
 			}
 		}
 
@@ -864,7 +864,7 @@ namespace XInputMod
 		{
 			foreach (KeyValuePair<Setting, string> kvp in settings)
 			{
-				Lib_XInputConfig.Set("Config", kvp.Key.ToString("G"), kvp.Value);
+				XInputConfig.Set("Config", kvp.Key.ToString("G"), kvp.Value);
 			}
 		}
 
@@ -873,7 +873,7 @@ namespace XInputMod
 			foreach (KeyValuePair<GameControlStick, ControlStick> kvp in controlSticks)
 			{
 				string value = kvp.Value.ToString("G");
-				Lib_XInputConfig.Set("ControlSticks", kvp.Key.ToString("G"), value);
+				XInputConfig.Set("ControlSticks", kvp.Key.ToString("G"), value);
 			}
 		}
 
@@ -881,25 +881,25 @@ namespace XInputMod
 		{
 			Dictionary<GameControl, Control[]> dict = new Dictionary<GameControl, Control[]>();
 
-			string[] cNames = Lib_XInputConfig.GetIni().GetKeyNames("Controls");
-			for (int i = 0; i < cNames.Length; i++)
+			string[] names = XInputConfig.GetIni().GetKeyNames("Controls");
+			for (int i = 0; i < names.Length; i++)
 			{
 				try
 				{
 					// An unknown control name in the list gives the action its default bindings;
 					// an unknown action name throws ArgumentException below, skipping it.
-					Control[] defaultVal;
+					Control[] bindings;
 					try
 					{
-						defaultVal = GetControlArray(cNames[i]); //default "None"
+						bindings = GetControlArray(names[i]); //default "None"
 					}
 					catch (ArgumentException)
 					{
-						defaultVal = GetDefaultControl((GameControl)Enum.Parse(typeof(GameControl), cNames[i], false));
+						bindings = GetDefaultControl((GameControl)Enum.Parse(typeof(GameControl), names[i], false));
 					}
 
-					float[] cycleFades = new float[defaultVal.Length];
-					for (int j = 0; j < defaultVal.Length; j++)
+					float[] cycleFades = new float[bindings.Length];
+					for (int j = 0; j < bindings.Length; j++)
 					{
 						if (j > 0)
 						{
@@ -912,9 +912,9 @@ namespace XInputMod
 					}
 						
 					// An invalid action name lands in the catch below.
-					GameControl gc = (GameControl)Enum.Parse(typeof(GameControl), cNames[i], false);
+					GameControl gc = (GameControl)Enum.Parse(typeof(GameControl), names[i], false);
 
-					dict.Add(gc, defaultVal);
+					dict.Add(gc, bindings);
 				}
 				catch (ArgumentException){}
 			}
@@ -962,46 +962,46 @@ namespace XInputMod
 		/// </summary>
 		/// <returns><c>true</c>, if control was pressed, <c>false</c> otherwise.</returns>
 		/// <param name="control">Control.</param>
-		public static bool GetControlInput(GamePadState _controller, Control control)
+		public static bool GetControlInput(GamePadState state, Control control)
 		{
 			switch (control)
 			{
 				case Control.None:
 					return false;
 				case Control.A:
-					return _controller.IsButtonDown(Buttons.A);
+					return state.IsButtonDown(Buttons.A);
 				case Control.B:
-					return _controller.IsButtonDown(Buttons.B);
+					return state.IsButtonDown(Buttons.B);
 				case Control.X:
-					return _controller.IsButtonDown(Buttons.X);
+					return state.IsButtonDown(Buttons.X);
 				case Control.Y:
-					return _controller.IsButtonDown(Buttons.Y);
+					return state.IsButtonDown(Buttons.Y);
 				case Control.LB:
-					return _controller.IsButtonDown(Buttons.LeftShoulder);
+					return state.IsButtonDown(Buttons.LeftShoulder);
 				case Control.RB:
-					return _controller.IsButtonDown(Buttons.RightShoulder);
+					return state.IsButtonDown(Buttons.RightShoulder);
 				case Control.LT:
 					// Triggers are analog. More than half travel counts as down, so exactly 0.5 is
 					// still up.
-					return (_controller.Triggers.Left > 0.5f);
+					return (state.Triggers.Left > 0.5f);
 				case Control.RT:
-					return  (_controller.Triggers.Right > 0.5f);
+					return  (state.Triggers.Right > 0.5f);
 				case Control.Back:
-					return _controller.IsButtonDown(Buttons.Back);
+					return state.IsButtonDown(Buttons.Back);
 				case Control.Start:
-					return _controller.IsButtonDown(Buttons.Start);
+					return state.IsButtonDown(Buttons.Start);
 				case Control.LS:
-					return _controller.IsButtonDown(Buttons.LeftStick);
+					return state.IsButtonDown(Buttons.LeftStick);
 				case Control.RS:
-					return _controller.IsButtonDown(Buttons.RightStick);
+					return state.IsButtonDown(Buttons.RightStick);
 				case Control.DPad_Up:
-					return _controller.IsButtonDown(Buttons.DPadUp);
+					return state.IsButtonDown(Buttons.DPadUp);
 				case Control.DPad_Down:
-					return _controller.IsButtonDown(Buttons.DPadDown);
+					return state.IsButtonDown(Buttons.DPadDown);
 				case Control.DPad_Left:
-					return _controller.IsButtonDown(Buttons.DPadLeft);
+					return state.IsButtonDown(Buttons.DPadLeft);
 				case Control.DPad_Right:
-					return _controller.IsButtonDown(Buttons.DPadRight);
+					return state.IsButtonDown(Buttons.DPadRight);
 			}
 			return false;
 		}
@@ -1011,12 +1011,12 @@ namespace XInputMod
 		/// </summary>
 		/// <returns><c>true</c>, if any part of the control was pressed, <c>false</c> otherwise.</returns>
 		/// <param name="controls">Controls.</param>
-		public static bool GetControlInputFromArray(GamePadState _controller, Control[] controls)
+		public static bool GetControlInputFromArray(GamePadState state, Control[] controls)
 		{
 			// The first bound control that is down wins. An empty array or one holding only None
 			// always gives false.
 			foreach (Control c in controls)
-				if (GetControlInput(_controller, c))
+				if (GetControlInput(state, c))
 					return true;
 					
 			return false;

@@ -1,3 +1,2 @@
-// 008 calls 009's config class and its XInput class by their names in this library.
-global using Lib_XInputConfig = XInputMod.XInputConfig;
+// 009's extension methods call this library's Lib_XInput by 009's class name.
 global using XInput = XInputMod.Lib_XInput;
