@@ -124,14 +124,14 @@ namespace XInput {
             // leaves it unchanged.
             if(GetMenuSkips(Main.menuMode).Length > CurrentMenuSelection)
             {
-                List<int> listy = new List<int> { };
-                int[] sedd = GetMenuSkips(Main.menuMode);
-                for (int i = 0; i < sedd.Length; i++)
+                List<int> skipList = new List<int> { };
+                int[] skips = GetMenuSkips(Main.menuMode);
+                for (int i = 0; i < skips.Length; i++)
                 {
-                    listy.Add(sedd[i]);
+                    skipList.Add(skips[i]);
                 }
 
-                if (listy.Contains(CurrentMenuSelection))
+                if (skipList.Contains(CurrentMenuSelection))
                 {
                     SkipOverItem();
                     CheckMenuSkip();
@@ -167,15 +167,15 @@ namespace XInput {
             
         }
 
-        public void PostDrawMenu(Main main, SpriteBatch SP) {
+        public void PostDrawMenu(Main main, SpriteBatch spriteBatch) {
 
             XInputControl.CheckInit();
             if ((XInputControl.controller.IsConnected))
             {
                 XInputControl.UpdateController(GamePadDeadZone.Circular);
-                if (SP != null)
+                if (spriteBatch != null)
                 {
-                    XInputControl.Draw_Menu(SP);
+                    XInputControl.Draw_Menu(spriteBatch);
                 }
                 // The current pad state is saved only after both menu selection and drawing have
                 // read it, so the press edges compare against the previous frame.

@@ -26,11 +26,11 @@ namespace XInput {
         /// Draws the text four times, shifted one pixel on each diagonal in the shadow color, then
         /// draws it once in the main color on top so the shadow only shows around the edges.
         /// </summary>
-        public static void DrawStringShadowed(SpriteBatch sb, SpriteFont font, string text, Vector2 pos, Color color, Color colorShadow, Vector2 vec = default(Vector2), float scale = 1f, SpriteEffects effects = SpriteEffects.None) {
-            foreach (var vector2 in shadowOffset)
-                sb.DrawString(font, text, new Vector2(pos.X + vector2.X, pos.Y + vector2.Y), colorShadow, 0f,
-                    vec, scale, effects, 0f);
-            sb.DrawString(font, text, pos, color, 0f, vec, scale, effects, 0f);
+        public static void DrawStringShadowed(SpriteBatch sb, SpriteFont font, string text, Vector2 pos, Color color, Color colorShadow, Vector2 origin = default(Vector2), float scale = 1f, SpriteEffects effects = SpriteEffects.None) {
+            foreach (var offset in shadowOffset)
+                sb.DrawString(font, text, new Vector2(pos.X + offset.X, pos.Y + offset.Y), colorShadow, 0f,
+                    origin, scale, effects, 0f);
+            sb.DrawString(font, text, pos, color, 0f, origin, scale, effects, 0f);
         }
 
         /// <summary>
@@ -55,11 +55,11 @@ namespace XInput {
         public void UpdateWorld() {
         }
 
-        public bool PreDrawHotbarInventory(SpriteBatch SP) {
+        public bool PreDrawHotbarInventory(SpriteBatch spriteBatch) {
             return true;
         }
 
-        public bool PreDrawInventorySlots(SpriteBatch SP) {
+        public bool PreDrawInventorySlots(SpriteBatch spriteBatch) {
             XInputControl.CheckInit();
             // With no controller the cursor is shown again, so mouse play still works after a pad
             // is unplugged.
@@ -77,17 +77,17 @@ namespace XInput {
             return true;
         }
 
-        public void PostDraw(SpriteBatch SP) {
+        public void PostDraw(SpriteBatch spriteBatch) {
             XInputControl.CheckInit();
             if ((XInputControl.controller.IsConnected))
             {
-                SP.Draw(XInputControl.textureX, RectX, Color.White);
-                SP.Draw(XInputControl.textureY, RectY, Color.White);
-                SP.Draw(XInputControl.textureB, RectB, Color.White);
-                SP.Draw(XInputControl.textureLB, RectLB, Color.White);
-                SP.Draw(XInputControl.textureRB, RectRB, Color.White);
+                spriteBatch.Draw(XInputControl.textureX, RectX, Color.White);
+                spriteBatch.Draw(XInputControl.textureY, RectY, Color.White);
+                spriteBatch.Draw(XInputControl.textureB, RectB, Color.White);
+                spriteBatch.Draw(XInputControl.textureLB, RectLB, Color.White);
+                spriteBatch.Draw(XInputControl.textureRB, RectRB, Color.White);
                 
-                XInputControl.Draw(SP);
+                XInputControl.Draw(spriteBatch);
             }
             else
             {

@@ -7,22 +7,22 @@ namespace XInput
 {
     public class XInputButtonRenderer : IItemSlotRender
     {
-        public void PreDrawItemInSlot(SpriteBatch sb, Color color, Item item, Vector2 pos, float sc, ref bool letDraw)
+        public void PreDrawItemInSlot(SpriteBatch sb, Color color, Item item, Vector2 pos, float scale, ref bool letDraw)
         {
             
         }
 
-        public Rectangle GetRect(int i, Vector2 pos, float sc)
+        public Rectangle GetRect(int i, Vector2 pos, float scale)
         {
-            // 52 is the slot size at scale 1, and the icon is a 20-unit square. At sc 1 the
+            // 52 is the slot size at scale 1, and the icon is a 20-unit square. At scale 1 the
             // rectangle starts at pos plus 42 with size 20, so it sits over the slot's lower-right
             // corner.
-            float width = 52 * sc;
-            float height = 20 * sc;
-            return new Rectangle((int)(pos.X + width - height / 2f), (int)(pos.Y + width - height / 2f), (int)height, (int)height);
+            float slotSize = 52 * scale;
+            float iconSize = 20 * scale;
+            return new Rectangle((int)(pos.X + slotSize - iconSize / 2f), (int)(pos.Y + slotSize - iconSize / 2f), (int)iconSize, (int)iconSize);
         }
 
-        public void PostDrawItemInSlot(SpriteBatch sb, Color color, Item item, Vector2 pos, float sc, bool ranVanilla) {
+        public void PostDrawItemInSlot(SpriteBatch sb, Color color, Item item, Vector2 pos, float scale, bool ranVanilla) {
             // Only the first five inventory slots, which are hotbar slots, get a button icon. They
             // are matched by reference against the item being drawn, and each index maps to X, Y,
             // B, LB and RB in order.
@@ -32,23 +32,23 @@ namespace XInput
                 {
                     if (i == 0)
                     {
-                        ModWorld.RectX = GetRect(i, pos, sc);
+                        ModWorld.RectX = GetRect(i, pos, scale);
                     }
                     else if (i == 1)
                     {
-                        ModWorld.RectY = GetRect(i, pos, sc);
+                        ModWorld.RectY = GetRect(i, pos, scale);
                     }
                     else if (i == 2)
                     {
-                        ModWorld.RectB = GetRect(i, pos, sc);
+                        ModWorld.RectB = GetRect(i, pos, scale);
                     }
                     else if (i == 3)
                     {
-                        ModWorld.RectLB = GetRect(i, pos, sc);
+                        ModWorld.RectLB = GetRect(i, pos, scale);
                     }
                     else if (i == 4)
                     {
-                        ModWorld.RectRB = GetRect(i, pos, sc);
+                        ModWorld.RectRB = GetRect(i, pos, scale);
                     }
                     break;
                 }

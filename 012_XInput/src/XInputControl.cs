@@ -20,7 +20,7 @@ namespace XInput
 		/// Stays true until Init runs. Every entry point calls CheckInit, so textures and pad
 		/// states are loaded lazily on first use.
 		/// </summary>
-		public static bool INIT						= true;
+		public static bool NeedsInit					= true;
 		public static Queue<string> Debug 			= new Queue<string>();
 		
 		//Cursor State and Positioning
@@ -128,8 +128,8 @@ namespace XInput
 		}
 		
 		/// <summary>
-		/// Textures are looked up by name in Config.goreID. A missing name throws here, before INIT
-		/// is cleared, so the next CheckInit tries again.
+		/// Textures are looked up by name in Config.goreID. A missing name throws here, before
+		/// NeedsInit is cleared, so the next CheckInit tries again.
 		/// </summary>
 		public static void Init()
 		{
@@ -164,7 +164,7 @@ namespace XInput
 			// the first frame.
 			controller							= GamePad.GetState(PlayerIndex.One, GamePadDeadZone.IndependentAxes);
 			oldController						= GamePad.GetState(PlayerIndex.One, GamePadDeadZone.IndependentAxes);
-			INIT								= false;
+			NeedsInit							= false;
 		}
 		
 		public static void LoadCustomGUI()
@@ -203,9 +203,9 @@ namespace XInput
 			CheckInit();
 			//this is for switching from Hidden -> Aim -> Precise
 			//such that it doesn't change to Queue cursormode
-			if((int)currentCursorState < (int)(XInputControl.cursorStateMax))
+			if(currentCursorState < cursorStateMax)
 				currentCursorState++;
-			else if((int)currentCursorState >= (int)(XInputControl.cursorStateMax))
+			else if(currentCursorState >= cursorStateMax)
 				currentCursorState = CursorState.Hidden;
 		}
 		
@@ -232,7 +232,7 @@ namespace XInput
 					// The aim texture is rotated about its left edge at mid-height, so it points
 					// outward from the draw position.
 					Vector2 mouseOrigin = new Vector2(0, mouseTextureAim.Height / 2);
-					Vector2 aimStartingPosition = new Vector2(MyPlayer.position.X + ((int)MyPlayer.width / 2) - Main.screenPosition.X, MyPlayer.position.Y + ((int)MyPlayer.height / 2) - Main.screenPosition.Y);
+					Vector2 aimStartingPosition = new Vector2(MyPlayer.position.X + (MyPlayer.width / 2) - Main.screenPosition.X, MyPlayer.position.Y + (MyPlayer.height / 2) - Main.screenPosition.Y);
 					SpriteEffects effects = SpriteEffects.None;
 					// Items with useStyle 5 draw at the muzzle position and rotation set by
 					// UpdateGunAim. Other items draw from the player's centre.
@@ -257,16 +257,16 @@ namespace XInput
 					// screen space. Example: screenPosition.X = 100 and smoothAimX = 37 gives 137
 					// / 16 * 16 = 128, so the highlight sits at 28.
 					Vector2 textureOrigin = new Vector2((int)((int)(Main.screenPosition.X + smoothAimX) / 16 * 16 - Main.screenPosition.X), (int)((int)(Main.screenPosition.Y + smoothAimY) / 16 * 16 - Main.screenPosition.Y));
-					Vector2 vector3 = new Vector2(aimX, aimY);
+					Vector2 cursorPosition = new Vector2(aimX, aimY);
 					sb.Draw(mouseTexturePrecise, textureOrigin, mouseTexturePrecise.SourceRect(), Main.cursorColor * 0.5f, 0f, Origin_MouseTexturePrecise, 1.0f, SpriteEffects.None, 0.05f);
 					// The tile highlight marks the snapped tile, while this cursor stays at the
 					// unsnapped aim point.
-					sb.Draw(mouseTextureFree, vector3, mouseTextureFree.SourceRect(), Main.cursorColor, 0f, Origin_MouseTextureFree, 1.0f, SpriteEffects.None, 0f);
+					sb.Draw(mouseTextureFree, cursorPosition, mouseTextureFree.SourceRect(), Main.cursorColor, 0f, Origin_MouseTextureFree, 1.0f, SpriteEffects.None, 0f);
 				}	
 				else if(currentCursorState == CursorState.Free)
 				{
-					Vector2 vector3 = new Vector2(Main.mouseX, Main.mouseY);
-					sb.Draw(mouseTextureFree, vector3, mouseTextureFree.SourceRect(), Main.cursorColor, 0f, Origin_MouseTextureFree, 1.0f, SpriteEffects.None, 0f);
+					Vector2 cursorPosition = new Vector2(Main.mouseX, Main.mouseY);
+					sb.Draw(mouseTextureFree, cursorPosition, mouseTextureFree.SourceRect(), Main.cursorColor, 0f, Origin_MouseTextureFree, 1.0f, SpriteEffects.None, 0f);
 				}
 				// queueAlpha is clamped to no less than 0.05 in Update, so this threshold hides
 				// the overlay once it has faded to that floor.
@@ -360,7 +360,7 @@ namespace XInput
 		}
 		public static Texture2D GetTexture(int i)
 		{
-			if(INIT)
+			if(NeedsInit)
 			{
 				Init();
 			}
@@ -377,7 +377,7 @@ namespace XInput
 		}
 		public static Rectangle GetSourceTextureDimensions(int i)
 		{
-			if(INIT)
+			if(NeedsInit)
 			{
 				Init();
 			}
@@ -408,7 +408,7 @@ namespace XInput
 			
 		}
 		
-		public static ButtonState BStBool(bool state)
+		public static ButtonState ToButtonState(bool state)
 		{
 			if(state) return ButtonState.Pressed;
 			return ButtonState.Released;
@@ -454,8 +454,8 @@ namespace XInput
 			UpdateController(GamePadDeadZone.IndependentAxes);
 			if(Main.gameMenu || Main.gamePaused || Main.playerInventory)
 				ShowCursor();
-			var aX					= controller.ThumbSticks.Right.X;
-			var aY					= controller.ThumbSticks.Right.Y;
+			var rX					= controller.ThumbSticks.Right.X;
+			var rY					= controller.ThumbSticks.Right.Y;
 			var lX					= controller.ThumbSticks.Left.X;
 			var lY					= controller.ThumbSticks.Left.Y;
 			bool noInputRightStick	= (Math.Abs(controller.ThumbSticks.Right.X) == 0 && Math.Abs(controller.ThumbSticks.Right.Y) == 0);
@@ -472,24 +472,24 @@ namespace XInput
 					{
 						// Outside the inventory, the triggers act as mouse buttons with a
 						// half-pull threshold.
-						Main.mouseLeft						= (bool)(controller.Triggers.Right > 0.5);
-						Main.mouseRight						= (bool)(controller.Triggers.Left > 0.5);
+						Main.mouseLeft						= controller.Triggers.Right > 0.5;
+						Main.mouseRight						= controller.Triggers.Left > 0.5;
 					}
 					else
 					{
-						Main.mouseLeft 						= (bool)(controller.IsButtonDown(Buttons.A));
+						Main.mouseLeft 						= controller.IsButtonDown(Buttons.A);
 						// Release flags are true when the button was up last frame, which lets the
 						// game tell a fresh click from a hold.
-						Main.mouseLeftRelease 				= (bool)(!oldController.IsButtonDown(Buttons.A));
-						Main.mouseRight						= (bool)(controller.IsButtonDown(Buttons.X));
-						Main.mouseRightRelease				= (bool)(!oldController.IsButtonDown(Buttons.X));
-						Main.npcChatFocus1 					= (bool)(oldController.IsButtonDown(Buttons.DPadUp));
-						Main.npcChatFocus2 					= (bool)(oldController.IsButtonDown(Buttons.DPadUp));
-						Main.npcChatFocus3 					= (bool)(oldController.IsButtonDown(Buttons.DPadUp));
-						MyPlayer.controlUseItem 			= (bool)(controller.IsButtonDown(Buttons.A));
-						MyPlayer.controlUseTile 			= (bool)(controller.IsButtonDown(Buttons.X));
-						MyPlayer.releaseUseItem 			= (bool)(!oldController.IsButtonDown(Buttons.A));
-						MyPlayer.releaseUseTile				= (bool)(!oldController.IsButtonDown(Buttons.X));
+						Main.mouseLeftRelease 				= !oldController.IsButtonDown(Buttons.A);
+						Main.mouseRight						= controller.IsButtonDown(Buttons.X);
+						Main.mouseRightRelease				= !oldController.IsButtonDown(Buttons.X);
+						Main.npcChatFocus1 					= oldController.IsButtonDown(Buttons.DPadUp);
+						Main.npcChatFocus2 					= oldController.IsButtonDown(Buttons.DPadUp);
+						Main.npcChatFocus3 					= oldController.IsButtonDown(Buttons.DPadUp);
+						MyPlayer.controlUseItem 			= controller.IsButtonDown(Buttons.A);
+						MyPlayer.controlUseTile 			= controller.IsButtonDown(Buttons.X);
+						MyPlayer.releaseUseItem 			= !oldController.IsButtonDown(Buttons.A);
+						MyPlayer.releaseUseTile				= !oldController.IsButtonDown(Buttons.X);
 					}
 					if(!inventory)
 					{
@@ -500,10 +500,10 @@ namespace XInput
 							// tilt and full speed the cursor moves 1.5 × 20 = 30 px per frame.
 							menuCursorAccel 				+= 0.1f; 
 							menuCursorAccel 				= MathHelper.Clamp(menuCursorAccel, 1f, 20f);
-							menuMouseX 						+= aX * 1.5f * menuCursorAccel;
+							menuMouseX 						+= rX * 1.5f * menuCursorAccel;
 							// Stick Y is positive upward but screen Y grows downward, hence the
 							// negation.
-							menuMouseY						+= (-aY) * 1.5f * menuCursorAccel;
+							menuMouseY						+= (-rY) * 1.5f * menuCursorAccel;
 						} /* smooth, accelerated cursor */
 						else
 						{
@@ -550,7 +550,7 @@ namespace XInput
 		
 		public static void CheckInit()
 		{
-			if(INIT)
+			if(NeedsInit)
 				Init();
 		}
 		
@@ -588,8 +588,8 @@ namespace XInput
 				var y 							= (float)Math.Cos(smoothAngle);
 				// Places the mouse along the aim angle: sine for X, cosine for Y, at twice the
 				// reach in pixels (tiles × 16). Zero points straight down.
-				Main.mouseX 					= (int)(MyPlayer.position.X + ((int)MyPlayer.width / 2) - Main.screenPosition.X + (int)(x * ((Terraria.Player.tileRangeX + MyPlayer.blockRange) * 16) * 2.0f));
-				Main.mouseY 					= (int)(MyPlayer.position.Y + ((int)MyPlayer.height / 2) - Main.screenPosition.Y + (int)(y * ((Terraria.Player.tileRangeY + MyPlayer.blockRange) * 16) * 2.0f));
+				Main.mouseX 					= (int)(MyPlayer.position.X + (MyPlayer.width / 2) - Main.screenPosition.X + (int)(x * ((Terraria.Player.tileRangeX + MyPlayer.blockRange) * 16) * 2.0f));
+				Main.mouseY 					= (int)(MyPlayer.position.Y + (MyPlayer.height / 2) - Main.screenPosition.Y + (int)(y * ((Terraria.Player.tileRangeY + MyPlayer.blockRange) * 16) * 2.0f));
 				
 				#region Terraria Code - Player Angle
 				var dirX = MyPlayer.position.X + (MyPlayer.width / 2) - (Main.screenPosition.X + Main.mouseX);
@@ -685,13 +685,13 @@ namespace XInput
 					{
 						Main.NewText("XINPUT_ERR::TEXTURE2D_NOT_LOADED(XInputControl.mouseTextureHidden); [Ensure the latest GFX drivers and XNA framework are properly installed!]", 255, 0, 0);
 					}
-					MyPlayer.controlJump 			= (bool)(controller.IsButtonDown(Buttons.A));
-					MyPlayer.controlHook 			= (bool)(controller.IsButtonDown(Buttons.LeftStick));
-					MyPlayer.controlThrow 			= (bool)(controller.IsButtonDown(Buttons.Back));
+					MyPlayer.controlJump 			= controller.IsButtonDown(Buttons.A);
+					MyPlayer.controlHook 			= controller.IsButtonDown(Buttons.LeftStick);
+					MyPlayer.controlThrow 			= controller.IsButtonDown(Buttons.Back);
 					// The left trigger interacts with tiles. The release flag comes from last
 					// frame's trigger.
-					MyPlayer.controlUseTile 		= (bool)(controller.Triggers.Left > 0.5);
-					MyPlayer.releaseUseTile 		= (bool)(!(oldController.Triggers.Left > 0.5));
+					MyPlayer.controlUseTile 		= controller.Triggers.Left > 0.5;
+					MyPlayer.releaseUseTile 		= !(oldController.Triggers.Left > 0.5);
 					// Clicking the right stick opens the mode picker and remembers the current
 					// mode. Clicking again returns to that mode unchanged.
 					if(controller.IsButtonDown(Buttons.RightStick) && !oldController.IsButtonDown(Buttons.RightStick))
@@ -721,10 +721,10 @@ namespace XInput
 					{
 						// Up and down need half tilt. Left and right react to any nonzero tilt,
 						// while moveSpeed scales the pace with the analog value.
-						MyPlayer.controlUp			= (bool)(lY > 0.5);
-						MyPlayer.controlDown		= (bool)(lY < -0.5);
-						MyPlayer.controlLeft		= (bool)(lX < 0);
-						MyPlayer.controlRight		= (bool)(lX > 0);
+						MyPlayer.controlUp			= lY > 0.5;
+						MyPlayer.controlDown		= lY < -0.5;
+						MyPlayer.controlLeft		= lX < 0;
+						MyPlayer.controlRight		= lX > 0;
 					}
 					MyPlayer.moveSpeed 				= Math.Abs(lX);
 
@@ -775,7 +775,7 @@ namespace XInput
 						{
 							aimX 					= (int)(MyPlayer.ScreenPosition.X + MyPlayer.width + 8);
 						}
-						aimY 						= MyPlayer.ScreenPosition.Y + ((int)MyPlayer.height / 2);
+						aimY 						= MyPlayer.ScreenPosition.Y + (MyPlayer.height / 2);
 						Main.mouseX 				= (int)aimX;
 						Main.mouseY 				= (int)aimY;
 					}
@@ -874,38 +874,38 @@ namespace XInput
 						// use is released.
 						if(controller.Triggers.Right >= 0.5f)
 						{
-							MyPlayer.controlUseItem = (bool)(controller.Triggers.Right >= 0.5);
-							MyPlayer.releaseUseItem	= (bool)(!(oldController.Triggers.Right >= 0.5));
+							MyPlayer.controlUseItem = controller.Triggers.Right >= 0.5;
+							MyPlayer.releaseUseItem	= !(oldController.Triggers.Right >= 0.5);
 						}
 						else if(controller.IsButtonDown(Buttons.X))
 						{
 							MyPlayer.selectedItem = 0;
-							MyPlayer.controlUseItem = (bool)(controller.IsButtonDown(Buttons.X));
-							MyPlayer.releaseUseItem	= (bool)(!oldController.IsButtonDown(Buttons.X));
+							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.X);
+							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.X);
 						}
 						else if(controller.Buttons.Y == ButtonState.Pressed)
 						{
 							MyPlayer.selectedItem = 1;
-							MyPlayer.controlUseItem = (bool)(controller.IsButtonDown(Buttons.Y));
-							MyPlayer.releaseUseItem = (bool)(!oldController.IsButtonDown(Buttons.Y));
+							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.Y);
+							MyPlayer.releaseUseItem = !oldController.IsButtonDown(Buttons.Y);
 						}
 						else if(controller.Buttons.B == ButtonState.Pressed)
 						{
 							MyPlayer.selectedItem = 2;
-							MyPlayer.controlUseItem = (bool)(controller.IsButtonDown(Buttons.B));
-							MyPlayer.releaseUseItem	= (bool)(!oldController.IsButtonDown(Buttons.B));
+							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.B);
+							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.B);
 						}
 						else if(controller.Buttons.LeftShoulder == ButtonState.Pressed)
 						{
 							MyPlayer.selectedItem = 3;
-							MyPlayer.controlUseItem = (bool)(controller.IsButtonDown(Buttons.LeftShoulder));
-							MyPlayer.releaseUseItem	= (bool)(!oldController.IsButtonDown(Buttons.LeftShoulder));
+							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.LeftShoulder);
+							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.LeftShoulder);
 						}
 						else if(controller.Buttons.RightShoulder == ButtonState.Pressed)
 						{
 							MyPlayer.selectedItem = 4;
-							MyPlayer.controlUseItem = (bool)(controller.IsButtonDown(Buttons.RightShoulder));
-							MyPlayer.releaseUseItem	= (bool)(!oldController.IsButtonDown(Buttons.RightShoulder));
+							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.RightShoulder);
+							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.RightShoulder);
 						}
 						else
 						{

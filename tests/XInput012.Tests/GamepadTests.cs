@@ -10,7 +10,7 @@ public class GamepadTests
 
   private static void Start(string pad = "pad -")
   {
-    XInputControl.INIT = true;
+    XInputControl.NeedsInit = true;
     XInputControl.currentCursorState = XInputControl.queuedCursorState = XInputControl.previousCursorState = CursorState.Hidden;
     XInputControl.queueAlpha = 0f;
     XInputControl.menuMouseX = XInputControl.menuMouseY = XInputControl.smoothMenuMouseX = XInputControl.smoothMenuMouseY = 0f;
