@@ -17,7 +17,7 @@ public static class Mod009
 
   public static void Start(string pad = "pad -")
   {
-    XInput.INIT = true;
+    XInput.NeedsInit = true;
     XInput.IsUsingController = true;
     XInput.currentCursorState = XInput.queuedCursorState = XInput.previousCursorState = XInput.oldQueuedCursorState = CursorState.Hidden;
     XInput.queueAlpha = XInput.HardRumble = XInput.SoftRumble = 0f;

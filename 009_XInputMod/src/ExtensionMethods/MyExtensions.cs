@@ -120,17 +120,17 @@ namespace ExtensionMethods
         /// <param name="str">The array of strings to process</param>
         public static string ToIniString(this string[] str)
         {
-            string temp = "";
+            string result = "";
             for (int i = 0; i < str.Length; i++)
             {
                 // A null element throws here. The separator is added only between elements, so
                 // {"A", "B", "C"} gives "A, B, C" with no trailing comma, and an empty array gives
                 // "".
-                temp += str[i].ToString();
+                result += str[i].ToString();
                 if (i < str.Length - 1)
-                    temp += ", ";
+                    result += ", ";
             }
-            return temp;
+            return result;
         }
 
         #endregion ToIniString

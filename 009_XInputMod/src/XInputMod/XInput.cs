@@ -217,7 +217,7 @@ namespace XInputMod
 
 		public static bool ENABLE_DEBUG = false;
 
-		public static bool INIT = true;
+		public static bool NeedsInit = true;
 
 		public static bool UsingNearestChest = false;
 
@@ -303,14 +303,14 @@ namespace XInputMod
 		/// </summary>
 		public static string GetSettingDescription(string key)
 		{
-			string[] nd = GetConfigSectionNameDesc(key);
-			return nd[2] + "\nDefault: " + nd[3];
+			string[] desc = GetConfigSectionNameDesc(key);
+			return desc[2] + "\nDefault: " + desc[3];
 		}
 
 		public static string GetSettingName(string key)
 		{
-			string[] nd = GetConfigSectionNameDesc(key);
-			return nd[1];
+			string[] desc = GetConfigSectionNameDesc(key);
+			return desc[1];
 		}
 
 		/// <summary>
@@ -340,7 +340,7 @@ namespace XInputMod
 
 		public static void CheckInit()
 		{
-			if (INIT)
+			if (NeedsInit)
 			{
 				Init();
 			}
@@ -529,17 +529,17 @@ namespace XInputMod
 			int x = 20;
 			for (int index = 0; index < 10; ++index)
 			{
-				float num = Main.hotbarScale[index];
+				float scale = Main.hotbarScale[index];
 				// Smaller slots are pushed down. Scale 1 gives y 20, and scale 0.75 gives 20 + 22
 				// × 0.25 = 25.
-				int num1 = (int)(20f + 22f * (1f - num));
-				Rectangle destRect = new Rectangle(x, num1, (int)((double)Main.inventoryBackTexture.Width * (double)num), (int)((double)Main.inventoryBackTexture.Height * (double)num));
-				float num2 = num * 32f;
-				Rectangle rect = new Rectangle((int)((double)destRect.Center.X - (double)num2 / 2.0), destRect.Bottom, (int)num2, (int)num2);
+				int y = (int)(20f + 22f * (1f - scale));
+				Rectangle destRect = new Rectangle(x, y, (int)((double)Main.inventoryBackTexture.Width * (double)scale), (int)((double)Main.inventoryBackTexture.Height * (double)scale));
+				float iconSize = scale * 32f;
+				Rectangle rect = new Rectangle((int)((double)destRect.Center.X - (double)iconSize / 2.0), destRect.Bottom, (int)iconSize, (int)iconSize);
 				// The cast relies on the first ten GameControl values being the hotbar slot
 				// controls, in slot order.
 				DrawGameControl(sb, (GameControl)index, rect);
-				x += (int)((double)Main.inventoryBackTexture.Width * (double)num) + 4;
+				x += (int)((double)Main.inventoryBackTexture.Width * (double)scale) + 4;
 			}
 		}
 
@@ -549,33 +549,33 @@ namespace XInputMod
 		/// </summary>
 		public static void DrawInventoryButtons(SpriteBatch sb)
 		{
-			int num1 = 20;
-			int num2 = 20;
+			int x = 20;
+			int y = 20;
 			float inventoryScale = Main.inventoryScale;
-			for (int index1 = 0; index1 < 4; ++index1)
+			for (int row = 0; row < 4; ++row)
 			{
-				for (int index2 = 0; index2 < 10; ++index2)
+				for (int column = 0; column < 10; ++column)
 				{
-					Rectangle destRect = new Rectangle(num1, num2, (int)(Main.inventoryBackTexture.Width * inventoryScale), (int)(Main.inventoryBackTexture.Height * inventoryScale));
-					if (index1 == 0)
+					Rectangle destRect = new Rectangle(x, y, (int)(Main.inventoryBackTexture.Width * inventoryScale), (int)(Main.inventoryBackTexture.Height * inventoryScale));
+					if (row == 0)
 					{
-						float num = inventoryScale * 20f;
-						Rectangle rect = new Rectangle((int)(destRect.Center.X - (double)num / 2.0), (int)(destRect.Top - (double)num), (int)num, (int)num);
-						DrawGameControl(sb, (GameControl)index2, rect);
+						float iconSize = inventoryScale * 20f;
+						Rectangle rect = new Rectangle((int)(destRect.Center.X - (double)iconSize / 2.0), (int)(destRect.Top - (double)iconSize), (int)iconSize, (int)iconSize);
+						DrawGameControl(sb, (GameControl)column, rect);
 					}
-					num1 += (int)(Main.inventoryBackTexture.Width * inventoryScale) + 4;
+					x += (int)(Main.inventoryBackTexture.Width * inventoryScale) + 4;
 				}
-				num2 += (int)(Main.inventoryBackTexture.Height * inventoryScale) + 4;
+				y += (int)(Main.inventoryBackTexture.Height * inventoryScale) + 4;
 			}
 		}
 
 		/// <summary>
-		/// Only reads the devices. It leaves INIT set, so the first CheckInit still runs a full
-		/// Init.
+		/// Only reads the devices. It leaves NeedsInit set, so the first CheckInit still runs a
+		/// full Init.
 		/// </summary>
 		public static void Editor_CheckInit()
 		{
-			if (INIT)
+			if (NeedsInit)
 			{
 				InitController();
 			}
@@ -889,8 +889,8 @@ namespace XInputMod
 		}
 
 		/// <summary>
-		/// Order matters. InitOther reads mouseTextureAim, which InitTextures sets, and INIT is
-		/// cleared only after everything has loaded.
+		/// Order matters. InitOther reads mouseTextureAim, which InitTextures sets, and NeedsInit
+		/// is cleared only after everything has loaded.
 		/// </summary>
 		public static void Init()
 		{
@@ -899,7 +899,7 @@ namespace XInputMod
 			InitOther();
 			InitController();
 			LoadSettings();
-			INIT = false;
+			NeedsInit = false;
 		}
 
 		public static bool IsChestEmpty(int chest)
@@ -957,17 +957,17 @@ namespace XInputMod
 			}
 
 			Vector2 invScrollDirection = GetStick(GameControlStick.InvScrollRecipes);
-			float x2 = invScrollDirection.X;
-			float y2 = invScrollDirection.Y;
+			float scrollX = invScrollDirection.X;
+			float scrollY = invScrollDirection.Y;
 
-			Vector2 movePlayerDirection = GetStick(GameControlStick.InvMove);
-			float num = movePlayerDirection.X;
-			float num2 = movePlayerDirection.Y;
+			Vector2 invMoveDirection = GetStick(GameControlStick.InvMove);
+			float invMoveX = invMoveDirection.X;
+			float invMoveY = invMoveDirection.Y;
 
 			// True when the stick is exactly at rest. These flags rely on the dead zone returning
 			// exact zeros.
-			bool flag3 = (Math.Abs(x2) == 0f && Math.Abs(y2) == 0f);
-			bool flag4 = (Math.Abs(num) == 0f && Math.Abs(num2) == 0f);
+			bool scrollMovedZero = (Math.Abs(scrollX) == 0f && Math.Abs(scrollY) == 0f);
+			bool invMovedZero = (Math.Abs(invMoveX) == 0f && Math.Abs(invMoveY) == 0f);
 			if (Main.hasFocus)
 			{
 				// The previous frame's smoothed position is applied before this frame's stick
@@ -1049,16 +1049,16 @@ namespace XInputMod
 
 				if (!inventory)
 				{
-					if (!flag3)
+					if (!scrollMovedZero)
 					{
 						// Acceleration grows by 0.1 per call while the stick is held. It is capped
 						// at 20 in menus and 10 in the inventory, so at most 30 px or 15 px per
 						// call.
 						menuCursorAccel += 0.1f;
 						menuCursorAccel = MathHelper.Clamp(menuCursorAccel, 1f, 20f);
-						menuMouseX += x2 * 1.5f * menuCursorAccel;
+						menuMouseX += scrollX * 1.5f * menuCursorAccel;
 						// Stick Y points up while screen Y points down, hence the negation.
-						menuMouseY += -y2 * 1.5f * menuCursorAccel;
+						menuMouseY += -scrollY * 1.5f * menuCursorAccel;
 					}
 					else
 					{
@@ -1067,12 +1067,12 @@ namespace XInputMod
 				}
 				else
 				{
-					if (!flag4)
+					if (!invMovedZero)
 					{
 						menuCursorAccel += 0.1f;
 						menuCursorAccel = MathHelper.Clamp(menuCursorAccel, 1f, 10f);
-						menuMouseX += num * 1.5f * menuCursorAccel;
-						menuMouseY += -num2 * 1.5f * menuCursorAccel;
+						menuMouseX += invMoveX * 1.5f * menuCursorAccel;
+						menuMouseY += -invMoveY * 1.5f * menuCursorAccel;
 					}
 					else
 					{
@@ -1314,8 +1314,8 @@ namespace XInputMod
 
 				// Get cursor (Right Stick) direction and distance (magnitude)
 				Vector2 moveCursorDirection = GetStick(GameControlStick.MoveCursor);
-				float x2 = moveCursorDirection.X;
-				float y2 = moveCursorDirection.Y;
+				float cursorX = moveCursorDirection.X;
+				float cursorY = moveCursorDirection.Y;
 
 				// Get player movement (Left Stick) direction and distance (magnitude)
 				Vector2 movePlayerDirection = GetStick(GameControlStick.MovePlayer);
@@ -1323,10 +1323,10 @@ namespace XInputMod
 				float y = movePlayerDirection.Y;
 
 				// Check if player is not moving.
-				bool cursorMovedZero = ((Math.Abs(x2) == 0f) && (Math.Abs(y2) == 0f));
+				bool cursorMovedZero = ((Math.Abs(cursorX) == 0f) && (Math.Abs(cursorY) == 0f));
 				// "Weak" means both axes are under 0.5. Aim keeps its last angle, and the picker
 				// commits its choice, when the stick is weak.
-				bool cursorMovedWeakly = ((Math.Abs(x2) < 0.5f) && (Math.Abs(y2) < 0.5f));
+				bool cursorMovedWeakly = ((Math.Abs(cursorX) < 0.5f) && (Math.Abs(cursorY) < 0.5f));
 				bool playerMovedZero = ((Math.Abs(x) == 0f) && (Math.Abs(y) == 0f));
 
 				if (GetControl(GameControl.Inventory, true))
@@ -1488,15 +1488,15 @@ namespace XInputMod
 							{
 								// The angle is measured so that stick up gives π. In UpdateAim,
 								// sin(π) = 0 and cos(π) = −1 place the cursor above the player.
-								angle = (float)Math.Atan2(x2, -y2);
+								angle = (float)Math.Atan2(cursorX, -cursorY);
 							}
 						}
 						else if (currentCursorState == CursorState.Precise)
 						{
 							if (!cursorMovedZero)
 							{
-								aimX += x2 * 2.5f;
-								aimY -= y2 * 2.5f;
+								aimX += cursorX * 2.5f;
+								aimY -= cursorY * 2.5f;
 							}
 							else
 							{
@@ -1539,8 +1539,8 @@ namespace XInputMod
 						}
 						else if (currentCursorState == CursorState.Free)
 						{
-							aimX += x2 * 5;
-							aimY -= y2 * 5;
+							aimX += cursorX * 5;
+							aimY -= cursorY * 5;
 
 							Main.mouseX = (int)aimX;
 							Main.mouseY = (int)aimY;
@@ -1553,19 +1553,19 @@ namespace XInputMod
 							// Free, down Hidden, left Aim, right Precise.
 							if (!cursorMovedWeakly)
 							{
-								if (y2 > 0.5f)
+								if (cursorY > 0.5f)
 								{
 									queuedCursorState = CursorState.Free;
 								}
-								else if (y2 < -0.5f)
+								else if (cursorY < -0.5f)
 								{
 									queuedCursorState = CursorState.Hidden;
 								}
-								else if (x2 < -0.5f)
+								else if (cursorX < -0.5f)
 								{
 									queuedCursorState = CursorState.Aim;
 								}
-								else if (x2 > 0.5f)
+								else if (cursorX > 0.5f)
 								{
 									queuedCursorState = CursorState.Precise;
 								}
@@ -1755,12 +1755,12 @@ namespace XInputMod
 				}
 				float unitX = Main.mouseX + Main.screenPosition.X - shootOffset.X;
 				float unitY = (Main.mouseY + Main.screenPosition.Y - shootOffset.Y);
-				// Despite the name, this is the distance. It is then replaced by shootSpeed /
-				// distance, so the vector below has length shootSpeed.
-				float distsq = (float)Math.Sqrt((double)(unitX * unitX + unitY * unitY));
-				distsq = (float)MyPlayer.inventory[MyPlayer.selectedItem].shootSpeed / distsq;
-				unitX *= distsq;
-				unitY *= distsq;
+				// The distance, then replaced by shootSpeed / distance, so the vector below has
+				// length shootSpeed.
+				float dist = (float)Math.Sqrt((double)(unitX * unitX + unitY * unitY));
+				dist = (float)MyPlayer.inventory[MyPlayer.selectedItem].shootSpeed / dist;
+				unitX *= dist;
+				unitY *= dist;
 				// Multiplying both components by the facing direction keeps the angle correct for
 				// a mirrored sprite.
 				drawAngle = (float)Math.Atan2(unitY * MyPlayer.direction, unitX * MyPlayer.direction);
@@ -1849,7 +1849,7 @@ namespace XInputMod
 			defaultLogo3 = Main.logo3Texture;
 
 			// Every texture here is looked up by name in Config.goreID. A missing name throws and
-			// stops Init before INIT is cleared.
+			// stops Init before NeedsInit is cleared.
 			InvHighlightTexture = Main.goreTexture[Config.goreID["invHighlight"]];
 
 			mouseTextureHidden = Main.goreTexture[Config.goreID["blank"]];

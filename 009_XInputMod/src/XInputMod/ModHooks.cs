@@ -40,16 +40,16 @@ namespace XInputMod
 			Rectangle pieceMiddle = new Rectangle(X_width,0,X_width,Y_width*3);
 			Rectangle pieceRight = new Rectangle(X_width*2,0,X_width,Y_width*3);
 
-			float rightSize = 16;
+			float capSize = 16;
 			// The frame is split into a 16-pixel left cap, a stretched middle and a 16-pixel right
 			// cap; the middle takes the width minus both caps, so a 200-wide rect gets a 168-wide
 			// middle.
 			float middleSize = drawRect.Width-(imgSize);
 
 			//draw frame
-			Rectangle drawLeft = new Rectangle((int)drawRect.X,(int)drawRect.Y,(int)rightSize,(int)drawRect.Height);
-			Rectangle drawMiddle = new Rectangle((int)drawRect.X+(int)(rightSize),(int)drawRect.Y,(int)middleSize,(int)drawRect.Height);
-			Rectangle drawRight = new Rectangle((int)drawRect.X+(int)middleSize+(int)rightSize,(int)drawRect.Y,(int)rightSize,(int)drawRect.Height);
+			Rectangle drawLeft = new Rectangle(drawRect.X,drawRect.Y,(int)capSize,drawRect.Height);
+			Rectangle drawMiddle = new Rectangle(drawRect.X+(int)(capSize),drawRect.Y,(int)middleSize,drawRect.Height);
+			Rectangle drawRight = new Rectangle(drawRect.X+(int)middleSize+(int)capSize,drawRect.Y,(int)capSize,drawRect.Height);
 
 			sb.Draw(XInput.contextBackground, drawLeft, pieceLeft, Color.White);
 			sb.Draw(XInput.contextBackground, drawMiddle, pieceMiddle, Color.White);
@@ -59,9 +59,9 @@ namespace XInputMod
 			Vector2 textSize = Main.fontItemStack.MeasureString(Text);
 			// The icon sits just inside the left cap, a quarter icon height (8 pixels) below the
 			// top.
-			Rectangle iconDrawRect = new Rectangle(drawRect.X+(int)(rightSize*1f), drawRect.Y+(int)(imgSize*0.25f), imgSize, imgSize);
+			Rectangle iconDrawRect = new Rectangle(drawRect.X+(int)(capSize*1f), drawRect.Y+(int)(imgSize*0.25f), imgSize, imgSize);
 			// The text starts 8 pixels right of the icon and is vertically centred in the frame.
-			Vector2 draw = new Vector2(iconDrawRect.Right+8, drawRect.Y + (drawRect.Height/2-textSize.Y/2));
+			Vector2 textPosition = new Vector2(iconDrawRect.Right+8, drawRect.Y + (drawRect.Height/2-textSize.Y/2));
 
 			//Draw message
 			sb.End();
@@ -72,7 +72,7 @@ namespace XInputMod
 
 			sb.End();
 			sb.Begin();
-			sb.DrawString(Main.fontItemStack, Text, draw, color);
+			sb.DrawString(Main.fontItemStack, Text, textPosition, color);
 
 		}
 	}
@@ -138,16 +138,16 @@ namespace XInputMod
 
 		}
 
-		public static void DrawStringShadowed(SpriteBatch sb, SpriteFont font, string text, Vector2 pos, Color color, Color colorShadow, Vector2 vec = new Vector2(), float scale = 1f, SpriteEffects effects = SpriteEffects.None)
+		public static void DrawStringShadowed(SpriteBatch sb, SpriteFont font, string text, Vector2 pos, Color color, Color colorShadow, Vector2 origin = new Vector2(), float scale = 1f, SpriteEffects effects = SpriteEffects.None)
 		{	
 			for (int i = 0; i < shadowOffset.Length; i++)
 			{
 				// Drawn at four diagonal one-pixel offsets before the main text to form an
 				// outline.
-				sb.DrawString(font, text, new Vector2(pos.X + shadowOffset[i].X, pos.Y + shadowOffset[i].Y), colorShadow, 0f, vec, scale, effects, 0f);
+				sb.DrawString(font, text, new Vector2(pos.X + shadowOffset[i].X, pos.Y + shadowOffset[i].Y), colorShadow, 0f, origin, scale, effects, 0f);
 			}
 
-			sb.DrawString(font, text, pos, color, 0f, vec, scale, effects, 0f);
+			sb.DrawString(font, text, pos, color, 0f, origin, scale, effects, 0f);
 		}
 
 		public bool PreDrawHotbarInventory(SpriteBatch sb)
@@ -235,7 +235,7 @@ namespace XInputMod
 			}
 		}
 
-		public bool PreDrawInventoryTitle(SpriteBatch SP)
+		public bool PreDrawInventoryTitle(SpriteBatch sb)
 		{
 			if (XInput.IsClient)
 			{
@@ -258,7 +258,7 @@ namespace XInputMod
 			}
 		}
 
-		public bool PreDrawHotbarLock(SpriteBatch SP)
+		public bool PreDrawHotbarLock(SpriteBatch sb)
 		{
 			if (XInput.IsClient)
 			{
@@ -465,17 +465,17 @@ namespace XInputMod
 			// 0, and -1 never matches, so no item is skipped.
 			if (GetMenuSkips(Main.menuMode).Length > CurrentMenuSelection)
 			{
-				List<int> intList = new List<int>();
-				int[] menus = GetMenuSkips(Main.menuMode);
+				List<int> skipList = new List<int>();
+				int[] skips = GetMenuSkips(Main.menuMode);
 				
-				for (int i = 0; i < menus.Length; i++)
+				for (int i = 0; i < skips.Length; i++)
 				{
-					intList.Add(menus[i]);
+					skipList.Add(skips[i]);
 				}
 
 				// Steps one further in the direction of travel and checks again, so runs of
 				// skipped entries are passed over in one frame.
-				if (intList.Contains(CurrentMenuSelection))
+				if (skipList.Contains(CurrentMenuSelection))
 				{
 					SkipOverItem();
 					CheckMenuSkip();
@@ -499,8 +499,8 @@ namespace XInputMod
 
 		public static int[] GetMenuSkips(int menu)
 		{
-			int[] returnnull = {-1};
-			return returnnull;
+			int[] skips = {-1};
+			return skips;
 		}
 
 		public static void ResetMenu()
