@@ -426,9 +426,9 @@ namespace XInputMod
 					float smoothXPos = (int)(((int)(Main.screenPosition.X + smoothAimX) / 16) * 16 - Main.screenPosition.X);
 					float smoothYPos = (int)(((int)(Main.screenPosition.Y + smoothAimY) / 16) * 16 - Main.screenPosition.Y);
 					Vector2 aim_position = new Vector2(smoothXPos, smoothYPos);
-					Vector2 aim_position2 = new Vector2(aimX, aimY);
+					Vector2 pinpointPosition = new Vector2(aimX, aimY);
 					sb.Draw(mouseTexturePrecise, aim_position, mouseTexturePrecise.SourceRect(), Main.cursorColor * 0.5f, 0, Origin_MouseTexturePrecise, 1.0f, SpriteEffects.None, 0.05f); // Cursor - Frame of block
-					sb.Draw(mouseTextureFree, aim_position2, mouseTextureFree.SourceRect(), Main.cursorColor, 0, Origin_MouseTextureFree, 1.0f, SpriteEffects.None, 0); // Cursor - Pinpoint
+					sb.Draw(mouseTextureFree, pinpointPosition, mouseTextureFree.SourceRect(), Main.cursorColor, 0, Origin_MouseTextureFree, 1.0f, SpriteEffects.None, 0); // Cursor - Pinpoint
 				}
 				else if (currentCursorState == CursorState.Free)
 				{
@@ -1104,31 +1104,31 @@ namespace XInputMod
 		/// </summary>
 		public static void SaveDefaultConfigSection()
 		{
-			string[] _names = Enum.GetNames(typeof(Setting));
-			for (int i = 0; i < _names.Length; i++)
+			string[] names = Enum.GetNames(typeof(Setting));
+			for (int i = 0; i < names.Length; i++)
 			{
-				Setting _setting = (Setting)Enum.Parse(typeof(Setting), _names[i]);
-				XInputConfig.Set("Config", _names[i], GetDefaultConfigSectionVal(_setting).ToString());
+				Setting setting = (Setting)Enum.Parse(typeof(Setting), names[i]);
+				XInputConfig.Set("Config", names[i], GetDefaultConfigSectionVal(setting).ToString());
 			}
 		}
 
 		public static void SaveDefaultGameControls()
 		{
-			string[] _names = Enum.GetNames(typeof(GameControl));
-			for (int i = 0; i < _names.Length; i++)
+			string[] names = Enum.GetNames(typeof(GameControl));
+			for (int i = 0; i < names.Length; i++)
 			{
-				GameControl _gc = (GameControl)Enum.Parse(typeof(GameControl), _names[i]);
-				XInputConfig.Set("Controls", _names[i], GetDefaultControl(_gc).ToStringArray().ToIniString());
+				GameControl gc = (GameControl)Enum.Parse(typeof(GameControl), names[i]);
+				XInputConfig.Set("Controls", names[i], GetDefaultControl(gc).ToStringArray().ToIniString());
 			}
 		}
 
 		public static void SaveDefaultGameControlSticks()
 		{
-			string[] _names = Enum.GetNames(typeof(GameControlStick));
-			for (int i = 0; i < _names.Length; i++)
+			string[] names = Enum.GetNames(typeof(GameControlStick));
+			for (int i = 0; i < names.Length; i++)
 			{
-				GameControlStick _gcs = (GameControlStick)Enum.Parse(typeof(GameControlStick), _names[i]);
-				XInputConfig.Set("ControlSticks", _names[i], GetDefaultControlStick(_gcs).ToString());
+				GameControlStick gcs = (GameControlStick)Enum.Parse(typeof(GameControlStick), names[i]);
+				XInputConfig.Set("ControlSticks", names[i], GetDefaultControlStick(gcs).ToString());
 			}
 		}
 
@@ -1255,11 +1255,11 @@ namespace XInputMod
 		public static void ToggleCursorMode()
 		{
 			CheckInit();
-			if ((int)currentCursorState < (int)CursorState.Precise)
+			if (currentCursorState < CursorState.Precise)
 			{
 				currentCursorState++;
 			}
-			else if ((int)currentCursorState >= (int)CursorState.Precise)
+			else if (currentCursorState >= CursorState.Precise)
 			{
 				currentCursorState = CursorState.Hidden;
 			}
@@ -1963,7 +1963,7 @@ namespace XInputMod
 			for (int i = 0; i < key_names.Length; i++)
 			{
 				Setting setting = (Setting)Enum.Parse(typeof(Setting), key_names[i]);
-				dic.Add(setting, XInputConfig.GetString("Config", key_names[i], @GetSettingDefault(setting)));
+				dic.Add(setting, XInputConfig.GetString("Config", key_names[i], GetSettingDefault(setting)));
 				SettingTypes.Add(setting, GetSettingType(setting));
 			}
 			return dic;
@@ -2072,12 +2072,12 @@ namespace XInputMod
 						}
 					}
 
-					GameControl _gc = (GameControl)Enum.Parse(typeof(GameControl), key_names[i]);
+					GameControl gc = (GameControl)Enum.Parse(typeof(GameControl), key_names[i]);
 
-					dic.Add(_gc, controls);
-					ControlDisplayPhases.Add(_gc, 0);
-					ControlDisplayTimers.Add(_gc, 0f);
-					ControlDisplayAlphas.Add(_gc, alphas);
+					dic.Add(gc, controls);
+					ControlDisplayPhases.Add(gc, 0);
+					ControlDisplayTimers.Add(gc, 0f);
+					ControlDisplayAlphas.Add(gc, alphas);
 				}
 				catch (ArgumentException)
 				{
@@ -2140,37 +2140,37 @@ namespace XInputMod
 			}
 		}
 
-		public static bool GetControlInput(GamePadState _controller, Control control)
+		public static bool GetControlInput(GamePadState state, Control control)
 		{
 			switch (control)
 			{
 				default: { Config.messages.Add(String.Format("{0} Is not found in the list of controls!", control.ToString())); return false; }
 				case Control.None: { return false; }
-				case Control.A: { return _controller.IsButtonDown(Buttons.A); }
-				case Control.B: { return _controller.IsButtonDown(Buttons.B); }
-				case Control.X: { return _controller.IsButtonDown(Buttons.X); }
-				case Control.Y: { return _controller.IsButtonDown(Buttons.Y); }
-				case Control.LB: { return _controller.IsButtonDown(Buttons.LeftShoulder); }
-				case Control.RB: { return _controller.IsButtonDown(Buttons.RightShoulder); }
+				case Control.A: { return state.IsButtonDown(Buttons.A); }
+				case Control.B: { return state.IsButtonDown(Buttons.B); }
+				case Control.X: { return state.IsButtonDown(Buttons.X); }
+				case Control.Y: { return state.IsButtonDown(Buttons.Y); }
+				case Control.LB: { return state.IsButtonDown(Buttons.LeftShoulder); }
+				case Control.RB: { return state.IsButtonDown(Buttons.RightShoulder); }
 				// Triggers count as pressed above half travel.
-				case Control.LT: { return _controller.Triggers.Left > 0.50f; }
-				case Control.RT: { return _controller.Triggers.Right > 0.50f; }
-				case Control.Back: { return _controller.IsButtonDown(Buttons.Back); }
-				case Control.Start: { return _controller.IsButtonDown(Buttons.Start); }
-				case Control.LS: { return _controller.IsButtonDown(Buttons.LeftStick); }
-				case Control.RS: { return _controller.IsButtonDown(Buttons.RightStick); }
-				case Control.DPad_Up: { return _controller.IsButtonDown(Buttons.DPadUp); }
-				case Control.DPad_Down: { return _controller.IsButtonDown(Buttons.DPadDown); }
-				case Control.DPad_Left: { return _controller.IsButtonDown(Buttons.DPadLeft); }
-				case Control.DPad_Right: { return _controller.IsButtonDown(Buttons.DPadRight); }
+				case Control.LT: { return state.Triggers.Left > 0.50f; }
+				case Control.RT: { return state.Triggers.Right > 0.50f; }
+				case Control.Back: { return state.IsButtonDown(Buttons.Back); }
+				case Control.Start: { return state.IsButtonDown(Buttons.Start); }
+				case Control.LS: { return state.IsButtonDown(Buttons.LeftStick); }
+				case Control.RS: { return state.IsButtonDown(Buttons.RightStick); }
+				case Control.DPad_Up: { return state.IsButtonDown(Buttons.DPadUp); }
+				case Control.DPad_Down: { return state.IsButtonDown(Buttons.DPadDown); }
+				case Control.DPad_Left: { return state.IsButtonDown(Buttons.DPadLeft); }
+				case Control.DPad_Right: { return state.IsButtonDown(Buttons.DPadRight); }
 			}
 		}
 
-		public static bool GetControlInputFromArray(GamePadState _controller, Control[] controls)
+		public static bool GetControlInputFromArray(GamePadState state, Control[] controls)
 		{
 			for (int i = 0; i < controls.Length; i++)
 			{
-				if (GetControlInput(_controller, controls[i]))
+				if (GetControlInput(state, controls[i]))
 				{
 					return true;
 				}
