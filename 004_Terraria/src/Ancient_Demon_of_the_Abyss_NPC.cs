@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using Terraria;
 
 namespace Terraria
 {
@@ -123,7 +122,7 @@ namespace Terraria
             }
 
             // Draws a red trail every tick, pushed 6 px/tick to the left of the NPC's own speed.
-            int dustIndex = Dust.NewDust(new Microsoft.Xna.Framework.Vector2(npc.position.X, npc.position.Y), npc.width, npc.height, 6, npc.velocity.X - 6f, npc.velocity.Y, 150, Color.Red, 2f);
+            int dustIndex = Dust.NewDust(new Vector2(npc.position.X, npc.position.Y), npc.width, npc.height, 6, npc.velocity.X - 6f, npc.velocity.Y, 150, Color.Red, 2f);
             Main.dust[dustIndex].noGravity = true;
 
             if (jumpAndAttack)

@@ -1,5 +1,3 @@
-using Terraria;
-
 namespace Terraria {
 	#region Legs
 	/// <summary>

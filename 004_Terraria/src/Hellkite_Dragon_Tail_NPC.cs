@@ -1,4 +1,3 @@
-using Terraria;
 using Microsoft.Xna.Framework;
 
 namespace Terraria {

@@ -1,5 +1,4 @@
 using System;
-using Terraria;
 using Microsoft.Xna.Framework;
 
 namespace Terraria

@@ -1,7 +1,5 @@
 using System;
-using Terraria;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace Terraria
 {

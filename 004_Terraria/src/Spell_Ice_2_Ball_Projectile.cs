@@ -1,9 +1,4 @@
-using System;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace Terraria
 {
@@ -29,7 +24,7 @@ namespace Terraria
                 projectile.soundDelay = 10;
                 Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 9);
             }
-            Microsoft.Xna.Framework.Vector2 vector2_1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X, projectile.position.Y);
+            Vector2 vector2_1 = new Vector2(projectile.position.X, projectile.position.Y);
             int width = (int)projectile.width;
             int height = (int)projectile.height;
             int num2 = 15;
@@ -51,7 +46,7 @@ namespace Terraria
                 if (Main.player[projectile.owner].channel)
                 {
                     float num3 = 12f;
-                    Microsoft.Xna.Framework.Vector2 vector2_2 = new Microsoft.Xna.Framework.Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
+                    Vector2 vector2_2 = new Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
                     float num4 = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)vector2_2.X);
                     float num5 = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)vector2_2.Y);
                     float num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
@@ -91,7 +86,7 @@ namespace Terraria
                     projectile.ai[0] = 1f;
                     projectile.netUpdate = true;
                     float num3 = 12f;
-                    Microsoft.Xna.Framework.Vector2 vector2_2 = new Microsoft.Xna.Framework.Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
+                    Vector2 vector2_2 = new Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
                     float num4 = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)vector2_2.X);
                     float num5 = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)vector2_2.Y);
                     float num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
@@ -102,7 +97,7 @@ namespace Terraria
                     {
                         Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
                         Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 2), projectile.position.Y + (float)(int)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
-                        vector2_2 = new Microsoft.Xna.Framework.Vector2((float)((double)Main.player[projectile.owner].position.X + (double)(Main.player[projectile.owner].width / 2)), (float)((double)Main.player[projectile.owner].position.Y + (double)(Main.player[projectile.owner].height / 2)));
+                        vector2_2 = new Vector2((float)((double)Main.player[projectile.owner].position.X + (double)(Main.player[projectile.owner].width / 2)), (float)((double)Main.player[projectile.owner].position.Y + (double)(Main.player[projectile.owner].height / 2)));
                         num4 = (float)((double)projectile.position.X + (double)projectile.width * 0.5f - (double)vector2_2.X);
                         num5 = (float)((double)projectile.position.Y + (double)projectile.height * 0.5f - (double)vector2_2.Y);
                         num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
@@ -141,7 +136,7 @@ namespace Terraria
             Projectile.NewProjectile(projectile.position.X + (float)(projectile.width * 2), projectile.position.Y + (float)(int)projectile.height, 0.0f, 5f, Config.projectileID["Spell Ice 2 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
             for (int index3 = 0; index3 < 20; ++index3)
             {
-                Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
+                Vector2 position1 = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
                 int width1 = (int)projectile.width;
                 int height1 = (int)projectile.height;
                 int newColor = 15;
@@ -152,7 +147,7 @@ namespace Terraria
                 Main.dust[index1].noGravity = true;
                 Dust dust = Main.dust[index1];
                 dust.velocity = dust.velocity * 2f;
-                Microsoft.Xna.Framework.Vector2 position2 = new Microsoft.Xna.Framework.Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
+                Vector2 position2 = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
                 int width2 = (int)projectile.width;
                 int height2 = (int)projectile.height;
                 int num2 = 15;

@@ -1,5 +1,4 @@
 using System;
-using tConfig;
 using Microsoft.Xna.Framework;
 
 namespace Terraria

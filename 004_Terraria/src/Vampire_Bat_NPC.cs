@@ -1,7 +1,3 @@
-using tConfig;
-using Microsoft.Xna.Framework;
-using Terraria;
-
 namespace Terraria
 {
     public class Vampire_Bat_NPC

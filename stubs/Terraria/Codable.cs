@@ -88,6 +88,3 @@ namespace Terraria
     }
   }
 }
-
-// The loader's namespace, which the content mod names in its using directives.
-namespace tConfig { internal static class Namespace { } }

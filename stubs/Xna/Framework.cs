@@ -107,8 +107,3 @@ namespace Microsoft.Xna.Framework
     }
   }
 }
-
-// Namespaces the content mod names in its using directives; nothing in them is called.
-namespace Microsoft.Xna.Framework.Content { internal static class Namespace { } }
-namespace Microsoft.Xna.Framework.Media { internal static class Namespace { } }
-namespace Microsoft.Xna.Framework.GamerServices { internal static class Namespace { } }
