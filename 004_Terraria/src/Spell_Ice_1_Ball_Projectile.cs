@@ -26,21 +26,21 @@ namespace Terraria
                 projectile.soundDelay = 10;
                 Main.PlaySound(2, (int)projectile.position.X, (int)projectile.position.Y, 9);
             }
-            Vector2 vector2_1 = new Vector2(projectile.position.X, projectile.position.Y);
+            Vector2 dustPosition = new Vector2(projectile.position.X, projectile.position.Y);
             int width = (int)projectile.width;
             int height = (int)projectile.height;
-            int num2 = 15;
+            int dustType = 15;
             float speedX = 0.0f;
             float speedY = 0.0f;
-            int Alpha = 100;
+            int alpha = 100;
             // Each tick drops one frost dust; the dust is then moved to near the centre, 4 to the
             // right, with up to 4 of random jitter on each axis.
-            int index1 = Dust.NewDust(vector2_1, width, height, num2, speedX, speedY, Alpha, new Color(), 2f);
-            Dust dust = Main.dust[index1];
+            int dustIndex = Dust.NewDust(dustPosition, width, height, dustType, speedX, speedY, alpha, new Color(), 2f);
+            Dust dust = Main.dust[dustIndex];
             dust.velocity = dust.velocity * 0.3f;
-            Main.dust[index1].position.X = projectile.position.X + projectile.width / 2 + 4f + (float)Main.rand.Next(-4, 5);
-            Main.dust[index1].position.Y = projectile.position.Y + projectile.height / 2 + (float)Main.rand.Next(-4, 5);
-            Main.dust[index1].noGravity = true;
+            Main.dust[dustIndex].position.X = projectile.position.X + projectile.width / 2 + 4f + (float)Main.rand.Next(-4, 5);
+            Main.dust[dustIndex].position.Y = projectile.position.Y + projectile.height / 2 + (float)Main.rand.Next(-4, 5);
+            Main.dust[dustIndex].noGravity = true;
             // Only the owning client steers, and only while ai[0] is 0; other clients get the
             // result through netUpdate.
             if (Main.myPlayer == projectile.owner && projectile.ai[0] == 0.0f)
@@ -48,71 +48,71 @@ namespace Terraria
                 // While the spell is held, velocity points at the cursor, capped at 12 per tick.
                 if (Main.player[projectile.owner].channel)
                 {
-                    float num3 = 12f;
-                    Vector2 vector2_2 = new Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
-                    float num4 = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)vector2_2.X);
-                    float num5 = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)vector2_2.Y);
-                    float num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
-                    float num7 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                    float maxSpeed = 12f;
+                    Vector2 center = new Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
+                    float aimX = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)center.X);
+                    float aimY = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)center.Y);
+                    float distance = (float)System.Math.Sqrt((double)aimX * (double)aimX + (double)aimY * (double)aimY);
+                    float length = (float)System.Math.Sqrt((double)aimX * (double)aimX + (double)aimY * (double)aimY);
                     // Beyond 12 the vector is scaled down to length 12, e.g. an offset of (30, 40)
                     // with length 50 becomes (7.2, 9.6). Closer than that, the raw offset is used,
                     // so the ball lands on the cursor.
-                    if ((double)num7 > (double)num3)
+                    if ((double)length > (double)maxSpeed)
                     {
-                        float num8 = num3 / num7;
-                        float num9 = num4 * num8;
-                        float num10 = num5 * num8;
+                        float scale = maxSpeed / length;
+                        float velocityX = aimX * scale;
+                        float velocityY = aimY * scale;
                         // Velocities are compared at a precision of 1/1000, so tiny float drift
                         // does not trigger a network update every tick.
-                        int num11 =  (int)((double)num9 * 1000.0);
-                        int num12 = (int)((float)((double)projectile.velocity.X * 1000.0));
-                        int num13 = (int)((double)num10 * 1000.0);
-                        int num14 = (int)((float)((double)projectile.velocity.Y * 1000.0));
-                        if (num11 != num12 || num13 != num14)
+                        int newXThousandths =  (int)((double)velocityX * 1000.0);
+                        int oldXThousandths = (int)((float)((double)projectile.velocity.X * 1000.0));
+                        int newYThousandths = (int)((double)velocityY * 1000.0);
+                        int oldYThousandths = (int)((float)((double)projectile.velocity.Y * 1000.0));
+                        if (newXThousandths != oldXThousandths || newYThousandths != oldYThousandths)
                             projectile.netUpdate = true;
-                        projectile.velocity.X = num9;
-                        projectile.velocity.Y = num10;
+                        projectile.velocity.X = velocityX;
+                        projectile.velocity.Y = velocityY;
                     }
                     else
                     {
-                        int num11 = (int)((double)num4 * 1000.0);
-                        int num12 = (int)((float)((double)projectile.velocity.X * 1000.0));
-                        int num13 = (int)((double)num5 * 1000.0);
-                        int num14 = (int)((float)((double)projectile.velocity.Y * 1000.0));
-                        if (num11 != num12 || num13 != num14)
+                        int newXThousandths = (int)((double)aimX * 1000.0);
+                        int oldXThousandths = (int)((float)((double)projectile.velocity.X * 1000.0));
+                        int newYThousandths = (int)((double)aimY * 1000.0);
+                        int oldYThousandths = (int)((float)((double)projectile.velocity.Y * 1000.0));
+                        if (newXThousandths != oldXThousandths || newYThousandths != oldYThousandths)
                             projectile.netUpdate = true;
-                        projectile.velocity.X = num4;
-                        projectile.velocity.Y = num5;
+                        projectile.velocity.X = aimX;
+                        projectile.velocity.Y = aimY;
                     }
                 }
                 else if (projectile.ai[0] == 0.0f)
                 {
                     projectile.ai[0] = 1f;
                     projectile.netUpdate = true;
-                    float num3 = 12f;
-                    Vector2 vector2_2 = new Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
-                    float num4 = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)vector2_2.X);
-                    float num5 = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)vector2_2.Y);
-                    float num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                    float maxSpeed = 12f;
+                    Vector2 center = new Vector2(projectile.position.X + projectile.width * 0.5f, projectile.position.Y + projectile.height * 0.5f);
+                    float aimX = (float)((double)Main.mouseX + (double)Main.screenPosition.X - (double)center.X);
+                    float aimY = (float)((double)Main.mouseY + (double)Main.screenPosition.Y - (double)center.Y);
+                    float distance = (float)System.Math.Sqrt((double)aimX * (double)aimX + (double)aimY * (double)aimY);
                     // With the cursor exactly on the centre there is no direction to fly in. An
                     // icicle is dropped instead, and the ball is aimed away from the owner's
                     // centre.
-                    if ((double)num6 == 0.0f)
+                    if ((double)distance == 0.0f)
                     {
                         Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 1 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
-                        vector2_2 = new Vector2((float)((double)Main.player[projectile.owner].position.X + (double)(Main.player[projectile.owner].width / 2)), (float)((double)Main.player[projectile.owner].position.Y + (double)(Main.player[projectile.owner].height / 2)));
-                        num4 = (float)((double)projectile.position.X + (double)projectile.width * 0.5f - (double)vector2_2.X);
-                        num5 = (float)((double)projectile.position.Y + (double)projectile.height * 0.5f - (double)vector2_2.Y);
-                        num6 = (float)System.Math.Sqrt((double)num4 * (double)num4 + (double)num5 * (double)num5);
+                        center = new Vector2((float)((double)Main.player[projectile.owner].position.X + (double)(Main.player[projectile.owner].width / 2)), (float)((double)Main.player[projectile.owner].position.Y + (double)(Main.player[projectile.owner].height / 2)));
+                        aimX = (float)((double)projectile.position.X + (double)projectile.width * 0.5f - (double)center.X);
+                        aimY = (float)((double)projectile.position.Y + (double)projectile.height * 0.5f - (double)center.Y);
+                        distance = (float)System.Math.Sqrt((double)aimX * (double)aimX + (double)aimY * (double)aimY);
                     }
                     // This sets the launch speed to exactly 12. If the ball also sits on the
                     // owner's centre, the length is still 0, the division yields NaN or infinity,
                     // and the zero-velocity check below cannot catch it.
-                    float num7 = num3 / num6;
-                    float num8 = num4 * num7;
-                    float num9 = num5 * num7;
-                    projectile.velocity.X = num8;
-                    projectile.velocity.Y = num9;
+                    float scale = maxSpeed / distance;
+                    float velocityX = aimX * scale;
+                    float velocityY = aimY * scale;
+                    projectile.velocity.X = velocityX;
+                    projectile.velocity.Y = velocityY;
                     if ((double)projectile.velocity.X == 0.0f && (double)projectile.velocity.Y == 0.0f)
                         projectile.Kill();
                 }
@@ -141,27 +141,27 @@ namespace Terraria
             // One falling icicle (speed 5 down), then twenty rounds of a large, fast dust and a
             // small dust near the last position.
             Projectile.NewProjectile(projectile.position.X + (float)(projectile.width / 2), projectile.position.Y + (float)(projectile.height / 2), 0.0f, 5f, Config.projectileID["Spell Ice 1 Icicle"], projectile.damage, 3f, projectile.owner, (Item)null);
-            for (int index3 = 0; index3 < 20; ++index3)
+            for (int i = 0; i < 20; ++i)
             {
-                Vector2 position1 = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
-                int width1 = (int)projectile.width;
-                int height1 = (int)projectile.height;
-                int newColor = 15;
-                float speedX1 = 0.0f;
-                float speedY1 = 0.0f;
-                int Alpha1 = 100;
-                int index1 = Dust.NewDust(position1, width1, height1, newColor, speedX1, speedY1, Alpha1, new Color(), 2f);
-                Main.dust[index1].noGravity = true;
-                Dust dust = Main.dust[index1];
+                Vector2 position = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
+                int width = (int)projectile.width;
+                int height = (int)projectile.height;
+                int dustType = 15;
+                float speedX = 0.0f;
+                float speedY = 0.0f;
+                int alpha = 100;
+                int dustIndex = Dust.NewDust(position, width, height, dustType, speedX, speedY, alpha, new Color(), 2f);
+                Main.dust[dustIndex].noGravity = true;
+                Dust dust = Main.dust[dustIndex];
                 dust.velocity = dust.velocity * 2f;
                 Vector2 position2 = new Vector2(projectile.position.X - projectile.velocity.X, projectile.position.Y - projectile.velocity.Y);
                 int width2 = (int)projectile.width;
                 int height2 = (int)projectile.height;
-                int num2 = 15;
+                int dustType2 = 15;
                 float speedX2 = 0.0f;
                 float speedY2 = 0.0f;
-                int Alpha2 = 100;
-                index1 = Dust.NewDust(position2, width2, height2, num2, speedX2, speedY2, Alpha2, new Color(), 1f);
+                int alpha2 = 100;
+                dustIndex = Dust.NewDust(position2, width2, height2, dustType2, speedX2, speedY2, alpha2, new Color(), 1f);
             }
             // Only the owner announces the removal and handles the aiStyle 10 tile/item drop, so
             // it happens once across the network.
@@ -169,32 +169,32 @@ namespace Terraria
             {
                 if (Main.netMode != 0)
                     NetMessage.SendData(29, -1, -1, "", (int)projectile.identity, (float)projectile.owner, 0.0f, 0.0f, 0);
-                int number = -1;
+                int itemIndex = -1;
                 if (projectile.aiStyle == 10)
                 {
                     // Converts the centre to tile coordinates, 16 pixels per tile. The Y value
                     // uses width, which matches the X form only for square projectiles.
-                    int i = (int)(projectile.position.X + projectile.width / 2) / 16;
-                    int j = (int)(projectile.position.Y + projectile.width / 2) / 16;
-                    int type = 0;
-                    int newItem = 2;
+                    int tileX = (int)(projectile.position.X + projectile.width / 2) / 16;
+                    int tileY = (int)(projectile.position.Y + projectile.width / 2) / 16;
+                    int tileType = 0;
+                    int itemType = 2;
                     // Tries to place a tile; if that fails, or the cell is occupied, an item is
                     // dropped instead.
-                    if (!Main.tile[i, j].active)
+                    if (!Main.tile[tileX, tileY].active)
                     {
-                        WorldGen.PlaceTile(i, j, type, false, true, -1, 0);
-                        if (Main.tile[i, j].active && Main.tile[i, j].type == type)
-                            NetMessage.SendData(17, -1, -1, "", 1, (float)i, (float)j, (float)type, 0);
-                        else if (newItem > 0)
-                            number = Item.NewItem((int)projectile.position.X, (int)projectile.position.Y, (int)projectile.width, (int)projectile.height, newItem, 1, false, 0);
+                        WorldGen.PlaceTile(tileX, tileY, tileType, false, true, -1, 0);
+                        if (Main.tile[tileX, tileY].active && Main.tile[tileX, tileY].type == tileType)
+                            NetMessage.SendData(17, -1, -1, "", 1, (float)tileX, (float)tileY, (float)tileType, 0);
+                        else if (itemType > 0)
+                            itemIndex = Item.NewItem((int)projectile.position.X, (int)projectile.position.Y, (int)projectile.width, (int)projectile.height, itemType, 1, false, 0);
                     }
-                    else if (newItem > 0)
-                        number = Item.NewItem((int)projectile.position.X, (int)projectile.position.Y, (int)projectile.width, (int)projectile.height, newItem, 1, false, 0);
+                    else if (itemType > 0)
+                        itemIndex = Item.NewItem((int)projectile.position.X, (int)projectile.position.Y, (int)projectile.width, (int)projectile.height, itemType, 1, false, 0);
                 }
                 // A client must tell the server about the new item; a server or single player does
                 // not.
-                if (Main.netMode == 1 && number >= 0)
-                    NetMessage.SendData(21, -1, -1, "", number, 0.0f, 0.0f, 0.0f, 0);
+                if (Main.netMode == 1 && itemIndex >= 0)
+                    NetMessage.SendData(21, -1, -1, "", itemIndex, 0.0f, 0.0f, 0.0f, 0);
             }
             // Cleared last so the checks above still see the projectile as live.
             projectile.active = false;

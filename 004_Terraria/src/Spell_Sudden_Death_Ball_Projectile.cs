@@ -24,18 +24,18 @@ namespace Terraria
             Microsoft.Xna.Framework.Vector2 position = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X, this.projectile.position.Y);
             int width = this.projectile.width;
             int height = this.projectile.height;
-            int type = 15;
+            int dustType = 15;
             float speedX = 0.0f;
             float speedY = 0.0f;
             int alpha = 100;
-            int index = Dust.NewDust(position, width, height, type, speedX, speedY, alpha, new Microsoft.Xna.Framework.Color(), 2f);
-            Dust dust = Main.dust[index];
+            int dustIndex = Dust.NewDust(position, width, height, dustType, speedX, speedY, alpha, new Microsoft.Xna.Framework.Color(), 2f);
+            Dust dust = Main.dust[dustIndex];
             dust.velocity = dust.velocity * 0.3f;
             // The dust is re-centred on the projectile with a random offset of -4..4 (Next's upper
             // bound is exclusive) plus a fixed 4 to the right.
-            Main.dust[index].position.X = this.projectile.position.X + (float) (this.projectile.width / 2) + 4f + (float) Main.rand.Next(-4, 5);
-            Main.dust[index].position.Y = this.projectile.position.Y + (float) (this.projectile.height / 2) + (float) Main.rand.Next(-4, 5);
-            Main.dust[index].noGravity = true;
+            Main.dust[dustIndex].position.X = this.projectile.position.X + (float) (this.projectile.width / 2) + 4f + (float) Main.rand.Next(-4, 5);
+            Main.dust[dustIndex].position.Y = this.projectile.position.Y + (float) (this.projectile.height / 2) + (float) Main.rand.Next(-4, 5);
+            Main.dust[dustIndex].noGravity = true;
             // Only the owning client steers, since it reads its own mouse; ai[0] == 0 means the
             // ball is still being guided.
             if (Main.myPlayer == this.projectile.owner && (double) this.projectile.ai[0] == 0.0)
@@ -44,66 +44,66 @@ namespace Terraria
                 // screenPosition).
                 if (Main.player[this.projectile.owner].channel)
                 {
-                    float num1 = 12f;
-                    Microsoft.Xna.Framework.Vector2 vector2 = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X + (float) this.projectile.width * 0.5f, this.projectile.position.Y + (float) this.projectile.height * 0.5f);
-                    float num2 = (float) Main.mouseX + Main.screenPosition.X - vector2.X;
-                    float num3 = (float) Main.mouseY + Main.screenPosition.Y - vector2.Y;
-                    float num5 = (float) System.Math.Sqrt((double) num2 * (double) num2 + (double) num3 * (double) num3);
+                    float maxSpeed = 12f;
+                    Microsoft.Xna.Framework.Vector2 center = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X + (float) this.projectile.width * 0.5f, this.projectile.position.Y + (float) this.projectile.height * 0.5f);
+                    float aimX = (float) Main.mouseX + Main.screenPosition.X - center.X;
+                    float aimY = (float) Main.mouseY + Main.screenPosition.Y - center.Y;
+                    float distance = (float) System.Math.Sqrt((double) aimX * (double) aimX + (double) aimY * (double) aimY);
                     // Beyond 12 units the offset is scaled to length 12, so speed never exceeds
                     // 12; e.g. an offset of (30, 40) has length 50 and becomes (7.2, 9.6).
-                    if ((double) num5 > (double) num1)
+                    if ((double) distance > (double) maxSpeed)
                     {
-                        float num6 = num1 / num5;
-                        float num7 = num2 * num6;
-                        float num8 = num3 * num6;
+                        float scale = maxSpeed / distance;
+                        float velocityX = aimX * scale;
+                        float velocityY = aimY * scale;
                         // Velocities are compared at 0.001 precision, so a netUpdate is only sent
                         // when the change is big enough to matter.
-                        int num9 = (int) ((double) num7 * 1000.0);
-                        int num10 = (int) ((double) this.projectile.velocity.X * 1000.0);
-                        int num11 = (int) ((double) num8 * 1000.0);
-                        int num12 = (int) ((double) this.projectile.velocity.Y * 1000.0);
-                        if (num9 != num10 || num11 != num12)
+                        int newXThousandths = (int) ((double) velocityX * 1000.0);
+                        int oldXThousandths = (int) ((double) this.projectile.velocity.X * 1000.0);
+                        int newYThousandths = (int) ((double) velocityY * 1000.0);
+                        int oldYThousandths = (int) ((double) this.projectile.velocity.Y * 1000.0);
+                        if (newXThousandths != oldXThousandths || newYThousandths != oldYThousandths)
                             this.projectile.netUpdate = true;
-                        this.projectile.velocity.X = num7;
-                        this.projectile.velocity.Y = num8;
+                        this.projectile.velocity.X = velocityX;
+                        this.projectile.velocity.Y = velocityY;
                     }
                     else
                     {
                         // Within 12 units the full offset becomes the velocity, so the ball lands
                         // on the cursor in one tick.
-                        int num6 = (int) ((double) num2 * 1000.0);
-                        int num7 = (int) ((double) this.projectile.velocity.X * 1000.0);
-                        int num8 = (int) ((double) num3 * 1000.0);
-                        int num9 = (int) ((double) this.projectile.velocity.Y * 1000.0);
-                        if (num6 != num7 || num8 != num9)
+                        int newXThousandths = (int) ((double) aimX * 1000.0);
+                        int oldXThousandths = (int) ((double) this.projectile.velocity.X * 1000.0);
+                        int newYThousandths = (int) ((double) aimY * 1000.0);
+                        int oldYThousandths = (int) ((double) this.projectile.velocity.Y * 1000.0);
+                        if (newXThousandths != oldXThousandths || newYThousandths != oldYThousandths)
                             this.projectile.netUpdate = true;
-                        this.projectile.velocity.X = num2;
-                        this.projectile.velocity.Y = num3;
+                        this.projectile.velocity.X = aimX;
+                        this.projectile.velocity.Y = aimY;
                     }
                 }
                 else if ((double) this.projectile.ai[0] == 0.0)
                 {
                     this.projectile.ai[0] = 1f;
                     this.projectile.netUpdate = true;
-                    float num1 = 12f;
-                    Microsoft.Xna.Framework.Vector2 vector2 = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X + (float) this.projectile.width * 0.5f, this.projectile.position.Y + (float) this.projectile.height * 0.5f);
-                    float num2 = (float) Main.mouseX + Main.screenPosition.X - vector2.X;
-                    float num3 = (float) Main.mouseY + Main.screenPosition.Y - vector2.Y;
-                    float num4 = (float) System.Math.Sqrt((double) num2 * (double) num2 + (double) num3 * (double) num3);
+                    float maxSpeed = 12f;
+                    Microsoft.Xna.Framework.Vector2 center = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X + (float) this.projectile.width * 0.5f, this.projectile.position.Y + (float) this.projectile.height * 0.5f);
+                    float aimX = (float) Main.mouseX + Main.screenPosition.X - center.X;
+                    float aimY = (float) Main.mouseY + Main.screenPosition.Y - center.Y;
+                    float distance = (float) System.Math.Sqrt((double) aimX * (double) aimX + (double) aimY * (double) aimY);
                     // A zero offset would divide by zero, so the direction falls back to the line
                     // from the owner's centre to the ball.
-                    if ((double) num4 == 0.0)
+                    if ((double) distance == 0.0)
                     {
-                        vector2 = new Microsoft.Xna.Framework.Vector2((float) Main.player[this.projectile.owner].position.X + (float) (Main.player[this.projectile.owner].width / 2), (float) Main.player[this.projectile.owner].position.Y + (float) (Main.player[this.projectile.owner].height / 2));
-                        num2 = this.projectile.position.X + (float) this.projectile.width * 0.5f - vector2.X;
-                        num3 = this.projectile.position.Y + (float) this.projectile.height * 0.5f - vector2.Y;
-                        num4 = (float) System.Math.Sqrt((double) num2 * (double) num2 + (double) num3 * (double) num3);
+                        center = new Microsoft.Xna.Framework.Vector2((float) Main.player[this.projectile.owner].position.X + (float) (Main.player[this.projectile.owner].width / 2), (float) Main.player[this.projectile.owner].position.Y + (float) (Main.player[this.projectile.owner].height / 2));
+                        aimX = this.projectile.position.X + (float) this.projectile.width * 0.5f - center.X;
+                        aimY = this.projectile.position.Y + (float) this.projectile.height * 0.5f - center.Y;
+                        distance = (float) System.Math.Sqrt((double) aimX * (double) aimX + (double) aimY * (double) aimY);
                     }
-                    float num5 = num1 / num4;
-                    float num6 = num2 * num5;
-                    float num7 = num3 * num5;
-                    this.projectile.velocity.X = num6;
-                    this.projectile.velocity.Y = num7;
+                    float scale = maxSpeed / distance;
+                    float velocityX = aimX * scale;
+                    float velocityY = aimY * scale;
+                    this.projectile.velocity.X = velocityX;
+                    this.projectile.velocity.Y = velocityY;
                     // If both directions are still zero there is no heading, and the ball is
                     // removed.
                     if ((double) this.projectile.velocity.X == 0.0 && (double) this.projectile.velocity.Y == 0.0)
@@ -138,22 +138,22 @@ namespace Terraria
             Microsoft.Xna.Framework.Vector2 position = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
             int width = this.projectile.width;
             int height = this.projectile.height;
-            int type = 15;
+            int dustType = 15;
             float speedX = 0.0f;
             float speedY = 0.0f;
             int alpha = 100;
-            int index = Dust.NewDust(position, width, height, type, speedX, speedY, alpha, new Microsoft.Xna.Framework.Color(), 2f);
-            Main.dust[index].noGravity = true;
-            Dust dust1 = Main.dust[index];
-            dust1.velocity = dust1.velocity * 2f;
-            Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
-            int width1 = this.projectile.width;
-            int height1 = this.projectile.height;
-            int type1 = 15;
-            float speedX1 = 0.0f;
-            float speedY1 = 0.0f;
-            int alpha1 = 100;
-            index = Dust.NewDust(position1, width1, height1, type1, speedX1, speedY1, alpha1, new Microsoft.Xna.Framework.Color(), 1f);
+            int dustIndex = Dust.NewDust(position, width, height, dustType, speedX, speedY, alpha, new Microsoft.Xna.Framework.Color(), 2f);
+            Main.dust[dustIndex].noGravity = true;
+            Dust dust = Main.dust[dustIndex];
+            dust.velocity = dust.velocity * 2f;
+            Microsoft.Xna.Framework.Vector2 position2 = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
+            int width2 = this.projectile.width;
+            int height2 = this.projectile.height;
+            int dustType2 = 15;
+            float speedX2 = 0.0f;
+            float speedY2 = 0.0f;
+            int alpha2 = 100;
+            dustIndex = Dust.NewDust(position2, width2, height2, dustType2, speedX2, speedY2, alpha2, new Microsoft.Xna.Framework.Color(), 1f);
             this.projectile.active = false;
         }
     }

@@ -25,22 +25,22 @@ namespace Terraria
             Microsoft.Xna.Framework.Vector2 position = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
             int width = this.projectile.width;
             int height = this.projectile.height;
-            int type = 15;
+            int dustType = 15;
             float speedX = 0.0f;
             float speedY = 0.0f;
             int alpha = 100;
-            int index = Dust.NewDust(position, width, height, type, speedX, speedY, alpha, new Microsoft.Xna.Framework.Color(), 2f);
-            Main.dust[index].noGravity = true;
-            Dust dust1 = Main.dust[index];
-            dust1.velocity = dust1.velocity * 2f;
-            Microsoft.Xna.Framework.Vector2 position1 = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
-            int width1 = this.projectile.width;
-            int height1 = this.projectile.height;
-            int type1 = 15;
-            float speedX1 = 0.0f;
-            float speedY1 = 0.0f;
-            int alpha1 = 100;
-            index = Dust.NewDust(position1, width1, height1, type1, speedX1, speedY1, alpha1, new Microsoft.Xna.Framework.Color(), 1f);
+            int dustIndex = Dust.NewDust(position, width, height, dustType, speedX, speedY, alpha, new Microsoft.Xna.Framework.Color(), 2f);
+            Main.dust[dustIndex].noGravity = true;
+            Dust dust = Main.dust[dustIndex];
+            dust.velocity = dust.velocity * 2f;
+            Microsoft.Xna.Framework.Vector2 position2 = new Microsoft.Xna.Framework.Vector2(this.projectile.position.X - this.projectile.velocity.X, this.projectile.position.Y - this.projectile.velocity.Y);
+            int width2 = this.projectile.width;
+            int height2 = this.projectile.height;
+            int dustType2 = 15;
+            float speedX2 = 0.0f;
+            float speedY2 = 0.0f;
+            int alpha2 = 100;
+            dustIndex = Dust.NewDust(position2, width2, height2, dustType2, speedX2, speedY2, alpha2, new Microsoft.Xna.Framework.Color(), 1f);
             this.projectile.active = false;
         }
     }
