@@ -29,7 +29,7 @@ namespace Terraria
         {
             // True only in the bottom fifth of the world. For example, with maxTilesY 1200 the
             // spawn row must be at least 960.
-            bool flag9 = (float)y >= (float)Main.maxTilesY * 0.8f;
+            bool deepEnough = (float)y >= (float)Main.maxTilesY * 0.8f;
             // The dungeon and meteor checks come before the depth test, so a player in either zone
             // blocks the spawn at any depth.
             if (Main.player[playerID].zoneDungeon || Main.player[playerID].zoneMeteor)
@@ -38,7 +38,7 @@ namespace Terraria
             }
 
             // Every path below returns false unless one of the random rolls lands on exactly 1.
-            if (flag9)
+            if (deepEnough)
             {
                 // Pre-hardmode branch, which applies only at night and only while superHardmode is
                 // off.
@@ -119,84 +119,86 @@ namespace Terraria
         public void AI()
         {
             #region configurables
-            bool num52Bool = true;
-            bool playerDetectionAttack = false;
-            bool bounceOnPlayer = true;
-            // num55 is a number of seconds and num56 is ticks per second, so num57 is 600 ticks.
-            int num55 = 10;
+            bool showsTeleportEffect = true;
+            bool lunges = false;
+            bool canTeleport = true;
+            // stuckThreshold is also the number of ticks per second, so stuckResetLimit is
+            // stuckResetSeconds seconds, 600 ticks.
+            int stuckResetSeconds = 10;
 
-            int num56 = 60;
-            // num57 is the upper bound on the stuck counter. Past it the counter resets to 0.
-            int num57 = num55 * num56;
+            int stuckThreshold = 60;
+            // stuckResetLimit is the upper bound on the stuck counter. Past it the counter resets
+            // to 0.
+            int stuckResetLimit = stuckResetSeconds * stuckThreshold;
             bool canDespawnDuringDay = false;
-            bool isABunny = false;
-            int num51 = 0;
-            int num73 = 1000;
+            bool shootsProjectiles = false;
+            int idleSound = 0;
+            int idleSoundChance = 1000;
 
-            float num6 = 0.1f;
+            float acceleration = 0.1f;
             // This cap only limits the demon's own acceleration. Knockback or jumps can exceed it,
             // and then the ground slowdown applies.
-            float velocityMaximum = 1f; //how fast the demon will run at most
+            float topSpeed = 1f; //how fast the demon will run at most
             // Fraction of velocity removed per grounded tick while over the cap: 0.2 leaves 80%.
-            float walkingMomentumFKT = 0.2f; //dont update
-            double num29 = 0.9; //dont update
+            float braking = 0.2f; //dont update
+            double unstuckSpeed = 0.9; //dont update
             // Life fraction below which the faster stats apply.
-            float num34 = 0.2f; //age
-            float age12Reducer = 0.14f; //how much friction it takes to slow it down past the age factor
-            float age12ReducerVelocity = 6f;
+            float enrageLifeFraction = 0.2f; //age
+            float enragedAcceleration = 0.14f; //how much friction it takes to slow it down past the age factor
+            float enragedTopSpeed = 6f;
 
-            bool jumpAtWall = true; //works
-            float jumpPower = 1f;
-            float jumpMomentum = 100f;
-            float jumpMomentumY = 50f;
-            float jumpXStrength = 4f;
-            float jumpXMax = 3f;
+            bool jumpsOverGaps = true; //works
+            float lungeMinSpeed = 1f;
+            float lungeRangeX = 100f;
+            float lungeRangeY = 50f;
+            float lungeJumpSpeed = 4f;
+            float lungeMaxSpeed = 3f;
 
-            bool mustBackUpIfFacingAwayFromPlayer = false;
-            bool armContainsAnItem = false;
+            bool breaksDoors = false;
+            bool checksFarAhead = false;
 
-            bool attemptsWormSpawn = true;
+            bool castsSpells = true;
             int customspawnMaximum = 7;
 
-            int builtinProjectileDamage = 35;
-            float velocityRangeActivationRadius = 700f;
+            int shotDamage = 35;
+            float shotRange = 700f;
             // Ticks between attacks in the attack-pose block. The shot fires at the halfway mark.
-            int cooldownBetweenAttack = 70;
+            int shotCooldown = 70;
 
-            int projectileID = Config.projectileID["Enemy Spell Meteor"]; //speed in particular is tweakable
-            float projectileSpeed = 11f;
+            int shotType = Config.projectileID["Enemy Spell Meteor"]; //speed in particular is tweakable
+            float shotSpeed = 11f;
 
-            float dashMomentum = 2f;
+            float doorHitStrength = 2f;
 
 
-            bool instantTileKill = false;
-            bool useDoorKilling = false;
-            bool fixGolfMinigame = false;
+            bool opensDoors = false;
+            bool givesUpOnDoors = false;
+            bool canDrown = false;
 
             #endregion
             // Gates the lava lift further down.
-            bool npcTileMovement = true;
+            bool floatsInLava = true;
 
-            bool youShouldKnowAllAboutMyStoppingProblemRight = false;
+            bool turningAround = false;
             // Flags the case of being on the ground while sliding opposite to the facing
             // direction. This counts as stuck and also damps the walk.
             if (npc.velocity.Y == 0)
             {
                 if (((npc.velocity.X > 0) && (npc.direction < 0)) || ((npc.velocity.X < 0) && (npc.direction > 0)))
                 {
-                    youShouldKnowAllAboutMyStoppingProblemRight = true;
+                    turningAround = true;
                 }
             }
 
             #region status effect doom
             // Spawns one red dust every tick, offset by -6 horizontal velocity so it trails
             // behind.
-            int num58 = Dust.NewDust(new Microsoft.Xna.Framework.Vector2(npc.position.X, npc.position.Y), npc.width, npc.height, 6, npc.velocity.X - 6f, npc.velocity.Y, 150, Microsoft.Xna.Framework.Color.Red, 2f);
-            Main.dust[num58].noGravity = true;
+            int doomDust = Dust.NewDust(new Microsoft.Xna.Framework.Vector2(npc.position.X, npc.position.Y), npc.width, npc.height, 6, npc.velocity.X - 6f, npc.velocity.Y, 150, Microsoft.Xna.Framework.Color.Red, 2f);
+            Main.dust[doomDust].noGravity = true;
             #endregion
 
             #region stuck in tile fix
-            if (bounceOnPlayer)
+            if (canTeleport)
             {
                 // When fully stopped on the ground, it hops up 8 and forward 2 in the facing
                 // direction. This is how it frees itself from tight spots without teleporting.
@@ -216,7 +218,7 @@ namespace Terraria
 
             // Pushes it up by 2 every tick while touching lava, so it climbs out instead of
             // sinking.
-            if (npcTileMovement && npc.lavaWet)
+            if (floatsInLava && npc.lavaWet)
             {
                 npc.velocity.Y -= 2f;
             }
@@ -225,68 +227,68 @@ namespace Terraria
             #region alpha age
             // The -120 value is set only by the teleport below. On the next tick this plays the
             // sound and the two dust bursts, then clears the marker so they run once.
-            if (num52Bool && npc.ai[3] == -120f)
+            if (showsTeleportEffect && npc.ai[3] == -120f)
             {
                 npc.velocity *= 0f;
                 npc.ai[3] = 0f;
                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 8);
-                Microsoft.Xna.Framework.Vector2 vector2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
+                Microsoft.Xna.Framework.Vector2 center = new Microsoft.Xna.Framework.Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
                 // Builds a vector from the current centre to the position two ticks back, which is
                 // the pre-teleport spot.
-                float num59 = npc.oldPos[2].X + npc.width * 0.5f - vector2.X;
-                float num60 = npc.oldPos[2].Y + npc.height * 0.5f - vector2.Y;
-                float num61 = (float)System.Math.Sqrt(num59 * num59 + num60 * num60);
+                float dirX = npc.oldPos[2].X + npc.width * 0.5f - center.X;
+                float dirY = npc.oldPos[2].Y + npc.height * 0.5f - center.Y;
+                float dist = (float)System.Math.Sqrt(dirX * dirX + dirY * dirY);
                 // Scales the vector to length 2. For example, an offset of (30, 40) has length 50
                 // and becomes (1.2, 1.6).
-                num61 = 2f / num61;
-                num59 *= num61;
-                num60 *= num61;
+                dist = 2f / dist;
+                dirX *= dist;
+                dirY *= dist;
                 //teleporting
-                for (int num62 = 0; num62 < 20; num62++)
+                for (int i = 0; i < 20; i++)
                 {
                     // Dust at the new spot drifts toward the old spot; the second loop drifts the
                     // other way. Horizontal speed is doubled afterwards.
-                    int num63 = Dust.NewDust(npc.position, npc.width, npc.height, 71, num59, num60, 200, default(Microsoft.Xna.Framework.Color), 2f);
-                    Main.dust[num63].noGravity = true;
-                    Dust expr_54BF4_cp_0 = Main.dust[num63];
-                    expr_54BF4_cp_0.velocity.X = expr_54BF4_cp_0.velocity.X * 2f;
+                    int dustIndex = Dust.NewDust(npc.position, npc.width, npc.height, 71, dirX, dirY, 200, default(Microsoft.Xna.Framework.Color), 2f);
+                    Main.dust[dustIndex].noGravity = true;
+                    Dust dust = Main.dust[dustIndex];
+                    dust.velocity.X = dust.velocity.X * 2f;
                 }
 
-                for (int num64 = 0; num64 < 20; num64++)
+                for (int j = 0; j < 20; j++)
                 {
-                    int num65 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -num59, -num60, 200, default(Microsoft.Xna.Framework.Color), 2f);
-                    Main.dust[num65].noGravity = true;
-                    Dust expr_54C7F_cp_0 = Main.dust[num65];
-                    expr_54C7F_cp_0.velocity.X = expr_54C7F_cp_0.velocity.X * 2f;
+                    int dustIndex = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -dirX, -dirY, 200, default(Microsoft.Xna.Framework.Color), 2f);
+                    Main.dust[dustIndex].noGravity = true;
+                    Dust dust = Main.dust[dustIndex];
+                    dust.velocity.X = dust.velocity.X * 2f;
                 }
             }
             #endregion
 
             #region despawndetection?
-            if (!isABunny || npc.ai[2] <= 0f)
+            if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 // ai[3] rises while x is unchanged, while flagged as sliding backwards, or once it
-                // has reached num56. From that point it keeps climbing until the reset. It falls
-                // only while moving faster than 0.9 horizontally.
-                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= num56 || youShouldKnowAllAboutMyStoppingProblemRight)
+                // has reached stuckThreshold. From that point it keeps climbing until the reset. It
+                // falls only while moving faster than 0.9 horizontally.
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= stuckThreshold || turningAround)
                 {
                     npc.ai[3]++;
                     
                 }
-                else if ((System.Math.Abs(npc.velocity.X) > num29 && npc.ai[3] > 0f))
+                else if ((System.Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > 0f))
                 {
                     npc.ai[3]--;
                 }
 
                 // Taking a hit or passing 600 ticks restarts the stuck count.
-                if (npc.justHit || npc.ai[3] > num57)
+                if (npc.justHit || npc.ai[3] > stuckResetLimit)
                 {
                     npc.ai[3] = 0f;
                 }
 
                 // Syncs once, on the exact tick the count reaches 60, which is when it switches
                 // from chasing to wandering and becomes eligible to teleport.
-                if (npc.ai[3] == num56)
+                if (npc.ai[3] == stuckThreshold)
                 {
                     npc.netUpdate = true; //for multiplayer
                 }
@@ -296,23 +298,23 @@ namespace Terraria
             #region center on a player
             // Below 60 stuck ticks it keeps retargeting the closest player. At or above that it
             // falls through to the wandering branch.
-            if ((!canDespawnDuringDay || !Main.dayTime || npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < num56)
+            if ((!canDespawnDuringDay || !Main.dayTime || npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < stuckThreshold)
             {
-                if (num51 > 0 && Main.rand.Next(num73) <= 0)
+                if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                 {
-                    Main.PlaySound(num51, (int)npc.position.X, (int)npc.position.Y, 1);
+                    Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                 }
-                if (!fixGolfMinigame)
+                if (!canDrown)
                 {
                     npc.TargetClosest(true);
                 }
-                if (fixGolfMinigame && npc.wet != true)
+                if (canDrown && npc.wet != true)
                 {
                     npc.TargetClosest(true);
                 }
             }
 
-            else if (!isABunny || npc.ai[2] <= 0f)
+            else if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 if (canDespawnDuringDay && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
                 {
@@ -350,56 +352,57 @@ namespace Terraria
             #endregion
 
             #region ageing ai
-            bool bool34 = false;
-            // With num34 at 0.2 and lifeMax 10000, the faster stats start below 2000 life.
-            if (num34 > 0 && npc.life < npc.lifeMax * num34)
+            bool lowLife = false;
+            // With enrageLifeFraction at 0.2 and lifeMax 10000, the faster stats start below 2000
+            // life.
+            if (enrageLifeFraction > 0 && npc.life < npc.lifeMax * enrageLifeFraction)
             {
-                bool34 = true;
+                lowLife = true;
             }
 
-            if (bool34)
+            if (lowLife)
             {
                 // At low life, acceleration rises from 0.1 to 0.14 and the speed cap from 1 to 6.
-                num6 = age12Reducer;
-                velocityMaximum = age12ReducerVelocity;
+                acceleration = enragedAcceleration;
+                topSpeed = enragedTopSpeed;
             }
 
-            // The && binds tighter than the ||, so while isABunny is false this whole test is true
-            // even when confused.
-            if (!isABunny || npc.ai[2] <= 0f && npc.confused != true)
+            // The && binds tighter than the ||, so while shootsProjectiles is false this whole test
+            // is true even when confused.
+            if (!shootsProjectiles || npc.ai[2] <= 0f && npc.confused != true)
             {
 
                 // Over the cap on the ground, the whole velocity vector, not just X, is multiplied
                 // by 0.8 each tick.
-                if (System.Math.Abs(npc.velocity.X) > velocityMaximum)
+                if (System.Math.Abs(npc.velocity.X) > topSpeed)
                 {
                     if (npc.velocity.Y == 0f) //is on the ground
                     {
-                        npc.velocity *= 1f - walkingMomentumFKT; //slowdown
+                        npc.velocity *= 1f - braking; //slowdown
                     }
                 }
-                else if ((npc.velocity.X < velocityMaximum) && (npc.direction == 1) || (npc.velocity.X > -velocityMaximum) && (npc.direction == -1))
+                else if ((npc.velocity.X < topSpeed) && (npc.direction == 1) || (npc.velocity.X > -topSpeed) && (npc.direction == -1))
                 {//behavior to move in x direction
-                    if (!playerDetectionAttack)
+                    if (!lunges)
                     {
-                        if (youShouldKnowAllAboutMyStoppingProblemRight)
+                        if (turningAround)
                         {
                             npc.velocity.X *= 0.99f;
                         }
                     }
                     // Accelerates toward the facing direction, then clamps to the cap. For
                     // example, at 0.95 with cap 1, it reaches 1.05 and is set back to 1.
-                    npc.velocity.X += npc.direction * num6;
-                    if ((npc.direction * npc.velocity.X) > velocityMaximum)
+                    npc.velocity.X += npc.direction * acceleration;
+                    if ((npc.direction * npc.velocity.X) > topSpeed)
                     {
-                        npc.velocity.X = npc.direction * velocityMaximum;
+                        npc.velocity.X = npc.direction * topSpeed;
                     }
                 }
             }
             #endregion
 
             #region hostiles
-            if (isABunny)
+            if (shootsProjectiles)
             {
                 if (npc.confused)
                 {
@@ -419,35 +422,35 @@ namespace Terraria
                     {
                         npc.TargetClosest(true);
                         // With a cooldown of 70, the shot leaves on the tick ai[1] equals 35.
-                        if (npc.ai[1] == cooldownBetweenAttack/2) //half point of the fire rate
+                        if (npc.ai[1] == shotCooldown/2) //half point of the fire rate
                         {
-                            Microsoft.Xna.Framework.Vector2 vector5 = new Microsoft.Xna.Framework.Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
-                            float num89 = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - vector5.X;
+                            Microsoft.Xna.Framework.Vector2 shotOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
+                            float shotX = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - shotOrigin.X;
                             // Raises the aim point by 10% of the horizontal distance to give an
                             // arc. At 300 px away, it aims 30 px higher.
-                            float num90 = System.Math.Abs(num89) * 0.1f;
-                            float num91 = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - vector5.Y - num90;
-                            num89 += Main.rand.Next(-40, 41);
-                            num91 += Main.rand.Next(-40, 41);
-                            float num92 = (float)System.Math.Sqrt(num89 * num89 + num91 * num91);
+                            float shotArc = System.Math.Abs(shotX) * 0.1f;
+                            float shotY = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - shotOrigin.Y - shotArc;
+                            shotX += Main.rand.Next(-40, 41);
+                            shotY += Main.rand.Next(-40, 41);
+                            float shotDist = (float)System.Math.Sqrt(shotX * shotX + shotY * shotY);
                             npc.netUpdate = true;
-                            // Scales the aim vector to projectileSpeed. The spawn point is then
+                            // Scales the aim vector to shotSpeed. The spawn point is then
                             // moved one step along it, so the shot starts outside the body.
-                            num92 = projectileSpeed / num92;
-                            num89 *= num92;
-                            num91 *= num92;
-                            vector5.X += num89;
-                            vector5.Y += num91;
+                            shotDist = shotSpeed / shotDist;
+                            shotX *= shotDist;
+                            shotY *= shotDist;
+                            shotOrigin.X += shotX;
+                            shotOrigin.Y += shotY;
                             if (Main.netMode != 1)
                             {
-                                Projectile.NewProjectile(vector5.X, vector5.Y, num89, num91, projectileID, builtinProjectileDamage, 0f, Main.myPlayer);
+                                Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, shotType, shotDamage, 0f, Main.myPlayer);
                             }
                             // Picks pose 1 to 5 from the angle. Steeply down gives 1 and steeply
                             // up gives 5; mostly horizontal (more than twice the vertical) gives
                             // 3. Diagonals give 2 when down and 4 when up.
-                            if (System.Math.Abs(num91) > System.Math.Abs(num89) * 2f)
+                            if (System.Math.Abs(shotY) > System.Math.Abs(shotX) * 2f)
                             {
-                                if (num91 > 0f)
+                                if (shotY > 0f)
                                 {
                                     npc.ai[2] = 1f;
                                 }
@@ -456,11 +459,11 @@ namespace Terraria
                                     npc.ai[2] = 5f;
                                 }
                             }
-                            else if (System.Math.Abs(num89) > System.Math.Abs(num91) * 2f)
+                            else if (System.Math.Abs(shotX) > System.Math.Abs(shotY) * 2f)
                             {
                                 npc.ai[2] = 3f;
                             }
-                            else if (num91 > 0f)
+                            else if (shotY > 0f)
                             {
                                 npc.ai[2] = 2f;
                             }
@@ -484,28 +487,28 @@ namespace Terraria
                     }
                     if (npc.ai[2] <= 0f && npc.velocity.Y == 0f && npc.ai[1] <= 0f && !Main.player[npc.target].dead && Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height))
                     {
-                        float num93 = 10f;
-                        Microsoft.Xna.Framework.Vector2 vector6 = new Microsoft.Xna.Framework.Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
-                        float num94 = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - vector6.X;
-                        float num95 = System.Math.Abs(num94) * 0.1f;
-                        float num96 = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - vector6.Y - num95;
-                        num94 += Main.rand.Next(-40, 41);
-                        num96 += Main.rand.Next(-40, 41);
-                        float num97 = (float)System.Math.Sqrt(num94 * num94 + num96 * num96);
+                        float aimSpeed = 10f;
+                        Microsoft.Xna.Framework.Vector2 aimOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
+                        float aimX = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - aimOrigin.X;
+                        float aimArc = System.Math.Abs(aimX) * 0.1f;
+                        float aimY = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - aimOrigin.Y - aimArc;
+                        aimX += Main.rand.Next(-40, 41);
+                        aimY += Main.rand.Next(-40, 41);
+                        float aimDist = (float)System.Math.Sqrt(aimX * aimX + aimY * aimY);
                         // Only starts an attack when the jittered target is within 700 px. The
                         // launch velocity of 10 here only selects the pose.
-                        if (num97 < velocityRangeActivationRadius)
+                        if (aimDist < shotRange)
                         {
                             npc.netUpdate = true;
                             npc.velocity.X = npc.velocity.X * 0.5f;
-                            num97 = num93 / num97;
-                            num94 *= num97;
-                            num96 *= num97;
+                            aimDist = aimSpeed / aimDist;
+                            aimX *= aimDist;
+                            aimY *= aimDist;
                             npc.ai[2] = 3f;
-                            npc.ai[1] = cooldownBetweenAttack;
-                            if (System.Math.Abs(num96) > System.Math.Abs(num94) * 2f)
+                            npc.ai[1] = shotCooldown;
+                            if (System.Math.Abs(aimY) > System.Math.Abs(aimX) * 2f)
                             {
-                                if (num96 > 0f)
+                                if (aimY > 0f)
                                 {
                                     npc.ai[2] = 1f;
                                 }
@@ -514,11 +517,11 @@ namespace Terraria
                                     npc.ai[2] = 5f;
                                 }
                             }
-                            else if (System.Math.Abs(num94) > System.Math.Abs(num96) * 2f)
+                            else if (System.Math.Abs(aimX) > System.Math.Abs(aimY) * 2f)
                             {
                                 npc.ai[2] = 3f;
                             }
-                            else if (num96 > 0f)
+                            else if (aimY > 0f)
                             {
                                 npc.ai[2] = 2f;
                             }
@@ -530,10 +533,10 @@ namespace Terraria
                     }
                 }
             }
-            int num98;
+            int summonIndex;
             // netMode 1 is a multiplayer client. Spawning and shooting run only on the server or
             // in single player, and the server syncs the results.
-            if (attemptsWormSpawn && Main.netMode != 1)
+            if (castsSpells && Main.netMode != 1)
             {
                 if (!Main.player[npc.target].dead)
                 {
@@ -553,18 +556,18 @@ namespace Terraria
                         // werewolves in its lifetime.
                         if (customspawn1 < customspawnMaximum && Main.rand.Next(3500) == 1) //summoner ai
                         {
-                            num98 = NPC.NewNPC((int)npc.position.X + npc.width / 2, (int)npc.position.Y + npc.height / 2, "Werewolf");
-                            Main.npc[num98].velocity.Y = -8f;
+                            summonIndex = NPC.NewNPC((int)npc.position.X + npc.width / 2, (int)npc.position.Y + npc.height / 2, "Werewolf");
+                            Main.npc[summonIndex].velocity.Y = -8f;
                             // Next(-10, 10) returns -10..9, so the sideways speed ranges from -1.0
                             // to 0.9.
-                            Main.npc[num98].velocity.X = (Main.rand.Next(-10, 10)) / 10f;
+                            Main.npc[summonIndex].velocity.X = (Main.rand.Next(-10, 10)) / 10f;
                             // Next(80) returns 0..79, so ai[0] ends up between -59 and 20.
                             npc.ai[0] = 20 - Main.rand.Next(80);
                             customspawn1 += 1f;
                             if (Main.netMode == 2)
                             {
                                 // Message 23 pushes the new werewolf to the clients.
-                                NetMessage.SendData(23, -1, -1, "Werewolf", num98);
+                                NetMessage.SendData(23, -1, -1, "Werewolf", summonIndex);
                             }
                         }
                         if (Main.rand.Next(1550) == 1)//main mortar shot
@@ -572,27 +575,27 @@ namespace Terraria
                             float velocityProjectileBallLeg1 = 26; //projectile speed only
                             // This shot leaves from 5 px above the centre. The other attacks use
                             // the exact centre.
-                            Microsoft.Xna.Framework.Vector2 center2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y - 5 + (npc.height / 2));
-                            float num99 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - center2.X + Main.rand.Next(-20, 21);
-                            float num100 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - center2.Y + Main.rand.Next(-20, 21);
+                            Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y - 5 + (npc.height / 2));
+                            float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
+                            float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
                             // Each attack fires only while already moving toward the target
                             // horizontally. A zero offset or zero horizontal speed skips the shot,
                             // but still costs the roll and sends a net update.
-                            if (((num99 < 0 && npc.velocity.X < 0)) || ((num99 > 0 && npc.velocity.X > 0)))
+                            if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                             {
-                                float num101 = (float)System.Math.Sqrt(num99 * num99 + num100 * num100);
+                                float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
                                 // Normalises to speed 26. An offset of (300, 400) has length 500,
                                 // so it becomes (15.6, 20.8).
-                                num101 = velocityProjectileBallLeg1 / num101;
-                                num99 *= num101;
-                                num100 *= num101;
+                                projDist = velocityProjectileBallLeg1 / projDist;
+                                projX *= projDist;
+                                projY *= projDist;
                                 int burn = 50; //projectile damage
-                                int num102 = Config.projectileID["Poison Crystal Fire"];
-                                int num103 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num102, burn, 0f, Main.myPlayer);
+                                int projType = Config.projectileID["Poison Crystal Fire"];
+                                int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, burn, 0f, Main.myPlayer);
                                 // Lifetime and AI style are overwritten after creation, replacing
                                 // whatever the projectile type set.
-                                Main.projectile[num103].timeLeft = 330; //a lot of time
-                                Main.projectile[num103].aiStyle = 18;
+                                Main.projectile[projIndex].timeLeft = 330; //a lot of time
+                                Main.projectile[projIndex].aiStyle = 18;
                                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                 customAi1 = 1f;
                             }
@@ -601,20 +604,20 @@ namespace Terraria
                         if (Main.rand.Next(800) == 1)//normal cannon
                         {
                             float velocityProjectileBallLeg1 = 8f; //projectile speed only
-                            Microsoft.Xna.Framework.Vector2 center2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
-                            float num99 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - center2.X + Main.rand.Next(-20, 21);
-                            float num100 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - center2.Y + Main.rand.Next(-20, 21);
-                            if (((num99 < 0 && npc.velocity.X < 0)) || ((num99 > 0 && npc.velocity.X > 0)))
+                            Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
+                            float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
+                            float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
+                            if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                             {
-                                float num101 = (float)System.Math.Sqrt(num99 * num99 + num100 * num100);
-                                num101 = velocityProjectileBallLeg1 / num101;
-                                num99 *= num101;
-                                num100 *= num101;
-                                int num104 = 100; //projectile damage
-                                int num105 = Config.projectileID["Enemy Spell Great Energy Beam Ball"];
-                                int num106 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num105, num104, 0f, Main.myPlayer);
-                                Main.projectile[num106].timeLeft = 100; //little time
-                                Main.projectile[num106].aiStyle = 1; //vanilla projectile ai
+                                float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
+                                projDist = velocityProjectileBallLeg1 / projDist;
+                                projX *= projDist;
+                                projY *= projDist;
+                                int projDamage = 100; //projectile damage
+                                int projType = Config.projectileID["Enemy Spell Great Energy Beam Ball"];
+                                int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+                                Main.projectile[projIndex].timeLeft = 100; //little time
+                                Main.projectile[projIndex].aiStyle = 1; //vanilla projectile ai
                                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                 customAi1 = 1f;
                             }
@@ -627,20 +630,20 @@ namespace Terraria
                             if (Main.rand.Next(70) == 1)//firebreath
                             {
                                 float velocityProjectileBallLeg1 = 8f; //projectile speed only
-                                Microsoft.Xna.Framework.Vector2 center2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
-                                float num99 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - center2.X + Main.rand.Next(-20, 21);
-                                float num100 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - center2.Y + Main.rand.Next(-20, 21);
-                                if (((num99 < 0 && npc.velocity.X < 0)) || ((num99 > 0 && npc.velocity.X > 0)))
+                                Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
+                                float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
+                                float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
+                                if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                                 {
-                                    float num101 = (float)System.Math.Sqrt(num99 * num99 + num100 * num100);
-                                    num101 = velocityProjectileBallLeg1 / num101;
-                                    num99 *= num101;
-                                    num100 *= num101;
-                                    int num104 = 100; //projectile damage
-                                    int num105 = Config.projectileID["Fire Breath"];
-                                    int num106 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num105, num104, 0f, Main.myPlayer);
-                                    Main.projectile[num106].timeLeft = 100; //little time
-                                    Main.projectile[num106].aiStyle = 23; //vanilla projectile ai
+                                    float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
+                                    projDist = velocityProjectileBallLeg1 / projDist;
+                                    projX *= projDist;
+                                    projY *= projDist;
+                                    int projDamage = 100; //projectile damage
+                                    int projType = Config.projectileID["Fire Breath"];
+                                    int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+                                    Main.projectile[projIndex].timeLeft = 100; //little time
+                                    Main.projectile[projIndex].aiStyle = 23; //vanilla projectile ai
                                     Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                     customAi1 = 1f;
                                 }
@@ -648,21 +651,21 @@ namespace Terraria
                             }
                             if (Main.rand.Next(200) == 1)//great fireballs
                             {
-                                float num94222 = 8f; //projectile speed only
-                                Microsoft.Xna.Framework.Vector2 center2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
-                                float num99 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - center2.X + Main.rand.Next(-20, 21);
-                                float num100 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - center2.Y + Main.rand.Next(-20, 21);
-                                if (((num99 < 0 && npc.velocity.X < 0)) || ((num99 > 0 && npc.velocity.X > 0)))
+                                float projSpeed = 8f; //projectile speed only
+                                Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
+                                float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
+                                float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
+                                if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                                 {
-                                    float num101 = (float)System.Math.Sqrt(num99 * num99 + num100 * num100);
-                                    num101 = num94222 / num101;
-                                    num99 *= num101;
-                                    num100 *= num101;
-                                    int num104 = 70; //projectile damage
-                                    int num105 = Config.projectileID["Enemy Spell Great Fireball Ball"];
-                                    int num106 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num105, num104, 0f, Main.myPlayer);
-                                    Main.projectile[num106].timeLeft = 100; //little time
-                                    Main.projectile[num106].aiStyle = 23; //vanilla projectile ai
+                                    float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
+                                    projDist = projSpeed / projDist;
+                                    projX *= projDist;
+                                    projY *= projDist;
+                                    int projDamage = 70; //projectile damage
+                                    int projType = Config.projectileID["Enemy Spell Great Fireball Ball"];
+                                    int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+                                    Main.projectile[projIndex].timeLeft = 100; //little time
+                                    Main.projectile[projIndex].aiStyle = 23; //vanilla projectile ai
                                     Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                     customAi1 = 1f;
                                 }
@@ -674,21 +677,21 @@ namespace Terraria
                             if (Main.rand.Next(150) == 1)//black fires
                             {
                                 float velocityProjectileBallLeg1 = 13f; //projectile speed only
-                                Microsoft.Xna.Framework.Vector2 center2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
-                                float num99 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - center2.X + Main.rand.Next(-20, 21);
+                                Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
+                                float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
                                 // Aims 60 px above the target's centre before adding jitter.
-                                float num100 = Main.player[npc.target].position.Y - 60 + (Main.player[npc.target].height * 0.5f) - center2.Y + Main.rand.Next(-20, 21); //pushed up
-                                if (((num99 < 0 && npc.velocity.X < 0)) || ((num99 > 0 && npc.velocity.X > 0)))
+                                float projY = Main.player[npc.target].position.Y - 60 + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21); //pushed up
+                                if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                                 {
-                                    float num101 = (float)System.Math.Sqrt(num99 * num99 + num100 * num100);
-                                    num101 = velocityProjectileBallLeg1 / num101;
-                                    num99 *= num101;
-                                    num100 *= num101;
-                                    int num104 = 90; //projectile damage
-                                    int num105 = Config.projectileID["Enemy Black Fire"];
-                                    int num106 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num105, num104, 0f, Main.myPlayer);
-                                    Main.projectile[num106].timeLeft = 400; //long time
-                                    Main.projectile[num106].aiStyle = 23;
+                                    float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
+                                    projDist = velocityProjectileBallLeg1 / projDist;
+                                    projX *= projDist;
+                                    projY *= projDist;
+                                    int projDamage = 90; //projectile damage
+                                    int projType = Config.projectileID["Enemy Black Fire"];
+                                    int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+                                    Main.projectile[projIndex].timeLeft = 400; //long time
+                                    Main.projectile[projIndex].aiStyle = 23;
                                     Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                     customAi1 = 1f;
                                 }
@@ -697,21 +700,21 @@ namespace Terraria
 
                             if (Main.rand.Next(140) == 1)//attack animated spell
                             {
-                                float num94222 = 8f; //projectile speed only
-                                Microsoft.Xna.Framework.Vector2 center2 = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
-                                float num99 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - center2.X + Main.rand.Next(-20, 21);
-                                float num100 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - center2.Y + Main.rand.Next(-20, 21);
-                                if (((num99 < 0 && npc.velocity.X < 0)) || ((num99 > 0 && npc.velocity.X > 0)))
+                                float projSpeed = 8f; //projectile speed only
+                                Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
+                                float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
+                                float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
+                                if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                                 {
-                                    float num101 = (float)System.Math.Sqrt(num99 * num99 + num100 * num100);
-                                    num101 = num94222 / num101;
-                                    num99 *= num101;
-                                    num100 *= num101;
-                                    int num104 = 150; //projectile damage
-                                    int num105 = Config.projectileID["Enemy Great Attack"];
-                                    int num106 = Projectile.NewProjectile(center2.X, center2.Y, num99, num100, num105, num104, 0f, Main.myPlayer);
-                                    Main.projectile[num106].timeLeft = 10; //little time
-                                    Main.projectile[num106].aiStyle = 1;
+                                    float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
+                                    projDist = projSpeed / projDist;
+                                    projX *= projDist;
+                                    projY *= projDist;
+                                    int projDamage = 150; //projectile damage
+                                    int projType = Config.projectileID["Enemy Great Attack"];
+                                    int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+                                    Main.projectile[projIndex].timeLeft = 10; //little time
+                                    Main.projectile[projIndex].aiStyle = 1;
                                     Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                     customAi1 = 1f;
                                 }
@@ -728,18 +731,18 @@ namespace Terraria
             if (npc.velocity.Y == 0)
             {
                 // Checks the tile row 8 px below the feet, across every column the body covers.
-                int num106 = (int)((npc.position.Y + npc.height + 8f) / 16); //detection 8 pixels from character bottom
-                int num107 = (int)((npc.position.X) / 16);
-                int num108 = (int)((npc.position.X + npc.width) / 16);
-                for (int i = num107; i <= num108; i++)
+                int groundY = (int)((npc.position.Y + npc.height + 8f) / 16); //detection 8 pixels from character bottom
+                int leftX = (int)((npc.position.X) / 16);
+                int rightX = (int)((npc.position.X + npc.width) / 16);
+                for (int i = leftX; i <= rightX; i++)
                 {
-                    if (Main.tile[i, num106] == null)
+                    if (Main.tile[i, groundY] == null)
                     {
                         // A missing tile here ends the whole tick. Obstacle handling, teleport and
                         // drowning are all skipped until the tile exists.
                         return;
                     }
-                    if (Main.tile[i, num106].active && Main.tileSolid[Main.tile[i, num106].type])
+                    if (Main.tile[i, groundY].active && Main.tileSolid[Main.tile[i, groundY].type])
                     {
                         solidTileUnderneath = true;
                         break;
@@ -751,93 +754,93 @@ namespace Terraria
             {
                 // Probes the tile column 15 px ahead of the centre, at a height of 15 px above the
                 // feet.
-                int num107 = (int)(((npc.position.X + (npc.width / 2)) + 15 * npc.direction) / 16);
-                int num108 = (int)((npc.position.Y + npc.height - 15f) / 16); //detect blocks slightly ahead of floor
-                if (armContainsAnItem)
+                int frontX = (int)(((npc.position.X + (npc.width / 2)) + 15 * npc.direction) / 16);
+                int frontY = (int)((npc.position.Y + npc.height - 15f) / 16); //detect blocks slightly ahead of floor
+                if (checksFarAhead)
                 {
-                    num107 = (int)(((npc.position.X + (npc.width / 2)) + ((npc.width / 2) + 16) * npc.direction) / 16);
+                    frontX = (int)(((npc.position.X + (npc.width / 2)) + ((npc.width / 2) + 16) * npc.direction) / 16);
                 }
                 // Creates the probed tiles so the checks below never read a null entry.
-                if (Main.tile[num107, num108] == null)
+                if (Main.tile[frontX, frontY] == null)
                 {
-                    Main.tile[num107, num108] = new Tile();
+                    Main.tile[frontX, frontY] = new Tile();
                 }
-                if (Main.tile[num107, num108 - 1] == null)
+                if (Main.tile[frontX, frontY - 1] == null)
                 {
-                    Main.tile[num107, num108 - 1] = new Tile();
+                    Main.tile[frontX, frontY - 1] = new Tile();
                 }
-                if (Main.tile[num107, num108 - 2] == null)
+                if (Main.tile[frontX, frontY - 2] == null)
                 {
-                    Main.tile[num107, num108 - 2] = new Tile();
+                    Main.tile[frontX, frontY - 2] = new Tile();
                 }
-                if (Main.tile[num107, num108 - 3] == null)
+                if (Main.tile[frontX, frontY - 3] == null)
                 {
-                    Main.tile[num107, num108 - 3] = new Tile();
+                    Main.tile[frontX, frontY - 3] = new Tile();
                 }
-                if (Main.tile[num107, num108 + 1] == null)
+                if (Main.tile[frontX, frontY + 1] == null)
                 {
-                    Main.tile[num107, num108 + 1] = new Tile();
+                    Main.tile[frontX, frontY + 1] = new Tile();
                 }
-                if (Main.tile[num107 + npc.direction, num108 - 1] == null)
+                if (Main.tile[frontX + npc.direction, frontY - 1] == null)
                 {
-                    Main.tile[num107 + npc.direction, num108 - 1] = new Tile();
+                    Main.tile[frontX + npc.direction, frontY - 1] = new Tile();
                 }
-                if (Main.tile[num107 + npc.direction, num108 + 1] == null)
+                if (Main.tile[frontX + npc.direction, frontY + 1] == null)
                 {
-                    Main.tile[num107 + npc.direction, num108 + 1] = new Tile();
+                    Main.tile[frontX + npc.direction, frontY + 1] = new Tile();
                 }
                 //BLOCK ONE IN FRONT
-                if (Main.tile[num107, num108 - 1].active && Main.tile[num107, num108 - 1].type == 10 && instantTileKill != false)
+                if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && opensDoors != false)
                 {
                     npc.ai[2] += 1f;
                     npc.ai[3] = 0f;
-                    // After 60 ticks at the door it hits it. ai[1] accumulates by dashMomentum and
-                    // caps at 10, which allows the break or open attempt.
+                    // After 60 ticks at the door it hits it. ai[1] accumulates by doorHitStrength
+                    // and caps at 10, which allows the break or open attempt.
                     if (npc.ai[2] >= 60f)
                     {
                         if (!Main.bloodMoon)
                         {
-                            if (useDoorKilling)
+                            if (givesUpOnDoors)
                             {
                                 npc.ai[1] = 0f;
                             }
                         }
                         npc.velocity.X = 0.5f * -npc.direction;
-                        npc.ai[1] += dashMomentum;
+                        npc.ai[1] += doorHitStrength;
                         npc.ai[2] = 0f;
-                        bool flag11 = false;
+                        bool doorBroken = false;
                         if (npc.ai[1] >= 10f)
                         {
-                            flag11 = true;
+                            doorBroken = true;
                             npc.ai[1] = 10f;
                         }
-                        WorldGen.KillTile(num107, num108 - 1, true, false, false);
-                        if (flag11 && Main.netMode != 1)
+                        WorldGen.KillTile(frontX, frontY - 1, true, false, false);
+                        if (doorBroken && Main.netMode != 1)
                         {
-                            if (mustBackUpIfFacingAwayFromPlayer)
+                            if (breaksDoors)
                             {
-                                WorldGen.KillTile(num107, num108 - 1, false, false, false);
+                                WorldGen.KillTile(frontX, frontY - 1, false, false, false);
                                 if (Main.netMode == 2)
                                 {
-                                    NetMessage.SendData(17, -1, -1, "", 0, (float)num107, (float)(num108 - 1), 0f, 0);
+                                    NetMessage.SendData(17, -1, -1, "", 0, (float)frontX, (float)(frontY - 1), 0f, 0);
                                 }
                             }
                             else
                             {
-                                bool flag12 = WorldGen.OpenDoor(num107, num108, npc.direction);
-                                if (!flag12)
+                                bool doorOpened = WorldGen.OpenDoor(frontX, frontY, npc.direction);
+                                if (!doorOpened)
                                 {
                                     // A failed open marks it as fully stuck, which makes it
                                     // eligible to teleport.
-                                    npc.ai[3] = num56;
+                                    npc.ai[3] = stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0f;
                                 }
                                 if (Main.netMode == 2)
                                 {
-                                    if (flag12)
+                                    if (doorOpened)
                                     {
-                                        NetMessage.SendData(19, -1, -1, "", 0, (float)num107, (float)num108, (float)npc.direction, 0);
+                                        NetMessage.SendData(19, -1, -1, "", 0, (float)frontX, (float)frontY, (float)npc.direction, 0);
                                     }
                                 }
                             }
@@ -852,9 +855,9 @@ namespace Terraria
                         // Jump strength grows with obstacle height: two tiles up solid gives 7, or
                         // 8 if the third is solid too. One tile gives 6, and a floor-level block
                         // gives 5.
-                        if (Main.tile[num107, num108 - 2].active && Main.tileSolid[(int)Main.tile[num107, num108 - 2].type])
+                        if (Main.tile[frontX, frontY - 2].active && Main.tileSolid[(int)Main.tile[frontX, frontY - 2].type])
                         {
-                            if (Main.tile[num107, num108 - 3].active && Main.tileSolid[(int)Main.tile[num107, num108 - 3].type])
+                            if (Main.tile[frontX, frontY - 3].active && Main.tileSolid[(int)Main.tile[frontX, frontY - 3].type])
                             {
                                 npc.velocity.Y = -8f;
                                 npc.netUpdate = true;
@@ -865,12 +868,12 @@ namespace Terraria
                                 npc.netUpdate = true;
                             }
                         }
-                        else if (Main.tile[num107, num108 - 1].active && Main.tileSolid[(int)Main.tile[num107, num108 - 1].type])
+                        else if (Main.tile[frontX, frontY - 1].active && Main.tileSolid[(int)Main.tile[frontX, frontY - 1].type])
                         {
                             npc.velocity.Y = -6f;
                             npc.netUpdate = true;
                         }
-                        else if (Main.tile[num107, num108].active && Main.tileSolid[(int)Main.tile[num107, num108].type])
+                        else if (Main.tile[frontX, frontY].active && Main.tileSolid[(int)Main.tile[frontX, frontY].type])
                         {
                             npc.velocity.Y = -5f; //in case of wall
                             npc.netUpdate = true;
@@ -883,11 +886,11 @@ namespace Terraria
                             // 1.5x.
                             if (npc.directionY < 0)
                             {
-                                if (jumpAtWall)
+                                if (jumpsOverGaps)
                                 {
-                                    if (!Main.tile[num107, num108 + 1].active || !Main.tileSolid[(int)Main.tile[num107, num108 + 1].type])
+                                    if (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX, frontY + 1].type])
                                     {
-                                        if (!Main.tile[num107 + npc.direction, num108 + 1].active || !Main.tileSolid[(int)Main.tile[num107 + npc.direction, num108 + 1].type])
+                                        if (!Main.tile[frontX + npc.direction, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX + npc.direction, frontY + 1].type])
                                         {
                                             npc.velocity.Y = -8f;
                                             npc.velocity.X *= 1.5f;
@@ -897,7 +900,7 @@ namespace Terraria
                                     }
                                 }
                             }
-                            if (instantTileKill && !jumpedOverGap)
+                            if (opensDoors && !jumpedOverGap)
                             {
                                 npc.ai[1] = 0f;
                                 npc.ai[2] = 0f;
@@ -905,31 +908,31 @@ namespace Terraria
                         }
                     }
 
-                    if (playerDetectionAttack && npc.velocity.Y == 0f && System.Math.Abs(npc.position.X + (npc.width / 2) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < jumpMomentum && System.Math.Abs(npc.position.Y + (npc.height / 2) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < jumpMomentumY)
+                    if (lunges && npc.velocity.Y == 0f && System.Math.Abs(npc.position.X + (npc.width / 2) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < lungeRangeX && System.Math.Abs(npc.position.Y + (npc.height / 2) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < lungeRangeY)
                     {
-                        if (npc.direction > 0 && npc.velocity.X >= jumpPower || npc.direction < 0 && npc.velocity.X <= -jumpPower)
+                        if (npc.direction > 0 && npc.velocity.X >= lungeMinSpeed || npc.direction < 0 && npc.velocity.X <= -lungeMinSpeed)
                         {
                             npc.velocity.X *= 2;
-                            if (npc.velocity.X > jumpXMax)
+                            if (npc.velocity.X > lungeMaxSpeed)
                             {
-                                npc.velocity.X = jumpXMax;
+                                npc.velocity.X = lungeMaxSpeed;
                             }
-                            else if (npc.velocity.X < -jumpXMax)
+                            else if (npc.velocity.X < -lungeMaxSpeed)
                             {
-                                npc.velocity.X = -jumpXMax;
+                                npc.velocity.X = -lungeMaxSpeed;
                             }
-                            npc.velocity.Y = -jumpXStrength;
+                            npc.velocity.Y = -lungeJumpSpeed;
                             npc.netUpdate = true;
                         }
                     }
                     // Boosts a jump set this same tick by 10%, so -8 becomes -8.8.
-                    if (bounceOnPlayer && npc.velocity.Y < 0f)
+                    if (canTeleport && npc.velocity.Y < 0f)
                     {
                         npc.velocity.Y *= 1.1f;
                     }
                 }
             }
-            else if (instantTileKill)
+            else if (opensDoors)
             {
                 npc.ai[1] = 0f;
                 npc.ai[2] = 0f;
@@ -939,63 +942,63 @@ namespace Terraria
             {
                 // After 60 stuck ticks, the server looks for a spot near the target to teleport
                 // to.
-                if (bounceOnPlayer && npc.ai[3] >= num56)
+                if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
-                    int num127 = (int)Main.player[npc.target].position.X / 16;
-                    int num128 = (int)Main.player[npc.target].position.Y / 16;
-                    int num129 = (int)npc.position.X / 16;
-                    int num130 = (int)npc.position.Y / 16;
-                    int num131 = 40;
-                    int num132 = 0;
-                    bool flag21 = false;
+                    int targetX = (int)Main.player[npc.target].position.X / 16;
+                    int targetY = (int)Main.player[npc.target].position.Y / 16;
+                    int npcX = (int)npc.position.X / 16;
+                    int npcY = (int)npc.position.Y / 16;
+                    int tpRange = 40;
+                    int attempts = 0;
+                    bool teleported = false;
                     // If the Manhattan distance is over 2000 px, it marks the search as done
                     // without moving, so distant demons stay put.
                     if (System.Math.Abs(npc.position.X - Main.player[npc.target].position.X) + System.Math.Abs(npc.position.Y - Main.player[npc.target].position.Y) > 2000f)
                     {
-                        num132 = 100;
-                        flag21 = true;
+                        attempts = 100;
+                        teleported = true;
                     }
                     // Makes up to 100 random tries, each picking a column within 40 tiles of the
                     // target.
-                    while (!flag21 && num132 < 100)
+                    while (!teleported && attempts < 100)
                     {
-                        num132++;
-                        int num133 = Main.rand.Next(num127 - num131, num127 + num131);
-                        int num134 = Main.rand.Next(num128 - num131, num128 + num131);
+                        attempts++;
+                        int tpX = Main.rand.Next(targetX - tpRange, targetX + tpRange);
+                        int tpY = Main.rand.Next(targetY - tpRange, targetY + tpRange);
                         // Scans downward from a random row to 40 rows below the target, looking
                         // for ground.
-                        for (int j = num134; j < num128 + num131; j++)
+                        for (int j = tpY; j < targetY + tpRange; j++)
                         {
                             // Skips a 13-tile box around the target and the 3x3 tiles around the
                             // demon itself.
-                            if (j < num128 - 13 || j > num128 + 13 || num133 < num127 - 13 || num133 > num127 + 13)
+                            if (j < targetY - 13 || j > targetY + 13 || tpX < targetX - 13 || tpX > targetX + 13)
                             {
-                                if (j < num130 - 1 || j > num130 + 1 || num133 < num129 - 1 || num133 > num129 + 1)
+                                if (j < npcY - 1 || j > npcY + 1 || tpX < npcX - 1 || tpX > npcX + 1)
                                 {
-                                    if (Main.tile[num133, j].active)
+                                    if (Main.tile[tpX, j].active)
                                     {
-                                        bool flag22 = true;
-                                        bool flag23 = false;
-                                        if (flag23 && Main.tile[num133, j - 1].wall == 0)
+                                        bool canSpawn = true;
+                                        bool checkWallAir = false;
+                                        if (checkWallAir && Main.tile[tpX, j - 1].wall == 0)
                                         {
-                                            flag22 = false;
+                                            canSpawn = false;
                                         }
-                                        else if (Main.tile[num133, j - 1].lava)
+                                        else if (Main.tile[tpX, j - 1].lava)
                                         {
-                                            flag22 = false;
+                                            canSpawn = false;
                                         }
                                         // Needs a solid tile with 3 columns by 4 rows of open
                                         // space above it.
-                                        if (flag22 && Main.tileSolid[(int)Main.tile[num133, j].type] && !Collision.SolidTiles(num133 - 1, num133 + 1, j - 4, j - 1))
+                                        if (canSpawn && Main.tileSolid[(int)Main.tile[tpX, j].type] && !Collision.SolidTiles(tpX - 1, tpX + 1, j - 4, j - 1))
                                         {
                                             // Centres the demon on the column with its feet on the
                                             // tile top. The -120 marker triggers the teleport
                                             // effects next tick.
-                                            npc.position.X = (num133 * 16) - (npc.width / 2);
+                                            npc.position.X = (tpX * 16) - (npc.width / 2);
                                             npc.position.Y = (j * 16) - npc.height;
                                             npc.netUpdate = true;
                                             npc.ai[3] = -120f;
-                                            flag21 = true;
+                                            teleported = true;
                                             break;
                                         }
                                     }
@@ -1005,7 +1008,7 @@ namespace Terraria
                     }
                 }
             }
-            if (fixGolfMinigame)
+            if (canDrown)
             {
                 if (npc.wet != true)
                 {

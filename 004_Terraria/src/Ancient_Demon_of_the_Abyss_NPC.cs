@@ -86,25 +86,25 @@ namespace Terraria
             bool usesSpecialAttacks = true;
             bool resetDoorHitsOutsideBloodMoon = false;
             bool canTeleport = true;
-            int npcMaxStuckTime = 60;
-            int npcMaxStuckTimeIncrease = npcMaxStuckTime * 10;
+            int stuckThreshold = 60;
+            int stuckResetLimit = stuckThreshold * 10;
             bool movingAgainstDirection = false;
             int idleSoundType = 0;
             int idleSoundChance = 1000;
             float acceleration = 0.1f;
             float maxSpeed = 3f;
-            float actMaxSpeed = 0.2f;
+            float braking = 0.2f;
             double minMovingSpeed = 0.9;
             float transformLifeRatio = 0.2f;
             float transformedAcceleration = 0.14f;
             float transformedMaxSpeed = 6f;
-            bool jumpAndAttack = true;
-            bool noProjectileAttack = false;
-            float leapMinSpeed = 1f;
-            float projectileDistanceMin = 100f;
-            float projectileDistanceMax = 50f;
-            float leapJumpSpeed = 4f;
-            float leapMaxSpeed = 3f;
+            bool hopsWhenStopped = true;
+            bool shootsProjectiles = false;
+            float lungeMinSpeed = 1f;
+            float lungeRangeX = 100f;
+            float lungeRangeY = 50f;
+            float lungeJumpSpeed = 4f;
+            float lungeMaxSpeed = 3f;
             int shootCooldown = 70;
             int projectileDamage = 35;
             int projectileType = Config.projectileID["Enemy Spell Meteor"];
@@ -113,8 +113,8 @@ namespace Terraria
             bool goIntoDoors = false;
             bool lookFurtherAhead = false;
             bool jumpsUpward = true;
-            bool webThrower = false;
-            bool manEaters = false;
+            bool lunges = false;
+            bool canDrown = false;
             if ((double)npc.velocity.Y == 0.0)
             {
                 if ((double)npc.velocity.X > 0.0 && (int)npc.direction < 0 || (double)npc.velocity.X < 0.0 && (int)npc.direction > 0)
@@ -125,7 +125,7 @@ namespace Terraria
             int dustIndex = Dust.NewDust(new Vector2(npc.position.X, npc.position.Y), npc.width, npc.height, 6, npc.velocity.X - 6f, npc.velocity.Y, 150, Color.Red, 2f);
             Main.dust[dustIndex].noGravity = true;
 
-            if (jumpAndAttack)
+            if (hopsWhenStopped)
             {//NPC Jumps and attacks
                 // Standing still on the ground is turned into a hop: 8 up and 2 in the facing
                 // direction.
@@ -179,12 +179,12 @@ namespace Terraria
                     Main.dust[dust].velocity.X *= 2f;
                 }
             }
-            if (!noProjectileAttack || npc.ai[2] <= 0f)
+            if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 // ai[3] counts stuck ticks. It rises while X has not changed, while the NPC slides
                 // against its facing on the ground, or once it has already reached
-                // npcMaxStuckTime, so it keeps climbing past that point.
-                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= (float)npcMaxStuckTime || movingAgainstDirection)
+                // stuckThreshold, so it keeps climbing past that point.
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= (float)stuckThreshold || movingAgainstDirection)
                 {
                     npc.ai[3] += 1f;
                 }
@@ -195,26 +195,26 @@ namespace Terraria
                 // Taking a hit or passing ten times the stuck limit (600 ticks) clears the
                 // counter. This keeps a teleport from happening right after the player lands a
                 // hit.
-                if (npc.justHit || npc.ai[3] > (float)npcMaxStuckTimeIncrease)
+                if (npc.justHit || npc.ai[3] > (float)stuckResetLimit)
                 {
                     npc.ai[3] = 0f;
                 }
                 // Sync once, on the exact tick the counter reaches the limit, and not on every
                 // tick after it.
-                if (npc.ai[3] == npcMaxStuckTime)
+                if (npc.ai[3] == stuckThreshold)
                 {
                     npc.netUpdate = true;
                 }
             }
             // While not stuck, retarget the nearest player each tick. Once stuck, the else branch
             // takes over and the NPC wanders by reversing direction instead.
-            if ((!goIntoDoors || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < npcMaxStuckTime)
+            if ((!goIntoDoors || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < stuckThreshold)
             {
                 if (idleSoundType > 0 && Main.rand.Next(idleSoundChance) <= 0)
                 {
                     Main.PlaySound(idleSoundType, (int)npc.position.X, (int)npc.position.Y, 1);
                 }
-                if (!manEaters)
+                if (!canDrown)
                 {
                     npc.TargetClosest(true);
                 }
@@ -223,7 +223,7 @@ namespace Terraria
                     npc.TargetClosest(true);
                 }
             }
-            else if (!noProjectileAttack || npc.ai[2] <= 0f)
+            else if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 if (goIntoDoors && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
                 {
@@ -270,7 +270,7 @@ namespace Terraria
                 acceleration = transformedAcceleration;
                 maxSpeed = transformedMaxSpeed;
             }
-            if (!noProjectileAttack || ((double)npc.ai[2] <= 0.0 && !npc.confused))
+            if (!shootsProjectiles || ((double)npc.ai[2] <= 0.0 && !npc.confused))
             {
                 // Above top speed on the ground, the whole velocity is cut by 20% per tick. In the
                 // air no braking is applied.
@@ -278,7 +278,7 @@ namespace Terraria
                 {
                     if ((double)npc.velocity.Y == 0.0)
                     {
-                        npc.velocity *= 1f - actMaxSpeed;
+                        npc.velocity *= 1f - braking;
                     }
                 }
                 else if (((double)npc.velocity.X < (double)maxSpeed && (int)npc.direction == 1 || (double)npc.velocity.X > -(double)maxSpeed && (int)npc.direction == -1))
@@ -301,9 +301,9 @@ namespace Terraria
                     }
                 }
             }
-            // This block only runs when noProjectileAttack is set. ai[1] then acts as the shot
+            // This block only runs when shootsProjectiles is set. ai[1] then acts as the shot
             // cooldown and ai[2] as the aiming pose, and shootCooldown is 70.
-            if (noProjectileAttack)
+            if (shootsProjectiles)
             {
                 if (npc.confused)
                 {
@@ -736,7 +736,7 @@ namespace Terraria
                                 // limit, which lets the teleport take over.
                                 if (!doorOpened)
                                 {
-                                    npc.ai[3] = (float)npcMaxStuckTime;
+                                    npc.ai[3] = (float)stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0f;
                                 }
@@ -795,18 +795,18 @@ namespace Terraria
                             }
                         }
                     }
-                    if (webThrower && npc.velocity.Y == 0f && System.Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < projectileDistanceMin && System.Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < projectileDistanceMax && (((int)npc.direction > 0 && npc.velocity.X >= leapMinSpeed) || ((int)npc.direction < 0 && npc.velocity.X <= -leapMinSpeed)))
+                    if (lunges && npc.velocity.Y == 0f && System.Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < lungeRangeX && System.Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < lungeRangeY && (((int)npc.direction > 0 && npc.velocity.X >= lungeMinSpeed) || ((int)npc.direction < 0 && npc.velocity.X <= -lungeMinSpeed)))
                     {
                         npc.velocity.X = npc.velocity.X * 2f;
-                        if (npc.velocity.X > leapMaxSpeed)
+                        if (npc.velocity.X > lungeMaxSpeed)
                         {
-                            npc.velocity.X = leapMaxSpeed;
+                            npc.velocity.X = lungeMaxSpeed;
                         }
-                        else if (npc.velocity.X < -leapMaxSpeed)
+                        else if (npc.velocity.X < -lungeMaxSpeed)
                         {
-                            npc.velocity.X = -leapMaxSpeed;
+                            npc.velocity.X = -lungeMaxSpeed;
                         }
-                        npc.velocity.Y = -leapJumpSpeed;
+                        npc.velocity.Y = -lungeJumpSpeed;
                         npc.netUpdate = true;
                     }
                     // Every upward speed found here gets 10% more, so this NPC jumps higher than
@@ -824,7 +824,7 @@ namespace Terraria
             }
 
             //Teleport to player
-            if (Main.netMode != 1 && canTeleport && npc.ai[3] >= npcMaxStuckTime)
+            if (Main.netMode != 1 && canTeleport && npc.ai[3] >= stuckThreshold)
             {
                 int playerTileXPosition = (int)Main.player[npc.target].position.X / 16;
                 int playerTileYPoistion = (int)Main.player[npc.target].position.Y / 16;
@@ -889,9 +889,9 @@ namespace Terraria
                 }
             }
 
-            // Only applies when manEaters is set. Time spent underwater counts down from 8000, and
+            // Only applies when canDrown is set. Time spent underwater counts down from 8000, and
             // below 4000 the NPC gives up its target and heads up and out.
-            if (manEaters)
+            if (canDrown)
             {
                 if (!npc.wet)
                 {

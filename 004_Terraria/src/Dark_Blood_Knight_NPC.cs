@@ -70,65 +70,65 @@ namespace Terraria
         public void AI()
         {
             //Ai flags
-            bool attacking = true; // handles the attacking AI.  If this is false, the npc is NEVER in attack mode.  If true, then there is a chance.  Useful for specific npcs who always attack and creatures to come later.
+            bool shootsProjectiles = true; // handles the attacking AI.  If this is false, the npc is NEVER in attack mode.  If true, then there is a chance.  Useful for specific npcs who always attack and creatures to come later.
             bool opensDoors = false; //Does the NPC work on doors in its way?
-            bool shootsBolts = false; //Does the NPC shoot bolts at the player?
-            bool teleports = true; //Does the NPC teleport near the player when stuck?
+            bool castsSpells = false; //Does the NPC shoot bolts at the player?
+            bool canTeleport = true; //Does the NPC teleport near the player when stuck?
             //Jumping
-            int HandlJumpMax = 80;//How many frames you are stuck before you jump.
+            int stuckThreshold = 80;//How many frames you are stuck before you jump.
             // Hard cap on the stuck counter: 80 * 10 = 800 ticks. Above it the counter wraps back
             // to 0.
-            int HandlJumpMaxFrame = HandlJumpMax * 10;
-            bool sunBlock = false;
-            bool jumpUnderground = false; //Resets the door progress outside of blood moons
-            bool jumpDay = false; //Makes the NPC hop whenever it stands still
+            int stuckResetLimit = stuckThreshold * 10;
+            bool fleesInDaylight = false;
+            bool givesUpOnDoors = false; //Resets the door progress outside of blood moons
+            bool hopsWhenStopped = false; //Makes the NPC hop whenever it stands still
             //Plays
-            int playsound = 0; //This plays when the npc is spawned [change to 0 to deactivate, change the 0 to a sound, example: -23 is a zombie sound spawn]
-            int chance = 1000; //Chance for sound to play (1/#game updates)
+            int idleSound = 0; //This plays when the npc is spawned [change to 0 to deactivate, change the 0 to a sound, example: -23 is a zombie sound spawn]
+            int idleSoundChance = 1000; //Chance for sound to play (1/#game updates)
             //More Jumping
-            float jumpHeight = 2F; //Top speed
+            float topSpeed = 2F; //Top speed
             float acceleration = 1F;
-            float deceleration = .4F;
-            float emergencyAcceleration = 2F;
-            float emergencyDeceleration = 4F; //Top speed in emergency mode
+            float braking = .4F;
+            float enragedAcceleration = 2F;
+            float enragedTopSpeed = 4F; //Top speed in emergency mode
 
             //fleeing AI
-            float whenToFlee = 0f;//This allows you to change the acceleration and top speed if the monster is at X% health.  The formula is this: if (npc.life < npc.lifeMax * WhenToFlee) {Use emergency stuff}.  If 0f, emergency mode is never used.
+            float enrageLifeFraction = 0f;//This allows you to change the acceleration and top speed if the monster is at X% health.  The formula is this: if (npc.life < npc.lifeMax * WhenToFlee) {Use emergency stuff}.  If 0f, emergency mode is never used.
 
             //Broken Stuff:
-            bool handleFleeing = false;
+            bool canDrown = false;
 
             //Platform related Stuff:
-            bool lookFurtherAhead = false; //Checks for blocks further ahead
-            bool jumpsGaps = true; //Jumps over gaps when going upwards
-            float doubleJumpSpeed = 1f; //How fast npc needs to go before jumping near the target
-            float platformSizeX = 100f; //How close to target platform horizontally to kill it
-            float platformSizeY = 50f;  //How close to target platform vertically to kill it
-            int chopAttackMax = 110;
-            float chopAttackSpeed = 4f; //How fast npc jumps when chopping platform
-            float chopTriggerSpeed = 3f; //How fast npc needs to go to trigger platform chop
-            float fireWaveSpeed = 13f; //How fast the fire wave flies
-            float doorDamage = 2f; //How much each hit on a door counts
+            bool checksFarAhead = false; //Checks for blocks further ahead
+            bool jumpsOverGaps = true; //Jumps over gaps when going upwards
+            float lungeMinSpeed = 1f; //How fast npc needs to go before jumping near the target
+            float lungeRangeX = 100f; //How close to target platform horizontally to kill it
+            float lungeRangeY = 50f;  //How close to target platform vertically to kill it
+            int shotCooldown = 110;
+            float lungeJumpSpeed = 4f; //How fast npc jumps when chopping platform
+            float lungeMaxSpeed = 3f; //How fast npc needs to go to trigger platform chop
+            float shotSpeed = 13f; //How fast the fire wave flies
+            float doorHitStrength = 2f; //How much each hit on a door counts
             bool breaksDoors = false; //Does the NPC break doors instead of opening them?
 
-            bool swimsInLava = true; //Rises in lava
-            bool fliesWhenAbovePlayer = false; //Jumps when close to the player
+            bool floatsInLava = true; //Rises in lava
+            bool lunges = false; //Jumps when close to the player
 
 
 
             //AI - Here is where the AI of the npc is actually coded
-            bool dead = false;
+            bool turningAround = false;
             // This is true on the ground when velocity points against the facing direction, for
             // example after the NPC turns while still sliding. It counts as being stuck.
             if (npc.velocity.Y == 0)
             {
                 if (npc.velocity.X > 0 && npc.direction < 0 || npc.velocity.X < 0 && npc.direction > 0)
                 {
-                    dead = true; //Moving against the direction it faces
+                    turningAround = true; //Moving against the direction it faces
                 }
             }
 
-            if (jumpDay)
+            if (hopsWhenStopped)
             {
                 if (npc.velocity.Y == 0 && npc.velocity.X == 0 && npc.direction < 0)
                 {
@@ -144,7 +144,7 @@ namespace Terraria
             }
 
             //Swim in lava
-            if (swimsInLava && npc.lavaWet)
+            if (floatsInLava && npc.lavaWet)
             {
                 // Applied every tick in lava, on top of gravity, so the NPC keeps rising until it
                 // leaves the lava.
@@ -154,7 +154,7 @@ namespace Terraria
             //Main AI
             //Teleport effect
             #region general behavior
-            if (teleports && npc.ai[3] == -120)
+            if (canTeleport && npc.ai[3] == -120)
             {
                 // ai[3] equals -120 only on the tick after a teleport. This block freezes the NPC,
                 // resets the counter to 0, and plays the teleport sound and dust once.
@@ -190,11 +190,11 @@ namespace Terraria
             }
 
             //Jump Handler
-            if (!attacking || npc.ai[2] <= 0f)
+            if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 // Once the counter reaches 80 it keeps rising every tick, even while moving. Only
                 // justHit, the 800 cap, or a teleport brings it back down.
-                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= HandlJumpMax || dead)
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= stuckThreshold || turningAround)
                 {
                     //Stuck if you don't move or if you are slipping
                     npc.ai[3]++;
@@ -210,39 +210,39 @@ namespace Terraria
                 }
                 // After the teleport block below has had its chance at 80, a counter that climbs
                 // past 800 restarts at 0.
-                if (npc.ai[3] > HandlJumpMaxFrame)
+                if (npc.ai[3] > stuckResetLimit)
                 {
                     npc.ai[3] = 0f;//If it has been stuck a lot, it's not likely that it will be stuck forever.
                 }
                 // Sync the moment the NPC first counts as stuck, because the teleport decision
                 // depends on it.
-                if (npc.ai[3] == HandlJumpMax)
+                if (npc.ai[3] == stuckThreshold)
                 {
                     npc.netUpdate = true;
                 }
             }
 
             //Sound Handler
-            if ((!sunBlock || !Main.dayTime || !((double)npc.position.Y <= Main.worldSurface * 16.0)) && npc.ai[3] < HandlJumpMax)
+            if ((!fleesInDaylight || !Main.dayTime || !((double)npc.position.Y <= Main.worldSurface * 16.0)) && npc.ai[3] < stuckThreshold)
             {
-                if (playsound > 0 && Main.rand.Next(chance) <= 0)
+                if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                 {
-                    Main.PlaySound(playsound, (int)npc.position.X, (int)npc.position.Y, 1);
+                    Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                 }
-                if (!handleFleeing)
+                if (!canDrown)
                 {
                     npc.TargetClosest();
                 }
                 //Swim handling
-                if (handleFleeing && !npc.wet)
+                if (canDrown && !npc.wet)
                 {
                     npc.TargetClosest();
                 }
             }
-            else if (!attacking || npc.ai[2] <= 0f)
+            else if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 //Day time exceptions
-                if (sunBlock && Main.dayTime && (npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
+                if (fleesInDaylight && Main.dayTime && (npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
                 {
                     //Shade burn handler bit
                     npc.timeLeft = 10;
@@ -275,38 +275,38 @@ namespace Terraria
 
             //Emergency activator
             bool emergencyEscape = false;
-            // whenToFlee is 0, so this never turns on. If it were 0.25, it would start below a
-            // quarter of full life.
-            if (whenToFlee > 0 && npc.life < npc.lifeMax * whenToFlee)
+            // enrageLifeFraction is 0, so this never turns on. If it were 0.25, it would start
+            // below a quarter of full life.
+            if (enrageLifeFraction > 0 && npc.life < npc.lifeMax * enrageLifeFraction)
             {
                 emergencyEscape = true;
             }
             if (emergencyEscape)
             {
                 //Activates emergency pathing, velocity decision
-                acceleration = emergencyAcceleration;
-                // jumpHeight acts as the top walking speed, so this raises the speed cap in
+                acceleration = enragedAcceleration;
+                // topSpeed acts as the top walking speed, so this raises the speed cap in
                 // emergency mode.
-                jumpHeight = emergencyDeceleration;
+                topSpeed = enragedTopSpeed;
             }
 
             //Pathing
-            if (!attacking || npc.ai[2] <= 0f && !npc.confused)
+            if (!shootsProjectiles || npc.ai[2] <= 0f && !npc.confused)
             {
                 //Velocity thresholds
-                if (Math.Abs(npc.velocity.X) > jumpHeight)
+                if (Math.Abs(npc.velocity.X) > topSpeed)
                 {
                     //Fixes speed
                     if (npc.velocity.Y == 0)
                     {
                         //Slow down if on ground
-                        npc.velocity *= 1f - deceleration;
+                        npc.velocity *= 1f - braking;
                     }
                 }
-                else if (npc.velocity.X < jumpHeight && npc.direction == 1 || npc.velocity.X > -jumpHeight && npc.direction == -1)
+                else if (npc.velocity.X < topSpeed && npc.direction == 1 || npc.velocity.X > -topSpeed && npc.direction == -1)
                 {
                     //Speed up
-                    if (teleports && dead)
+                    if (canTeleport && turningAround)
                     {
                         //Makes the pathing more fun.  Without it, bug rushes and then runs in place after hitting wall.
                         npc.velocity.X *= .99f;
@@ -314,19 +314,19 @@ namespace Terraria
                     // Acceleration 1 against a cap of 2, so the NPC reaches full speed in two
                     // ticks from a stop.
                     npc.velocity.X += npc.direction * acceleration;
-                    if (npc.direction * npc.velocity.X > jumpHeight)
+                    if (npc.direction * npc.velocity.X > topSpeed)
                     {
                         //Fix speed
-                        npc.velocity.X = npc.direction * jumpHeight;
+                        npc.velocity.X = npc.direction * topSpeed;
                     }
                 }
             }
 
             //Run direction effect.  Wanted a random dust storm trail effect, but it worked out to be a fiery effect, which is pretty cool.  I left it like that as unintented but cool features go.
-            if (attacking)
+            if (shootsProjectiles)
             {
-                // This trail is spawned every tick while attacking is true, which is always the
-                // case for this NPC.
+                // This trail is spawned every tick while shootsProjectiles is true, which is always
+                // the case for this NPC.
                 int num427 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, npc.velocity.X, npc.velocity.Y, 150, Color.Red, 1f);
                 Main.dust[num427].noGravity = true;
                 if (npc.confused)
@@ -352,7 +352,7 @@ namespace Terraria
                         npc.TargetClosest(true);
                         // An attack starts with ai[1] = 110 and loses 1 per tick. The fire wave is
                         // launched once, at the halfway tick, when ai[1] reaches 55.
-                        if (npc.ai[1] == chopAttackMax / 2)
+                        if (npc.ai[1] == shotCooldown / 2)
                         {
                             //Get direction
                             Vector2 vector27 = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
@@ -372,7 +372,7 @@ namespace Terraria
                             npc.netUpdate = true;
                             // Normalises the aim to a speed of 13 px per tick. The spawn point is
                             // then moved one step along that path, out of the NPC's centre.
-                            num162 = fireWaveSpeed / num162;
+                            num162 = shotSpeed / num162;
                             num159 *= num162;
                             num161 *= num162;
                             vector27.X += num159;
@@ -446,7 +446,7 @@ namespace Terraria
                             num168 *= num169;
                             npc.ai[2] = 3f;
                             // Starts the 110-tick countdown that leads to the fire wave at 55.
-                            npc.ai[1] = chopAttackMax;
+                            npc.ai[1] = shotCooldown;
                             if (Math.Abs(num168) > Math.Abs(num166) * 2f)
                             {
                                 if (num168 > 0f)
@@ -478,7 +478,7 @@ namespace Terraria
             #endregion
 
             #region custom behavior
-            if (shootsBolts && Main.netMode != 1 && !Main.player[npc.target].dead)
+            if (castsSpells && Main.netMode != 1 && !Main.player[npc.target].dead)
             {
                 // Each tick adds 0.2 to 0.4 times the scale. At scale 1, the 10 threshold is
                 // reached after about 25 to 50 ticks.
@@ -545,7 +545,7 @@ namespace Terraria
                 //Determine position for reference
                 int xPos = (int)((npc.position.X + (npc.width / 2) + (15 * npc.direction)) / 16f);
                 int yPos = (int)((npc.position.Y + npc.height - 15f) / 16f);
-                if (lookFurtherAhead)
+                if (checksFarAhead)
                 {
                     xPos = (int)((npc.position.X + (npc.width / 2) + (((npc.width / 2) + 16) * npc.direction)) / 16f);
                 }
@@ -586,16 +586,16 @@ namespace Terraria
                     //Door handler
                     npc.ai[2] = npc.ai[2] + 1;
                     npc.ai[3] = 0;
-                    // A door is worked on once per 60 ticks. Each time adds doorDamage to ai[1],
-                    // so at 2 per hit it takes 5 hits to reach 10.
+                    // A door is worked on once per 60 ticks. Each time adds doorHitStrength to
+                    // ai[1], so at 2 per hit it takes 5 hits to reach 10.
                     if (npc.ai[2] >= 60)
                     {
-                        if (!Main.bloodMoon && jumpUnderground)
+                        if (!Main.bloodMoon && givesUpOnDoors)
                         {
                             npc.ai[1] = 0;
                         }
                         npc.velocity.X = .5F * ((float)(-(float)npc.direction));
-                        npc.ai[1] += doorDamage;
+                        npc.ai[1] += doorHitStrength;
                         npc.ai[2] = 0f;
                         bool startChop = false;
                         if (npc.ai[1] >= 10)
@@ -624,7 +624,7 @@ namespace Terraria
                                 if (!meHappy)
                                 {
                                     //Specific to each npc
-                                    npc.ai[3] = HandlJumpMax;
+                                    npc.ai[3] = stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0;
                                 }
@@ -676,7 +676,7 @@ namespace Terraria
                             if (npc.directionY < 0)
                             {
                                 //Jump over gaps
-                                if (jumpsGaps && (!Main.tile[xPos, yPos + 1].active || !Main.tileSolid[Main.tile[xPos, yPos + 1].type]))
+                                if (jumpsOverGaps && (!Main.tile[xPos, yPos + 1].active || !Main.tileSolid[Main.tile[xPos, yPos + 1].type]))
                                 {
                                     if (!Main.tile[xPos + npc.direction, yPos + 1].active || !Main.tileSolid[Main.tile[xPos + npc.direction, yPos + 1].type])
                                     {
@@ -698,29 +698,29 @@ namespace Terraria
                     }
 
 
-                    if (fliesWhenAbovePlayer && npc.velocity.Y == 0f && Math.Abs((npc.position.X + (npc.width / 2)) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < platformSizeX && Math.Abs((npc.position.Y + (npc.height / 2)) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < platformSizeY)
+                    if (lunges && npc.velocity.Y == 0f && Math.Abs((npc.position.X + (npc.width / 2)) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < lungeRangeX && Math.Abs((npc.position.Y + (npc.height / 2)) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < lungeRangeY)
                     {
                         //Double jump handler
-                        if (((npc.direction > 0) && (npc.velocity.X >= doubleJumpSpeed)) || ((npc.direction < 0) && (npc.velocity.X <= -doubleJumpSpeed)))
+                        if (((npc.direction > 0) && (npc.velocity.X >= lungeMinSpeed)) || ((npc.direction < 0) && (npc.velocity.X <= -lungeMinSpeed)))
                         {
                             //Jump into air
                             npc.velocity.X = npc.velocity.X * 2f;
                             // Clamps the double-jump horizontal speed to ±3.
-                            if (npc.velocity.X > chopTriggerSpeed)
+                            if (npc.velocity.X > lungeMaxSpeed)
                             {
-                                npc.velocity.X = chopTriggerSpeed;
+                                npc.velocity.X = lungeMaxSpeed;
                             }
-                            else if (npc.velocity.X < -chopTriggerSpeed)
+                            else if (npc.velocity.X < -lungeMaxSpeed)
                             {
-                                npc.velocity.X = -chopTriggerSpeed;
+                                npc.velocity.X = -lungeMaxSpeed;
                             }
-                            npc.velocity.Y = -chopAttackSpeed;
+                            npc.velocity.Y = -lungeJumpSpeed;
                             npc.netUpdate = true;
                         }
                     }
 
                     //Gliding handler
-                    if (teleports && npc.velocity.Y < 0f)
+                    if (canTeleport && npc.velocity.Y < 0f)
                     {
                         // Only reached while grounded, so this boosts a jump started earlier in
                         // this same tick by 10%. For example, -8 becomes -8.8.
@@ -739,7 +739,7 @@ namespace Terraria
             // position through netUpdate.
             if (Main.netMode != 1)
             {
-                if (teleports && npc.ai[3] >= HandlJumpMax)
+                if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
                     #region teleport
                     int targetX = (int)Main.player[npc.target].position.X / 16;
@@ -814,7 +814,7 @@ namespace Terraria
             }
 
             #region emergency flee
-            if (handleFleeing)
+            if (canDrown)
             {
                 if (!npc.wet)
                 {

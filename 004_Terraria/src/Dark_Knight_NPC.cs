@@ -101,57 +101,56 @@ namespace Terraria
         /// </summary>
         public void AI()
         {
-            bool spawner = true;
-            bool tpuppet = false;
-            bool rangedAttack = false;
-            bool slimeAttack = true;
-            // FEXTask is the stuck-tick threshold that makes the knight wander and then teleport;
-            // the counter resets once it passes FEXTMax, here 400.
-            int FEXTask = 40;
-            int FEXTMax = 10 * FEXTask;
-            bool daySlime = false;
-            bool Golem = false;
-            int soundM = 0;
-            int soundF = 1000;
+            bool shootsProjectiles = true;
+            bool opensDoors = false;
+            bool castsSpells = false;
+            bool canTeleport = true;
+            // From stuckThreshold stuck ticks on, the knight wanders and then teleports; the
+            // counter resets once it passes stuckResetLimit, here 400.
+            int stuckThreshold = 40;
+            int stuckResetLimit = 10 * stuckThreshold;
+            bool fleesInDaylight = false;
+            bool givesUpOnDoors = false;
+            int idleSound = 0;
+            int idleSoundChance = 1000;
             float acceleration = 0.4f;
-            float velMax = 1.4f;
-            float deccel = 0.4f;
-            double phaseCheck = 0.9;
-            float lifeA = 0;
-            float lifeM1 = 2f;
-            float lifeM2 = 1f;
-            bool baseFloat = false;
-            bool dachle = true;
-            bool AiStyle2 = false;
-            float vyMulti = 1f;
-            float detectX = 100f;
-            float detectY = 50f;
-            float vyAiStyle2 = 4f;
-            float velAiStyle2 = 3f;
-            int projShotSpeed = 80;
-            int projShotCurrent = 90;
+            float topSpeed = 1.4f;
+            float braking = 0.4f;
+            double unstuckSpeed = 0.9;
+            float enrageLifeFraction = 0;
+            float enragedAcceleration = 2f;
+            float enragedTopSpeed = 1f;
+            bool checksFarAhead = false;
+            bool jumpsOverGaps = true;
+            bool lunges = false;
+            float lungeMinSpeed = 1f;
+            float lungeRangeX = 100f;
+            float lungeRangeY = 50f;
+            float lungeJumpSpeed = 4f;
+            float lungeMaxSpeed = 3f;
+            int shotCooldown = 80;
+            int shotDamage = 90;
             // Projectile type for the spell shot, looked up by name, so the mod must register a
             // projectile under this exact name.
-            int drownAI = Config.projectileID["Enemy Spell Abyss Storm Wave"];
-            // Used as the speed of the spell projectile, despite its name.
-            float archerPrepTime = 15f;
-            float archerPrepCD = 2f;
-            bool Wererat = false;
-            bool mounty = false;
-            bool Zombie = true;
-            bool Fisany = false;
-            bool Doo = false;
+            int shotType = Config.projectileID["Enemy Spell Abyss Storm Wave"];
+            float shotSpeed = 15f;
+            float doorHitStrength = 2f;
+            bool breaksDoors = false;
+            bool hopsWhenStopped = false;
+            bool floatsInLava = true;
+            bool canDrown = false;
+            bool turningAround = false;
 
-            // Doo marks moving against the facing on the ground, i.e. being pushed back; it counts
-            // toward being stuck.
+            // turningAround marks moving against the facing on the ground, i.e. being pushed back;
+            // it counts toward being stuck.
             if (npc.velocity.Y == 0f)
             {
                 if (npc.velocity.X > 0f && npc.direction < 0 || npc.velocity.X < 0f && npc.direction > 0)
                 {
-                    Doo = true;
+                    turningAround = true;
                 }
             }
-            if (mounty)
+            if (hopsWhenStopped)
             {
                 if (npc.velocity.Y == 0f && npc.velocity.X == 0f && npc.direction < 0)
                 {
@@ -165,14 +164,14 @@ namespace Terraria
                 }
             }
             // prevents enemies from walking in lava to some degree
-            if (Zombie && npc.lavaWet)
+            if (floatsInLava && npc.lavaWet)
             {
                 npc.velocity.Y -= 2f;
             }
             // ai[3] == -120 only straight after a teleport, so this plays the effect once: it
             // stops the NPC, then emits dust streams between the new position and oldPos[2], the
             // position two ticks earlier.
-            if (slimeAttack)
+            if (canTeleport)
             {
                 if (npc.ai[3] == -120f)
                 {
@@ -203,40 +202,40 @@ namespace Terraria
                 }
             }
             // The stuck counter only runs while not casting (ai[2] <= 0).
-            if (!spawner || npc.ai[2] <= 0f)
+            if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 // Counts up when not moving horizontally or pushed back, and keeps counting once
                 // the threshold is reached. It counts down only while moving faster than
-                // phaseCheck.
-                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= FEXTask || Doo)
+                // unstuckSpeed.
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= stuckThreshold || turningAround)
                 {
                     npc.ai[3] += 1f;
                 }
-                else if ((double)Math.Abs(npc.velocity.X) > phaseCheck && npc.ai[3] > 0f)
+                else if ((double)Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > 0f)
                 {
                     npc.ai[3] -= 1f;
                 }
-                // Taking a hit or passing FEXTMax resets the counter, so a knight under fire does
-                // not teleport.
-                if (npc.justHit || npc.ai[3] > FEXTMax)
+                // Taking a hit or passing stuckResetLimit resets the counter, so a knight under
+                // fire does not teleport.
+                if (npc.justHit || npc.ai[3] > stuckResetLimit)
                 {
                     npc.ai[3] = 0f;
                 }
                 // Syncs once, on the tick the stuck state begins.
-                if (npc.ai[3] == FEXTask)
+                if (npc.ai[3] == stuckThreshold)
                 {
                     npc.netUpdate = true;
                 }
             }
             // Normal case: chase the nearest player. Otherwise, once stuck, it keeps its current
             // direction and turns at walls.
-            if ((!daySlime || !Main.dayTime || npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < FEXTask)
+            if ((!fleesInDaylight || !Main.dayTime || npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < stuckThreshold)
             {
-                if (soundM > 0 && Main.rand.Next(soundF) <= 0)
+                if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                 {
-                    Main.PlaySound(soundM, (int)npc.position.X, (int)npc.position.Y, 1);
+                    Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                 }
-                if (!Fisany)
+                if (!canDrown)
                 {
                     npc.TargetClosest(true);
                 }
@@ -245,9 +244,9 @@ namespace Terraria
                     npc.TargetClosest(true);
                 }
             }
-            else if (!spawner || npc.ai[2] <= 0f)
+            else if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
-                if (daySlime && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
+                if (fleesInDaylight && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
                 {
                     npc.timeLeft = 10;
                 }
@@ -281,54 +280,54 @@ namespace Terraria
                 }
             }
             bool lowLife = false;
-            // lifeA is 0, so low-life speed tuning is off.
-            if (lifeA > 0f && npc.life < (float)npc.lifeMax * lifeA)
+            // enrageLifeFraction is 0, so low-life speed tuning is off.
+            if (enrageLifeFraction > 0f && npc.life < (float)npc.lifeMax * enrageLifeFraction)
             {
                 lowLife = true;
             }
             if (lowLife)
             {
-                acceleration = lifeM1;
-                velMax = lifeM2;
+                acceleration = enragedAcceleration;
+                topSpeed = enragedTopSpeed;
             }
 
             //Velocity and Acceleration
-            if (!spawner || npc.ai[2] <= 0f && !npc.confused)
+            if (!shootsProjectiles || npc.ai[2] <= 0f && !npc.confused)
             {
                 //Deceleration
-                if (Math.Abs(npc.velocity.X) > velMax)
+                if (Math.Abs(npc.velocity.X) > topSpeed)
                 {
                     if (npc.velocity.Y == 0f)
                     {
                         // Above top speed on the ground, velocity is multiplied by 0.6 per tick,
                         // which slows it quickly but smoothly.
-                        npc.velocity *= 1f - deccel;
+                        npc.velocity *= 1f - braking;
                     }
                 }
                 //Acceleration on the else-if statement
-                else if ((npc.velocity.X < velMax && npc.direction == 1) || (npc.velocity.X > -velMax && npc.direction == -1))
+                else if ((npc.velocity.X < topSpeed && npc.direction == 1) || (npc.velocity.X > -topSpeed && npc.direction == -1))
                 {
-                    if (slimeAttack)
+                    if (canTeleport)
                     {
-                        if (Doo)
+                        if (turningAround)
                         {
                             npc.velocity.X *= 0.99f;
                         }
                     }
-                    // Adds 0.4 per tick toward the facing and clamps at velMax, so it reaches 1.4
+                    // Adds 0.4 per tick toward the facing and clamps at topSpeed, so it reaches 1.4
                     // from rest in 4 ticks.
                     npc.velocity.X = npc.velocity.X + (float)npc.direction * acceleration;
-                    if ((float)npc.direction * npc.velocity.X > velMax)
+                    if ((float)npc.direction * npc.velocity.X > topSpeed)
                     {
-                        npc.velocity.X = (float)npc.direction * velMax;
+                        npc.velocity.X = (float)npc.direction * topSpeed;
                     }
                 }
             }
 
-            if (spawner)
+            if (shootsProjectiles)
             {
-                int spawnerDust = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 27, npc.velocity.X, npc.velocity.Y, 150, Color.Green, 1f);
-                Main.dust[spawnerDust].noGravity = true;
+                int shooterDust = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 27, npc.velocity.X, npc.velocity.Y, 150, Color.Green, 1f);
+                Main.dust[shooterDust].noGravity = true;
 
                 if (npc.confused)
                 {
@@ -336,7 +335,7 @@ namespace Terraria
                 }
                 else
                 {
-                    // ai[1] counts down from projShotSpeed (80) once a cast begins; the shot fires
+                    // ai[1] counts down from shotCooldown (80) once a cast begins; the shot fires
                     // halfway, at 40.
                     if (npc.ai[1] > 0f)
                     {
@@ -345,7 +344,7 @@ namespace Terraria
                     if (npc.ai[2] > 0f)
                     {
                         npc.TargetClosest(true);
-                        if (npc.ai[1] == (float)(projShotSpeed / 2))
+                        if (npc.ai[1] == (float)(shotCooldown / 2))
                         {
                             Vector2 shotOrigin = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
                             // The aim point is raised by 10% of the horizontal distance to arc
@@ -360,7 +359,7 @@ namespace Terraria
                             npc.netUpdate = true;
                             // Scales the aim vector to length 15. The projectile also starts one
                             // vector-length out from the centre so it does not overlap the caster.
-                            shotDist = archerPrepTime / shotDist;
+                            shotDist = shotSpeed / shotDist;
                             shotX *= shotDist;
                             shotY *= shotDist;
                             shotOrigin.X += shotX;
@@ -369,7 +368,7 @@ namespace Terraria
                             // clients get it through sync.
                             if (Main.netMode != 1)
                             {
-                                Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, drownAI, projShotCurrent, 0f, Main.myPlayer, null);
+                                Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, shotType, shotDamage, 0f, Main.myPlayer, null);
                             }
                             // Picks the casting pose from the shot angle: 1 or 5 for steep down or
                             // up, 3 for near horizontal, 2 or 4 for diagonal down or up.
@@ -433,7 +432,7 @@ namespace Terraria
                             aimX *= aimDist;
                             aimY *= aimDist;
                             npc.ai[2] = 3f;
-                            npc.ai[1] = projShotSpeed;
+                            npc.ai[1] = shotCooldown;
                             if (Math.Abs(aimY) > Math.Abs(aimX) * 2f)
                             {
                                 if (aimY > 0f)
@@ -463,9 +462,9 @@ namespace Terraria
             }
 
             //Archery
-            if (rangedAttack && Main.netMode != 1 && !(Main.player[npc.target]).dead)
+            if (castsSpells && Main.netMode != 1 && !(Main.player[npc.target]).dead)
             {
-                // Charge grows by 0.2-0.4 times the scale per tick. rangedAttack is false, so this
+                // Charge grows by 0.2-0.4 times the scale per tick. castsSpells is false, so this
                 // block is inactive here.
                 customAi1 += (float)Main.rand.Next(2, 5) * 0.1f * (float)npc.scale;
                 if (customAi1 >= 10f)
@@ -524,7 +523,7 @@ namespace Terraria
                 // is the tile at about knee height.
                 int frontX = (int)((npc.position.X + npc.width / 2 + 15 * npc.direction) / 16f);
                 int frontY = (int)((npc.position.Y + npc.height - 15f) / 16f);
-                if (baseFloat)
+                if (checksFarAhead)
                 {
                     frontX = (int)((npc.position.X + npc.width / 2 + (npc.width / 2 + 16) * npc.direction) / 16f);
                 }
@@ -561,23 +560,23 @@ namespace Terraria
                 }
 
                 //Door Opening
-                if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && tpuppet != false)
+                if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && opensDoors != false)
                 {
                     npc.ai[2] += 1f;
                     npc.ai[3] = 0f;
-                    // Every 60 ticks at the door it backs off and adds archerPrepCD to ai[1].
+                    // Every 60 ticks at the door it backs off and adds doorHitStrength to ai[1].
                     // After five rounds, ai[1] reaches 10 and it breaks or opens the door.
                     if (npc.ai[2] >= 60f)
                     {
                         if (!Main.bloodMoon)
                         {
-                            if (Golem)
+                            if (givesUpOnDoors)
                             {
                                 npc.ai[1] = 0f;
                             }
                         }
                         npc.velocity.X = 0.5f * (float)(-(float)npc.direction);
-                        npc.ai[1] += archerPrepCD;
+                        npc.ai[1] += doorHitStrength;
                         npc.ai[2] = 0f;
                         bool doorBroken = false;
                         if (npc.ai[1] >= 10f)
@@ -586,11 +585,11 @@ namespace Terraria
                             npc.ai[1] = 10f;
                         }
                         // The fail flag only shows the hit effect; the second KillTile, for
-                        // Wererat, actually removes the tile.
+                        // breaksDoors, actually removes the tile.
                         WorldGen.KillTile(frontX, frontY - 1, true, false, false, null);
                         if (doorBroken && Main.netMode != 1)
                         {
-                            if (Wererat)
+                            if (breaksDoors)
                             {
                                 WorldGen.KillTile(frontX, frontY - 1, false, false, false, null);
                                 if (Main.netMode == 2)
@@ -605,7 +604,7 @@ namespace Terraria
                                 {
                                     // If the door cannot open, it is forced into the stuck state
                                     // so teleport takes over.
-                                    npc.ai[3] = (float)FEXTask;
+                                    npc.ai[3] = (float)stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0;
                                 }
@@ -654,7 +653,7 @@ namespace Terraria
                             bool jumpedGap = false;
                             // When the target is above and the two tiles ahead below its feet are
                             // empty, it leaps the gap at 1.5 times horizontal speed.
-                            if (npc.directionY < 0 && dachle)
+                            if (npc.directionY < 0 && jumpsOverGaps)
                             {
                                 if (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX, frontY + 1].type])
                                 {
@@ -667,39 +666,39 @@ namespace Terraria
                                     }
                                 }
                             }
-                            if (tpuppet && !jumpedGap)
+                            if (opensDoors && !jumpedGap)
                             {
                                 npc.ai[1] = 0f;
                                 npc.ai[2] = 0f;
                             }
                         }
                     }
-                    if (AiStyle2 && npc.velocity.Y == 0f && Math.Abs(npc.position.X + (npc.width / 2) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < detectX && Math.Abs(npc.position.Y + (npc.height / 2) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < detectY)
+                    if (lunges && npc.velocity.Y == 0f && Math.Abs(npc.position.X + (npc.width / 2) - (Main.player[npc.target].position.X + (Main.player[npc.target].width / 2))) < lungeRangeX && Math.Abs(npc.position.Y + (npc.height / 2) - (Main.player[npc.target].position.Y + (Main.player[npc.target].height / 2))) < lungeRangeY)
                     {
-                        if (npc.direction > 0 && npc.velocity.X >= vyMulti || npc.direction < 0 && npc.velocity.X <= -vyMulti)
+                        if (npc.direction > 0 && npc.velocity.X >= lungeMinSpeed || npc.direction < 0 && npc.velocity.X <= -lungeMinSpeed)
                         {
                             npc.velocity.X *= 2f;
-                            if (npc.velocity.X > velAiStyle2)
+                            if (npc.velocity.X > lungeMaxSpeed)
                             {
-                                npc.velocity.X = velAiStyle2;
+                                npc.velocity.X = lungeMaxSpeed;
                             }
-                            else if (npc.velocity.X < -velAiStyle2)
+                            else if (npc.velocity.X < -lungeMaxSpeed)
                             {
-                                npc.velocity.X = -velAiStyle2;
+                                npc.velocity.X = -lungeMaxSpeed;
                             }
-                            npc.velocity.Y = -vyAiStyle2;
+                            npc.velocity.Y = -lungeJumpSpeed;
                             npc.netUpdate = true;
                         }
                     }
-                    // While slimeAttack is on, every rising tick boosts the upward speed by 10%,
+                    // While canTeleport is on, every rising tick boosts the upward speed by 10%,
                     // making jumps higher.
-                    if (slimeAttack && npc.velocity.Y < 0f)
+                    if (canTeleport && npc.velocity.Y < 0f)
                     {
                         npc.velocity.Y = npc.velocity.Y * 1.1f;
                     }
                 }
             }
-            else if (tpuppet)
+            else if (opensDoors)
             {
                 npc.ai[1] = 0f;
                 npc.ai[2] = 0f;
@@ -709,7 +708,7 @@ namespace Terraria
             if (Main.netMode != 1)
             {
                 // teleportation
-                if (slimeAttack && npc.ai[3] >= FEXTask)
+                if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
                     int targetX = (int)Main.player[npc.target].position.X / 16;
                     int targetY = (int)Main.player[npc.target].position.Y / 16;
@@ -767,8 +766,8 @@ namespace Terraria
                     }
                 }
             }
-            // Drowning logic; Fisany is false here, so it is inactive.
-            if (Fisany)
+            // Drowning logic; canDrown is false here, so it is inactive.
+            if (canDrown)
             {
                 if (!npc.wet)
                 {

@@ -112,64 +112,64 @@ namespace Terraria
 
 		public void AI()
 		{
-            bool fallAfterBash = true;
+            bool castsSpells = true;
 
-            bool greenSlime = true;
-            int boredMax = 10;
-            int putTheirPistonsToWork = boredMax*10;
+            bool canTeleport = true;
+            int stuckThreshold = 10;
+            int stuckResetLimit = stuckThreshold*10;
 
-            bool justJumpingEverywhere = false;
-            bool rareJumpScare = false;
-            int huhSurprised = 0;
-            int boo = 1000;
+            bool fleesInDaylight = false;
+            bool holdsFire = false;
+            int idleSound = 0;
+            int idleSoundChance = 1000;
 
-            float aLittleJumpToMyStep = 0.07f;
+            float acceleration = 0.07f;
 
-            float runSpeedFastPart = 3f;
-            float slowingSpeed = 0.2f;
-            double tooFastDecreaseSpeed = 0.9;
+            float topSpeed = 3f;
+            float braking = 0.2f;
+            double unstuckSpeed = 0.9;
 
-            float enragedRunSpeed = 0.4f;
-            float reducedJumpSpeed = 0.14f;
-            float flailMaxRunSpeed = 6f;
-            bool gnomeNormal = false;
-            bool hpNormalFunc = false;
+            float enrageLifeFraction = 0.4f;
+            float enragedAcceleration = 0.14f;
+            float enragedTopSpeed = 6f;
+            bool givesUpOnDoors = false;
+            bool shootsProjectiles = false;
 
-            float leapRangeX = 100f;
-            float leapRangeY = 50f;
-            float leapJumpSpeed = 5f;
-            float leapMaxSpeed = 3f;
+            float lungeRangeX = 100f;
+            float lungeRangeY = 50f;
+            float lungeJumpSpeed = 5f;
+            float lungeMaxSpeed = 3f;
 
-            bool crushTrees = false;
-            bool partySlows = false;
-            bool bouncyBounce = true;
-            bool adaptiveNature = true;
+            bool checksFarAhead = false;
+            bool opensDoors = false;
+            bool jumpsOverGaps = true;
+            bool lunges = true;
 
             //projectiles
-            int bloodMoonDuration = 70;
-            int bloodMoonDamage = 35;
-            int bloodMoonID = Config.projectileID["Enemy Spell Meteor"];
+            int shotCooldown = 70;
+            int shotDamage = 35;
+            int shotType = Config.projectileID["Enemy Spell Meteor"];
 
-            float moonSpeed = 11f;
+            float shotSpeed = 11f;
 
-            bool breakDoors = false;
+            bool breaksDoors = false;
 
-            bool targetDespite = false;
+            bool canDrown = false;
 
-            bool bunnyPreacher = true;
+            bool getsBored = true;
 
-            bool beenPushed = false;
+            bool turningAround = false;
 
             if (npc.velocity.Y == 0)
 			{
 				if ((npc.velocity.X > 0 && npc.direction < 0) || (npc.velocity.X < 0 && npc.direction > 0))
 				{
-					beenPushed = true;
+					turningAround = true;
 				}
 			}
 
 			//=MaxBump=
-			if (greenSlime && npc.ai[3] == -120f)
+			if (canTeleport && npc.ai[3] == -120f)
 			{
 				// A value of -120 in ai[3] is the marker left by the teleport below. It is
 				// consumed here on the next frame: motion stops and two dust bursts are drawn, one
@@ -201,45 +201,45 @@ namespace Terraria
 			}
 
 			//=normal ai=
-			if (!hpNormalFunc || (double)npc.ai[2] <= 0.0)
+			if (!shootsProjectiles || (double)npc.ai[2] <= 0.0)
 			{
-				// ai[3] counts frames spent stuck or pushed backward. Once it reaches boredMax it
-				// keeps rising every frame until it passes putTheirPistonsToWork (100) or the
-				// knight is hit. While it is at or above boredMax, the teleport below runs.
-				if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= (float)boredMax || beenPushed)
+				// ai[3] counts frames spent stuck or pushed backward. Once it reaches stuckThreshold it
+				// keeps rising every frame until it passes stuckResetLimit (100) or the
+				// knight is hit. While it is at or above stuckThreshold, the teleport below runs.
+				if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= (float)stuckThreshold || turningAround)
 				{
 					npc.ai[3] += 1f;
 				}
 				else
 				{
 					// Only real running, faster than 0.9, wears the stuck count back down.
-					if ((double)Math.Abs(npc.velocity.X) > tooFastDecreaseSpeed && npc.ai[3] > 0f)
+					if ((double)Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > 0f)
 					{
 						npc.ai[3] -= 1f;
 					}
 				}
-				if (npc.justHit || npc.ai[3] > (float)putTheirPistonsToWork)
+				if (npc.justHit || npc.ai[3] > (float)stuckResetLimit)
 				{
 					npc.ai[3] = 0f;
 				}
-				// The sync is sent once, on the frame the count first reaches boredMax.
-				if (npc.ai[3] == (float)boredMax)
+				// The sync is sent once, on the frame the count first reaches stuckThreshold.
+				if (npc.ai[3] == (float)stuckThreshold)
 				{
 					npc.netUpdate = true;
 				}
 			}
 			bool targeted = false;
-			if (!justJumpingEverywhere || (!Main.dayTime || (double)(npc.position.Y / 16f) > Main.worldSurface))
+			if (!fleesInDaylight || (!Main.dayTime || (double)(npc.position.Y / 16f) > Main.worldSurface))
 			{
 				// Targeting is refreshed only while not stuck. A stuck knight keeps its last
 				// target and ends up in the wandering branch below.
-				if (npc.ai[3] < (float)boredMax)
+				if (npc.ai[3] < (float)stuckThreshold)
 				{
-					if (huhSurprised > 0 && Main.rand.Next(boo) <= 0)
+					if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
 					{
-						Main.PlaySound(huhSurprised, (int)npc.position.X, (int)npc.position.Y, 1);
+						Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
 					}
-					if (!targetDespite || !npc.wet || (bunnyPreacher && boredTimer > tBored))
+					if (!canDrown || !npc.wet || (getsBored && boredTimer > tBored))
 					{
 						npc.TargetClosest();
 					}
@@ -248,9 +248,9 @@ namespace Terraria
 			}
 			if (!targeted)
 			{
-				if (!hpNormalFunc || (double)npc.ai[2] <= 0.0)
+				if (!shootsProjectiles || (double)npc.ai[2] <= 0.0)
 				{
-					if (justJumpingEverywhere && Main.dayTime && (double)(npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
+					if (fleesInDaylight && Main.dayTime && (double)(npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
 					{
 						npc.timeLeft = 10;
 					}
@@ -289,14 +289,14 @@ namespace Terraria
 			bool lowLifeMove = false;
 			// Below 40% of max life, acceleration rises from 0.07 to 0.14 and top speed from 3 to
 			// 6.
-			if (enragedRunSpeed > 0f && npc.life < npc.lifeMax * enragedRunSpeed)
+			if (enrageLifeFraction > 0f && npc.life < npc.lifeMax * enrageLifeFraction)
 			{
 				lowLifeMove = true;
 			}
 			if (lowLifeMove)
 			{
-				aLittleJumpToMyStep = reducedJumpSpeed;
-				runSpeedFastPart = flailMaxRunSpeed;
+				acceleration = enragedAcceleration;
+				topSpeed = enragedTopSpeed;
 			}
 
             //=dust=
@@ -304,40 +304,40 @@ namespace Terraria
 			Main.dust[dustID].noGravity = true;
 
 			//=movement=
-			if (!hpNormalFunc || ((double)npc.ai[2] <= 0.0 && !npc.confused))
+			if (!shootsProjectiles || ((double)npc.ai[2] <= 0.0 && !npc.confused))
 			{
-				if ((double)Math.Abs(npc.velocity.X) > runSpeedFastPart)
+				if ((double)Math.Abs(npc.velocity.X) > topSpeed)
 				{
 					if (npc.velocity.Y == 0f)
 					{
 						// Above top speed on the ground, the whole velocity loses 20% each frame.
-						npc.velocity *= 1f - slowingSpeed;
+						npc.velocity *= 1f - braking;
 					}
 				}
 				else
 				{
-					if ((npc.velocity.X < runSpeedFastPart && npc.direction == 1) || (npc.velocity.X > -runSpeedFastPart && npc.direction == -1))
+					if ((npc.velocity.X < topSpeed && npc.direction == 1) || (npc.velocity.X > -topSpeed && npc.direction == -1))
 					{
-						if (greenSlime)
+						if (canTeleport)
 						{
-							if (beenPushed)
+							if (turningAround)
 							{
 								npc.velocity.X = npc.velocity.X * 0.99f;
 							}
 						}
 						// Acceleration is clamped to top speed. Example: 2.95 + 0.07 = 3.02, which
 						// is set to 3.
-						npc.velocity.X = npc.velocity.X + (float)npc.direction * aLittleJumpToMyStep;
-						if ((float)npc.direction * npc.velocity.X > runSpeedFastPart)
+						npc.velocity.X = npc.velocity.X + (float)npc.direction * acceleration;
+						if ((float)npc.direction * npc.velocity.X > topSpeed)
 						{
-							npc.velocity.X = (float)npc.direction * runSpeedFastPart;
+							npc.velocity.X = (float)npc.direction * topSpeed;
 						}
 					}
 				}
 			}
 
             //====
-            if (hpNormalFunc)
+            if (shootsProjectiles)
 			{
 				if (npc.confused)
 				{
@@ -358,7 +358,7 @@ namespace Terraria
 					if (npc.ai[2] > 0f)
 					{
 						npc.TargetClosest();
-						if (npc.ai[1] == (float)(bloodMoonDuration / 2))
+						if (npc.ai[1] == (float)(shotCooldown / 2))
 						{
 							Vector2 origin = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
 							float shotX = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - origin.X;
@@ -371,7 +371,7 @@ namespace Terraria
 							float distance = (float)Math.Sqrt((double)(shotX * shotX + shotY * shotY));
 							npc.netUpdate = true;
 							// This scales the shot to a speed of 11.
-							distance = moonSpeed / distance;
+							distance = shotSpeed / distance;
 							shotX *= distance;
 							shotY *= distance;
 							origin.X = origin.X + shotX;
@@ -380,7 +380,7 @@ namespace Terraria
 							// clients don't spawn copies.
 							if (Main.netMode != 1)
 							{
-								Projectile.NewProjectile(origin.X, origin.Y, shotX, shotY, bloodMoonID, bloodMoonDamage, 0f, Main.myPlayer, null);
+								Projectile.NewProjectile(origin.X, origin.Y, shotX, shotY, shotType, shotDamage, 0f, Main.myPlayer, null);
 							}
 							// A component counts as dominant when it is more than twice the other.
 							if (Math.Abs(shotY) > Math.Abs(shotX) * 2f)
@@ -427,7 +427,7 @@ namespace Terraria
 					}
 					if (npc.ai[2] <= 0f && npc.velocity.Y == 0f && npc.ai[1] <= 0f && !Main.player[npc.target].dead && Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height))
 					{
-						float shotSpeed = 10f;
+						float aimSpeed = 10f;
 						Vector2 origin = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
 						float shotX = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - origin.X;
 						float arc = Math.Abs(shotX) * 0.1f;
@@ -441,11 +441,11 @@ namespace Terraria
 						{
 							npc.netUpdate = true;
 							npc.velocity.X = npc.velocity.X * 0.5f;
-							distance = shotSpeed / distance;
+							distance = aimSpeed / distance;
 							shotX *= distance;
 							shotY *= distance;
 							npc.ai[2] = 3f;
-							npc.ai[1] = (float)bloodMoonDuration;
+							npc.ai[1] = (float)shotCooldown;
 							if (Math.Abs(shotY) > Math.Abs(shotX) * 2f)
 							{
 								if (shotY > 0f)
@@ -481,7 +481,7 @@ namespace Terraria
 			}
 
 			//=MaxBump=
-			if (!rareJumpScare && fallAfterBash && Main.netMode != 1 && !Main.player[npc.target].dead)
+			if (!holdsFire && castsSpells && Main.netMode != 1 && !Main.player[npc.target].dead)
 			{
 				// Charge grows by 0.2 to 0.4 times scale per frame. At scale 1 it reaches 10 in
 				// about 25 to 50 frames.
@@ -541,7 +541,7 @@ namespace Terraria
             {
                 int tileAheadA = (int)((npc.position.X + (double)(npc.width / 2) + (double)(15 * npc.direction)) / 16.0);
                 int tileAheadB = (int)((npc.position.Y + (double)npc.height - 15.0) / 16.0);
-                if (crushTrees)
+                if (checksFarAhead)
                     tileAheadA = (int)((npc.position.X + (double)(npc.width / 2) + (double)((npc.width / 2 + 16) * npc.direction)) / 16.0);
                 // Null tiles ahead are filled so the checks below can read them. The row index is
                 // 15 px above the feet.
@@ -560,7 +560,7 @@ namespace Terraria
                 if (Main.tile[tileAheadA + npc.direction, tileAheadB + 1] == null)
                     Main.tile[tileAheadA + npc.direction, tileAheadB + 1] = new Tile();
                 // Standing at a door tile slowly opens it: 60 frames of pushing count as one bash.
-                if (Main.tile[tileAheadA, tileAheadB - 1].active && (int)Main.tile[tileAheadA, tileAheadB - 1].type == 10 && partySlows)
+                if (Main.tile[tileAheadA, tileAheadB - 1].active && (int)Main.tile[tileAheadA, tileAheadB - 1].type == 10 && opensDoors)
                 {
                     ++npc.ai[2];
                     npc.ai[3] = 0.0f;
@@ -568,7 +568,7 @@ namespace Terraria
                     {
                         if (!Main.bloodMoon)
                         {
-                            if (gnomeNormal)
+                            if (givesUpOnDoors)
                             {
                                 npc.ai[1] = 0.0f;
                             }
@@ -587,9 +587,9 @@ namespace Terraria
                         // This first call only shows the hit effect. The door is removed or opened
                         // below.
                         WorldGen.KillTile(tileAheadA, tileAheadB - 1, true, false, false);
-                        if (openDoor && (Main.netMode != 1 && bunnyPreacher))
+                        if (openDoor && (Main.netMode != 1 && getsBored))
                         {
-                            if (breakDoors)
+                            if (breaksDoors)
                             {
                                 WorldGen.KillTile(tileAheadA, tileAheadB - 1, false, false, false);
                                 // Message 17 syncs the removed tile to clients.
@@ -603,7 +603,7 @@ namespace Terraria
                                 {
                                     // If the door fails to open, the knight is marked as stuck so
                                     // the teleport takes over.
-                                    npc.ai[3] = (float)boredMax;
+                                    npc.ai[3] = (float)stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0.0f;
                                 }
@@ -652,7 +652,7 @@ namespace Terraria
                             {
                                 // When the target is above and there is no floor ahead, it leaps
                                 // the gap at -8 and gains 50% speed.
-                                if ((int)npc.directionY < 0 && (bouncyBounce && (!Main.tile[tileAheadA, tileAheadB + 1].active || !Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB + 1].type]) && (!Main.tile[tileAheadA + npc.direction, tileAheadB + 1].active || !Main.tileSolid[(int)Main.tile[tileAheadA + npc.direction, tileAheadB + 1].type])))
+                                if ((int)npc.directionY < 0 && (jumpsOverGaps && (!Main.tile[tileAheadA, tileAheadB + 1].active || !Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB + 1].type]) && (!Main.tile[tileAheadA + npc.direction, tileAheadB + 1].active || !Main.tileSolid[(int)Main.tile[tileAheadA + npc.direction, tileAheadB + 1].type])))
                                 {
                                     npc.velocity.Y = -8f;
                                     npc.velocity.X = npc.velocity.X * 1.5f;
@@ -660,7 +660,7 @@ namespace Terraria
                                 }
                                 else
                                 {
-                                    if (partySlows)
+                                    if (opensDoors)
                                     {
                                         npc.ai[1] = 0.0f;
                                         npc.ai[2] = 0.0f;
@@ -671,33 +671,33 @@ namespace Terraria
                     }
                     // Within 100 px sideways and 50 px up or down of the target, while running at
                     // least 1 toward it, it hops at -5. Running speed is doubled and capped at 3.
-                    if (adaptiveNature && (npc.velocity.Y == 0.0 && (double)Math.Abs((float)((double)npc.position.X + (double)(npc.width / 2) - ((double)Main.player[npc.target].position.X + (double)(Main.player[npc.target].width / 2)))) < (double)leapRangeX && (double)Math.Abs((float)((double)npc.position.Y + (double)(npc.height / 2) - ((double)Main.player[npc.target].position.Y + (double)(Main.player[npc.target].height / 2)))) < (double)leapRangeY))
+                    if (lunges && (npc.velocity.Y == 0.0 && (double)Math.Abs((float)((double)npc.position.X + (double)(npc.width / 2) - ((double)Main.player[npc.target].position.X + (double)(Main.player[npc.target].width / 2)))) < (double)lungeRangeX && (double)Math.Abs((float)((double)npc.position.Y + (double)(npc.height / 2) - ((double)Main.player[npc.target].position.Y + (double)(Main.player[npc.target].height / 2)))) < (double)lungeRangeY))
                     {
                         if (npc.direction > 0 && (double)npc.velocity.X >= 1.0 || npc.direction < 0 && (double)npc.velocity.X <= -1.0)
                         {
                             npc.velocity.X = npc.velocity.X * 2f;
-                            if ((double)npc.velocity.X > leapMaxSpeed)
+                            if ((double)npc.velocity.X > lungeMaxSpeed)
                             {
-                                npc.velocity.X = leapMaxSpeed;
+                                npc.velocity.X = lungeMaxSpeed;
                             }
                             else
                             {
-                                if ((double)npc.velocity.X < (double)-leapMaxSpeed)
-                                    npc.velocity.X = -leapMaxSpeed;
+                                if ((double)npc.velocity.X < (double)-lungeMaxSpeed)
+                                    npc.velocity.X = -lungeMaxSpeed;
                             }
-                            npc.velocity.Y = -leapJumpSpeed;
+                            npc.velocity.Y = -lungeJumpSpeed;
                             npc.netUpdate = true;
                         }
                     }
                     // This runs only on the frame a jump starts, so every jump is 10% stronger.
                     // For example, -8 becomes -8.8.
-                    if (greenSlime && (double)npc.velocity.Y < 0.0)
+                    if (canTeleport && (double)npc.velocity.Y < 0.0)
                         npc.velocity.Y = npc.velocity.Y * 1.1f;
                 }
             }
             else
             {
-                if (partySlows)
+                if (opensDoors)
                 {
                     npc.ai[1] = 0f;
                     npc.ai[2] = 0f;
@@ -705,7 +705,7 @@ namespace Terraria
             }
             if (Main.netMode != 1)
             {
-                if (greenSlime && (double)npc.ai[3] >= (double)boredMax)
+                if (canTeleport && (double)npc.ai[3] >= (double)stuckThreshold)
                 {
                     int targetTileX = (int)Main.player[npc.target].position.X / 16;
                     int targetTileY = (int)Main.player[npc.target].position.Y / 16;
@@ -761,7 +761,7 @@ namespace Terraria
                 }
             }
 
-            if (targetDespite)
+            if (canDrown)
             {
                 if (!npc.wet)
                 {
@@ -806,7 +806,7 @@ namespace Terraria
                 }
             }
 
-            if (bunnyPreacher)
+            if (getsBored)
             {
                 if (!knockingHand && (double)npc.velocity.X == 0.0)
                 {

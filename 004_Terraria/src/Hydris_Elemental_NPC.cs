@@ -74,50 +74,50 @@ namespace Terraria
         #region AI
         public void AI()
         {
-            bool direction = false;
-            bool isBreakable = false;
-            bool shootPlayer = false;
-            bool stuck = true;
-            int waitTime = 20;
-            int runChance = 10 * waitTime;
-            bool ignoreTrueTraits1 = false;
-            bool fastUnlock = false;
-            int soundType = 0;
-            int soundChance = 1000;
-            float maxSpeedReductor = (float)0.08;
-            float maxSpeed = (float)2.8;
-            float slowdown = (float)0.2;
-            double runCond = (double)0.9;
-            float lifeRatio = (float)0.4;
-            float enragedAdd = (float)0.14;
-            float enragedMul = (float)3.9;
-            bool closeDoor = false;
-            bool shouldJump = true;
-            bool weapon = false;
-            float shotSpeed = (float)1;
-            float proximityX = (float)100;
-            float proximityY = (float)50;
-            float sAStrength = (float)4;
-            float xStrength = (float)3;
-            int animationTime = 70;
+            bool shootsProjectiles = false;
+            bool opensDoors = false;
+            bool castsSpells = false;
+            bool canTeleport = true;
+            int stuckThreshold = 20;
+            int stuckResetLimit = 10 * stuckThreshold;
+            bool fleesInDaylight = false;
+            bool givesUpOnDoors = false;
+            int idleSound = 0;
+            int idleSoundChance = 1000;
+            float acceleration = (float)0.08;
+            float topSpeed = (float)2.8;
+            float braking = (float)0.2;
+            double unstuckSpeed = (double)0.9;
+            float enrageLifeFraction = (float)0.4;
+            float enragedAcceleration = (float)0.14;
+            float enragedTopSpeed = (float)3.9;
+            bool checksFarAhead = false;
+            bool jumpsOverGaps = true;
+            bool lunges = false;
+            float lungeMinSpeed = (float)1;
+            float lungeRangeX = (float)100;
+            float lungeRangeY = (float)50;
+            float lungeJumpSpeed = (float)4;
+            float lungeMaxSpeed = (float)3;
+            int shotCooldown = 70;
             int shotDamage = 35;
             int shotType = Config.projectileID["Enemy Spell Meteor"];
-            float shotInaccuracy = (float)11;
-            float doorMalus = (float)2;
-            bool openDoor = false;
-            bool canFly = false;
-            bool climbUp = false;
+            float shotSpeed = (float)11;
+            float doorHitStrength = (float)2;
+            bool breaksDoors = false;
+            bool hopsWhenStopped = false;
+            bool floatsInLava = false;
             bool canDrown = false;
-            bool floatterleg = false;
+            bool turningAround = false;
             if (npc.velocity.Y == 0)
             {
                 if (npc.velocity.X > 0 && npc.direction < 0 || npc.velocity.X < 0 && npc.direction > 0)
                 {
-                    floatterleg = true;
+                    turningAround = true;
                 }
             }
 
-            if (canFly)
+            if (hopsWhenStopped)
             {
                 if ((npc.velocity.Y == 0f) && (npc.velocity.X == 0) && npc.direction < 0)
                 {
@@ -134,7 +134,7 @@ namespace Terraria
 
 
             //Like a true lava slime
-            if (climbUp)
+            if (floatsInLava)
             {
                 if (npc.lavaWet)
                 {
@@ -153,7 +153,7 @@ namespace Terraria
             // ai[3] is -120 only on the first tick after a teleport below, so this burst plays
             // once per jump. Velocity is zeroed so the new spot is not left at once, and ai[3]
             // returns to 0 so the stuck count starts fresh.
-            if (stuck & npc.ai[3] == -120)
+            if (canTeleport & npc.ai[3] == -120)
             {
                 npc.velocity *= 0; npc.ai[3] = 0;
 
@@ -189,34 +189,35 @@ namespace Terraria
 
             }
 
-            // direction is the local constant false, so this block runs every tick. The ai[2] test
-            // only matters if direction is set to true.
-            if (!direction || npc.ai[2] <= 0f)
+            // shootsProjectiles is the local constant false, so this block runs every tick. The
+            // ai[2] test only matters if shootsProjectiles is set to true.
+            if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 // ai[3] counts ticks spent stuck. It grows while the NPC has not moved sideways or
-                // is sliding against its own facing. Once it reaches waitTime it keeps growing, so
-                // the teleport below can trigger.
-                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= waitTime || floatterleg)
+                // is sliding against its own facing. Once it reaches stuckThreshold it keeps
+                // growing, so the teleport below can trigger.
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= stuckThreshold || turningAround)
                 {
                     npc.ai[3] += 1f;
                 }
                 else
                 {
-                    // ai[3] only drops when the NPC moves faster than runCond (0.9) and the count
-                    // is still positive, so a slow crawl neither raises nor lowers it.
-                    if ((double)Math.Abs(npc.velocity.X) > runCond && npc.ai[3] > 0f)
+                    // ai[3] only drops when the NPC moves faster than unstuckSpeed (0.9) and the
+                    // count is still positive, so a slow crawl neither raises nor lowers it.
+                    if ((double)Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > 0f)
                     {
                         npc.ai[3] -= 1f;
                     }
                 }
-                // A hit, or a count above runChance (10 × 20 = 200), resets the stuck count. This
-                // caps how long the NPC stays in the stuck state when the teleport keeps failing.
-                if (npc.justHit || npc.ai[3] > (float)runChance)
+                // A hit, or a count above stuckResetLimit (10 × 20 = 200), resets the stuck count.
+                // This caps how long the NPC stays in the stuck state when the teleport keeps
+                // failing.
+                if (npc.justHit || npc.ai[3] > (float)stuckResetLimit)
                 {
                     npc.ai[3] = 0f;
                 }
-                // Syncs to clients once, on the exact tick the count reaches waitTime.
-                if (npc.ai[3] == (float)waitTime)
+                // Syncs to clients once, on the exact tick the count reaches stuckThreshold.
+                if (npc.ai[3] == (float)stuckThreshold)
                 {
                     npc.netUpdate = true;
                 }
@@ -224,11 +225,11 @@ namespace Terraria
             // While not stuck (ai[3] below 20), the NPC keeps retargeting the closest player and
             // turns to face them. Once stuck, it stops retargeting and uses the wander logic in
             // the else branch.
-            if ((!ignoreTrueTraits1 || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < (float)waitTime)
+            if ((!fleesInDaylight || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < (float)stuckThreshold)
             {
-                if (soundType > 0 && Main.rand.Next(soundChance) <= 0)
+                if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                 {
-                    Main.PlaySound(soundType, (int)npc.position.X, (int)npc.position.Y, 1);
+                    Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                 }
                 if (!canDrown)
                 {
@@ -239,10 +240,10 @@ namespace Terraria
                     npc.TargetClosest(true);
                 }
             }
-            else if (!direction || npc.ai[2] <= 0f)
+            else if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
-                // ignoreTrueTraits1 is false, so this daytime despawn never fires as configured.
-                if (ignoreTrueTraits1 && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
+                // fleesInDaylight is false, so this daytime despawn never fires as configured.
+                if (fleesInDaylight && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
                 {
                     npc.timeLeft = 10;
                 }
@@ -278,7 +279,7 @@ namespace Terraria
             bool enraged = false;
             // Enraged below 40% of max life. For example, with lifeMax 1000 that means life under
             // 400.
-            if (lifeRatio > 0f && (float)npc.life < (float)npc.lifeMax * lifeRatio)
+            if (enrageLifeFraction > 0f && (float)npc.life < (float)npc.lifeMax * enrageLifeFraction)
             {
                 enraged = true;
             }
@@ -286,41 +287,41 @@ namespace Terraria
             // the speed cap goes from 2.8 to 3.9.
             if (enraged)
             {
-                maxSpeedReductor = enragedAdd;
-                maxSpeed = enragedMul;
+                acceleration = enragedAcceleration;
+                topSpeed = enragedTopSpeed;
             }
 
-            // Because direction is false, the first clause is always true, so the confused test
-            // never blocks movement.
-            if (!direction || npc.ai[2] <= 0f && !npc.confused)
+            // Because shootsProjectiles is false, the first clause is always true, so the confused
+            // test never blocks movement.
+            if (!shootsProjectiles || npc.ai[2] <= 0f && !npc.confused)
             {
 
                 // Above the cap, the NPC only sheds speed while grounded, at 20% per tick, so jump
                 // momentum is kept while in the air.
-                if ((double)Math.Abs(npc.velocity.X) > maxSpeed)
+                if ((double)Math.Abs(npc.velocity.X) > topSpeed)
                 {
                     if (npc.velocity.Y == 0f)
                     {
-                        npc.velocity *= 1f - slowdown;
+                        npc.velocity *= 1f - braking;
                     }
                 }
-                else if (npc.velocity.X < maxSpeed && npc.direction == 1 || npc.velocity.X > -maxSpeed && npc.direction == -1)
+                else if (npc.velocity.X < topSpeed && npc.direction == 1 || npc.velocity.X > -topSpeed && npc.direction == -1)
                 {
-                    if (stuck)
+                    if (canTeleport)
                     {
                         // A small 1% drag while sliding against its facing, applied before
                         // acceleration, so the turn-around takes a little longer.
-                        if (floatterleg)
+                        if (turningAround)
                         {
                             npc.velocity.X *= 0.99f;
                         }
                     }
-                    npc.velocity.X += (float)npc.direction * maxSpeedReductor;
-                    // Clamps speed along the facing to maxSpeed, so acceleration can never
+                    npc.velocity.X += (float)npc.direction * acceleration;
+                    // Clamps speed along the facing to topSpeed, so acceleration can never
                     // overshoot the cap.
-                    if ((float)npc.direction * npc.velocity.X > maxSpeed)
+                    if ((float)npc.direction * npc.velocity.X > topSpeed)
                     {
-                        npc.velocity.X = (float)npc.direction * maxSpeed;
+                        npc.velocity.X = (float)npc.direction * topSpeed;
                     }
                 }
             }
@@ -333,9 +334,9 @@ namespace Terraria
             float aimDist;
             float aimY;
             float aimSpeed;
-            // direction is false, so this whole spell-casting block is inactive as configured.
-            // ai[1] is the cast timer and ai[2] is the aim-direction pose.
-            if (direction)
+            // shootsProjectiles is false, so this whole spell-casting block is inactive as
+            // configured. ai[1] is the cast timer and ai[2] is the aim-direction pose.
+            if (shootsProjectiles)
             {
                 if (npc.confused)
                 {
@@ -356,7 +357,7 @@ namespace Terraria
                     {
                         npc.TargetClosest(true);
                         // The shot fires halfway through the cast animation, 70 / 2 = 35 ticks.
-                        if (npc.ai[1] == (float)(animationTime / 2))
+                        if (npc.ai[1] == (float)(shotCooldown / 2))
                         {
                             shotOrigin = new Vector2(npc.position.X + ((float)npc.width * 0.5f), npc.position.Y + ((float)npc.height * 0.5f));
                             shotX = (float)Main.player[npc.target].position.X + ((float)Main.player[npc.target].width * 0.5f) - shotOrigin.X;
@@ -371,10 +372,10 @@ namespace Terraria
                             shotDist =  (float)Math.Sqrt((double)(shotX * shotX + shotY * shotY));
 
                             npc.netUpdate = true;
-                            // Scales the aim vector to length shotInaccuracy (11), which sets the
+                            // Scales the aim vector to length shotSpeed (11), which sets the
                             // projectile speed. The spawn point is pushed one velocity step ahead
                             // of the centre.
-                            shotDist = shotInaccuracy / shotDist;
+                            shotDist = shotSpeed / shotDist;
                             shotX *= shotDist;
                             shotY *= shotDist;
                             shotOrigin.X += shotX;
@@ -438,7 +439,7 @@ namespace Terraria
                      
                         aimDist =  (float)Math.Sqrt((double)(aimX * aimX + aimY * aimY));
                         // A cast only starts within 700 px of the target. ai[1] is set to
-                        // animationTime, so the shot lands 35 ticks later.
+                        // shotCooldown, so the shot lands 35 ticks later.
                         if (aimDist < 700f)
                         {
                             npc.netUpdate = true;
@@ -447,7 +448,7 @@ namespace Terraria
                             aimX *= aimDist;
                             aimY *= aimDist;
                             npc.ai[2] = 3f;
-                            npc.ai[1] = (float)animationTime;
+                            npc.ai[1] = (float)shotCooldown;
                             if ( Math.Abs(aimY) > Math.Abs(aimX) * 2f)
                             {
                                 if (aimY > 0f)
@@ -499,8 +500,8 @@ namespace Terraria
             int strikeDamage;
             int strikeType;
             int strikeProj;
-            // shootPlayer is false, so this spellcaster branch is inactive as configured.
-            if (shootPlayer && Main.netMode != 1 && !Main.player[npc.target].dead)
+            // castsSpells is false, so this spellcaster branch is inactive as configured.
+            if (castsSpells && Main.netMode != 1 && !Main.player[npc.target].dead)
             {
                 if (npc.justHit)
                 {
@@ -632,7 +633,7 @@ namespace Terraria
                 // is the tile row 15 px above the feet, which is the foot-level block.
                 int frontX = (int)((npc.position.X + (float)(npc.width / 2) + (float)(15 * npc.direction)) / 16f);
                 int frontY = (int)((npc.position.Y + (float)npc.height - 15f) / 16f);
-                if (closeDoor)
+                if (checksFarAhead)
                 {
                     frontX = (int)((npc.position.X + (float)(npc.width / 2) + (float)((npc.width / 2 + 16) * npc.direction)) / 16f);
                 }
@@ -666,25 +667,25 @@ namespace Terraria
                 {
                     Main.tile[frontX + (int)npc.direction, frontY + 1] = new Tile();
                 }
-                // Tile type 10 is tested as the closed door. isBreakable is false, so this
+                // Tile type 10 is tested as the closed door. opensDoors is false, so this
                 // door-bashing branch never runs as configured.
-                if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && isBreakable != false)
+                if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && opensDoors != false)
                 {
                     npc.ai[2] += 1f;
                     npc.ai[3] = 0f;
-                    // The bash lands every 60 ticks and each one adds doorMalus (2) to ai[1]. The
-                    // door gives way at 10, so after 5 hits or about 300 ticks.
+                    // The bash lands every 60 ticks and each one adds doorHitStrength (2) to ai[1].
+                    // The door gives way at 10, so after 5 hits or about 300 ticks.
                     if (npc.ai[2] >= 60f)
                     {
                         if (!Main.bloodMoon)
                         {
-                            if (fastUnlock )
+                            if (givesUpOnDoors )
                             {
                                 npc.ai[1] = 0f;
                             }
                         }
                         npc.velocity.X = 0.5f * (float)(-(float)npc.direction);
-                        npc.ai[1] += doorMalus;
+                        npc.ai[1] += doorHitStrength;
                         npc.ai[2] = 0f;
                         bool doorBroken = false;
                         if (npc.ai[1] >= 10f)
@@ -693,11 +694,11 @@ namespace Terraria
                             npc.ai[1] = 10f;
                         }
                         // The first KillTile with fail=true only plays the hit effect. The second
-                        // one, in the openDoor case, actually removes the tile.
+                        // one, in the breaksDoors case, actually removes the tile.
                         WorldGen.KillTile(frontX, frontY - 1, true, false, false);
                         if (doorBroken && Main.netMode != 1)
                         {
-                            if (openDoor)
+                            if (breaksDoors)
                             {
                                 WorldGen.KillTile(frontX, frontY - 1, false, false, false);
                                 if (Main.netMode == 2)
@@ -714,7 +715,7 @@ namespace Terraria
                                 {
                                     // If the door fails to open, the NPC is forced into the stuck
                                     // state, so the teleport takes over.
-                                    npc.ai[3] = (float)waitTime;
+                                    npc.ai[3] = (float)stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0f;
                                 }
@@ -767,7 +768,7 @@ namespace Terraria
                                 {
                                     // If the target is above and there is no floor ahead, the NPC
                                     // makes a long leap over the gap with a 1.5× speed boost.
-                                    if (npc.directionY < 0 && shouldJump
+                                    if (npc.directionY < 0 && jumpsOverGaps
                                         && (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX, frontY + 1].type])
                                         && (!Main.tile[frontX + (int)npc.direction, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX + (int)npc.direction, frontY + 1].type]))
                                     {
@@ -775,7 +776,7 @@ namespace Terraria
                                         npc.velocity.X = npc.velocity.X * 1.5f;
                                         npc.netUpdate = true;
                                     }
-                                    else if (isBreakable)
+                                    else if (opensDoors)
                                     {
                                         npc.ai[1] = 0f;
                                         npc.ai[2] = 0f;
@@ -784,30 +785,30 @@ namespace Terraria
                             }
                         }
                     }
-                    // weapon is false, so this close-range lunge never runs as configured.
-                    if (weapon && npc.velocity.Y == 0f && Math.Abs(npc.position.X + (float)(npc.width / 2) - ((float)Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < proximityX && Math.Abs(npc.position.Y + (float)(npc.height / 2) - ((float)Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < proximityY)
+                    // lunges is false, so this close-range lunge never runs as configured.
+                    if (lunges && npc.velocity.Y == 0f && Math.Abs(npc.position.X + (float)(npc.width / 2) - ((float)Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < lungeRangeX && Math.Abs(npc.position.Y + (float)(npc.height / 2) - ((float)Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < lungeRangeY)
                     {
-                        if ((float)npc.direction > 0 && npc.velocity.X >= shotSpeed || (float)npc.direction < 0 && npc.velocity.X <= -shotSpeed)
+                        if ((float)npc.direction > 0 && npc.velocity.X >= lungeMinSpeed || (float)npc.direction < 0 && npc.velocity.X <= -lungeMinSpeed)
                         {
                             npc.velocity.X = npc.velocity.X * 2f;
-                            if (npc.velocity.X > xStrength)
+                            if (npc.velocity.X > lungeMaxSpeed)
                             {
-                                npc.velocity.X = xStrength;
+                                npc.velocity.X = lungeMaxSpeed;
                             }
                             else
                             {
-                                if (npc.velocity.X < -xStrength)
+                                if (npc.velocity.X < -lungeMaxSpeed)
                                 {
-                                    npc.velocity.X = -xStrength;
+                                    npc.velocity.X = -lungeMaxSpeed;
                                 }
                             }
-                            npc.velocity.Y = -sAStrength;
+                            npc.velocity.Y = -lungeJumpSpeed;
                             npc.netUpdate = true;
                         }
                     }
                     // Every upward speed while grounded is boosted 10%, so -8 becomes -8.8. This
                     // lets it clear taller obstacles than the base values suggest.
-                    if (stuck && (double)npc.velocity.Y < 0.0)
+                    if (canTeleport && (double)npc.velocity.Y < 0.0)
                     {
                         npc.velocity.Y = npc.velocity.Y * 1.1f;
                     }
@@ -815,7 +816,7 @@ namespace Terraria
             }
             else
             {
-                if (isBreakable)
+                if (opensDoors)
                 {
                     npc.ai[1] = 0f;
                     npc.ai[2] = 0f;
@@ -825,7 +826,7 @@ namespace Terraria
             // the result to clients.
             if (Main.netMode != 1)
             {
-                if (stuck && npc.ai[3] >= waitTime)
+                if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
                     int targetTileX = (int)(Main.player[npc.target].position.X / 16f);
                     int targetTileY = (int)(Main.player[npc.target].position.Y / 16f);

@@ -98,50 +98,50 @@ namespace Terraria
 
         public void AI()
         {
-            bool flyBehaviorActive = false;
-            bool lunarBehaviorActive = false;
-            bool graveBehaviorActive = true;
-            bool frostBehaviorActive = true;
-            int attackActiveDelay = 20;
-            int bloodMoonAttackDelay = 10 * attackActiveDelay;
-            bool absorbEnergyDuringDayTime = false;
-            bool overridePretterify = false;
-            int soundChannel = 0;
-            int soundServit = 1000;
-            float behaviorMovementForce = 0.05f;
-            float behaviorMovementForceMax = 1.8f;
-            float behaviorLifePercentDenominator = 0.2f;
-            double behaviorMovementForceDampening = 0.9;
-            float behaviorLifePercentPercent = 0.1f;
-            float behaviorPercentMoveForce = 0.14f;
-            float behaviorPercentMoveForceMax = 2.6f;
-            bool drawOffsetEnable = false;
-            bool drawOffsetOIC1 = true;
-            bool drawOffsetOIC2 = false;
-            float dashningAirDistance = 1f;
-            float jumpingBehavior1 = 100f;
-            float jumpingBehavior2 = 50f;
-            float jumpingBehavior3 = 4f;
-            float jumpingBehaviorSpeedForceMax = 3f;
-            int dashAttackingProjectile1 = 70;
-            int dashAttackingProjectile2 = 35;
-            int normalAttackProjectileId = Config.projectileID["Enemy Spell Meteor"];
-            float normalAttackProjectileSpeed = 11f;
-            float behaviorMovementForceWeight = 2f;
-            bool unknownMechanicme123 = false;
-            bool isUndead = false;
-            bool isPassive = true;
-            bool useElement = false;
-            bool hasNormalForce = false;
+            bool shootsProjectiles = false;
+            bool opensDoors = false;
+            bool castsSpells = true;
+            bool canTeleport = true;
+            int stuckThreshold = 20;
+            int stuckResetLimit = 10 * stuckThreshold;
+            bool fleesInDaylight = false;
+            bool givesUpOnDoors = false;
+            int idleSound = 0;
+            int idleSoundChance = 1000;
+            float acceleration = 0.05f;
+            float topSpeed = 1.8f;
+            float braking = 0.2f;
+            double unstuckSpeed = 0.9;
+            float enrageLifeFraction = 0.1f;
+            float enragedAcceleration = 0.14f;
+            float enragedTopSpeed = 2.6f;
+            bool checksFarAhead = false;
+            bool jumpsOverGaps = true;
+            bool lunges = false;
+            float lungeMinSpeed = 1f;
+            float lungeRangeX = 100f;
+            float lungeRangeY = 50f;
+            float lungeJumpSpeed = 4f;
+            float lungeMaxSpeed = 3f;
+            int shotCooldown = 70;
+            int shotDamage = 35;
+            int shotType = Config.projectileID["Enemy Spell Meteor"];
+            float shotSpeed = 11f;
+            float doorHitStrength = 2f;
+            bool breaksDoors = false;
+            bool hopsWhenStopped = false;
+            bool floatsInLava = true;
+            bool canDrown = false;
+            bool turningAround = false;
 
             if (npc.velocity.Y == 0f)
             {
                 if ((npc.velocity.X > 0f && npc.direction < 0) || (npc.velocity.X < 0f && npc.direction > 0))
                 {
-                    hasNormalForce = true;
+                    turningAround = true;
                 }
             }
-            if (isUndead)
+            if (hopsWhenStopped)
             {
                 if (npc.velocity.Y == 0f && npc.velocity.X == 0f && npc.direction < 0)
                 {
@@ -155,14 +155,14 @@ namespace Terraria
                 }
             }
 
-            if (isPassive && npc.lavaWet)
+            if (floatsInLava && npc.lavaWet)
             {
                 npc.velocity.Y = npc.velocity.Y - 2f;
             }
             // This runs on the tick after a teleport set ai[3] to -120. It stops the creature and
             // draws two dust bursts: one at the new spot, pushed back along the line toward the
             // position from two ticks ago, and one at that old spot, pushed the opposite way.
-            if (frostBehaviorActive && npc.ai[3] == -120f)
+            if (canTeleport && npc.ai[3] == -120f)
             {
                 npc.velocity *= 0f;
                 npc.ai[3] = 0f;
@@ -192,55 +192,55 @@ namespace Terraria
                     dust.velocity.X = dust.velocity.X * 2f;
                 }
             }
-            if (!flyBehaviorActive || npc.ai[2] <= 0f)
+            if (!shootsProjectiles || npc.ai[2] <= 0f)
             {
                 // ai[3] is the "stuck" counter. It grows while there is no horizontal progress,
                 // while turning on the ground, or once it has already reached the threshold. It
                 // falls only while moving faster than 0.9 horizontally. Once it reaches
-                // attackActiveDelay (20), targeting stops and the teleport search begins.
-                if ((npc.position.X == npc.oldPosition.X) || (npc.ai[3] >= attackActiveDelay) || hasNormalForce)
+                // stuckThreshold (20), targeting stops and the teleport search begins.
+                if ((npc.position.X == npc.oldPosition.X) || (npc.ai[3] >= stuckThreshold) || turningAround)
                 {
                     npc.ai[3] += 1f;
                 }
-                else if ((Math.Abs(npc.velocity.X) > behaviorMovementForceDampening) && npc.ai[3] > 0f)
+                else if ((Math.Abs(npc.velocity.X) > unstuckSpeed) && npc.ai[3] > 0f)
                 {
                     npc.ai[3] -= 1f;
                 }
                 // Being hit, or exceeding 10 times the delay (200 ticks), clears the counter. That
                 // caps how long the creature stays in its give-up state.
-                if (npc.justHit || npc.ai[3] > bloodMoonAttackDelay)
+                if (npc.justHit || npc.ai[3] > stuckResetLimit)
                 {
                     npc.ai[3] = 0f;
                 }
                 // The switch into the stuck state is sent over the network once, at the exact tick
                 // the counter reaches 20.
-                if (npc.ai[3] == attackActiveDelay)
+                if (npc.ai[3] == stuckThreshold)
                 {
                     npc.netUpdate = true;
                 }
             }
             // While not stuck, the creature keeps retargeting the closest player. Once stuck, it
             // stops retargeting and instead patrols in the else branch.
-            if ((!absorbEnergyDuringDayTime || !Main.dayTime || npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < attackActiveDelay)
+            if ((!fleesInDaylight || !Main.dayTime || npc.position.Y > Main.worldSurface * 16.0) && npc.ai[3] < stuckThreshold)
             {
-                if (soundChannel > 0 && Main.rand.Next(soundServit) <= 0)
+                if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                 {
-                    Main.PlaySound(soundChannel, (int)npc.position.X, (int)npc.position.Y, 1);
+                    Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                 }
-                if (!useElement)
+                if (!canDrown)
                 {
                     npc.TargetClosest(true);
                 }
-                if (useElement && !npc.wet)
+                if (canDrown && !npc.wet)
                 {
                     npc.TargetClosest(true);
                 }
             }
             else
             {
-                if (!flyBehaviorActive || npc.ai[2] <= 0f)
+                if (!shootsProjectiles || npc.ai[2] <= 0f)
                 {
-                    if (absorbEnergyDuringDayTime && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
+                    if (fleesInDaylight && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
                     {
                         npc.timeLeft = 10;
                     }
@@ -280,49 +280,49 @@ namespace Terraria
             // Below 10% of max life, the creature uses the stronger acceleration 0.14 and the
             // higher speed cap 2.6 instead of 0.05 and 1.8. For example, with lifeMax 1000 this
             // starts at life 999 or lower, i.e. under 100.
-            if (behaviorLifePercentPercent > 0f && npc.life < ( npc.lifeMax * behaviorLifePercentPercent))
+            if (enrageLifeFraction > 0f && npc.life < ( npc.lifeMax * enrageLifeFraction))
             {
                 lowLife = true;
             }
 
             if (lowLife)
             {
-                behaviorMovementForce = behaviorPercentMoveForce;
-                behaviorMovementForceMax = behaviorPercentMoveForceMax;
+                acceleration = enragedAcceleration;
+                topSpeed = enragedTopSpeed;
             }
 
-            if (!flyBehaviorActive || (npc.ai[2] <= 0f && !npc.confused))
+            if (!shootsProjectiles || (npc.ai[2] <= 0f && !npc.confused))
             {
                 // When over the speed cap while grounded, the whole velocity is scaled by 0.8 per
                 // tick instead of being clamped. In the air, it keeps its excess speed.
-                if (Math.Abs(npc.velocity.X) > behaviorMovementForceMax)
+                if (Math.Abs(npc.velocity.X) > topSpeed)
                 {
                     if(npc.velocity.Y == 0f)
                     {
-                        npc.velocity *= 1f - behaviorLifePercentDenominator;
+                        npc.velocity *= 1f - braking;
                     }
                 }
-                else if ((npc.velocity.X < behaviorMovementForceMax && npc.direction == 1) || (npc.velocity.X > -behaviorMovementForceMax && npc.direction == -1))
+                else if ((npc.velocity.X < topSpeed && npc.direction == 1) || (npc.velocity.X > -topSpeed && npc.direction == -1))
                 {
                     // On ice-like turning (ground contact while facing against the motion), the
                     // speed is bled by 1% before acceleration is applied.
-                    if (frostBehaviorActive && hasNormalForce)
+                    if (canTeleport && turningAround)
                     {
                         npc.velocity.X = npc.velocity.X * 0.99f;
                     }
 
-                    npc.velocity.X = npc.velocity.X + npc.direction * behaviorMovementForce;
+                    npc.velocity.X = npc.velocity.X + npc.direction * acceleration;
 
                     // The clamp works along the facing direction, so it handles both signs. For
                     // example, with direction -1 and velocity -1.9, the product is 1.9 > 1.8, so
                     // the velocity is set to -1.8.
-                    if ((npc.direction * npc.velocity.X) > behaviorMovementForceMax)
+                    if ((npc.direction * npc.velocity.X) > topSpeed)
                     {
-                        npc.velocity.X = npc.direction * behaviorMovementForceMax;
+                        npc.velocity.X = npc.direction * topSpeed;
                     }
                 }
             }
-            if (flyBehaviorActive)
+            if (shootsProjectiles)
             {
                 if (npc.confused)
                 {
@@ -342,7 +342,7 @@ namespace Terraria
                     if (npc.ai[2] > 0f)
                     {
                         npc.TargetClosest(true);
-                        if (npc.ai[1] == dashAttackingProjectile1 / 2)
+                        if (npc.ai[1] == shotCooldown / 2)
                         {
                             Vector2 shotOrigin = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
                             float shotX = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - shotOrigin.X;
@@ -352,14 +352,14 @@ namespace Terraria
                             shotY += Main.rand.Next(-40, 41);
                             float shotLength = (float)Math.Sqrt(shotX * shotX + shotY * shotY);
                             npc.netUpdate = true;
-                            shotLength = normalAttackProjectileSpeed / shotLength;
+                            shotLength = shotSpeed / shotLength;
                             shotX *= shotLength;
                             shotY *= shotLength;
                             shotOrigin.X += shotX;
                             shotOrigin.Y += shotY;
                             if (Main.netMode != 1)
                             {
-                                Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, normalAttackProjectileId, dashAttackingProjectile2, 0f, Main.myPlayer, null);
+                                Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, shotType, shotDamage, 0f, Main.myPlayer, null);
                             }
                             if (Math.Abs(shotY) > Math.Abs(shotX) * 2f)
                             {
@@ -414,7 +414,7 @@ namespace Terraria
                             aimX *= aimLength;
                             aimY *= aimLength;
                             npc.ai[2] = 3f;
-                            npc.ai[1] = dashAttackingProjectile1;
+                            npc.ai[1] = shotCooldown;
                             if (Math.Abs(aimY) > Math.Abs(aimX) * 2f)
                             {
                                 if (aimY > 0f)
@@ -444,7 +444,7 @@ namespace Terraria
             }
             // The spell casting and summoning run only on the server or in single player, and only
             // while the current target is alive.
-            if (graveBehaviorActive && Main.netMode != 1 && !Main.player[npc.target].dead)
+            if (castsSpells && Main.netMode != 1 && !Main.player[npc.target].dead)
             {
                 if (npc.justHit)
                 {
@@ -592,7 +592,7 @@ namespace Terraria
                 // feet. Rows -1 to -3 above it and +1 below it are checked for obstacles and gaps.
                 int frontTileX = (int)((npc.position.X + npc.width / 2 + 15 * npc.direction) / 16f);
                 int frontTileY = (int)((npc.position.Y + npc.height - 15f) / 16f);
-                if (drawOffsetEnable)
+                if (checksFarAhead)
                 {
                     frontTileX = (int)((npc.position.X + npc.width / 2 + (npc.width / 2 + 16) * npc.direction) / 16f);
                 }
@@ -626,7 +626,7 @@ namespace Terraria
                 {
                     Main.tile[frontTileX + npc.direction, frontTileY + 1] = new Tile();
                 }
-                if (Main.tile[frontTileX, frontTileY - 1].active && Main.tile[frontTileX, frontTileY - 1].type == 10 && lunarBehaviorActive)
+                if (Main.tile[frontTileX, frontTileY - 1].active && Main.tile[frontTileX, frontTileY - 1].type == 10 && opensDoors)
                 {
                     npc.ai[2] += 1f;
                     npc.ai[3] = 0f;
@@ -634,7 +634,7 @@ namespace Terraria
                     {
                         if (!Main.bloodMoon)
                         {
-                            if (overridePretterify)
+                            if (givesUpOnDoors)
                             {
                                 npc.ai[1] = 0f;
                             }
@@ -642,7 +642,7 @@ namespace Terraria
                         npc.velocity.X = 0.5f * -npc.direction;
                         // ai[1] accumulates by 2 per attempt and is capped at 10. The door is only
                         // broken or opened once it reaches 10, which takes five 60-tick cycles.
-                        npc.ai[1] += behaviorMovementForceWeight;
+                        npc.ai[1] += doorHitStrength;
                         npc.ai[2] = 0f;
                         bool breakDoor = false;
                         if (npc.ai[1] >= 10f)
@@ -653,7 +653,7 @@ namespace Terraria
                         WorldGen.KillTile(frontTileX, frontTileY - 1, true, false, false, null);
                         if (breakDoor && Main.netMode != 1)
                         {
-                            if (unknownMechanicme123)
+                            if (breaksDoors)
                             {
                                 WorldGen.KillTile(frontTileX, frontTileY - 1, false, false, false, null);
                                 if (Main.netMode == 2)
@@ -668,7 +668,7 @@ namespace Terraria
                                 bool doorOpened = WorldGen.OpenDoor(frontTileX, frontTileY, npc.direction);
                                 if (!doorOpened)
                                 {
-                                    npc.ai[3] = attackActiveDelay;
+                                    npc.ai[3] = stuckThreshold;
                                     npc.netUpdate = true;
                                     npc.velocity.X = 0f;
                                 }
@@ -722,7 +722,7 @@ namespace Terraria
                                     // When the player is above and there is a gap ahead at foot
                                     // level, the creature leaps with -8 vertical speed and 1.5
                                     // times its horizontal speed to clear it.
-                                    if (npc.directionY < 0 && drawOffsetOIC1
+                                    if (npc.directionY < 0 && jumpsOverGaps
                                         && (!Main.tile[frontTileX, frontTileY + 1].active || !Main.tileSolid[Main.tile[frontTileX, frontTileY + 1].type])
                                         && (!Main.tile[frontTileX + npc.direction, frontTileY + 1].active || !Main.tileSolid[Main.tile[frontTileX + npc.direction, frontTileY + 1].type]))
                                     {
@@ -730,7 +730,7 @@ namespace Terraria
                                         npc.velocity.X = npc.velocity.X * 1.5f;
                                         npc.netUpdate = true;
                                     }
-                                    else if (lunarBehaviorActive)
+                                    else if (opensDoors)
                                     {
                                         npc.ai[1] = 0f;
                                         npc.ai[2] = 0f;
@@ -739,32 +739,32 @@ namespace Terraria
                             }
                         }
                     }
-                    if (drawOffsetOIC2 && npc.velocity.Y == 0f && Math.Abs(npc.position.X + npc.width / 2 - (Main.player[npc.target].position.X + Main.player[npc.target].width / 2)) < jumpingBehavior1 && Math.Abs(npc.position.Y + npc.height / 2 - (Main.player[npc.target].position.Y + Main.player[npc.target].height / 2)) < jumpingBehavior2)
+                    if (lunges && npc.velocity.Y == 0f && Math.Abs(npc.position.X + npc.width / 2 - (Main.player[npc.target].position.X + Main.player[npc.target].width / 2)) < lungeRangeX && Math.Abs(npc.position.Y + npc.height / 2 - (Main.player[npc.target].position.Y + Main.player[npc.target].height / 2)) < lungeRangeY)
                     {
-                        if ((npc.direction > 0 && npc.velocity.X >= dashningAirDistance) || (npc.direction < 0 && npc.velocity.X <= -dashningAirDistance))
+                        if ((npc.direction > 0 && npc.velocity.X >= lungeMinSpeed) || (npc.direction < 0 && npc.velocity.X <= -lungeMinSpeed))
                         {
                             npc.velocity.X = npc.velocity.X * 2f;
-                            if (npc.velocity.X > jumpingBehaviorSpeedForceMax)
+                            if (npc.velocity.X > lungeMaxSpeed)
                             {
-                                npc.velocity.X = jumpingBehaviorSpeedForceMax;
+                                npc.velocity.X = lungeMaxSpeed;
                             }
-                            else if (npc.velocity.X < -jumpingBehaviorSpeedForceMax)
+                            else if (npc.velocity.X < -lungeMaxSpeed)
                             {
-                                npc.velocity.X = -jumpingBehaviorSpeedForceMax;
+                                npc.velocity.X = -lungeMaxSpeed;
                             }
-                            npc.velocity.Y = -jumpingBehavior3;
+                            npc.velocity.Y = -lungeJumpSpeed;
                             npc.netUpdate = true;
                         }
                     }
                     // Upward speed is amplified by 10% per tick while rising, so jumps launched
                     // here end up noticeably higher than the raw values.
-                    if (frostBehaviorActive && npc.velocity.Y < 0f)
+                    if (canTeleport && npc.velocity.Y < 0f)
                     {
                         npc.velocity.Y = npc.velocity.Y * 1.1f;
                     }
                 }
             }
-            else if (lunarBehaviorActive)
+            else if (opensDoors)
             {
                 npc.ai[1] = 0f;
                 npc.ai[2] = 0f;
@@ -772,7 +772,7 @@ namespace Terraria
 
             if (Main.netMode != 1)
             {
-                if (frostBehaviorActive && npc.ai[3] >= attackActiveDelay)
+                if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
                     int targetTileX = (int)Main.player[npc.target].position.X / 16;
                     int targetTileY = (int)Main.player[npc.target].position.Y / 16;
@@ -839,7 +839,7 @@ namespace Terraria
                     }
                 }
             }
-            if (useElement)
+            if (canDrown)
             {
                 if (!npc.wet)
                 {

@@ -125,63 +125,63 @@ namespace Terraria
             public void AI()
             {
                 // Stats Start
-                bool wofAI = true;
-                bool tileHurt = false;
-                bool shooterAI = false;
-                bool flies = false;
+                bool shootsProjectiles = true;
+                bool opensDoors = false;
+                bool castsSpells = false;
+                bool canTeleport = false;
                 // Stuck-timer threshold in ticks: 60 ticks at 60 frames a second. At or above it
                 // the NPC stops retargeting and wanders.
-                int attackDurationIdle = 1 * 60; // 1 second
+                int stuckThreshold = 1 * 60; // 1 second
                 // The stuck timer resets once it passes 600 ticks, so an idle stretch ends after
                 // about ten seconds.
-                int maxAttackDuration = 10 * attackDurationIdle; // 10 seconds
-                bool leaveDelay = false;
-                bool hover = false;
-                int sound = 0;
-                int soundChance = 1000;
-                float runAcceleration = 0.08f;
-                float targetMaxSpeed = 1.3f;
-                float forgetSlowdown = 0.2f;
-                double idleVelocityLimit = 0.9;
+                int stuckResetLimit = 10 * stuckThreshold; // 10 seconds
+                bool fleesInDaylight = false;
+                bool givesUpOnDoors = false;
+                int idleSound = 0;
+                int idleSoundChance = 1000;
+                float acceleration = 0.08f;
+                float topSpeed = 1.3f;
+                float braking = 0.2f;
+                double unstuckSpeed = 0.9;
                 // Life fraction below which the agro speeds replace the normal ones. At 0 the swap
                 // at the check below never happens.
-                float runAccelerationOrg = 0f;
-                float targetMaxSpeedStandard = 0.14f;
-                float targetMaxSpeedAgro = 3.8f;
-                bool stuckCheck = false;
-                bool attacksTown = true;
-                bool followerAI = false;
-                float doorOpenRange = 1f;
-                float topRange = 100f;
-                float topRangeY = 50f;
-                float topSpeedUp = 4f;
-                float topSpeedUpMaxX = 3f;
+                float enrageLifeFraction = 0f;
+                float enragedAcceleration = 0.14f;
+                float enragedTopSpeed = 3.8f;
+                bool checksFarAhead = false;
+                bool jumpsOverGaps = true;
+                bool lunges = false;
+                float lungeMinSpeed = 1f;
+                float lungeRangeX = 100f;
+                float lungeRangeY = 50f;
+                float lungeJumpSpeed = 4f;
+                float lungeMaxSpeed = 3f;
                 // Aim cycle length in ticks. A shot leaves when npc.ai[1] has counted down to half
                 // of this, 30.
-                int projectileCounter = 60;
-                // Passed to NewProjectile as the damage value; projectileType is the projectile
+                int shotCooldown = 60;
+                // Passed to NewProjectile as the damage value; shotType is the projectile
                 // kind.
-                int attackProjectileType = 45;
-                int projectileType = 81;
-                float projectileVelMultiplier = 11f;
-                float tileLedgePush = 2f;
-                bool destroysDoors = false;
-                bool jumperAI = false;
-                bool lavaSwim = false;
-                bool reverseAI = false;
+                int shotDamage = 45;
+                int shotType = 81;
+                float shotSpeed = 11f;
+                float doorHitStrength = 2f;
+                bool breaksDoors = false;
+                bool hopsWhenStopped = false;
+                bool floatsInLava = false;
+                bool canDrown = false;
                 // Stats End
-                bool runningPresence = false;
-                // runningPresence is true when the NPC stands on the ground while sliding against
+                bool turningAround = false;
+                // turningAround is true when the NPC stands on the ground while sliding against
                 // its facing, for example still braking after a turn. That state counts as stuck
                 // below.
                 if (npc.velocity.Y == 0f)
                 {
                     if (npc.velocity.X > 0f && npc.direction < 0 || npc.velocity.X < 0f && npc.direction > 0)
                     {
-                        runningPresence = true;
+                        turningAround = true;
                     }
                 }
-                if (jumperAI)
+                if (hopsWhenStopped)
                 {
                     if (npc.velocity.Y == 0f && npc.velocity.X == 0f && npc.direction < 0)
                     {
@@ -194,13 +194,13 @@ namespace Terraria
                         npc.velocity.X += 2f;
                     }
                 }
-                if (lavaSwim && npc.lavaWet)
+                if (floatsInLava && npc.lavaWet)
                 {
                     npc.velocity.Y -= 2f;
                 }
                 // npc.ai[3] == -120 is the marker the teleport step leaves behind. The effect
                 // below runs once, on the first tick after a teleport, and then clears the marker.
-                if (flies && npc.ai[3] == -120f)
+                if (canTeleport && npc.ai[3] == -120f)
                 {
                     npc.velocity = Vector2.Zero;
                     npc.ai[3] = 0f;
@@ -230,17 +230,17 @@ namespace Terraria
                         oldDust.velocity.X = oldDust.velocity.X * 2f;
                     }
                 }
-                // With wofAI, the stuck timer pauses while an aim pose is active (npc.ai[2] > 0),
-                // so standing still to shoot does not count as being stuck.
-                if (!wofAI || npc.ai[2] <= 0f)
+                // With shootsProjectiles, the stuck timer pauses while an aim pose is active
+                // (npc.ai[2] > 0), so standing still to shoot does not count as being stuck.
+                if (!shootsProjectiles || npc.ai[2] <= 0f)
                 {
                     // Once the timer reaches the threshold it keeps rising every tick, even while
                     // moving, until it passes the cap and resets to 0.
-                    if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= (float)attackDurationIdle || runningPresence)
+                    if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= (float)stuckThreshold || turningAround)
                     {
                         npc.ai[3] += 1f;
                     }
-                    else if ((double)Math.Abs(npc.velocity.X) > idleVelocityLimit && npc.ai[3] > 0f)
+                    else if ((double)Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > 0f)
                     {
                         // Moving faster than 0.9 pixels a tick slowly winds the timer back down,
                         // but never below 0.
@@ -248,29 +248,29 @@ namespace Terraria
                     }
                     // A hit always ends the wandering phase at once, so the NPC turns back to
                     // whoever struck it.
-                    if (npc.justHit || npc.ai[3] > (float)maxAttackDuration)
+                    if (npc.justHit || npc.ai[3] > (float)stuckResetLimit)
                     {
                         npc.ai[3] = 0f;
                     }
                     // Sync only on the exact tick the NPC becomes stuck, not on every tick after
                     // it.
-                    if (npc.ai[3] == (float)attackDurationIdle)
+                    if (npc.ai[3] == (float)stuckThreshold)
                     {
                         npc.netUpdate = true;
                     }
                 }
                 bool targeted = false;
-                // Targets the closest player only while not stuck. With leaveDelay set, it also
-                // skips retargeting above ground in daytime.
-                if (!leaveDelay || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0)
+                // Targets the closest player only while not stuck. With fleesInDaylight set, it
+                // also skips retargeting above ground in daytime.
+                if (!fleesInDaylight || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0)
                 {
-                    if (npc.ai[3] < (float)attackDurationIdle)
+                    if (npc.ai[3] < (float)stuckThreshold)
                     {
-                        if (sound > 0 && Main.rand.Next(soundChance) <= 0)
+                        if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                         {
-                            Main.PlaySound(sound, (int)npc.position.X, (int)npc.position.Y, 1);
+                            Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                         }
-                        if (!reverseAI)
+                        if (!canDrown)
                         {
                             npc.TargetClosest(true);
                         }
@@ -287,11 +287,11 @@ namespace Terraria
 
                 // Wander mode. An NPC that is stuck, or not yet targeting, picks directions by
                 // itself.
-                if (!targeted && (!wofAI || npc.ai[2] <= 0f))
+                if (!targeted && (!shootsProjectiles || npc.ai[2] <= 0f))
                 {
                     // Daytime leaving: cutting timeLeft to 10 makes the NPC despawn within a few
                     // ticks.
-                    if (leaveDelay && Main.dayTime && npc.position.Y / 16f < (float)Main.worldSurface && npc.timeLeft > 10)
+                    if (fleesInDaylight && Main.dayTime && npc.position.Y / 16f < (float)Main.worldSurface && npc.timeLeft > 10)
                     {
                         npc.timeLeft = 10;
                     }
@@ -326,45 +326,45 @@ namespace Terraria
                     }
                 }
                 bool shouldOverridePerformance = false;
-                // Example: with runAccelerationOrg 0.5 and lifeMax 400, the swap happens below 200
+                // Example: with enrageLifeFraction 0.5 and lifeMax 400, the swap happens below 200
                 // life.
-                if (runAccelerationOrg > 0f && (float)npc.life < (float)npc.lifeMax * runAccelerationOrg)
+                if (enrageLifeFraction > 0f && (float)npc.life < (float)npc.lifeMax * enrageLifeFraction)
                 {
                     shouldOverridePerformance = true;
                 }
                 if (shouldOverridePerformance)
                 {
-                    runAcceleration = targetMaxSpeedStandard;
-                    targetMaxSpeed = targetMaxSpeedAgro;
+                    acceleration = enragedAcceleration;
+                    topSpeed = enragedTopSpeed;
                 }
-                if (!wofAI || npc.ai[2] <= 0f && !npc.confused)
+                if (!shootsProjectiles || npc.ai[2] <= 0f && !npc.confused)
                 {
                     // Over the speed cap, the NPC only brakes while on the ground, multiplying
                     // velocity by 0.8 each tick, so it keeps its momentum in the air.
-                    if ((double)Math.Abs(npc.velocity.X) > (double)targetMaxSpeed)
+                    if ((double)Math.Abs(npc.velocity.X) > (double)topSpeed)
                     {
                         if (npc.velocity.Y == 0f)
                         {
-                            npc.velocity *= 1f - forgetSlowdown;
+                            npc.velocity *= 1f - braking;
                         }
                     }
-                    else if ((npc.velocity.X < targetMaxSpeed && npc.direction == 1) || (npc.velocity.X > -targetMaxSpeed && npc.direction == -1))
+                    else if ((npc.velocity.X < topSpeed && npc.direction == 1) || (npc.velocity.X > -topSpeed && npc.direction == -1))
                     {
-                        if (flies) {
-                            if (runningPresence) {
+                        if (canTeleport) {
+                            if (turningAround) {
                                 npc.velocity.X = npc.velocity.X * 0.99f;
                             }
                         }
-                        // Accelerates toward the facing by runAcceleration each tick, then clamps.
+                        // Accelerates toward the facing by acceleration each tick, then clamps.
                         // At 0.08 a tick it goes from rest to the 1.3 cap in about 17 ticks.
-                        npc.velocity.X = npc.velocity.X + (float)npc.direction * runAcceleration;
-                        if ((float)npc.direction * npc.velocity.X > targetMaxSpeed)
+                        npc.velocity.X = npc.velocity.X + (float)npc.direction * acceleration;
+                        if ((float)npc.direction * npc.velocity.X > topSpeed)
                         {
-                            npc.velocity.X = (float)npc.direction * targetMaxSpeed;
+                            npc.velocity.X = (float)npc.direction * topSpeed;
                         }
                     }
                 }
-                if (wofAI)
+                if (shootsProjectiles)
                 {
                     if (npc.confused)
                     {
@@ -389,7 +389,7 @@ namespace Terraria
                             npc.TargetClosest(true);
                             // A shot is released halfway through the 60-tick cycle, so the NPC
                             // holds its pose for 30 ticks before and after it.
-                            if (npc.ai[1] == (float)(projectileCounter / 2))
+                            if (npc.ai[1] == (float)(shotCooldown / 2))
                             {
                                 Vector2 shotOrigin = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
                                 float shotX = Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2) - shotOrigin.X;
@@ -406,7 +406,7 @@ namespace Terraria
                                 npc.netUpdate = true;
                                 // Normalizes to speed 11. Example: (300, 400) has length 500, so
                                 // the velocity becomes (6.6, 8.8).
-                                shotLength = projectileVelMultiplier / shotLength;
+                                shotLength = shotSpeed / shotLength;
                                 shotX *= shotLength;
                                 shotY *= shotLength;
                                 // The shot starts one velocity step out from the centre rather
@@ -417,7 +417,7 @@ namespace Terraria
                                 // creates the projectile, so it exists once.
                                 if (Main.netMode != 1)
                                 {
-                                    Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, projectileType, attackProjectileType, 0f, Main.myPlayer, null);
+                                    Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, shotType, shotDamage, 0f, Main.myPlayer, null);
                                 }
                                 // Picks the pose from the shot direction. Y grows downward. Steep
                                 // down gives 1, steep up gives 5, mostly level gives 3, diagonal
@@ -484,7 +484,7 @@ namespace Terraria
                                 // npc.ai[1] with the cycle length, and the countdown above
                                 // releases the shot at the half-way tick.
                                 npc.ai[2] = 3f;
-                                npc.ai[1] = (float)projectileCounter;
+                                npc.ai[1] = (float)shotCooldown;
                                 if ((double)Math.Abs(aimY) > (double)Math.Abs(aimX) * 2.0)
                                 {
                                     if (aimY > 0f)
@@ -512,7 +512,7 @@ namespace Terraria
                         }
                     }
                 }
-                if (shooterAI && Main.netMode != 1 && !Main.player[npc.target].dead)
+                if (castsSpells && Main.netMode != 1 && !Main.player[npc.target].dead)
                 {
                     // Charge grows by 0.2 to 0.4 a tick, times scale. At scale 1 it reaches 10 in
                     // about 25 to 50 ticks. After that, each tick rolls a 1-in-90 chance.
@@ -574,7 +574,7 @@ namespace Terraria
                     // foot level.
                     int frontX = (int)((npc.position.X + (float)(npc.width / 2) + (float)(15 * npc.direction)) / 16f);
                     int frontY = (int)((npc.position.Y + (float)npc.height - 15f) / 16f);
-                    if (stuckCheck)
+                    if (checksFarAhead)
                     {
                         frontX = (int)((npc.position.X + (float)(npc.width / 2) + (float)((npc.width / 2 + 16) * npc.direction)) / 16f);
                     }
@@ -608,20 +608,20 @@ namespace Terraria
                     {
                         Main.tile[frontX + npc.direction, frontY + 1] = new Tile();
                     }
-                    if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && tileHurt != false)     
+                    if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && opensDoors != false)     
                     {
                         npc.ai[2] += 1f;
                         npc.ai[3] = 0f;
-                        // A door is hit after 60 ticks of pushing. Each hit adds tileLedgePush to
+                        // A door is hit after 60 ticks of pushing. Each hit adds doorHitStrength to
                         // npc.ai[1], so with 2 the door breaks on the fifth hit, when it reaches
                         // 10 (clamped).
                         if (npc.ai[2] >= 60f)
                         {
-                            if (!Main.bloodMoon && hover) {
+                            if (!Main.bloodMoon && givesUpOnDoors) {
                                 npc.ai[1] = 0f;
                             }
                             npc.velocity.X = 0.5f * (float)(-(float)npc.direction);
-                            npc.ai[1] += tileLedgePush;
+                            npc.ai[1] += doorHitStrength;
                             npc.ai[2] = 0f;
                             bool breakDoor = false;
                             if (npc.ai[1] >= 10f)
@@ -634,7 +634,7 @@ namespace Terraria
                             WorldGen.KillTile(frontX, frontY - 1, true, false, false, null);
                             if (breakDoor && Main.netMode != 1)
                             {
-                                if (destroysDoors)
+                                if (breaksDoors)
                                 {
                                     WorldGen.KillTile(frontX, frontY - 1, false, false, false, null);
                                     if (Main.netMode == 2)
@@ -649,7 +649,7 @@ namespace Terraria
                                     // it, so it wanders off instead of pushing forever.
                                     if (!doorOpened)
                                     {
-                                        npc.ai[3] = (float)attackDurationIdle;
+                                        npc.ai[3] = (float)stuckThreshold;
                                         npc.netUpdate = true;
                                         npc.velocity.X = 0f;
                                     }
@@ -694,7 +694,7 @@ namespace Terraria
                                 npc.velocity.Y = -5f;
                                 npc.netUpdate = true;
                             }
-                            else if (npc.directionY < 0 && attacksTown && (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX, frontY + 1].type]) && (!Main.tile[frontX + npc.direction, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX + npc.direction, frontY + 1].type]))
+                            else if (npc.directionY < 0 && jumpsOverGaps && (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX, frontY + 1].type]) && (!Main.tile[frontX + npc.direction, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX + npc.direction, frontY + 1].type]))
                             {
                                 npc.velocity.Y = -8f;
                                 npc.velocity.X = npc.velocity.X * 1.5f;
@@ -702,43 +702,43 @@ namespace Terraria
                             }
                             else
                             {
-                                if (tileHurt)
+                                if (opensDoors)
                                 {
                                     npc.ai[1] = 0f;
                                     npc.ai[2] = 0f;
                                 }
                             }
                         }
-                        if (followerAI == true && npc.velocity.Y == 0f && (float)Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < topRange && (float)Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < topRangeY)
+                        if (lunges == true && npc.velocity.Y == 0f && (float)Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < lungeRangeX && (float)Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < lungeRangeY)
                         {
                             // Within 100 by 50 pixels of the target, and moving at least
-                            // doorOpenRange toward it, the NPC doubles its horizontal speed up to
+                            // lungeMinSpeed toward it, the NPC doubles its horizontal speed up to
                             // 3 and lunges upward at 4.
-                            if ((npc.direction > 0 && npc.velocity.X >= doorOpenRange) || (npc.direction < 0 && npc.velocity.X <= - doorOpenRange))
+                            if ((npc.direction > 0 && npc.velocity.X >= lungeMinSpeed) || (npc.direction < 0 && npc.velocity.X <= - lungeMinSpeed))
                             {
                                 npc.velocity.X = npc.velocity.X * 2f;
-                                if (npc.velocity.X > topSpeedUpMaxX)
+                                if (npc.velocity.X > lungeMaxSpeed)
                                 {
-                                    npc.velocity.X = topSpeedUpMaxX;
+                                    npc.velocity.X = lungeMaxSpeed;
                                 }
                                 else
                                 {
-                                    if ((double)npc.velocity.X < -(double)topSpeedUpMaxX)
+                                    if ((double)npc.velocity.X < -(double)lungeMaxSpeed)
                                     {
-                                        npc.velocity.X = -(float)topSpeedUpMaxX;
+                                        npc.velocity.X = -(float)lungeMaxSpeed;
                                     }
                                 }
-                                npc.velocity.Y = -(float)topSpeedUp;
+                                npc.velocity.Y = -(float)lungeJumpSpeed;
                                 npc.netUpdate = true;
                             }
                         }
-                        if (flies && npc.velocity.Y < 0f)
+                        if (canTeleport && npc.velocity.Y < 0f)
                         {
                             npc.velocity.Y = npc.velocity.Y * 1.1f;
                         }
                     }
                 }
-                else if (tileHurt)
+                else if (opensDoors)
                 {
                     npc.ai[1] = 0f;
                     npc.ai[2] = 0f;
@@ -747,7 +747,7 @@ namespace Terraria
                 {
                     // Teleport runs only on the server or in single player, and only after the NPC
                     // has been stuck for the idle threshold.
-                    if (flies && npc.ai[3] >= (float)attackDurationIdle)
+                    if (canTeleport && npc.ai[3] >= (float)stuckThreshold)
                     {
                         int targetTileX = (int)Main.player[npc.target].position.X / 16;
                         int targetTileY = (int)Main.player[npc.target].position.Y / 16;
@@ -805,7 +805,7 @@ namespace Terraria
                         }
                     }
                 }
-                if (reverseAI) {
+                if (canDrown) {
                     if (!npc.wet)
                     {
                         npc.TargetClosest(true);

@@ -100,49 +100,49 @@ namespace Terraria
         /// </summary>
         public void AI()
         {
-            bool noGravity = false;
-            bool noTileCollide = false;
+            bool shootsProjectiles = false;
+            bool opensDoors = false;
             bool throwSpear = false;
-            bool openDoors = true;
-            int stuckTimeMaxReset = 60;
+            bool canTeleport = true;
+            int stuckThreshold = 60;
             // The stuck counter clears above 600 ticks; from 60 on the knight counts as stuck and
             // turns around or teleports.
-            int stuckTimeMax = 10 * stuckTimeMaxReset;
-            bool unstuckWhenDay = false;
-            bool leaveWhenWaitTooLong = false;
-            int leaveOnDayOdds = 0;
+            int stuckResetLimit = 10 * stuckThreshold;
+            bool fleesInDaylight = false;
+            bool givesUpOnDoors = false;
+            int idleSound = 0;
 
-            int leaveOnDayIrregularity = 1000;
-            float spawnedWalkSpeed = 0.07f;
-            float runSpeed = 4f;
-            float walkSpeed = 0.2f;
-            double velocityThreshold = 0.9;
-            float speedChange = 0.4f;
-            float runSpeedAfterSpawn = 0.14f;
-            float runningSpeed = 6f;
+            int idleSoundChance = 1000;
+            float acceleration = 0.07f;
+            float topSpeed = 4f;
+            float braking = 0.2f;
+            double unstuckSpeed = 0.9;
+            float enrageLifeFraction = 0.4f;
+            float enragedAcceleration = 0.14f;
+            float enragedTopSpeed = 6f;
 
             // Projectile specific stuff
-            bool shootProjectile = false;
-            bool playerNearby = true;
-            bool jumpAtPlayer = false;
-            float jumpMinSpeed = 1f;
+            bool checksFarAhead = false;
+            bool jumpsOverGaps = true;
+            bool lunges = false;
+            float lungeMinSpeed = 1f;
 
-            float playerNearbyXDistance = 100; // Player checks if the player is x distance away from the npc
-            float playerNearbyYDistance = 50;
+            float lungeRangeX = 100; // Player checks if the player is x distance away from the npc
+            float lungeRangeY = 50;
 
-            float jumpHorizontalTurbo = 4;
-            float jumpHorizontalTurboMax = 3;
+            float lungeJumpSpeed = 4;
+            float lungeMaxSpeed = 3;
 
-            int bombCooldown = 70;
-            int bombCooldownAfterLaunch = 35;
-            int bombProjectileID = Config.projectileID["Enemy Spell Meteor"];
-            float bombForce = 11f;
-            float speedBreakOpenDoor = 2f;
-            bool useSpecialItem = false;
-            bool openSecretDoors = false;
-            bool npcBreaksDoors = true;
+            int shotCooldown = 70;
+            int shotDamage = 35;
+            int shotType = Config.projectileID["Enemy Spell Meteor"];
+            float shotSpeed = 11f;
+            float doorHitStrength = 2f;
+            bool breaksDoors = false;
+            bool canDrown = false;
+            bool getsBored = true;
 
-            bool stopMovingWhenSwinging = false;
+            bool turningAround = false;
 
             // horizontal direction flip
             if (npc.velocity.Y == 0)
@@ -152,13 +152,13 @@ namespace Terraria
                 {
                     // Moving against its facing while on the ground counts as stuck, which keeps
                     // the counter climbing so the knight turns around instead of skidding.
-                    stopMovingWhenSwinging = true;
+                    turningAround = true;
                 }
             }
 
             // ai[3] is only -120 right after the teleport further down, so this block runs once
             // per teleport and shows a dust trail between the old and new spot.
-            if (openDoors && npc.ai[3] == -120.0)
+            if (canTeleport && npc.ai[3] == -120.0)
             {
                 npc.velocity *= 0.0f;
                 npc.ai[3] = 0.0f;
@@ -196,53 +196,53 @@ namespace Terraria
                 }
             }
 
-            if (!noGravity || npc.ai[2] <= 0.0)
+            if (!shootsProjectiles || npc.ai[2] <= 0.0)
             {
                 // Once the counter reaches 60 it keeps rising whatever the motion, until it passes
-                // stuckTimeMax and wraps back to 0.
-                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= stuckTimeMaxReset || stopMovingWhenSwinging)
+                // stuckResetLimit and wraps back to 0.
+                if (npc.position.X == npc.oldPosition.X || npc.ai[3] >= stuckThreshold || turningAround)
                 {
                     ++npc.ai[3];
                 }
-                else if ((double)Math.Abs(npc.velocity.X) > velocityThreshold && npc.ai[3] > 0.0)
+                else if ((double)Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > 0.0)
                 {
                     --npc.ai[3];
                 }
                 // Taking a hit also resets the count, so a knight in a fight never teleports away
                 // from it.
-                if (npc.justHit || npc.ai[3] > stuckTimeMax)
+                if (npc.justHit || npc.ai[3] > stuckResetLimit)
                 {
                     npc.ai[3] = 0.0f;
                 }
                 // Sync once, at the tick the knight first counts as stuck, so clients see the
                 // change of direction.
-                if (npc.ai[3] == stuckTimeMaxReset)
+                if (npc.ai[3] == stuckThreshold)
                 {
                     npc.netUpdate = true;
                 }
             }
 
             // Movement direction
-            if (!unstuckWhenDay || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0)
+            if (!fleesInDaylight || !Main.dayTime || (double)npc.position.Y > Main.worldSurface * 16.0)
             {
                 // When it is not stuck the knight keeps facing the closest player; when stuck it
                 // stops retargeting and walks on its own.
-                if (npc.ai[3] < stuckTimeMaxReset)
+                if (npc.ai[3] < stuckThreshold)
                 {
-                    if (leaveOnDayOdds > 0 && Main.rand.Next(leaveOnDayIrregularity) <= 0)
+                    if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
                     {
-                        Main.PlaySound(leaveOnDayOdds, (int)npc.position.X, (int)npc.position.Y, 1);
+                        Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
                     }
-                    if (!openSecretDoors || (openSecretDoors && !npc.wet) || (npcBreaksDoors && boredTimer > tBored))
+                    if (!canDrown || (canDrown && !npc.wet) || (getsBored && boredTimer > tBored))
                     {
                         npc.TargetClosest();
                     }
                 }
                 else
                 {
-                    if (!noGravity || npc.ai[2] <= 0.0)
+                    if (!shootsProjectiles || npc.ai[2] <= 0.0)
                     {
-                        if (unstuckWhenDay && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
+                        if (fleesInDaylight && Main.dayTime && npc.position.Y / 16f < Main.worldSurface && npc.timeLeft > 10)
                         {
                             npc.timeLeft = 10;
                         }
@@ -278,49 +278,49 @@ namespace Terraria
 
             // Below 40% life, i.e. under 400 of 1000, acceleration goes from 0.07 to 0.14 and top
             // speed from 4 to 6.
-            bool walkSpeedBack = speedChange > 0 && npc.life < npc.lifeMax * speedChange;
+            bool walkSpeedBack = enrageLifeFraction > 0 && npc.life < npc.lifeMax * enrageLifeFraction;
             if (walkSpeedBack) // Under set life percent, and has set life percent above 0
             {
-                spawnedWalkSpeed = runSpeedAfterSpawn;
-                runSpeed = runningSpeed;
+                acceleration = enragedAcceleration;
+                topSpeed = enragedTopSpeed;
             }
 
             int trailDust = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, npc.velocity.X - 6, npc.velocity.Y, 150, Color.Red, 1f); // Trail
             Main.dust[trailDust].noGravity = true;
 
             // Movement
-            if (!noGravity || npc.ai[2] <= 0.0 && !npc.confused)
+            if (!shootsProjectiles || npc.ai[2] <= 0.0 && !npc.confused)
             {
                 // Above top speed it only brakes when grounded, so launches from jumps and
                 // teleports keep their momentum in the air.
-                if ((double)Math.Abs(npc.velocity.X) > (double)runSpeed)
+                if ((double)Math.Abs(npc.velocity.X) > (double)topSpeed)
                 {
                     if (npc.velocity.Y == 0.0)
-                        npc.velocity *= 1f - walkSpeed;
+                        npc.velocity *= 1f - braking;
                 }
-                else if (npc.velocity.X < runSpeed && npc.direction == 1 || (npc.velocity.X > -runSpeed && npc.direction == -1))
+                else if (npc.velocity.X < topSpeed && npc.direction == 1 || (npc.velocity.X > -topSpeed && npc.direction == -1))
                 {
-                    if (openDoors)
+                    if (canTeleport)
                     {
-                        if (stopMovingWhenSwinging)
+                        if (turningAround)
                         {
                             npc.velocity.X = npc.velocity.X * 0.99f;
                         }
                     }
 
-                    // Acceleration goes toward the facing each tick and is capped at runSpeed; at
+                    // Acceleration goes toward the facing each tick and is capped at topSpeed; at
                     // 0.07 a standing knight reaches 4 in about 57 ticks.
-                    npc.velocity.X = npc.velocity.X + (float)npc.direction * spawnedWalkSpeed;
+                    npc.velocity.X = npc.velocity.X + (float)npc.direction * acceleration;
 
-                    if ((double)npc.direction * (double)npc.velocity.X > (double)runSpeed)
+                    if ((double)npc.direction * (double)npc.velocity.X > (double)topSpeed)
                     {
-                        npc.velocity.X = (float)npc.direction * runSpeed;
+                        npc.velocity.X = (float)npc.direction * topSpeed;
                     }
                 }
             }
 
             // Projectile targetting player // BOMB
-            if (noGravity)
+            if (shootsProjectiles)
             {
                 if (npc.confused)
                 {
@@ -343,7 +343,7 @@ namespace Terraria
 
                         // The shot goes off halfway through the cooldown, at ai[1] == 35 of 70, so
                         // the casting pose comes before the launch.
-                        if (npc.ai[1] == bombCooldown / 2)
+                        if (npc.ai[1] == shotCooldown / 2)
                         {
 
                             Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
@@ -356,14 +356,14 @@ namespace Terraria
                             dirY = dirY + (float)Main.rand.Next(-40, 41);
                             float distance = (float)Math.Sqrt((double)dirX * (double)dirX + (double)dirY * (double)dirY);
                             npc.netUpdate = true;
-                            float scale2 = bombForce / distance;
+                            float scale2 = shotSpeed / distance;
                             dirX = dirX * scale2;
                             dirY = dirY * scale2;
                             center.X = center.X + dirX;
                             center.Y = center.Y + dirY;
                             if (Main.netMode != 1)
                             {
-                                Projectile.NewProjectile(center.X, center.Y, dirX, dirY, bombProjectileID, bombCooldownAfterLaunch, 0.0f, Main.myPlayer);
+                                Projectile.NewProjectile(center.X, center.Y, dirX, dirY, shotType, shotDamage, 0.0f, Main.myPlayer);
                             }
                             // ai[2] values 1 to 5 pick the aim pose: steep down, diagonal down,
                             // level, diagonal up, steep up.
@@ -422,7 +422,7 @@ namespace Terraria
                             dirX *= distance;
                             dirY *= distance;
                             npc.ai[2] = 3f;
-                            npc.ai[1] = bombCooldown;
+                            npc.ai[1] = shotCooldown;
                             if ((double)Math.Abs(dirY) > (double)Math.Abs(dirX) * 2.0)
                             {
                                 if ((double)dirY > 0.0)
@@ -492,7 +492,7 @@ namespace Terraria
                 }
             }
 
-            if (openDoors) // Door opening
+            if (canTeleport) // Door opening
             {
                 bool onGround = false;
                 if ((double)npc.velocity.Y == 0.0)
@@ -523,7 +523,7 @@ namespace Terraria
                     // the tiles above it that the jump checks look at.
                     int x = (int)(((double)npc.position.X + (double)(npc.width / 2) + (double)(15 * npc.direction)) / 16.0);
                     int y = (int)(((double)npc.position.Y + (double)npc.height - 15.0) / 16.0);
-                    if (shootProjectile)
+                    if (checksFarAhead)
                     {
                         x = (int)(((double)npc.position.X + (double)(npc.width / 2) + (double)((npc.width / 2 + 16) * npc.direction)) / 16.0);
                     }
@@ -557,23 +557,23 @@ namespace Terraria
                     {
                         Main.tile[x + npc.direction, y + 1] = new Tile();
                     }
-                    // Door handling needs noTileCollide, which is false here, so the knight always
+                    // Door handling needs opensDoors, which is false here, so the knight always
                     // takes the jump branch below.
-                    if (Main.tile[x, y - 1].active && Main.tile[x, y - 1].type == 10 && noTileCollide)
+                    if (Main.tile[x, y - 1].active && Main.tile[x, y - 1].type == 10 && opensDoors)
                     {
                         npc.ai[2] += 1f;
                         npc.ai[3] = 0.0f;
                         if ((double)npc.ai[2] >= 60.0)
                         {
-                            if (!Main.bloodMoon && leaveWhenWaitTooLong)
+                            if (!Main.bloodMoon && givesUpOnDoors)
                             {
                                 npc.ai[1] = 0.0f;
                             }
                             npc.velocity.X = 0.5f * (float)(-(float)npc.direction);
-                            npc.ai[1] = npc.ai[1] + speedBreakOpenDoor;
+                            npc.ai[1] = npc.ai[1] + doorHitStrength;
                             npc.ai[2] = 0.0f;
                             bool breakDoor = false;
-                            // ai[1] is capped at 10 and speedBreakOpenDoor is 2, so the door opens
+                            // ai[1] is capped at 10 and doorHitStrength is 2, so the door opens
                             // on every fifth attempt, once every 60 ticks.
                             if ((double)npc.ai[1] >= 10.0)
                             {
@@ -583,7 +583,7 @@ namespace Terraria
                             WorldGen.KillTile(x, y - 1, true, false, false, null);
                             if (breakDoor && Main.netMode != 1)
                             {
-                                if (useSpecialItem)
+                                if (breaksDoors)
                                 {
                                     WorldGen.KillTile(x, y - 1, false, false, false, null);
                                     if (Main.netMode == 2)
@@ -598,7 +598,7 @@ namespace Terraria
                                     bool opened = WorldGen.OpenDoor(x, y, npc.direction);
                                     if (!opened)
                                     {
-                                        npc.ai[3] = stuckTimeMaxReset;
+                                        npc.ai[3] = stuckThreshold;
                                         npc.netUpdate = true;
                                         npc.velocity.X = 0.0f;
                                     }
@@ -650,39 +650,39 @@ namespace Terraria
                             {
                                 // Jump at a player above when the ground ahead falls away, both in
                                 // front and one tile farther on, to clear the gap.
-                                if ((int)npc.directionY < 0 && playerNearby && (!Main.tile[x, y + 1].active || !Main.tileSolid[(int)Main.tile[x, y + 1].type]) && (!Main.tile[x + npc.direction, y + 1].active || !Main.tileSolid[(int)Main.tile[x + npc.direction, y + 1].type]))
+                                if ((int)npc.directionY < 0 && jumpsOverGaps && (!Main.tile[x, y + 1].active || !Main.tileSolid[(int)Main.tile[x, y + 1].type]) && (!Main.tile[x + npc.direction, y + 1].active || !Main.tileSolid[(int)Main.tile[x + npc.direction, y + 1].type]))
                                 {
                                     npc.velocity.Y = -8f;
                                     npc.velocity.X = npc.velocity.X * 1.5f;
                                     npc.netUpdate = true;
                                 }
-                                else if (noTileCollide)
+                                else if (opensDoors)
                                 {
                                     npc.ai[1] = 0.0f;
                                     npc.ai[2] = 0.0f;
                                 }
                             }
                         }
-                        if (jumpAtPlayer && npc.velocity.Y == 0.0 && (double)Math.Abs((float)((double)npc.position.X + (double)(npc.width / 2) - ((double)Main.player[npc.target].position.X + (double)(Main.player[npc.target].width / 2)))) < (double)playerNearbyXDistance && (double)Math.Abs((float)((double)npc.position.Y + (double)(npc.height / 2) - ((double)Main.player[npc.target].position.Y + (double)(Main.player[npc.target].height / 2)))) < playerNearbyYDistance)
+                        if (lunges && npc.velocity.Y == 0.0 && (double)Math.Abs((float)((double)npc.position.X + (double)(npc.width / 2) - ((double)Main.player[npc.target].position.X + (double)(Main.player[npc.target].width / 2)))) < (double)lungeRangeX && (double)Math.Abs((float)((double)npc.position.Y + (double)(npc.height / 2) - ((double)Main.player[npc.target].position.Y + (double)(Main.player[npc.target].height / 2)))) < lungeRangeY)
                         {
-                            if ((npc.direction > 0 && (double)npc.velocity.X >= jumpMinSpeed) || npc.direction < 0 && (double)npc.velocity.X <= (double)-jumpMinSpeed)
+                            if ((npc.direction > 0 && (double)npc.velocity.X >= lungeMinSpeed) || npc.direction < 0 && (double)npc.velocity.X <= (double)-lungeMinSpeed)
                             {
                                 npc.velocity.X = npc.velocity.X * 2f;
-                                if (npc.velocity.X > jumpHorizontalTurboMax)
+                                if (npc.velocity.X > lungeMaxSpeed)
                                 {
-                                    npc.velocity.X = jumpHorizontalTurboMax;
+                                    npc.velocity.X = lungeMaxSpeed;
                                 }
-                                else if (npc.velocity.X < -jumpHorizontalTurboMax)
+                                else if (npc.velocity.X < -lungeMaxSpeed)
                                 {
-                                    npc.velocity.X = -jumpHorizontalTurboMax;
+                                    npc.velocity.X = -lungeMaxSpeed;
                                 }
-                                npc.velocity.Y = -jumpHorizontalTurbo;
+                                npc.velocity.Y = -lungeJumpSpeed;
                                 npc.netUpdate = true;
                             }
                         }
                         // Every upward speed gets 10% more each grounded tick, which makes all of
                         // the jumps above a little higher.
-                        if (openDoors && (double)npc.velocity.Y < 0.0)
+                        if (canTeleport && (double)npc.velocity.Y < 0.0)
                         {
                             npc.velocity.Y = npc.velocity.Y * 1.1f;
                         }
@@ -690,7 +690,7 @@ namespace Terraria
                 }
                 else
                 {
-                    if (noTileCollide)
+                    if (opensDoors)
                     {
                         npc.ai[1] = 0.0f;
                         npc.ai[2] = 0.0f;
@@ -703,7 +703,7 @@ namespace Terraria
             {
                 // Teleports only on the server or in single player, once it is stuck; the new
                 // position reaches clients through netUpdate.
-                if (openDoors && npc.ai[3] >= stuckTimeMaxReset)
+                if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
                     // Center of player
                     int plrX = (int)Main.player[npc.target].position.X / 16;
@@ -795,7 +795,7 @@ namespace Terraria
                 }
             }
 
-            if (openSecretDoors)
+            if (canDrown)
             {
                 if (!npc.wet) // not water
                 {
@@ -845,7 +845,7 @@ namespace Terraria
                 }
             }
 
-            if(npcBreaksDoors)
+            if(getsBored)
             {
                 if (!holdItemProjectile && npc.velocity.X == 0) // Too bored
                 {

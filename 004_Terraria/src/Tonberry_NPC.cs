@@ -66,53 +66,53 @@ namespace Terraria
 		public void AI()
 		{
             // The booleans choose which optional behaviours below run.
-            bool doesLookTowardStep = false;
-			bool willDiveItself = false;
-			bool stopsInDay = false;
-			int stopsCheckForTargets = 1;
-			int stopsCheckForTargetsMax = 10 * stopsCheckForTargets;
-			bool doesFlameAfterDeath = false;
-			bool doesLatelyStart = false;
-			int customMelt = 0;
-			int customMeltMax = 1000;
-			float zig_running_speed = 0.07f;
-			float max_zig_running_speed = 1f;
-			float EarlyZigRun = 0.5f;
-			double customIdleTimer = 0.5;
-			float customBoolVisibility = 0.0f;
-			float customAttackSpeedWhenEnraged = 0.14f;
-			float customAttackRangeWhenEnraged = 1f;
-			bool customFleeing = false;
-			bool doesDefyGravityUp = true;
-			bool doesMiniJumpInTheAir = true;
-			float customJumpHeight = 1f;
-			float customTargetHeight = 100f;
-			float customTargetRange = 50f;
-			float customCustomSpeedX = 4f;
-			float maxJumpSpeedX = 3f;
-			int attackRate = 70;
-			int projectileDamage = 35;
-			int customProjectile = Config.projectileID["Enemy Spell Meteor"];
-			float customProjectileSpeed = 11f;
-			float behaviorStuckHPSpeed = 2f;
-			bool customIsDigger = false;
-			bool customWater = true;
-			bool doesFlipItself = true;
-			bool spawnsNearWater = false;
-			bool customRotation = false;
+            bool checksFarAhead = false;
+			bool opensDoors = false;
+			bool fleesInDaylight = false;
+			int stuckThreshold = 1;
+			int stuckResetLimit = 10 * stuckThreshold;
+			bool canTeleport = false;
+			bool givesUpOnDoors = false;
+			int idleSound = 0;
+			int idleSoundChance = 1000;
+			float acceleration = 0.07f;
+			float topSpeed = 1f;
+			float braking = 0.5f;
+			double unstuckSpeed = 0.5;
+			float enrageLifeFraction = 0.0f;
+			float enragedAcceleration = 0.14f;
+			float enragedTopSpeed = 1f;
+			bool shootsProjectiles = false;
+			bool castsSpells = true;
+			bool jumpsOverGaps = true;
+			float lungeMinSpeed = 1f;
+			float lungeRangeX = 100f;
+			float lungeRangeY = 50f;
+			float lungeJumpSpeed = 4f;
+			float lungeMaxSpeed = 3f;
+			int shotCooldown = 70;
+			int shotDamage = 35;
+			int shotType = Config.projectileID["Enemy Spell Meteor"];
+			float shotSpeed = 11f;
+			float doorHitStrength = 2f;
+			bool breaksDoors = false;
+			bool floatsInLava = true;
+			bool hopsWhenStopped = true;
+			bool canDrown = false;
+			bool lunges = false;
 			// Set when standing on ground while moving against the facing direction, which counts
 			// as being stuck below.
-			bool flag9 = false;
+			bool turningAround = false;
 			if (npc.velocity.Y == (float)0)
 			{
 				if ((npc.velocity.X > (float)0 && npc.direction < 0) || (npc.velocity.X < (float)0 && npc.direction > 0))
 				{
-					flag9 = true;
+					turningAround = true;
 				}
 			}
 			// A grounded creature with no horizontal speed hops 8 up and 2 toward its facing, so
 			// it does not stay still on flat ground.
-			if (doesFlipItself)
+			if (hopsWhenStopped)
 			{
 				if (npc.velocity.Y == (float)0 && npc.velocity.X == (float)0 && npc.direction < 0)
 				{
@@ -126,11 +126,11 @@ namespace Terraria
 				}
 			}
 			// Each tick in lava adds 2 of upward speed, so the push builds over time.
-			if (customWater && npc.lavaWet)
+			if (floatsInLava && npc.lavaWet)
 			{
 				npc.velocity.Y = npc.velocity.Y - 2f;
 			}
-			if (doesFlameAfterDeath && npc.ai[3] == -120f)
+			if (canTeleport && npc.ai[3] == -120f)
 			{
 				npc.velocity *= 0f;
 				npc.ai[3] = 0f;
@@ -157,40 +157,40 @@ namespace Terraria
 				}
 			}
 
-			// npc.ai[3] is a stuck counter. Once it reaches stopsCheckForTargets it climbs every
-			// tick until it passes stopsCheckForTargetsMax, then drops to 0. With 1 and 10 that
+			// npc.ai[3] is a stuck counter. Once it reaches stuckThreshold it climbs every
+			// tick until it passes stuckResetLimit, then drops to 0. With 1 and 10 that
 			// gives ten ticks of wandering before it targets again. Getting hit cuts this short.
-			if (!customFleeing || npc.ai[2] <= (float)0)
+			if (!shootsProjectiles || npc.ai[2] <= (float)0)
 			{
-				if (npc.position.X == npc.oldPosition.X || (double)npc.ai[3] >= stopsCheckForTargets || flag9)
+				if (npc.position.X == npc.oldPosition.X || (double)npc.ai[3] >= stuckThreshold || turningAround)
 				{
 					npc.ai[3]++;
 				}
-				else if ((double)Math.Abs(npc.velocity.X) > customIdleTimer && npc.ai[3] > (float)0)
+				else if ((double)Math.Abs(npc.velocity.X) > unstuckSpeed && npc.ai[3] > (float)0)
 				{
-					// Moving faster than customIdleTimer wears the counter down, never below 0.
+					// Moving faster than unstuckSpeed wears the counter down, never below 0.
 					npc.ai[3]--;
 				}
 
-				if (npc.justHit || (double)npc.ai[3] > stopsCheckForTargetsMax)
+				if (npc.justHit || (double)npc.ai[3] > stuckResetLimit)
 				{
 					npc.ai[3] = 0;
 				}
 				// Synced once, on the tick the counter first reaches the threshold.
-				if ((double)npc.ai[3] == stopsCheckForTargets)
+				if ((double)npc.ai[3] == stuckThreshold)
 				{
 					npc.netUpdate = true;
 				}
 			}
 
 			// Retargeting, and turning to face the target, happen only while not stuck.
-			if ((!stopsInDay || !Main.dayTime || npc.position.Y > (float)(Main.worldSurface * 16.0)) && npc.ai[3] < (float)stopsCheckForTargets)
+			if ((!fleesInDaylight || !Main.dayTime || npc.position.Y > (float)(Main.worldSurface * 16.0)) && npc.ai[3] < (float)stuckThreshold)
             {
-				if (customMelt > 0 && Main.rand.Next(customMeltMax) <= 0)
+				if (idleSound > 0 && Main.rand.Next(idleSoundChance) <= 0)
 				{
-					Main.PlaySound(customMelt, (int)npc.position.X, (int)npc.position.Y, 1);
+					Main.PlaySound(idleSound, (int)npc.position.X, (int)npc.position.Y, 1);
 				}
-				if (!spawnsNearWater)
+				if (!canDrown)
 				{
 					npc.TargetClosest(true);
 				}
@@ -199,9 +199,9 @@ namespace Terraria
 					npc.TargetClosest(true);
 				}
 			}
-			else if (!customFleeing || npc.ai[2] <= (float)0)
+			else if (!shootsProjectiles || npc.ai[2] <= (float)0)
 			{
-				if (stopsInDay && Main.dayTime && (npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
+				if (fleesInDaylight && Main.dayTime && (npc.position.Y / 16f) < Main.worldSurface && npc.timeLeft > 10)
 				{
 					npc.timeLeft = 10;
 				}
@@ -234,47 +234,47 @@ namespace Terraria
 				}
 			}
 			bool flag11 = false;
-			// customBoolVisibility is a life fraction, and 0 turns this off. With 0.5 and lifeMax
+			// enrageLifeFraction is a life fraction, and 0 turns this off. With 0.5 and lifeMax
 			// 200, the enraged speed and cap apply below 100 life.
-			if (customBoolVisibility > 0f && (float)npc.life < (float)npc.lifeMax * customBoolVisibility)
+			if (enrageLifeFraction > 0f && (float)npc.life < (float)npc.lifeMax * enrageLifeFraction)
             {
                 flag11 = true;
             }
             if (flag11)
             {
-                zig_running_speed = customAttackSpeedWhenEnraged;
-                max_zig_running_speed = customAttackRangeWhenEnraged;
+                acceleration = enragedAcceleration;
+                topSpeed = enragedTopSpeed;
             }
-            if (!customFleeing || (npc.ai[2] <= (float)0 && !npc.confused))
+            if (!shootsProjectiles || (npc.ai[2] <= (float)0 && !npc.confused))
             {
-                // Over the cap on the ground, speed is cut by EarlyZigRun, so 1.2 becomes 0.6. In
+                // Over the cap on the ground, speed is cut by braking, so 1.2 becomes 0.6. In
                 // the air it keeps its speed.
-                if (Math.Abs(npc.velocity.X) > max_zig_running_speed)
+                if (Math.Abs(npc.velocity.X) > topSpeed)
                 {
                     if (npc.velocity.Y == (float)0)
                     {
-                        npc.velocity *= 1f - EarlyZigRun;
+                        npc.velocity *= 1f - braking;
                     }
                 }
-                else if ((npc.velocity.X < max_zig_running_speed && npc.direction == 1) || (npc.velocity.X > -max_zig_running_speed && npc.direction == -1))
+                else if ((npc.velocity.X < topSpeed && npc.direction == 1) || (npc.velocity.X > -topSpeed && npc.direction == -1))
                 {
-                    if (doesFlameAfterDeath)
+                    if (canTeleport)
                     {
-                        if (flag9)
+                        if (turningAround)
                         {
                             npc.velocity.X = npc.velocity.X * 0.99f;
                         }
                     }
                     // Accelerate toward the facing and clamp: 0.95 plus 0.07 gives 1.02, which is
                     // clamped to 1.
-                    npc.velocity.X = npc.velocity.X + (float)npc.direction * zig_running_speed;
-                    if ((float)npc.direction * npc.velocity.X > max_zig_running_speed)
+                    npc.velocity.X = npc.velocity.X + (float)npc.direction * acceleration;
+                    if ((float)npc.direction * npc.velocity.X > topSpeed)
                     {
-                        npc.velocity.X = (float)npc.direction * max_zig_running_speed;
+                        npc.velocity.X = (float)npc.direction * topSpeed;
                     }
                 }
             }
-            if (customFleeing)
+            if (shootsProjectiles)
 			{
 				if (npc.confused)
 					{
@@ -294,7 +294,7 @@ namespace Terraria
 						if (npc.ai[2] > (float)0)
 						{
 							npc.TargetClosest();
-							if (npc.ai[1] == attackRate / 2)
+							if (npc.ai[1] == shotCooldown / 2)
 							{
 								Vector2 val4 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
 								float num6 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val4.X;
@@ -304,14 +304,14 @@ namespace Terraria
 								num8 += (float)Main.rand.Next(-40, 41);
 								float num9 = (float)Math.Sqrt(num6 * num6 + num8 * num8);
 								npc.netUpdate = true;
-								num9 = customProjectileSpeed / num9;
+								num9 = shotSpeed / num9;
 								num6 *= num9;
 								num8 *= num9;
 								val4.X += num6;
 								val4.Y += num8;
 								if (Main.netMode != 1)
 								{
-									Projectile.NewProjectile(val4.X, val4.Y, num6, num8, customProjectile, projectileDamage, 0f, Main.myPlayer);
+									Projectile.NewProjectile(val4.X, val4.Y, num6, num8, shotType, shotDamage, 0f, Main.myPlayer);
 								}
 								if (Math.Abs(num8) > Math.Abs(num6) * 2f)
 								{
@@ -366,7 +366,7 @@ namespace Terraria
 								num11 *= num14;
 								num13 *= num14;
 								npc.ai[2] = 3f;
-								npc.ai[1] = attackRate;
+								npc.ai[1] = shotCooldown;
 								if (Math.Abs(num13) > Math.Abs(num11) * 2f)
 								{
 									if (num13 > (float)0)
@@ -396,7 +396,7 @@ namespace Terraria
 			}
 			// Knife throw, decided only on the server or in single player (netMode 1 is a client).
 			// customAi1 is a field, so the charge survives between ticks.
-			if (doesDefyGravityUp && Main.netMode != 1 && !Main.player[npc.target].dead)
+			if (castsSpells && Main.netMode != 1 && !Main.player[npc.target].dead)
 			{
 				// Next(2, 5) yields 2 to 4. At scale 1 the charge gains 0.2 to 0.4 a tick and
 				// reaches 40 in about 100 to 200 ticks.
@@ -464,7 +464,7 @@ namespace Terraria
 				// 7.
 				int num27 = (int)((npc.position.X + (float)(npc.width / 2) + (float)(15 * npc.direction)) / 16f);
 				int num28 = (int)((npc.position.Y + (float)npc.height - 15f) / 16f);
-				if (doesLookTowardStep)
+				if (checksFarAhead)
 				{
 					num27 = (int)((npc.position.X + (float)(npc.width / 2) + (float)(npc.width / 2 + 16) * npc.direction) / 16f);
 				}
@@ -509,23 +509,23 @@ namespace Terraria
 				{
 					tile = Main.tile[num27 + npc.direction, num28 + 1] = new Tile();
 				}
-				// Only with willDiveItself. ai[2] counts ticks spent at the door, and ai[3] is
+				// Only with opensDoors. ai[2] counts ticks spent at the door, and ai[3] is
 				// held at 0 so it never counts as stuck. Every 60th tick lands a hit that shows
 				// damage without breaking the door (fail: true).
-				if (Main.tile[num27, num28 - 1].active && Main.tile[num27, num28 - 1].type == 10 && willDiveItself)
+				if (Main.tile[num27, num28 - 1].active && Main.tile[num27, num28 - 1].type == 10 && opensDoors)
 				{
 					npc.ai[2] += 1f;
 					npc.ai[3] = 0f;
 					if (npc.ai[2] >= 60f)
 					{
-						if (!Main.bloodMoon && doesLatelyStart)
+						if (!Main.bloodMoon && givesUpOnDoors)
 						{
 							npc.ai[1] = 0f;
 						}
 						npc.velocity.X = 0.5f * (float)(-npc.direction);
-						// Each hit adds behaviorStuckHPSpeed to ai[1]. At 2 per hit, the fifth hit
+						// Each hit adds doorHitStrength to ai[1]. At 2 per hit, the fifth hit
 						// reaches the cap of 10 and opens or breaks the door.
-						npc.ai[1] += behaviorStuckHPSpeed;
+						npc.ai[1] += doorHitStrength;
 						npc.ai[2] = 0f;
 						bool flag10 = false;
 						if (npc.ai[1] >= 10f)
@@ -536,7 +536,7 @@ namespace Terraria
 						WorldGen.KillTile(num27, num28 - 1, fail: true);
 						if (flag10 && Main.netMode != 1)
 						{
-							if (customIsDigger)
+							if (breaksDoors)
 							{
 								WorldGen.KillTile(num27, num28 - 1);
 								// Only the server tells clients about the tile change.
@@ -552,7 +552,7 @@ namespace Terraria
 								// so it turns away.
 								if (!flag14)
 								{
-									npc.ai[3] = stopsCheckForTargets;
+									npc.ai[3] = stuckThreshold;
 									npc.netUpdate = true;
 									npc.velocity.X = 0f;
 								}
@@ -598,34 +598,34 @@ namespace Terraria
 						{
 							// Target above and no solid floor ahead: leap 8 up and increase
 							// sideways speed by half.
-							if (npc.directionY < 0 && doesMiniJumpInTheAir && (!Main.tile[num27, num28 + 1].active || !Main.tileSolid[Main.tile[num27, num28 + 1].type]) && (!Main.tile[num27 + npc.direction, num28 + 1].active || !Main.tileSolid[Main.tile[num27 + npc.direction, num28 + 1].type]))
+							if (npc.directionY < 0 && jumpsOverGaps && (!Main.tile[num27, num28 + 1].active || !Main.tileSolid[Main.tile[num27, num28 + 1].type]) && (!Main.tile[num27 + npc.direction, num28 + 1].active || !Main.tileSolid[Main.tile[num27 + npc.direction, num28 + 1].type]))
 							{
 								npc.velocity.Y = -8f;
 								npc.velocity.X = npc.velocity.X * 1.5f;
 								npc.netUpdate = true;
 							}
-							else if (willDiveItself)
+							else if (opensDoors)
 							{
 								npc.ai[1] = 0f;
 								npc.ai[2] = 0f;
 							}
 						}
 					}
-					if (customRotation && npc.velocity.Y == (float)0 && Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < customTargetHeight && Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < customTargetRange && ((npc.direction > 0 && npc.velocity.X >= customJumpHeight) || (npc.direction < 0 && npc.velocity.X <= 0f - customJumpHeight)))
+					if (lunges && npc.velocity.Y == (float)0 && Math.Abs(npc.position.X + (float)(npc.width / 2) - (Main.player[npc.target].position.X + (float)(Main.player[npc.target].width / 2))) < lungeRangeX && Math.Abs(npc.position.Y + (float)(npc.height / 2) - (Main.player[npc.target].position.Y + (float)(Main.player[npc.target].height / 2))) < lungeRangeY && ((npc.direction > 0 && npc.velocity.X >= lungeMinSpeed) || (npc.direction < 0 && npc.velocity.X <= 0f - lungeMinSpeed)))
 					{
 						npc.velocity.X = npc.velocity.X * 2f;
-						if (npc.velocity.X > maxJumpSpeedX)
+						if (npc.velocity.X > lungeMaxSpeed)
 						{
-							npc.velocity.X = maxJumpSpeedX;
+							npc.velocity.X = lungeMaxSpeed;
 						}
-						else if (npc.velocity.X < (float)(0 - maxJumpSpeedX))
+						else if (npc.velocity.X < (float)(0 - lungeMaxSpeed))
 						{
-							npc.velocity.X = (float)(0 - maxJumpSpeedX);
+							npc.velocity.X = (float)(0 - lungeMaxSpeed);
 						}
-						npc.velocity.Y = (float)(0 - customCustomSpeedX);
+						npc.velocity.Y = (float)(0 - lungeJumpSpeed);
 						npc.netUpdate = true;
 					}
-					if (doesFlameAfterDeath)
+					if (canTeleport)
 					{
 						if (npc.velocity.Y < (float)0)
 						{
@@ -634,7 +634,7 @@ namespace Terraria
 					}
 				}
 			}
-			else if (willDiveItself)
+			else if (opensDoors)
 			{
 				npc.ai[1] = 0f;
 				npc.ai[2] = 0f;
@@ -642,7 +642,7 @@ namespace Terraria
 			// Relocation on the server makes up to 100 random tries within 20 tiles of the target.
 			// It rejects spots close to the target or itself, spots under lava, and spots without
 			// open tiles above. Beyond 2000 pixels of combined X and Y distance it does not try.
-			if (Main.netMode != 1 && doesFlameAfterDeath && npc.ai[3] >= (float)stopsCheckForTargets)
+			if (Main.netMode != 1 && canTeleport && npc.ai[3] >= (float)stuckThreshold)
 			{
 				int num37 = (int)Main.player[npc.target].position.X / 16;
 				int num38 = (int)Main.player[npc.target].position.Y / 16;
@@ -686,7 +686,7 @@ namespace Terraria
 				}
 			}
 			// drownTimer resets whenever out of water and falls by one each wet tick.
-			if (spawnsNearWater)
+			if (canDrown)
 			{
 				if (!npc.wet)
 				{
