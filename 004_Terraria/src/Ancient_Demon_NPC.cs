@@ -572,7 +572,7 @@ namespace Terraria
                         }
                         if (Main.rand.Next(1550) == 1)//main mortar shot
                         {
-                            float velocityProjectileBallLeg1 = 26; //projectile speed only
+                            float projSpeed = 26; //projectile speed only
                             // This shot leaves from 5 px above the centre. The other attacks use
                             // the exact centre.
                             Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y - 5 + (npc.height / 2));
@@ -586,7 +586,7 @@ namespace Terraria
                                 float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
                                 // Normalises to speed 26. An offset of (300, 400) has length 500,
                                 // so it becomes (15.6, 20.8).
-                                projDist = velocityProjectileBallLeg1 / projDist;
+                                projDist = projSpeed / projDist;
                                 projX *= projDist;
                                 projY *= projDist;
                                 int burn = 50; //projectile damage
@@ -603,14 +603,14 @@ namespace Terraria
                         }
                         if (Main.rand.Next(800) == 1)//normal cannon
                         {
-                            float velocityProjectileBallLeg1 = 8f; //projectile speed only
+                            float projSpeed = 8f; //projectile speed only
                             Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
                             float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
                             float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
                             if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                             {
                                 float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
-                                projDist = velocityProjectileBallLeg1 / projDist;
+                                projDist = projSpeed / projDist;
                                 projX *= projDist;
                                 projY *= projDist;
                                 int projDamage = 100; //projectile damage
@@ -629,14 +629,14 @@ namespace Terraria
                             // At 1 in 70 per eligible tick, this is the most frequent attack.
                             if (Main.rand.Next(70) == 1)//firebreath
                             {
-                                float velocityProjectileBallLeg1 = 8f; //projectile speed only
+                                float projSpeed = 8f; //projectile speed only
                                 Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
                                 float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
                                 float projY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - projOrigin.Y + Main.rand.Next(-20, 21);
                                 if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                                 {
                                     float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
-                                    projDist = velocityProjectileBallLeg1 / projDist;
+                                    projDist = projSpeed / projDist;
                                     projX *= projDist;
                                     projY *= projDist;
                                     int projDamage = 100; //projectile damage
@@ -676,7 +676,7 @@ namespace Terraria
 
                             if (Main.rand.Next(150) == 1)//black fires
                             {
-                                float velocityProjectileBallLeg1 = 13f; //projectile speed only
+                                float projSpeed = 13f; //projectile speed only
                                 Microsoft.Xna.Framework.Vector2 projOrigin = new Microsoft.Xna.Framework.Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height / 2));
                                 float projX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - projOrigin.X + Main.rand.Next(-20, 21);
                                 // Aims 60 px above the target's centre before adding jitter.
@@ -684,7 +684,7 @@ namespace Terraria
                                 if (((projX < 0 && npc.velocity.X < 0)) || ((projX > 0 && npc.velocity.X > 0)))
                                 {
                                     float projDist = (float)System.Math.Sqrt(projX * projX + projY * projY);
-                                    projDist = velocityProjectileBallLeg1 / projDist;
+                                    projDist = projSpeed / projDist;
                                     projX *= projDist;
                                     projY *= projDist;
                                     int projDamage = 90; //projectile damage

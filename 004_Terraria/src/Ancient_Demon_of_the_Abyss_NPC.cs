@@ -827,7 +827,7 @@ namespace Terraria
             if (Main.netMode != 1 && canTeleport && npc.ai[3] >= stuckThreshold)
             {
                 int playerTileXPosition = (int)Main.player[npc.target].position.X / 16;
-                int playerTileYPoistion = (int)Main.player[npc.target].position.Y / 16;
+                int playerTileYPosition = (int)Main.player[npc.target].position.Y / 16;
                 int npcTileXPosition = (int)npc.position.X / 16;
                 int npcTileYPosition = (int)npc.position.Y / 16;
                 int searchRange = 40;
@@ -846,13 +846,13 @@ namespace Terraria
                 {
                     attempts++;
                     int tryX = Main.rand.Next(playerTileXPosition - searchRange, playerTileXPosition + searchRange);
-                    int startY = Main.rand.Next(playerTileYPoistion - searchRange, playerTileYPoistion + searchRange);
-                    for (int tryY = startY; tryY < playerTileYPoistion + searchRange; tryY++)
+                    int startY = Main.rand.Next(playerTileYPosition - searchRange, playerTileYPosition + searchRange);
+                    for (int tryY = startY; tryY < playerTileYPosition + searchRange; tryY++)
                     {
                         // The target must be more than 17 tiles from the player on some axis, so
                         // the NPC never lands on top of them. It must also not be within one tile
                         // of its current spot.
-                        if (tryY < playerTileYPoistion - 17 || tryY > playerTileYPoistion + 17 || tryX < playerTileXPosition - 17 || tryX > playerTileXPosition + 17)
+                        if (tryY < playerTileYPosition - 17 || tryY > playerTileYPosition + 17 || tryX < playerTileXPosition - 17 || tryX > playerTileXPosition + 17)
                         {
                             if (tryY < npcTileYPosition - 1 || tryY > npcTileYPosition + 1 || tryX < npcTileXPosition - 1 || tryX > npcTileXPosition + 1)
                             {

@@ -19,7 +19,7 @@ namespace Terraria
 
         /// <summary>
         /// Counts down while wet and is refilled to drownTimerMax when dry. It is only read when
-        /// handleFleeing is on.
+        /// canDrown is on.
         /// </summary>
         private int drownTimer = 3000;
         /// <summary>
@@ -39,27 +39,27 @@ namespace Terraria
         public bool SpawnNPC(int x, int y, int PID)
         {
             Player player = Main.player[PID];
-            bool flag = player.zoneMeteor;
+            bool zoneMeteor = player.zoneMeteor;
             bool zoneJungle = player.zoneJungle;
             bool zoneDungeon = player.zoneDungeon;
             bool zoneEvil = player.zoneEvil;
-            bool skyCheck = player.position.Y < Main.worldSurface * 16;
+            bool aboveSurface = player.position.Y < Main.worldSurface * 16;
             // Positions are in pixels and tiles are 16 px. This is true when the player is within
             // the leftmost 225 tiles or the rightmost 100 tiles of the world, and no rule spawns
             // there.
-            bool flag5 = (player.position.X < (225 * 16)) || (player.position.X > ((Main.maxTilesX - 100) * 16));
+            bool nearWorldEdge = (player.position.X < (225 * 16)) || (player.position.X > ((Main.maxTilesX - 100) * 16));
 
             //... Mountains
-            if (ModWorld.superHardmode && zoneJungle && !zoneDungeon && !zoneEvil && !skyCheck && !flag5 && Main.rand.Next(30) == 1) { return true; }
+            if (ModWorld.superHardmode && zoneJungle && !zoneDungeon && !zoneEvil && !aboveSurface && !nearWorldEdge && Main.rand.Next(30) == 1) { return true; }
 
             //... Blood Moon
-            if (ModWorld.superHardmode && Main.bloodMoon && zoneJungle && !flag && !zoneDungeon && !zoneEvil && !skyCheck && !flag5 && Main.rand.Next(9) == 1) { return true; }
+            if (ModWorld.superHardmode && Main.bloodMoon && zoneJungle && !zoneMeteor && !zoneDungeon && !zoneEvil && !aboveSurface && !nearWorldEdge && Main.rand.Next(9) == 1) { return true; }
 
             //... Night Time
-            if (ModWorld.superHardmode && !Main.dayTime && zoneJungle && !zoneDungeon && !zoneEvil && !skyCheck && !flag5 && Main.rand.Next(15) == 1) { return true; }
+            if (ModWorld.superHardmode && !Main.dayTime && zoneJungle && !zoneDungeon && !zoneEvil && !aboveSurface && !nearWorldEdge && Main.rand.Next(15) == 1) { return true; }
 
             //... Underground
-            if (ModWorld.superHardmode && !Main.dayTime && zoneJungle && !zoneDungeon && !zoneEvil && skyCheck && !flag5 && Main.rand.Next(20) == 1) { return true; }
+            if (ModWorld.superHardmode && !Main.dayTime && zoneJungle && !zoneDungeon && !zoneEvil && aboveSurface && !nearWorldEdge && Main.rand.Next(20) == 1) { return true; }
             return false;
         }
 
@@ -161,30 +161,30 @@ namespace Terraria
                 npc.velocity *= 0;
                 npc.ai[3] = 0;
                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 8);
-                Vector2 vector8 = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
+                Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
                 // oldPos[2] is where the NPC stood two ticks ago, before the jump. The dust at the
                 // old spot flies toward the new spot, and the dust at the new spot flies the
                 // opposite way.
-                float num47 = npc.oldPos[2].X + npc.width * 0.5f - vector8.X;
-                float num48 = npc.oldPos[2].Y + npc.height * 0.5f - vector8.Y;
-                float num49 = (float)Math.Sqrt(num47 * num47 + num48 * num48);
+                float dirX = npc.oldPos[2].X + npc.width * 0.5f - center.X;
+                float dirY = npc.oldPos[2].Y + npc.height * 0.5f - center.Y;
+                float dist = (float)Math.Sqrt(dirX * dirX + dirY * dirY);
                 // Scales the offset to length 2. For example, an offset of (300, 400) has length
                 // 500, so the factor is 0.004 and the dust speed becomes (1.2, 1.6).
-                num49 = 2f / num49;
-                num47 *= num49;
-                num48 *= num49;
-                for (int num50 = 0; num50 < 20; num50++)
+                dist = 2f / dist;
+                dirX *= dist;
+                dirY *= dist;
+                for (int i = 0; i < 20; i++)
                 {
-                    int num51 = Dust.NewDust(npc.position, npc.width, npc.height, 71, num47, num48, 200, default(Color), 2f);
-                    Main.dust[num51].noGravity = true;
-                    Dust dust = Main.dust[num51];
+                    int dustIndex = Dust.NewDust(npc.position, npc.width, npc.height, 71, dirX, dirY, 200, default(Color), 2f);
+                    Main.dust[dustIndex].noGravity = true;
+                    Dust dust = Main.dust[dustIndex];
                     dust.velocity.X *= 2f;
                 }
-                for (int num52 = 0; num52 < 20; num52++)
+                for (int j = 0; j < 20; j++)
                 {
-                    int num53 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -num47, -num48, 200, default(Color), 2f);
-                    Main.dust[num53].noGravity = true;
-                    Dust dust = Main.dust[num53];
+                    int dustIndex = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -dirX, -dirY, 200, default(Color), 2f);
+                    Main.dust[dustIndex].noGravity = true;
+                    Dust dust = Main.dust[dustIndex];
                     dust.velocity.X *= 2f;
                 }
             }
@@ -274,14 +274,14 @@ namespace Terraria
             }
 
             //Emergency activator
-            bool emergencyEscape = false;
+            bool lowLife = false;
             // enrageLifeFraction is 0, so this never turns on. If it were 0.25, it would start
             // below a quarter of full life.
             if (enrageLifeFraction > 0 && npc.life < npc.lifeMax * enrageLifeFraction)
             {
-                emergencyEscape = true;
+                lowLife = true;
             }
-            if (emergencyEscape)
+            if (lowLife)
             {
                 //Activates emergency pathing, velocity decision
                 acceleration = enragedAcceleration;
@@ -327,8 +327,8 @@ namespace Terraria
             {
                 // This trail is spawned every tick while shootsProjectiles is true, which is always
                 // the case for this NPC.
-                int num427 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, npc.velocity.X, npc.velocity.Y, 150, Color.Red, 1f);
-                Main.dust[num427].noGravity = true;
+                int shooterDust = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, npc.velocity.X, npc.velocity.Y, 150, Color.Red, 1f);
+                Main.dust[shooterDust].noGravity = true;
                 if (npc.confused)
                 {
                     npc.ai[2] = 0f;
@@ -355,40 +355,40 @@ namespace Terraria
                         if (npc.ai[1] == shotCooldown / 2)
                         {
                             //Get direction
-                            Vector2 vector27 = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
-                            float num159 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - vector27.X;
+                            Vector2 shotOrigin = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
+                            float shotX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - shotOrigin.X;
                             // Aims above the target by 10% of the horizontal gap. For example, a
                             // player 200 px to the right is aimed 20 px higher, to allow for the
                             // wave's arc.
-                            float num160 = Math.Abs(num159) * 0.1f;
-                            float num161 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - vector27.Y - num160;
+                            float shotArc = Math.Abs(shotX) * 0.1f;
+                            float shotY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - shotOrigin.Y - shotArc;
 
-                            num159 += Main.rand.Next(-40, 41);
-                            num161 += Main.rand.Next(-40, 41);
+                            shotX += Main.rand.Next(-40, 41);
+                            shotY += Main.rand.Next(-40, 41);
 
-                            float num162 = (float)Math.Sqrt((num159 * num159) + (num161 * num161));
+                            float shotDist = (float)Math.Sqrt((shotX * shotX) + (shotY * shotY));
 
 
                             npc.netUpdate = true;
                             // Normalises the aim to a speed of 13 px per tick. The spawn point is
                             // then moved one step along that path, out of the NPC's centre.
-                            num162 = shotSpeed / num162;
-                            num159 *= num162;
-                            num161 *= num162;
-                            vector27.X += num159;
-                            vector27.Y += num161;
+                            shotDist = shotSpeed / shotDist;
+                            shotX *= shotDist;
+                            shotY *= shotDist;
+                            shotOrigin.X += shotX;
+                            shotOrigin.Y += shotY;
                             // Projectiles are created only on the server or in single player.
                             // netMode 1 is a client, and 90 is the damage.
                             if (Main.netMode != 1)
                             {
-                                Projectile.NewProjectile(vector27.X, vector27.Y, num159, num161, Config.projectileID["Enemy Black Fire Wave"], 90, 0f, Main.myPlayer);
+                                Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, Config.projectileID["Enemy Black Fire Wave"], 90, 0f, Main.myPlayer);
                             }
 
 
                             //Attack direction
-                            if (Math.Abs(num161) > Math.Abs(num159) * 2f)
+                            if (Math.Abs(shotY) > Math.Abs(shotX) * 2f)
                             {
-                                if (num161 > 0f)
+                                if (shotY > 0f)
                                 {
                                     npc.ai[2] = 1f;
                                 }
@@ -397,11 +397,11 @@ namespace Terraria
                                     npc.ai[2] = 5f;
                                 }
                             }
-                            else if (Math.Abs(num159) > Math.Abs(num161) * 2f)
+                            else if (Math.Abs(shotX) > Math.Abs(shotY) * 2f)
                             {
                                 npc.ai[2] = 3f;
                             }
-                            else if (num161 > 0f)
+                            else if (shotY > 0f)
                             {
                                 npc.ai[2] = 2f;
                             }
@@ -427,29 +427,29 @@ namespace Terraria
                     //Platform jump
                     if (npc.ai[2] <= 0f && npc.velocity.Y == 0f && npc.ai[1] <= 0f && !Main.player[npc.target].dead && Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height))
                     {
-                        float num165 = 10f;
-                        Vector2 vector28 = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
-                        float num166 = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - vector28.X;
-                        float num167 = Math.Abs(num166) * 0.1f;
-                        float num168 = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - vector28.Y - num167;
-                        num166 += Main.rand.Next(-40, 41);
-                        num168 += Main.rand.Next(-40, 41);
-                        float num169 = (float)Math.Sqrt((num166 * num166) + (num168 * num168));
+                        float aimSpeed = 10f;
+                        Vector2 aimOrigin = new Vector2(npc.position.X + (npc.width * 0.5f), npc.position.Y + (npc.height * 0.5f));
+                        float aimX = Main.player[npc.target].position.X + (Main.player[npc.target].width * 0.5f) - aimOrigin.X;
+                        float aimArc = Math.Abs(aimX) * 0.1f;
+                        float aimY = Main.player[npc.target].position.Y + (Main.player[npc.target].height * 0.5f) - aimOrigin.Y - aimArc;
+                        aimX += Main.rand.Next(-40, 41);
+                        aimY += Main.rand.Next(-40, 41);
+                        float aimDist = (float)Math.Sqrt((aimX * aimX) + (aimY * aimY));
                         // Measured after the random jitter of up to ±40 px per axis, so targets
                         // near 700 px trigger an attack only some of the time.
-                        if (num169 < 700f)
+                        if (aimDist < 700f)
                         {
                             npc.netUpdate = true;
                             npc.velocity.X *= 0.5f;
-                            num169 = num165 / num169;
-                            num166 *= num169;
-                            num168 *= num169;
+                            aimDist = aimSpeed / aimDist;
+                            aimX *= aimDist;
+                            aimY *= aimDist;
                             npc.ai[2] = 3f;
                             // Starts the 110-tick countdown that leads to the fire wave at 55.
                             npc.ai[1] = shotCooldown;
-                            if (Math.Abs(num168) > Math.Abs(num166) * 2f)
+                            if (Math.Abs(aimY) > Math.Abs(aimX) * 2f)
                             {
-                                if (num168 > 0f)
+                                if (aimY > 0f)
                                 {
                                     npc.ai[2] = 1f;
                                 }
@@ -458,11 +458,11 @@ namespace Terraria
                                     npc.ai[2] = 5f;
                                 }
                             }
-                            else if (Math.Abs(num166) > Math.Abs(num168) * 2f)
+                            else if (Math.Abs(aimX) > Math.Abs(aimY) * 2f)
                             {
                                 npc.ai[2] = 3f;
                             }
-                            else if (num168 > 0f)
+                            else if (aimY > 0f)
                             {
                                 npc.ai[2] = 2f;
                             }
@@ -488,24 +488,24 @@ namespace Terraria
                     npc.TargetClosest(true);
                     if (Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height) && Main.rand.Next(90) == 1)
                     {
-                        float num8 = 13f;
-                        Vector2 value2 = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height / 2);
-                        float value3 = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - value2.X + Main.rand.Next(-20, 21);
-                        float value4 = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - value2.Y + Main.rand.Next(-20, 21);
+                        float projSpeed = 13f;
+                        Vector2 projOrigin = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height / 2);
+                        float projX = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - projOrigin.X + Main.rand.Next(-20, 21);
+                        float projY = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - projOrigin.Y + Main.rand.Next(-20, 21);
                         // Fires only when the NPC is already moving toward the target. If not,
                         // customAi1 stays at or above 10, so a shot can be tried again on the next
                         // tick.
-                        if (value3 < 0f && npc.velocity.X < 0f || value3 > 0f && npc.velocity.X > 0f)
+                        if (projX < 0f && npc.velocity.X < 0f || projX > 0f && npc.velocity.X > 0f)
                         {
-                            float scaleFactor = (float)Math.Sqrt(value3 * value3 + value4 * value4);
-                            scaleFactor = num8 / scaleFactor;
-                            value3 *= scaleFactor;
-                            value4 *= scaleFactor;
-                            int num9 = 85;
-                            int num10 = Config.projectileID["Archer Bolt"];
-                            int num11 = Projectile.NewProjectile(value2.X, value2.Y, value3, value4, num10, num9, 0f, Main.myPlayer);
-                            Main.projectile[num11].timeLeft = 600; // Projectiles From npc
-                            Main.projectile[num11].aiStyle = 1;
+                            float projDist = (float)Math.Sqrt(projX * projX + projY * projY);
+                            projDist = projSpeed / projDist;
+                            projX *= projDist;
+                            projY *= projDist;
+                            int projDamage = 85;
+                            int projType = Config.projectileID["Archer Bolt"];
+                            int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+                            Main.projectile[projIndex].timeLeft = 600; // Projectiles From npc
+                            Main.projectile[projIndex].aiStyle = 1;
                             Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                             customAi1 = 1f;
                         }
@@ -518,70 +518,70 @@ namespace Terraria
             #region Handle Sun Block and fleeing
 
             //Fleeing eligibility
-            bool standingOnFloor = false;
+            bool onGround = false;
             if (npc.velocity.Y == 0)
             {
                 // Checks the tile row just under the feet, across every column the hitbox covers.
-                int yTile = (int)(npc.position.Y + npc.height + 8) / 16;
-                int x = (int)npc.position.X / 16;
-                for (int xTile = (int)(npc.position.X + npc.width) / 16; x <= xTile; x++)
+                int groundY = (int)(npc.position.Y + npc.height + 8) / 16;
+                int tileX = (int)npc.position.X / 16;
+                for (int rightX = (int)(npc.position.X + npc.width) / 16; tileX <= rightX; tileX++)
                 {
-                    if (Main.tile[x, yTile] == null)
+                    if (Main.tile[tileX, groundY] == null)
                     {
                         // An unloaded tile ends the whole tick here. Door handling, the teleport
                         // and fleeing are all skipped until the tile exists.
                         return;
                     }
-                    if (Main.tile[x, yTile].active && Main.tileSolid[(int)Main.tile[x, yTile].type])
+                    if (Main.tile[tileX, groundY].active && Main.tileSolid[(int)Main.tile[tileX, groundY].type])
                     {
-                        standingOnFloor = true;
+                        onGround = true;
                         break;
                     }
                 }
             }
 
-            if (standingOnFloor)
+            if (onGround)
             {
                 //Determine position for reference
-                int xPos = (int)((npc.position.X + (npc.width / 2) + (15 * npc.direction)) / 16f);
-                int yPos = (int)((npc.position.Y + npc.height - 15f) / 16f);
+                int frontX = (int)((npc.position.X + (npc.width / 2) + (15 * npc.direction)) / 16f);
+                int frontY = (int)((npc.position.Y + npc.height - 15f) / 16f);
                 if (checksFarAhead)
                 {
-                    xPos = (int)((npc.position.X + (npc.width / 2) + (((npc.width / 2) + 16) * npc.direction)) / 16f);
+                    frontX = (int)((npc.position.X + (npc.width / 2) + (((npc.width / 2) + 16) * npc.direction)) / 16f);
                 }
                 //Initializes reference variables
-                if (Main.tile[xPos, yPos] == null)
+                if (Main.tile[frontX, frontY] == null)
                 {
                     // Fills every tile read below, so none of the reads hit null.
-                    Main.tile[xPos, yPos] = new Tile();
+                    Main.tile[frontX, frontY] = new Tile();
                 }
-                if (Main.tile[xPos, yPos - 1] == null)
+                if (Main.tile[frontX, frontY - 1] == null)
                 {
-                    Main.tile[xPos, yPos - 1] = new Tile();
+                    Main.tile[frontX, frontY - 1] = new Tile();
                 }
-                if (Main.tile[xPos, yPos - 2] == null)
+                if (Main.tile[frontX, frontY - 2] == null)
                 {
-                    Main.tile[xPos, yPos - 2] = new Tile();
+                    Main.tile[frontX, frontY - 2] = new Tile();
                 }
-                if (Main.tile[xPos, yPos - 3] == null)
+                if (Main.tile[frontX, frontY - 3] == null)
                 {
-                    Main.tile[xPos, yPos - 3] = new Tile();
+                    Main.tile[frontX, frontY - 3] = new Tile();
                 }
-                if (Main.tile[xPos, yPos + 1] == null)
+                if (Main.tile[frontX, frontY + 1] == null)
                 {
-                    Main.tile[xPos, yPos + 1] = new Tile();
+                    Main.tile[frontX, frontY + 1] = new Tile();
                 }
-                if (Main.tile[xPos + npc.direction, yPos - 1] == null)
+                if (Main.tile[frontX + npc.direction, frontY - 1] == null)
                 {
-                    Main.tile[xPos + npc.direction, yPos - 1] = new Tile();
+                    Main.tile[frontX + npc.direction, frontY - 1] = new Tile();
                 }
-                if (Main.tile[xPos + npc.direction, yPos + 1] == null)
+                if (Main.tile[frontX + npc.direction, frontY + 1] == null)
                 {
-                    Main.tile[xPos + npc.direction, yPos + 1] = new Tile();
+                    Main.tile[frontX + npc.direction, frontY + 1] = new Tile();
                 }
 
                 //Block and platform interaction
-                if (Main.tile[xPos, yPos - 1].active && Main.tile[xPos, yPos - 1].type == 10 && opensDoors != false)
+                if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && opensDoors != false)
                 {
                     //Door handler
                     npc.ai[2] = npc.ai[2] + 1;
@@ -597,31 +597,31 @@ namespace Terraria
                         npc.velocity.X = .5F * ((float)(-(float)npc.direction));
                         npc.ai[1] += doorHitStrength;
                         npc.ai[2] = 0f;
-                        bool startChop = false;
+                        bool doorBroken = false;
                         if (npc.ai[1] >= 10)
                         {
-                            startChop = true;
+                            doorBroken = true;
                             npc.ai[1] = 10;
                         }
-                        WorldGen.KillTile(xPos, yPos - 1, true, false, false, null);
-                        if (startChop && Main.netMode != 1)
+                        WorldGen.KillTile(frontX, frontY - 1, true, false, false, null);
+                        if (doorBroken && Main.netMode != 1)
                         {
                             if (breaksDoors)
                             {
                                 //Manual door breaker
-                                WorldGen.KillTile(xPos, yPos - 1, false, false, false, null);
+                                WorldGen.KillTile(frontX, frontY - 1, false, false, false, null);
                                 if (Main.netMode == 2)
                                 {
-                                    NetMessage.SendData(17, -1, -1, "", 0, (float)xPos, (float)(yPos - 1), 0f, 0);
+                                    NetMessage.SendData(17, -1, -1, "", 0, (float)frontX, (float)(frontY - 1), 0f, 0);
                                 }
                             }
                             else
                             {
                                 //Bash door down
-                                bool meHappy = WorldGen.OpenDoor(xPos, yPos, npc.direction);
+                                bool doorOpened = WorldGen.OpenDoor(frontX, frontY, npc.direction);
                                 // If the door cannot open, the counter is set to the stuck value
                                 // so the teleport can take over.
-                                if (!meHappy)
+                                if (!doorOpened)
                                 {
                                     //Specific to each npc
                                     npc.ai[3] = stuckThreshold;
@@ -630,9 +630,9 @@ namespace Terraria
                                 }
                                 if (Main.netMode == 2)
                                 {
-                                    if (meHappy)
+                                    if (doorOpened)
                                     {
-                                        NetMessage.SendData(19, -1, -1, "", 0, (float)xPos, (float)yPos, (float)npc.direction, 0);
+                                        NetMessage.SendData(19, -1, -1, "", 0, (float)frontX, (float)frontY, (float)npc.direction, 0);
                                     }
                                 }
                             }
@@ -645,9 +645,9 @@ namespace Terraria
                     if ((npc.velocity.X < 0 && npc.spriteDirection == -1) || (npc.velocity.X > 0 && npc.spriteDirection == 1))
                     {
                         //What is it attached to?
-                        if (Main.tile[xPos, yPos - 2].active && Main.tileSolid[Main.tile[xPos, yPos - 2].type])
+                        if (Main.tile[frontX, frontY - 2].active && Main.tileSolid[Main.tile[frontX, frontY - 2].type])
                         {
-                            if (Main.tile[xPos, yPos - 3].active && Main.tileSolid[Main.tile[xPos, yPos - 3].type])
+                            if (Main.tile[frontX, frontY - 3].active && Main.tileSolid[Main.tile[frontX, frontY - 3].type])
                             {
                                 npc.velocity.Y = -8F;
                                 npc.netUpdate = true;
@@ -658,12 +658,12 @@ namespace Terraria
                                 npc.netUpdate = true;
                             }
                         }
-                        else if (Main.tile[xPos, yPos - 1].active && Main.tileSolid[Main.tile[xPos, yPos - 1].type])
+                        else if (Main.tile[frontX, frontY - 1].active && Main.tileSolid[Main.tile[frontX, frontY - 1].type])
                         {
                             npc.velocity.Y = -6f;
                             npc.netUpdate = true;
                         }
-                        else if (Main.tile[xPos, yPos].active && Main.tileSolid[Main.tile[xPos, yPos].type])
+                        else if (Main.tile[frontX, frontY].active && Main.tileSolid[Main.tile[frontX, frontY].type])
                         {
                             npc.velocity.Y = -5f;
                             npc.netUpdate = true;
@@ -676,9 +676,9 @@ namespace Terraria
                             if (npc.directionY < 0)
                             {
                                 //Jump over gaps
-                                if (jumpsOverGaps && (!Main.tile[xPos, yPos + 1].active || !Main.tileSolid[Main.tile[xPos, yPos + 1].type]))
+                                if (jumpsOverGaps && (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[Main.tile[frontX, frontY + 1].type]))
                                 {
-                                    if (!Main.tile[xPos + npc.direction, yPos + 1].active || !Main.tileSolid[Main.tile[xPos + npc.direction, yPos + 1].type])
+                                    if (!Main.tile[frontX + npc.direction, frontY + 1].active || !Main.tileSolid[Main.tile[frontX + npc.direction, frontY + 1].type])
                                     {
                                         npc.velocity.Y = -8f;
                                         // A gap jump also speeds the NPC up by half, for example
@@ -747,7 +747,7 @@ namespace Terraria
                     int npcX = (int)npc.position.X / 16;
                     int npcY = (int)npc.position.Y / 16;
                     int maxTeleportDistance = 60;
-                    int checks = 0;
+                    int attempts = 0;
                     bool teleported = false;
 
                     // A Manhattan distance check in pixels. Beyond 100000 px, the teleport is
@@ -755,15 +755,15 @@ namespace Terraria
                     if (Math.Abs(npc.position.X - Main.player[npc.target].position.X) + Math.Abs(npc.position.Y - Main.player[npc.target].position.Y) > 100000f)
                     {
                         //Too far away, don't try
-                        checks = 100;
+                        attempts = 100;
                         teleported = true;
                     }
 
                     // Up to 100 random tries. Main.rand.Next excludes its upper bound, so columns
                     // range from -60 to +59 tiles around the target.
-                    while (!teleported && checks < 100)
+                    while (!teleported && attempts < 100)
                     {
-                        checks++; //Teleport frequency
+                        attempts++; //Teleport frequency
                         int teleportX = Main.rand.Next(targetX - maxTeleportDistance, targetX + maxTeleportDistance);
                         int teleportY = Main.rand.Next(targetY - maxTeleportDistance, targetY + maxTeleportDistance);
 
@@ -780,19 +780,19 @@ namespace Terraria
                                     //'Exists check' & 'Main loop'
                                     if (Main.tile[teleportX, j].active)
                                     {
-                                        bool ableToTeleport = true;
+                                        bool canSpawn = true;
                                         bool needsWall = false;
                                         if (needsWall && Main.tile[teleportX, j - 1].wall == 0)
                                         {
-                                            ableToTeleport = false;
+                                            canSpawn = false;
                                         }
                                         else if (Main.tile[teleportX, j - 1].lava)
                                         {
                                             //Don't lava
-                                            ableToTeleport = false;
+                                            canSpawn = false;
                                         }
                                         //'Special ground check' and 'Empty space check'
-                                        if (ableToTeleport && Main.tileSolid[Main.tile[teleportX, j].type] && !Collision.SolidTiles(teleportX - 1, teleportX + 1, j - 4, j - 1))
+                                        if (canSpawn && Main.tileSolid[Main.tile[teleportX, j].type] && !Collision.SolidTiles(teleportX - 1, teleportX + 1, j - 4, j - 1))
                                         {
                                             //Movement
                                             npc.position.X = teleportX * 16 - (npc.width / 2);

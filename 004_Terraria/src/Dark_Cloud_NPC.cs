@@ -36,13 +36,13 @@ namespace Terraria
         {
             Player player = Main.player[PID];
 
-            var py = player.position.Y;
+            var playerY = player.position.Y;
 
             //Zone Data
             var zoneDungeon = player.zoneDungeon;
             var zoneHoly = player.zoneHoly;
 
-            bool surLayerHeightRange = py < Main.worldSurface * 16;
+            bool aboveSurface = playerY < Main.worldSurface * 16;
             for (int i = 0; i < 200; i++)
             {
                 //Checks to see if a Dark Cloud is already alive. If it is it won't spawn another.
@@ -55,11 +55,11 @@ namespace Terraria
             {
                 return true;
             }
-            if (ModWorld.superHardmode && surLayerHeightRange && !Main.dayTime && Main.rand.Next(3000) == 1)
+            if (ModWorld.superHardmode && aboveSurface && !Main.dayTime && Main.rand.Next(3000) == 1)
             {
                 return true;
             }
-            if (ModWorld.superHardmode && !surLayerHeightRange && zoneHoly && !Main.dayTime && Main.rand.Next(3000) == 1)
+            if (ModWorld.superHardmode && !aboveSurface && zoneHoly && !Main.dayTime && Main.rand.Next(3000) == 1)
             {
                 return true;
             }

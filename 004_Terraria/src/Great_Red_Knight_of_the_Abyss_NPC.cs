@@ -11,7 +11,7 @@ namespace Terraria
 
         int boredTimer;
         int boredResetT;
-        bool knockingHand = false;
+        bool bored = false;
 
         public Great_Red_Knight_of_the_Abyss_NPC() { }
         public Great_Red_Knight_of_the_Abyss_NPC(NPC npc)
@@ -56,16 +56,16 @@ namespace Terraria
 				underworld = true;
 			}
 
-			bool outsideJungleOrSolar = false;
+			bool awayFromCenter = false;
 			if ((double)player.position.X / 16.0 < (double)Main.maxTilesX * 0.4 || (double)player.position.X / 16.0 > (double)Main.maxTilesX * 0.6)
 			{
-				outsideJungleOrSolar = true;
+				awayFromCenter = true;
 			}
 
 			//=Drop In Bloodmoon=
 			if (ModWorld.superHardmode)
 			{
-				if (outsideJungleOrSolar && Main.bloodMoon)
+				if (awayFromCenter && Main.bloodMoon)
 				{
 					if (surface)
 					{
@@ -95,7 +95,7 @@ namespace Terraria
 			//=Any Bloomoon Underworld=
 			if (ModWorld.superHardmode && Main.bloodMoon)
 			{
-				if (outsideJungleOrSolar)
+				if (awayFromCenter)
 				{
 					if (underworld)
 					{
@@ -286,14 +286,14 @@ namespace Terraria
 
 			//=extra movement=
 
-			bool lowLifeMove = false;
+			bool lowLife = false;
 			// Below 40% of max life, acceleration rises from 0.07 to 0.14 and top speed from 3 to
 			// 6.
 			if (enrageLifeFraction > 0f && npc.life < npc.lifeMax * enrageLifeFraction)
 			{
-				lowLifeMove = true;
+				lowLife = true;
 			}
-			if (lowLifeMove)
+			if (lowLife)
 			{
 				acceleration = enragedAcceleration;
 				topSpeed = enragedTopSpeed;
@@ -504,8 +504,8 @@ namespace Terraria
 							spellX *= distance;
 							spellY *= distance;
 							int damageAmount = 100;
-							int projectileIdent = Config.projectileID["Enemy Spell Abyss Poison Strike Ball"];
-							int projIndex = Projectile.NewProjectile(origin.X, origin.Y, spellX, spellY, projectileIdent, damageAmount, 0f, Main.myPlayer, null);
+							int projType = Config.projectileID["Enemy Spell Abyss Poison Strike Ball"];
+							int projIndex = Projectile.NewProjectile(origin.X, origin.Y, spellX, spellY, projType, damageAmount, 0f, Main.myPlayer, null);
 							// aiStyle is replaced after spawning, so the ball flies with style 23,
 							// not the style the projectile type defines.
 							Main.projectile[projIndex].timeLeft = 200;
@@ -523,14 +523,14 @@ namespace Terraria
             {
                 // This checks the tile row 8 px below the feet. A null tile there ends the whole
                 // AI for this frame.
-                int positionY = (int)(npc.position.Y + (double)npc.height + 8.0) / 16;
-                int locX = (int)npc.position.X / 16;
-                int locXEnd = (int)(npc.position.X + (double)npc.width) / 16;
-                for (int j = locX; j <= locXEnd; ++j)
+                int groundY = (int)(npc.position.Y + (double)npc.height + 8.0) / 16;
+                int leftX = (int)npc.position.X / 16;
+                int rightX = (int)(npc.position.X + (double)npc.width) / 16;
+                for (int j = leftX; j <= rightX; ++j)
                 {
-                    if (Main.tile[j, positionY] == null)
+                    if (Main.tile[j, groundY] == null)
                         return;
-                    if (Main.tile[j, positionY].active && Main.tileSolid[(int)Main.tile[j, positionY].type])
+                    if (Main.tile[j, groundY].active && Main.tileSolid[(int)Main.tile[j, groundY].type])
                     {
                         grounded = true;
                         break;
@@ -539,28 +539,28 @@ namespace Terraria
             }
             if (grounded)
             {
-                int tileAheadA = (int)((npc.position.X + (double)(npc.width / 2) + (double)(15 * npc.direction)) / 16.0);
-                int tileAheadB = (int)((npc.position.Y + (double)npc.height - 15.0) / 16.0);
+                int frontX = (int)((npc.position.X + (double)(npc.width / 2) + (double)(15 * npc.direction)) / 16.0);
+                int frontY = (int)((npc.position.Y + (double)npc.height - 15.0) / 16.0);
                 if (checksFarAhead)
-                    tileAheadA = (int)((npc.position.X + (double)(npc.width / 2) + (double)((npc.width / 2 + 16) * npc.direction)) / 16.0);
+                    frontX = (int)((npc.position.X + (double)(npc.width / 2) + (double)((npc.width / 2 + 16) * npc.direction)) / 16.0);
                 // Null tiles ahead are filled so the checks below can read them. The row index is
                 // 15 px above the feet.
-                if (Main.tile[tileAheadA, tileAheadB] == null)
-                    Main.tile[tileAheadA, tileAheadB] = new Tile();
-                if (Main.tile[tileAheadA, tileAheadB - 1] == null)
-                    Main.tile[tileAheadA, tileAheadB - 1] = new Tile();
-                if (Main.tile[tileAheadA, tileAheadB - 2] == null)
-                    Main.tile[tileAheadA, tileAheadB - 2] = new Tile();
-                if (Main.tile[tileAheadA, tileAheadB - 3] == null)
-                    Main.tile[tileAheadA, tileAheadB - 3] = new Tile();
-                if (Main.tile[tileAheadA, tileAheadB + 1] == null)
-                    Main.tile[tileAheadA, tileAheadB + 1] = new Tile();
-                if (Main.tile[tileAheadA + npc.direction, tileAheadB - 1] == null)
-                    Main.tile[tileAheadA + npc.direction, tileAheadB - 1] = new Tile();
-                if (Main.tile[tileAheadA + npc.direction, tileAheadB + 1] == null)
-                    Main.tile[tileAheadA + npc.direction, tileAheadB + 1] = new Tile();
+                if (Main.tile[frontX, frontY] == null)
+                    Main.tile[frontX, frontY] = new Tile();
+                if (Main.tile[frontX, frontY - 1] == null)
+                    Main.tile[frontX, frontY - 1] = new Tile();
+                if (Main.tile[frontX, frontY - 2] == null)
+                    Main.tile[frontX, frontY - 2] = new Tile();
+                if (Main.tile[frontX, frontY - 3] == null)
+                    Main.tile[frontX, frontY - 3] = new Tile();
+                if (Main.tile[frontX, frontY + 1] == null)
+                    Main.tile[frontX, frontY + 1] = new Tile();
+                if (Main.tile[frontX + npc.direction, frontY - 1] == null)
+                    Main.tile[frontX + npc.direction, frontY - 1] = new Tile();
+                if (Main.tile[frontX + npc.direction, frontY + 1] == null)
+                    Main.tile[frontX + npc.direction, frontY + 1] = new Tile();
                 // Standing at a door tile slowly opens it: 60 frames of pushing count as one bash.
-                if (Main.tile[tileAheadA, tileAheadB - 1].active && (int)Main.tile[tileAheadA, tileAheadB - 1].type == 10 && opensDoors)
+                if (Main.tile[frontX, frontY - 1].active && (int)Main.tile[frontX, frontY - 1].type == 10 && opensDoors)
                 {
                     ++npc.ai[2];
                     npc.ai[3] = 0.0f;
@@ -578,28 +578,28 @@ namespace Terraria
                         npc.velocity.X = 0.5f * (float)-npc.direction;
                         npc.ai[1] += 2f;
                         npc.ai[2] = 0.0f;
-                        bool openDoor = false;
+                        bool doorBroken = false;
                         if ((double)npc.ai[1] >= 10.0)
                         {
-                            openDoor = true;
+                            doorBroken = true;
                             npc.ai[1] = 10f;
                         }
                         // This first call only shows the hit effect. The door is removed or opened
                         // below.
-                        WorldGen.KillTile(tileAheadA, tileAheadB - 1, true, false, false);
-                        if (openDoor && (Main.netMode != 1 && getsBored))
+                        WorldGen.KillTile(frontX, frontY - 1, true, false, false);
+                        if (doorBroken && (Main.netMode != 1 && getsBored))
                         {
                             if (breaksDoors)
                             {
-                                WorldGen.KillTile(tileAheadA, tileAheadB - 1, false, false, false);
+                                WorldGen.KillTile(frontX, frontY - 1, false, false, false);
                                 // Message 17 syncs the removed tile to clients.
                                 if (Main.netMode == 2)
-                                    NetMessage.SendData(17, -1, -1, "", 0, (float)tileAheadA, (float)(tileAheadB - 1), 0.0f);
+                                    NetMessage.SendData(17, -1, -1, "", 0, (float)frontX, (float)(frontY - 1), 0.0f);
                             }
                             else
                             {
-                                bool door = WorldGen.OpenDoor(tileAheadA, tileAheadB, npc.direction);
-                                if (!door)
+                                bool doorOpened = WorldGen.OpenDoor(frontX, frontY, npc.direction);
+                                if (!doorOpened)
                                 {
                                     // If the door fails to open, the knight is marked as stuck so
                                     // the teleport takes over.
@@ -609,8 +609,8 @@ namespace Terraria
                                 }
                                 if (Main.netMode == 2)
                                 {
-                                    if (door)
-                                        NetMessage.SendData(19, -1, -1, "", 0, (float)tileAheadA, (float)tileAheadB, (float)npc.direction, 0);
+                                    if (doorOpened)
+                                        NetMessage.SendData(19, -1, -1, "", 0, (float)frontX, (float)frontY, (float)npc.direction, 0);
                                 }
                             }
                         }
@@ -623,9 +623,9 @@ namespace Terraria
                         // Jump strength follows the height of the wall ahead: 3 tiles high gives
                         // -8, 2 tiles gives -7, 1 tile gives -6, and a step at foot level gives
                         // -5.
-                        if (Main.tile[tileAheadA, tileAheadB - 2].active && Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB - 2].type])
+                        if (Main.tile[frontX, frontY - 2].active && Main.tileSolid[(int)Main.tile[frontX, frontY - 2].type])
                         {
-                            if (Main.tile[tileAheadA, tileAheadB - 3].active && Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB - 3].type])
+                            if (Main.tile[frontX, frontY - 3].active && Main.tileSolid[(int)Main.tile[frontX, frontY - 3].type])
                             {
                                 npc.velocity.Y = -8f;
                                 npc.netUpdate = true;
@@ -638,12 +638,12 @@ namespace Terraria
                         }
                         else
                         {
-                            if (Main.tile[tileAheadA, tileAheadB - 1].active && Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB - 1].type])
+                            if (Main.tile[frontX, frontY - 1].active && Main.tileSolid[(int)Main.tile[frontX, frontY - 1].type])
                             {
                                 npc.velocity.Y = -6f;
                                 npc.netUpdate = true;
                             }
-                            else if (Main.tile[tileAheadA, tileAheadB].active && Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB].type])
+                            else if (Main.tile[frontX, frontY].active && Main.tileSolid[(int)Main.tile[frontX, frontY].type])
                             {
                                 npc.velocity.Y = -5f;
                                 npc.netUpdate = true;
@@ -652,7 +652,7 @@ namespace Terraria
                             {
                                 // When the target is above and there is no floor ahead, it leaps
                                 // the gap at -8 and gains 50% speed.
-                                if ((int)npc.directionY < 0 && (jumpsOverGaps && (!Main.tile[tileAheadA, tileAheadB + 1].active || !Main.tileSolid[(int)Main.tile[tileAheadA, tileAheadB + 1].type]) && (!Main.tile[tileAheadA + npc.direction, tileAheadB + 1].active || !Main.tileSolid[(int)Main.tile[tileAheadA + npc.direction, tileAheadB + 1].type])))
+                                if ((int)npc.directionY < 0 && (jumpsOverGaps && (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX, frontY + 1].type]) && (!Main.tile[frontX + npc.direction, frontY + 1].active || !Main.tileSolid[(int)Main.tile[frontX + npc.direction, frontY + 1].type])))
                                 {
                                     npc.velocity.Y = -8f;
                                     npc.velocity.X = npc.velocity.X * 1.5f;
@@ -808,7 +808,7 @@ namespace Terraria
 
             if (getsBored)
             {
-                if (!knockingHand && (double)npc.velocity.X == 0.0)
+                if (!bored && (double)npc.velocity.X == 0.0)
                 {
                     // Standing still for more than tBored frames makes it retreat and face left
                     // unless it is moving right. After bReset (50) frames it retargets.
@@ -825,17 +825,17 @@ namespace Terraria
                         npc.direction = -1;
                         if ((double)npc.velocity.X > 0.0)
                             npc.direction = 1;
-                        knockingHand = true;
+                        bored = true;
                     }
                 }
-                if (knockingHand)
+                if (bored)
                 {
                     ++boredResetT;
                     if (boredResetT > bReset)
                     {
                         boredTimer = 0;
                         npc.TargetClosest();
-                        knockingHand = false;
+                        bored = false;
                     }
                 }
             }

@@ -28,7 +28,7 @@ namespace Terraria
             private float customAi1;
     
             /// <summary>
-            /// Drowning budget in ticks for reverseAI. It is refilled on every dry tick and counted
+            /// Drowning budget in ticks for canDrown. It is refilled on every dry tick and counted
             /// down on every wet tick.
             /// </summary>
             private int drownTimerMax = 4000;
@@ -325,14 +325,14 @@ namespace Terraria
                         npc.direction = 1;
                     }
                 }
-                bool shouldOverridePerformance = false;
+                bool lowLife = false;
                 // Example: with enrageLifeFraction 0.5 and lifeMax 400, the swap happens below 200
                 // life.
                 if (enrageLifeFraction > 0f && (float)npc.life < (float)npc.lifeMax * enrageLifeFraction)
                 {
-                    shouldOverridePerformance = true;
+                    lowLife = true;
                 }
-                if (shouldOverridePerformance)
+                if (lowLife)
                 {
                     acceleration = enragedAcceleration;
                     topSpeed = enragedTopSpeed;

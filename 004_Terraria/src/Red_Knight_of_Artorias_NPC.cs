@@ -22,9 +22,9 @@ namespace Terraria
         /// </summary>
         int boredTimer = 0;
         int boredResetT = 0;
-        bool holdItemProjectile = false;//Black knights spear
+        bool bored = false;
         /// <summary>
-        /// With openSecretDoors set, drownTimer runs down from drownTimerMax while wet; at
+        /// With canDrown set, drownTimer runs down from drownTimerMax while wet; at
         /// drowningRisk (800 ticks under water) it turns to leave, and at 0 it starts losing life.
         /// </summary>
         int drownTimerMax = 2000;
@@ -171,28 +171,28 @@ namespace Terraria
                 // 0.02.
                 float disX = npc.oldPos[2].X + npc.width * 0.5f - center.X;
                 float disY = npc.oldPos[2].Y + npc.height * 0.5f - center.Y;
-                float num = (float)Math.Sqrt((double)(disX * disX + disY * disY));
+                float dist = (float)Math.Sqrt((double)(disX * disX + disY * disY));
 
                 // If the knight has not moved at all this divides by zero and the dust speed turns
                 // into NaN.
-                num = 2f / num;
+                dist = 2f / dist;
 
-                disX *= num;
-                disY *= num;
+                disX *= dist;
+                disY *= dist;
 
                 for (int index = 0; index < 20; ++index)
                 {
-                    int dust1 = Dust.NewDust(npc.position, npc.width, npc.height, 71, disX, disY, 200, new Color(), 2f);
-                    Main.dust[dust1].noGravity = true;
-                    Dust dust2 = Main.dust[dust1];
-                    dust2.velocity.X = dust2.velocity.X * 2f;
+                    int dustIndex = Dust.NewDust(npc.position, npc.width, npc.height, 71, disX, disY, 200, new Color(), 2f);
+                    Main.dust[dustIndex].noGravity = true;
+                    Dust dust = Main.dust[dustIndex];
+                    dust.velocity.X = dust.velocity.X * 2f;
                 }
                 for (int index = 0; index < 20; ++index)
                 {
-                    int dust1 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -disX, -disY, 200, new Color(), 2f);
-                    Main.dust[dust1].noGravity = true;
-                    Dust dust2 = Main.dust[dust1];
-                    dust2.velocity.X = dust2.velocity.X * 2f;
+                    int dustIndex = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -disX, -disY, 200, new Color(), 2f);
+                    Main.dust[dustIndex].noGravity = true;
+                    Dust dust = Main.dust[dustIndex];
+                    dust.velocity.X = dust.velocity.X * 2f;
                 }
             }
 
@@ -278,8 +278,8 @@ namespace Terraria
 
             // Below 40% life, i.e. under 400 of 1000, acceleration goes from 0.07 to 0.14 and top
             // speed from 4 to 6.
-            bool walkSpeedBack = enrageLifeFraction > 0 && npc.life < npc.lifeMax * enrageLifeFraction;
-            if (walkSpeedBack) // Under set life percent, and has set life percent above 0
+            bool lowLife = enrageLifeFraction > 0 && npc.life < npc.lifeMax * enrageLifeFraction;
+            if (lowLife) // Under set life percent, and has set life percent above 0
             {
                 acceleration = enragedAcceleration;
                 topSpeed = enragedTopSpeed;
@@ -356,9 +356,9 @@ namespace Terraria
                             dirY = dirY + (float)Main.rand.Next(-40, 41);
                             float distance = (float)Math.Sqrt((double)dirX * (double)dirX + (double)dirY * (double)dirY);
                             npc.netUpdate = true;
-                            float scale2 = shotSpeed / distance;
-                            dirX = dirX * scale2;
-                            dirY = dirY * scale2;
+                            float aimScale = shotSpeed / distance;
+                            dirX = dirX * aimScale;
+                            dirY = dirY * aimScale;
                             center.X = center.X + dirX;
                             center.Y = center.Y + dirY;
                             if (Main.netMode != 1)
@@ -452,7 +452,7 @@ namespace Terraria
             }
 
             // holdProjectile, BLACK KNIGHT SPEAR /////////////////////////
-            if (!holdItemProjectile)
+            if (!bored)
             {
                 if (throwSpear && Main.netMode != 1 && !Main.player[npc.target].dead)
                 {
@@ -467,10 +467,10 @@ namespace Terraria
                         if (Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height) && Main.rand.Next(40) == 1)
                         {
                             float spearSpeed = 11f;
-                            Vector2 center2 = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
+                            Vector2 spearOrigin = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
 
-                            float dirX = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - center2.X + (float)Main.rand.Next(-20, 20 + 1);
-                            float dirY = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - center2.Y + (float)Main.rand.Next(-20, 20 + 1);
+                            float dirX = Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f - spearOrigin.X + (float)Main.rand.Next(-20, 20 + 1);
+                            float dirY = Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f - spearOrigin.Y + (float)Main.rand.Next(-20, 20 + 1);
                             // The spear only goes out when the target lies the same way the knight
                             // is moving, so it is never thrown backward.
                             if ((double)dirX < 0.0 && (double)npc.velocity.X < 0.0 || (double)dirX > 0.0 && (double)npc.velocity.X > 0.0)
@@ -481,7 +481,7 @@ namespace Terraria
                                 float velY = dirY * scale;
                                 int damage = 100;
                                 int type = Config.projectileID["Black Knights Spear"];
-                                int spear = Projectile.NewProjectile(center2.X, center2.Y, velX, velY, type, damage, 0.0f, Main.myPlayer);
+                                int spear = Projectile.NewProjectile(spearOrigin.X, spearOrigin.Y, velX, velY, type, damage, 0.0f, Main.myPlayer);
                                 Main.projectile[spear].aiStyle = 1;
                                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
                                 customAi1 = 1f;
@@ -572,16 +572,16 @@ namespace Terraria
                             npc.velocity.X = 0.5f * (float)(-(float)npc.direction);
                             npc.ai[1] = npc.ai[1] + doorHitStrength;
                             npc.ai[2] = 0.0f;
-                            bool breakDoor = false;
+                            bool doorBroken = false;
                             // ai[1] is capped at 10 and doorHitStrength is 2, so the door opens
                             // on every fifth attempt, once every 60 ticks.
                             if ((double)npc.ai[1] >= 10.0)
                             {
-                                breakDoor = true;
+                                doorBroken = true;
                                 npc.ai[1] = 10f;
                             }
                             WorldGen.KillTile(x, y - 1, true, false, false, null);
-                            if (breakDoor && Main.netMode != 1)
+                            if (doorBroken && Main.netMode != 1)
                             {
                                 if (breaksDoors)
                                 {
@@ -595,8 +595,8 @@ namespace Terraria
                                 {
                                     // If the door will not open, the knight is marked as stuck,
                                     // which lets the teleport below run on the same tick.
-                                    bool opened = WorldGen.OpenDoor(x, y, npc.direction);
-                                    if (!opened)
+                                    bool doorOpened = WorldGen.OpenDoor(x, y, npc.direction);
+                                    if (!doorOpened)
                                     {
                                         npc.ai[3] = stuckThreshold;
                                         npc.netUpdate = true;
@@ -604,7 +604,7 @@ namespace Terraria
                                     }
                                     if (Main.netMode == 2)
                                     {
-                                        if (opened)
+                                        if (doorOpened)
                                         {
                                             NetMessage.SendData(19, -1, -1, "", 0, (float)x, (float)y, (float)npc.direction, 0);
 
@@ -706,17 +706,17 @@ namespace Terraria
                 if (canTeleport && npc.ai[3] >= stuckThreshold)
                 {
                     // Center of player
-                    int plrX = (int)Main.player[npc.target].position.X / 16;
-                    int plrY = (int)Main.player[npc.target].position.Y / 16;
+                    int targetX = (int)Main.player[npc.target].position.X / 16;
+                    int targetY = (int)Main.player[npc.target].position.Y / 16;
 
                     // Center of this
                     int npcX = (int)npc.position.X / 16;
                     int npcY = (int)npc.position.Y / 16;
 
-                    int rangeMax = 20;
+                    int tpRange = 20;
 
-                    int checks = 0; // keep an upward limit on checks. this could potentially be infinite!
-                    bool succeed = false;
+                    int attempts = 0; // keep an upward limit on checks. this could potentially be infinite!
+                    bool teleported = false;
 
                     // If the distance between the npc and player is larger than 2 screens(in tiles),
                     // we should not limit the amount of checks we perform.
@@ -725,50 +725,50 @@ namespace Terraria
                     {
                         // More than 2000 pixels away, with X and Y distance added, no spot is
                         // searched and the knight stays put.
-                        checks = 100;
-                        succeed = true;
+                        attempts = 100;
+                        teleported = true;
                     }
 
                     // If this has failed less than 100 times, generate another set of tile positions. otherwise, stop failing.
-                    while (checks < 100)
+                    while (attempts < 100)
                     {
-                        checks++;
+                        attempts++;
                         // Random.Next leaves out the upper bound, so the columns tried run from
-                        // plrX-20 to plrX+19.
-                        int plrDestX = Main.rand.Next(plrX - rangeMax, plrX + rangeMax);
-                        int plrDestY = Main.rand.Next(plrY - rangeMax, plrY + rangeMax);
+                        // targetX-20 to targetX+19.
+                        int tpX = Main.rand.Next(targetX - tpRange, targetX + tpRange);
+                        int tpY = Main.rand.Next(targetY - tpRange, targetY + tpRange);
 
                         // Scans down from the random row to find ground; a 9 by 9 tile box around
                         // the player and a 3 by 3 box around the knight's own spot are skipped.
-                        for (int searchY = plrDestY; searchY < plrY + rangeMax; searchY++)
+                        for (int searchY = tpY; searchY < targetY + tpRange; searchY++)
                         {
                             // Don't move npc within 4 tiles of the player.
-                            if (searchY < plrY - 4 || searchY > plrY + 4 || plrDestX < plrX - 4 || plrDestX > plrX + 4)
+                            if (searchY < targetY - 4 || searchY > targetY + 4 || tpX < targetX - 4 || tpX > targetX + 4)
                             {
-                                if (searchY < npcY - 1 || searchY > npcY + 1 || plrDestX < npcX - 1 || plrDestX > npcX + 1)
+                                if (searchY < npcY - 1 || searchY > npcY + 1 || tpX < npcX - 1 || tpX > npcX + 1)
                                 {
                                     // Make sure tile is active
-                                    if (Main.tile[plrDestX, searchY].active)
+                                    if (Main.tile[tpX, searchY].active)
                                     {
-                                        bool preferWater = false;
+                                        bool checkWallAir = false;
 
-                                        bool success = true;
+                                        bool canSpawn = true;
                                         // Don't buttfuck the npc into the air if searching for liquids
-                                        if (preferWater && Main.tile[plrDestX, searchY - 1].wall == 0)
+                                        if (checkWallAir && Main.tile[tpX, searchY - 1].wall == 0)
                                         {
-                                            success = false;
+                                            canSpawn = false;
                                         }
                                         // Don't buttfuck the npc into water / lava
-                                        else if (Main.tile[plrDestX, searchY - 1].lava)
+                                        else if (Main.tile[tpX, searchY - 1].lava)
                                         {
-                                            success = false;
+                                            canSpawn = false;
                                         }
 
                                         // Make sure this tile is solid and there's at least 3 tiles above it..
-                                        if (success && Main.tileSolid[(int)Main.tile[plrDestX, searchY].type] && !Collision.SolidTiles(plrDestX - 1, plrDestX + 1, searchY - 4, searchY - 1))
+                                        if (canSpawn && Main.tileSolid[(int)Main.tile[tpX, searchY].type] && !Collision.SolidTiles(tpX - 1, tpX + 1, searchY - 4, searchY - 1))
                                         {
                                             // .. and move the zombie up there.
-                                            npc.position.X = plrDestX * 16 - npc.width / 2;
+                                            npc.position.X = tpX * 16 - npc.width / 2;
                                             npc.position.Y = searchY * 16 - npc.height;
 
                                             npc.netUpdate = true;
@@ -777,7 +777,7 @@ namespace Terraria
                                             // and gives the knight a grace period before the stuck
                                             // count can build again.
                                             npc.ai[3] = -120.0f;
-                                            succeed = true;
+                                            teleported = true;
                                             break;
                                         }
                                     }
@@ -787,7 +787,7 @@ namespace Terraria
 
                         // The for loop stops at the first good row in that column; this break
                         // leaves the outer tries.
-                        if (succeed)
+                        if (teleported)
                         {
                             break;
                         }
@@ -847,7 +847,7 @@ namespace Terraria
 
             if(getsBored)
             {
-                if (!holdItemProjectile && npc.velocity.X == 0) // Too bored
+                if (!bored && npc.velocity.X == 0) // Too bored
                 {
                     boredTimer++;
                     if (boredTimer > tBored)
@@ -868,17 +868,17 @@ namespace Terraria
                         {
                             npc.direction = 1;
                         }
-                        holdItemProjectile = true;
+                        bored = true;
                     }
                 }
-                if (holdItemProjectile)
+                if (bored)
                 {
                     boredResetT++;
                     if (boredResetT > bReset)
                     {
                         boredTimer = 0;
                         npc.TargetClosest(true); // Switch targets
-                        holdItemProjectile = false;
+                        bored = false;
                     }
                 }
             }

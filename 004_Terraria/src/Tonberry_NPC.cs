@@ -33,21 +33,21 @@ namespace Terraria
             bool zoneEvil = player.zoneEvil;
             // Positions are in pixels while rockLayer and maxTilesY count tiles, hence the times
             // 16. With 1200 tile rows, the lowest band starts at 16000 pixels.
-            bool num5 = player.position.Y >= Main.rockLayer * 16 && player.position.Y < (float)((Main.maxTilesY - 200) * 16);
-            bool flag = player.position.Y >= (float)((Main.maxTilesY - 200) * 16);
+            bool cavernDepth = player.position.Y >= Main.rockLayer * 16 && player.position.Y < (float)((Main.maxTilesY - 200) * 16);
+            bool underworldDepth = player.position.Y >= (float)((Main.maxTilesY - 200) * 16);
 
             // Hardmode in the lowest 200 tile rows: 1 in 150 per call.
-            if (Main.hardMode && flag && Main.rand.Next(150) == 1)
+            if (Main.hardMode && underworldDepth && Main.rand.Next(150) == 1)
             {
                 return true;
             }
             // Hardmode jungle or dungeon between rockLayer and that band, outside evil zones: 1 in
             // 300 each.
-            if (Main.hardMode && zoneJungle && !zoneEvil && num5 && Main.rand.Next(300) == 1)
+            if (Main.hardMode && zoneJungle && !zoneEvil && cavernDepth && Main.rand.Next(300) == 1)
             {
                 return true;
             }
-            if (Main.hardMode && zoneDungeon && !zoneEvil && num5 && Main.rand.Next(300) == 1)
+            if (Main.hardMode && zoneDungeon && !zoneEvil && cavernDepth && Main.rand.Next(300) == 1)
             {
                 return true;
             }
@@ -135,25 +135,25 @@ namespace Terraria
 				npc.velocity *= 0f;
 				npc.ai[3] = 0f;
 				Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 8);
-				Vector2 val = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
-				float num = npc.oldPos[2].X + (float)npc.width * 0.5f - val.X;
-				float num2 = npc.oldPos[2].Y + (float)npc.height * 0.5f - val.Y;
-				float num3 = (float)Math.Sqrt(num * num + num2 * num2);
-				num3 = 2f / num3;
-				num *= num3;
-				num2 *= num3;
+				Vector2 center = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
+				float dirX = npc.oldPos[2].X + (float)npc.width * 0.5f - center.X;
+				float dirY = npc.oldPos[2].Y + (float)npc.height * 0.5f - center.Y;
+				float dist = (float)Math.Sqrt(dirX * dirX + dirY * dirY);
+				dist = 2f / dist;
+				dirX *= dist;
+				dirY *= dist;
 
 				for (int i = 0; i < 20; i++)
 				{
-					int num4 = Dust.NewDust(npc.position, npc.width, npc.height, 71, num, num2, 200, default(Color), 2f);
-					Main.dust[num4].noGravity = true;
-					Main.dust[num4].velocity.X *= 2f;
+					int dustIndex = Dust.NewDust(npc.position, npc.width, npc.height, 71, dirX, dirY, 200, default(Color), 2f);
+					Main.dust[dustIndex].noGravity = true;
+					Main.dust[dustIndex].velocity.X *= 2f;
 				}
 				for (int j = 0; j < 20; j++)
 				{
-					int num5 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -num, -num2, 200, default(Color), 2f);
-					Main.dust[num5].noGravity = true;
-					Main.dust[num5].velocity.X *= 2f;
+					int dustIndex = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -dirX, -dirY, 200, default(Color), 2f);
+					Main.dust[dustIndex].noGravity = true;
+					Main.dust[dustIndex].velocity.X *= 2f;
 				}
 			}
 
@@ -233,14 +233,14 @@ namespace Terraria
 					npc.direction = 1;
 				}
 			}
-			bool flag11 = false;
+			bool lowLife = false;
 			// enrageLifeFraction is a life fraction, and 0 turns this off. With 0.5 and lifeMax
 			// 200, the enraged speed and cap apply below 100 life.
 			if (enrageLifeFraction > 0f && (float)npc.life < (float)npc.lifeMax * enrageLifeFraction)
             {
-                flag11 = true;
+                lowLife = true;
             }
-            if (flag11)
+            if (lowLife)
             {
                 acceleration = enragedAcceleration;
                 topSpeed = enragedTopSpeed;
@@ -296,26 +296,26 @@ namespace Terraria
 							npc.TargetClosest();
 							if (npc.ai[1] == shotCooldown / 2)
 							{
-								Vector2 val4 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
-								float num6 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val4.X;
-								float num7 = Math.Abs(num6) * 0.1f;
-								float num8 = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - val4.Y - num7;
-								num6 += (float)Main.rand.Next(-40, 41);
-								num8 += (float)Main.rand.Next(-40, 41);
-								float num9 = (float)Math.Sqrt(num6 * num6 + num8 * num8);
+								Vector2 shotOrigin = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
+								float shotX = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - shotOrigin.X;
+								float shotArc = Math.Abs(shotX) * 0.1f;
+								float shotY = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - shotOrigin.Y - shotArc;
+								shotX += (float)Main.rand.Next(-40, 41);
+								shotY += (float)Main.rand.Next(-40, 41);
+								float shotDist = (float)Math.Sqrt(shotX * shotX + shotY * shotY);
 								npc.netUpdate = true;
-								num9 = shotSpeed / num9;
-								num6 *= num9;
-								num8 *= num9;
-								val4.X += num6;
-								val4.Y += num8;
+								shotDist = shotSpeed / shotDist;
+								shotX *= shotDist;
+								shotY *= shotDist;
+								shotOrigin.X += shotX;
+								shotOrigin.Y += shotY;
 								if (Main.netMode != 1)
 								{
-									Projectile.NewProjectile(val4.X, val4.Y, num6, num8, shotType, shotDamage, 0f, Main.myPlayer);
+									Projectile.NewProjectile(shotOrigin.X, shotOrigin.Y, shotX, shotY, shotType, shotDamage, 0f, Main.myPlayer);
 								}
-								if (Math.Abs(num8) > Math.Abs(num6) * 2f)
+								if (Math.Abs(shotY) > Math.Abs(shotX) * 2f)
 								{
-									if (num8 > (float)0)
+									if (shotY > (float)0)
 									{
 										npc.ai[2] = 1f;
 									}
@@ -324,11 +324,11 @@ namespace Terraria
 										npc.ai[2] = 5f;
 									}
 								}
-								else if (Math.Abs(num6) > Math.Abs(num8) * 2f)
+								else if (Math.Abs(shotX) > Math.Abs(shotY) * 2f)
 								{
 									npc.ai[2] = 3f;
 								}
-								else if (num8 > (float)0)
+								else if (shotY > (float)0)
 								{
 									npc.ai[2] = 2f;
 								}
@@ -350,26 +350,26 @@ namespace Terraria
 						}
 						if (npc.ai[2] <= (float)0 && npc.velocity.Y == (float)0 && npc.ai[1] <= (float)0 && !Main.player[npc.target].dead && Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height))
 						{
-							float num10 = 10f;
-							Vector2 val5 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
-							float num11 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val5.X;
-							float num12 = Math.Abs(num11) * 0.1f;
-							float num13 = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - val5.Y - num12;
-							num11 += (float)Main.rand.Next(-40, 41);
-							num13 += (float)Main.rand.Next(-40, 41);
-							float num14 = (float)Math.Sqrt(num11 * num11 + num13 * num13);
-							if (num14 < 700f)
+							float aimSpeed = 10f;
+							Vector2 aimOrigin = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)npc.height * 0.5f);
+							float aimX = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - aimOrigin.X;
+							float aimArc = Math.Abs(aimX) * 0.1f;
+							float aimY = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - aimOrigin.Y - aimArc;
+							aimX += (float)Main.rand.Next(-40, 41);
+							aimY += (float)Main.rand.Next(-40, 41);
+							float aimDist = (float)Math.Sqrt(aimX * aimX + aimY * aimY);
+							if (aimDist < 700f)
 							{
 								npc.netUpdate = true;
 								npc.velocity.X = npc.velocity.X * 0.5f;
-								num14 = num10 / num14;
-								num11 *= num14;
-								num13 *= num14;
+								aimDist = aimSpeed / aimDist;
+								aimX *= aimDist;
+								aimY *= aimDist;
 								npc.ai[2] = 3f;
 								npc.ai[1] = shotCooldown;
-								if (Math.Abs(num13) > Math.Abs(num11) * 2f)
+								if (Math.Abs(aimY) > Math.Abs(aimX) * 2f)
 								{
-									if (num13 > (float)0)
+									if (aimY > (float)0)
 									{
 										npc.ai[2] = 1f;
 									}
@@ -378,11 +378,11 @@ namespace Terraria
 										npc.ai[2] = 5f;
 									}
 								}
-								else if (Math.Abs(num11) > Math.Abs(num13) * 2f)
+								else if (Math.Abs(aimX) > Math.Abs(aimY) * 2f)
 								{
 									npc.ai[2] = 3f;
 								}
-								else if (num13 > (float)0)
+								else if (aimY > (float)0)
 								{
 									npc.ai[2] = 2f;
 								}
@@ -408,25 +408,25 @@ namespace Terraria
 					// is spent only when a knife actually leaves.
 					if (Collision.CanHit(npc.position, npc.width, npc.height, Main.player[npc.target].position, Main.player[npc.target].width, Main.player[npc.target].height) && Main.rand.Next(150) == 1)
 					{
-						float num17 = 8f;
-						Vector2 val6 = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
-						float num18 = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - val6.X + (float)Main.rand.Next(-20, 21);
-						float num19 = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - val6.Y + (float)Main.rand.Next(-20, 21);
+						float projSpeed = 8f;
+						Vector2 projOrigin = new Vector2(npc.position.X + (float)npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
+						float projX = Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f - projOrigin.X + (float)Main.rand.Next(-20, 21);
+						float projY = Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f - projOrigin.Y + (float)Main.rand.Next(-20, 21);
 						// Throws only toward the side it is moving. Otherwise the charge stays
 						// full and the roll repeats next tick.
-						if ((num18 < (float)0 && npc.velocity.X < (float)0) || (num18 > (float)0 && npc.velocity.X > (float)0))
+						if ((projX < (float)0 && npc.velocity.X < (float)0) || (projX > (float)0 && npc.velocity.X > (float)0))
 						{
-							float num20 = (float)Math.Sqrt(num18 * num18 + num19 * num19);
-							num20 = num17 / num20;
-							num18 *= num20;
-							num19 *= num20;
+							float projDist = (float)Math.Sqrt(projX * projX + projY * projY);
+							projDist = projSpeed / projDist;
+							projX *= projDist;
+							projY *= projDist;
 							// The knife flies at 8 per tick for 15 ticks, about 120 pixels, with
 							// its aim jittered by up to 20 pixels each way.
-							int damage7 = 9999;
-							int num21 = Config.projectileID["Enemy Throwing Knife"];
-							int num22 = Projectile.NewProjectile(val6.X, val6.Y, num18, num19, num21, damage7, 0f, Main.myPlayer);
-							Main.projectile[num22].timeLeft = 15;
-							Main.projectile[num22].aiStyle = 1;
+							int projDamage = 9999;
+							int projType = Config.projectileID["Enemy Throwing Knife"];
+							int projIndex = Projectile.NewProjectile(projOrigin.X, projOrigin.Y, projX, projY, projType, projDamage, 0f, Main.myPlayer);
+							Main.projectile[projIndex].timeLeft = 15;
+							Main.projectile[projIndex].aiStyle = 1;
 							Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 17);
 							customAi1 = 1f;
 						}
@@ -435,84 +435,84 @@ namespace Terraria
 
                	}
             }
-			bool fallingResults = false;
+			bool onGround = false;
 			// Checks the tile row 8 pixels below the feet across every column the body covers.
 			if (npc.velocity.Y == (float)0)
 			{
-				int num24 = (int)((npc.position.Y + (float)npc.height + 8f) / 16f);
-				int num25 = (int)npc.position.X / 16;
-				int num26 = (int)(npc.position.X + (float)npc.width) / 16;
-				for (int i = num25; i <= num26; i++)
+				int groundY = (int)((npc.position.Y + (float)npc.height + 8f) / 16f);
+				int leftX = (int)npc.position.X / 16;
+				int rightX = (int)(npc.position.X + (float)npc.width) / 16;
+				for (int i = leftX; i <= rightX; i++)
 				{
-					Tile tile = Main.tile[i, num24];
+					Tile tile = Main.tile[i, groundY];
 					// A missing tile ends the whole AI call for this tick, so the lighting at the
 					// end is skipped as well.
 					if (tile == null)
 						return;
 
-					if (Main.tile[i, num24].active && Main.tileSolid[Main.tile[i, num24].type])
+					if (Main.tile[i, groundY].active && Main.tileSolid[Main.tile[i, groundY].type])
 					{
-						fallingResults = true;
+						onGround = true;
 						break;
 					}
 				}
 			}
-			if (fallingResults)
+			if (onGround)
 			{
 				// The probe column is 15 pixels ahead of the centre, and the probe row is 15
 				// pixels above the feet. With X 100, width 18, facing right: (100 + 9 + 15) / 16 =
 				// 7.
-				int num27 = (int)((npc.position.X + (float)(npc.width / 2) + (float)(15 * npc.direction)) / 16f);
-				int num28 = (int)((npc.position.Y + (float)npc.height - 15f) / 16f);
+				int frontX = (int)((npc.position.X + (float)(npc.width / 2) + (float)(15 * npc.direction)) / 16f);
+				int frontY = (int)((npc.position.Y + (float)npc.height - 15f) / 16f);
 				if (checksFarAhead)
 				{
-					num27 = (int)((npc.position.X + (float)(npc.width / 2) + (float)(npc.width / 2 + 16) * npc.direction) / 16f);
+					frontX = (int)((npc.position.X + (float)(npc.width / 2) + (float)(npc.width / 2 + 16) * npc.direction) / 16f);
 				}
                 // Missing tiles around the probe are filled in so the checks below can read active
                 // and type.
-                Tile tile = Main.tile[num27, num28];
+                Tile tile = Main.tile[frontX, frontY];
 				if (tile == null)
 				{
-					tile = Main.tile[num27, num28] = new Tile();
+					tile = Main.tile[frontX, frontY] = new Tile();
 				}
-                tile = Main.tile[num27, num28 - 1];
+                tile = Main.tile[frontX, frontY - 1];
 				if (tile == null)
 				{
-					tile = Main.tile[num27, num28 - 1] = new Tile();
+					tile = Main.tile[frontX, frontY - 1] = new Tile();
 				}
-                tile = Main.tile[num27, num28 - 2];
+                tile = Main.tile[frontX, frontY - 2];
 				if (tile == null)
 				{
-					tile = Main.tile[num27, num28 - 2] = new Tile();
-				}
-
-				tile = Main.tile[num27, num28 - 3];
-				if (tile == null)
-				{
-					tile = Main.tile[num27, num28 - 3] = new Tile();
+					tile = Main.tile[frontX, frontY - 2] = new Tile();
 				}
 
-				tile = Main.tile[num27, num28 + 1];
+				tile = Main.tile[frontX, frontY - 3];
 				if (tile == null)
 				{
-					tile = Main.tile[num27, num28 + 1] = new Tile();
+					tile = Main.tile[frontX, frontY - 3] = new Tile();
 				}
 
-				tile = Main.tile[num27 + npc.direction, num28 - 1];
+				tile = Main.tile[frontX, frontY + 1];
 				if (tile == null)
 				{
-					tile = Main.tile[num27 + npc.direction, num28 - 1] = new Tile();
+					tile = Main.tile[frontX, frontY + 1] = new Tile();
 				}
 
-				tile = Main.tile[num27 + npc.direction, num28 + 1];
+				tile = Main.tile[frontX + npc.direction, frontY - 1];
 				if (tile == null)
 				{
-					tile = Main.tile[num27 + npc.direction, num28 + 1] = new Tile();
+					tile = Main.tile[frontX + npc.direction, frontY - 1] = new Tile();
+				}
+
+				tile = Main.tile[frontX + npc.direction, frontY + 1];
+				if (tile == null)
+				{
+					tile = Main.tile[frontX + npc.direction, frontY + 1] = new Tile();
 				}
 				// Only with opensDoors. ai[2] counts ticks spent at the door, and ai[3] is
 				// held at 0 so it never counts as stuck. Every 60th tick lands a hit that shows
 				// damage without breaking the door (fail: true).
-				if (Main.tile[num27, num28 - 1].active && Main.tile[num27, num28 - 1].type == 10 && opensDoors)
+				if (Main.tile[frontX, frontY - 1].active && Main.tile[frontX, frontY - 1].type == 10 && opensDoors)
 				{
 					npc.ai[2] += 1f;
 					npc.ai[3] = 0f;
@@ -527,38 +527,38 @@ namespace Terraria
 						// reaches the cap of 10 and opens or breaks the door.
 						npc.ai[1] += doorHitStrength;
 						npc.ai[2] = 0f;
-						bool flag10 = false;
+						bool doorBroken = false;
 						if (npc.ai[1] >= 10f)
 						{
-							flag10 = true;
+							doorBroken = true;
 							npc.ai[1] = 10f;
 						}
-						WorldGen.KillTile(num27, num28 - 1, fail: true);
-						if (flag10 && Main.netMode != 1)
+						WorldGen.KillTile(frontX, frontY - 1, fail: true);
+						if (doorBroken && Main.netMode != 1)
 						{
 							if (breaksDoors)
 							{
-								WorldGen.KillTile(num27, num28 - 1);
+								WorldGen.KillTile(frontX, frontY - 1);
 								// Only the server tells clients about the tile change.
 								if (Main.netMode == 2)
 								{
-									NetMessage.SendData(17, -1, -1, "", 0, num27, num28 - 1);
+									NetMessage.SendData(17, -1, -1, "", 0, frontX, frontY - 1);
 								}
 							}
 							else
 							{
-								bool flag14 = WorldGen.OpenDoor(num27, num28, npc.direction);
+								bool doorOpened = WorldGen.OpenDoor(frontX, frontY, npc.direction);
 								// A door that will not open puts the creature into the stuck state
 								// so it turns away.
-								if (!flag14)
+								if (!doorOpened)
 								{
 									npc.ai[3] = stuckThreshold;
 									npc.netUpdate = true;
 									npc.velocity.X = 0f;
 								}
-								if (Main.netMode == 2 && flag14)
+								if (Main.netMode == 2 && doorOpened)
 								{
-									NetMessage.SendData(19, -1, -1, "", 0, num27, num28, npc.direction);
+									NetMessage.SendData(19, -1, -1, "", 0, frontX, frontY, npc.direction);
 								}
 							}
 						}
@@ -571,9 +571,9 @@ namespace Terraria
 					// gives 6, and foot level gives 5.
 					if ((npc.velocity.X < 0f && npc.spriteDirection == -1) || (npc.velocity.X > 0f && npc.spriteDirection == 1))
 					{
-						if (Main.tile[num27, num28 - 2].active && Main.tileSolid[Main.tile[num27, num28 - 2].type])
+						if (Main.tile[frontX, frontY - 2].active && Main.tileSolid[Main.tile[frontX, frontY - 2].type])
 						{
-							if (Main.tile[num27, num28 - 3].active && Main.tileSolid[Main.tile[num27, num28 - 3].type])
+							if (Main.tile[frontX, frontY - 3].active && Main.tileSolid[Main.tile[frontX, frontY - 3].type])
 							{
 								npc.velocity.Y = -8f;
 								npc.netUpdate = true;
@@ -584,12 +584,12 @@ namespace Terraria
 								npc.netUpdate = true;
 							}
 						}
-						else if (Main.tile[num27, num28 - 1].active && Main.tileSolid[Main.tile[num27, num28 - 1].type])
+						else if (Main.tile[frontX, frontY - 1].active && Main.tileSolid[Main.tile[frontX, frontY - 1].type])
 						{
 							npc.velocity.Y = -6f;
 							npc.netUpdate = true;
 						}
-						else if (Main.tile[num27, num28].active && Main.tileSolid[Main.tile[num27, num28].type])
+						else if (Main.tile[frontX, frontY].active && Main.tileSolid[Main.tile[frontX, frontY].type])
 						{
 							npc.velocity.Y = -5f;
 							npc.netUpdate = true;
@@ -598,7 +598,7 @@ namespace Terraria
 						{
 							// Target above and no solid floor ahead: leap 8 up and increase
 							// sideways speed by half.
-							if (npc.directionY < 0 && jumpsOverGaps && (!Main.tile[num27, num28 + 1].active || !Main.tileSolid[Main.tile[num27, num28 + 1].type]) && (!Main.tile[num27 + npc.direction, num28 + 1].active || !Main.tileSolid[Main.tile[num27 + npc.direction, num28 + 1].type]))
+							if (npc.directionY < 0 && jumpsOverGaps && (!Main.tile[frontX, frontY + 1].active || !Main.tileSolid[Main.tile[frontX, frontY + 1].type]) && (!Main.tile[frontX + npc.direction, frontY + 1].active || !Main.tileSolid[Main.tile[frontX + npc.direction, frontY + 1].type]))
 							{
 								npc.velocity.Y = -8f;
 								npc.velocity.X = npc.velocity.X * 1.5f;
@@ -644,42 +644,42 @@ namespace Terraria
 			// open tiles above. Beyond 2000 pixels of combined X and Y distance it does not try.
 			if (Main.netMode != 1 && canTeleport && npc.ai[3] >= (float)stuckThreshold)
 			{
-				int num37 = (int)Main.player[npc.target].position.X / 16;
-				int num38 = (int)Main.player[npc.target].position.Y / 16;
-				int num39 = (int)npc.position.X / 16;
-				int num40 = (int)npc.position.Y / 16;
-				int num41 = 20;
-				int num42 = 0;
-				bool flag12 = false;
+				int targetX = (int)Main.player[npc.target].position.X / 16;
+				int targetY = (int)Main.player[npc.target].position.Y / 16;
+				int npcX = (int)npc.position.X / 16;
+				int npcY = (int)npc.position.Y / 16;
+				int tpRange = 20;
+				int attempts = 0;
+				bool teleported = false;
 				if (Math.Abs(npc.position.X - Main.player[npc.target].position.X) + Math.Abs(npc.position.Y - Main.player[npc.target].position.Y) > 2000f)
 				{
-					num42 = 100;
-					flag12 = true;
+					attempts = 100;
+					teleported = true;
 				}
-				while (!flag12 && num42 < 100)
+				while (!teleported && attempts < 100)
 				{
-					num42++;
-					int num43 = Main.rand.Next(num37 - num41, num37 + num41);
-					int num44 = Main.rand.Next(num38 - num41, num38 + num41);
-					for (int num45 = num44; num45 < num38 + num41; num45++)
+					attempts++;
+					int tpX = Main.rand.Next(targetX - tpRange, targetX + tpRange);
+					int tpY = Main.rand.Next(targetY - tpRange, targetY + tpRange);
+					for (int tileY = tpY; tileY < targetY + tpRange; tileY++)
 					{
-						if ((num45 >= num38 - 4 && num45 <= num38 + 4 && num43 >= num37 - 4 && num43 <= num37 + 4) || (num45 >= num40 - 1 && num45 <= num40 + 1 && num43 >= num39 - 1 && num43 <= num39 + 1) || !Main.tile[num43, num45].active)
+						if ((tileY >= targetY - 4 && tileY <= targetY + 4 && tpX >= targetX - 4 && tpX <= targetX + 4) || (tileY >= npcY - 1 && tileY <= npcY + 1 && tpX >= npcX - 1 && tpX <= npcX + 1) || !Main.tile[tpX, tileY].active)
 						{
 							continue;
 						}
-						bool flag13 = true;
-						if (Main.tile[num43, num45 - 1].lava)
+						bool canSpawn = true;
+						if (Main.tile[tpX, tileY - 1].lava)
 						{
-							flag13 = false;
+							canSpawn = false;
 						}
-						if (flag13 && Main.tileSolid[Main.tile[num43, num45].type] && !Collision.SolidTiles(num43 - 1, num43 + 1, num45 - 4, num45 - 1))
+						if (canSpawn && Main.tileSolid[Main.tile[tpX, tileY].type] && !Collision.SolidTiles(tpX - 1, tpX + 1, tileY - 4, tileY - 1))
 						{
-							npc.position.X = num43 * 16 - npc.width / 2;
-							npc.position.Y = num45 * 16 - npc.height;
+							npc.position.X = tpX * 16 - npc.width / 2;
+							npc.position.Y = tileY * 16 - npc.height;
 							npc.netUpdate = true;
 							// ai[3] of -120 triggers the dust burst at the top on the next tick.
 							npc.ai[3] = -120f;
-							flag12 = true;
+							teleported = true;
 							break;
 						}
 					}
