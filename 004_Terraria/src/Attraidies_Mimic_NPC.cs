@@ -39,12 +39,12 @@ namespace Terraria
             this.npc.position.Y = Y;
             this.npc.velocity.X = 0f;
             this.npc.velocity.Y = 0f;
-            int num2 = 0;
-            while (num2 < 20)
+            int i = 0;
+            while (i < 20)
             {
                 n = Dust.NewDust(new Vector2(X, Y), this.npc.width, this.npc.height, 0x36, this.npc.velocity.X + ((float) Main.rand.Next(-10, 10)), this.npc.velocity.Y + ((float) Main.rand.Next(-10, 10)), 200, (Color) Color.White, 6f);
                 Main.dust[n].noGravity = true;
-                num2++;
+                i++;
             }
         }
 
@@ -62,7 +62,7 @@ namespace Terraria
             }
             // This centre is taken before any setup teleport this tick, so shots use the position
             // from the start of the tick.
-            Vector2 vector = new Vector2(this.npc.position.X + (this.npc.width / 2), this.npc.position.Y + (this.npc.height / 2));
+            Vector2 center = new Vector2(this.npc.position.X + (this.npc.width / 2), this.npc.position.Y + (this.npc.height / 2));
             this.genericTimer++;
             if (this.attackPhase == -1)
             {
@@ -87,15 +87,15 @@ namespace Terraria
                     }
                     this.phaseStarted = true;
                 }
-                bool flag = false;
+                bool playerOnLeft = false;
                 if (this.npc.position.X < Main.player[this.npc.target].position.X)
                 {
-                    flag = false;
+                    playerOnLeft = false;
                 }
-                // When both X positions are equal, flag stays false and the orb goes right.
+                // When both X positions are equal, playerOnLeft stays false and the orb goes right.
                 if (this.npc.position.X > Main.player[this.npc.target].position.X)
                 {
-                    flag = true;
+                    playerOnLeft = true;
                 }
                 this.genericTimer2++;
                 // Rising at 7 px/tick for the 90-tick phase lifts the mimic 630 px, from 400 below
@@ -103,15 +103,15 @@ namespace Terraria
                 this.npc.velocity.Y = -7f;
                 if (this.genericTimer2 == 15)
                 {
-                    if (flag)
+                    if (playerOnLeft)
                     {
                         // Next(-1, 1) is -1 or 0, so X is -7 or -6 here and 5 or 6 on the other
                         // side. Y is Next(-10, 10) / 5 with integer division, so -2..1.
-                        Projectile.NewProjectile(vector.X, vector.Y, (float) ((-6 + Main.rand.Next(-1, 1))), (float) ((Main.rand.Next(-10, 10) / 5)), "Crazed Orb", 0x38, 0f, 0, null);
+                        Projectile.NewProjectile(center.X, center.Y, (float) ((-6 + Main.rand.Next(-1, 1))), (float) ((Main.rand.Next(-10, 10) / 5)), "Crazed Orb", 0x38, 0f, 0, null);
                     }
                     else
                     {
-                        Projectile.NewProjectile(vector.X, vector.Y, (float) (6 + Main.rand.Next(-1, 1)), (float) ((Main.rand.Next(-10, 10) / 5)), "Crazed Orb", 0x38, 0f, 0, null);
+                        Projectile.NewProjectile(center.X, center.Y, (float) (6 + Main.rand.Next(-1, 1)), (float) ((Main.rand.Next(-10, 10) / 5)), "Crazed Orb", 0x38, 0f, 0, null);
                     }
                     this.genericTimer2 = 0;
                 }
@@ -142,17 +142,17 @@ namespace Terraria
                 {
                     // Next(-20, 20) is -20..19, so the integer halving gives a shared offset of
                     // -10..9.
-                    int num3 = Main.rand.Next(-20, 20) / 2;
+                    int angleOffset = Main.rand.Next(-20, 20) / 2;
                     if (this.subPhase == 0)
                     {
-                        int num4 = 0;
-                        while (num4 < 9)
+                        int orb = 0;
+                        while (orb < 9)
                         {
-                            // Orb k (0..8) gets angle num3 + 81 * (k + 1), read as radians, so the
-                            // first one is num3 + 81. Sin feeds X and cos feeds Y, giving every
-                            // orb a speed of 1.
-                            Projectile.NewProjectile(vector.X, vector.Y, (float) Math.Sin((double) (num3 + ((27 * (1 + num4)) * 3))), (float) Math.Cos((double) (num3 + ((27 * (1 + num4)) * 3))), "Shadow Orb", 50, 0f, 0, null);
-                            num4++;
+                            // Orb k (0..8) gets angle angleOffset + 81 * (k + 1), read as radians,
+                            // so the first one is angleOffset + 81. Sin feeds X and cos feeds Y,
+                            // giving every orb a speed of 1.
+                            Projectile.NewProjectile(center.X, center.Y, (float) Math.Sin((double) (angleOffset + ((27 * (1 + orb)) * 3))), (float) Math.Cos((double) (angleOffset + ((27 * (1 + orb)) * 3))), "Shadow Orb", 50, 0f, 0, null);
+                            orb++;
                         }
                         this.genericTimer2 = 0;
                     }
@@ -174,10 +174,10 @@ namespace Terraria
                     // from the player on each axis before the charge is aimed.
                     this.npc.position.X = Main.player[this.npc.target].position.X + ((float) ((((600d * Math.Cos((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0));
                     this.npc.position.Y = Main.player[this.npc.target].position.Y + ((float) ((((600d * Math.Sin((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0));
-                    Vector2 vector2 = new Vector2(this.npc.position.X + (this.npc.width * 0.5f), this.npc.position.Y + (this.npc.height / 2));
+                    Vector2 newCenter = new Vector2(this.npc.position.X + (this.npc.width * 0.5f), this.npc.position.Y + (this.npc.height / 2));
                     // Angle from the player's centre to the mimic's new centre; the negated
                     // cos/sin below turns it into a 16 px/tick charge toward the player.
-                    float f = (float) Math.Atan2((double) ((vector2.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((vector2.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
+                    float f = (float) Math.Atan2((double) ((newCenter.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((newCenter.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
                     this.npc.velocity.X = ((float) ((((Math.Cos((double) f) * 16.0) * 1.0) * -1.0) * 1.0)) * 1f;
                     this.npc.velocity.Y = ((float) ((((Math.Sin((double) f) * 16.0) * 1.0) * -1.0) * 1.0)) * 1f;
                     this.phaseStarted = true;
@@ -185,10 +185,10 @@ namespace Terraria
                 this.genericTimer2++;
                 if (this.genericTimer2 >= 20)
                 {
-                    float num7 = (float) Math.Atan2((double) ((vector.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((vector.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
+                    float angle = (float) Math.Atan2((double) ((center.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((center.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
                     // Next(-50, 50) / 100 is integer division, so this adds 0.
-                    num7 += Main.rand.Next(-50, 50) / 100;
-                    Projectile.NewProjectile(vector.X, vector.Y, (float) ((Math.Cos((double) num7) * 0.5) * -1.0), (float) ((Math.Sin((double) num7) * 0.5) * -1.0), "Anti Matter Blast", 50, 0f, 0, null);
+                    angle += Main.rand.Next(-50, 50) / 100;
+                    Projectile.NewProjectile(center.X, center.Y, (float) ((Math.Cos((double) angle) * 0.5) * -1.0), (float) ((Math.Sin((double) angle) * 0.5) * -1.0), "Anti Matter Blast", 50, 0f, 0, null);
                     this.genericTimer2 = 0;
                 }
             }
@@ -200,8 +200,8 @@ namespace Terraria
                     this.phaseTime = 180;
                     this.npc.position.X = Main.player[this.npc.target].position.X + (float) ((((600d * Math.Cos((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0);
                     this.npc.position.Y = Main.player[this.npc.target].position.Y + (float) ((((600d * Math.Sin((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0);
-                    Vector2 vector3 = new Vector2(this.npc.position.X + (this.npc.width * 0.5f), this.npc.position.Y + (this.npc.height / 2));
-                    float f = (float) Math.Atan2((double) ((vector3.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((vector3.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
+                    Vector2 newCenter = new Vector2(this.npc.position.X + (this.npc.width * 0.5f), this.npc.position.Y + (this.npc.height / 2));
+                    float f = (float) Math.Atan2((double) ((newCenter.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((newCenter.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
                     this.npc.velocity.X = ((float) ((((Math.Cos((double) f) * 14.0) * 1.0) * -1.0) * 1.0)) * 1f;
                     this.npc.velocity.Y = ((float) ((((Math.Sin((double) f) * 14.0) * 1.0) * -1.0) * 1.0)) * 1f;
                     this.phaseStarted = true;

@@ -171,9 +171,9 @@ namespace Terraria
                 npc.velocity *= 0f;
                 npc.ai[3] = 0f;
                 Main.PlaySound(2, (int)npc.position.X, (int)npc.position.Y, 8);
-                Vector2 vector = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
-                float dirX = (npc.oldPos[2].X + npc.width * 0.5f) - vector.X;
-                float dirY = (npc.oldPos[2].Y + npc.height * 0.5f) - vector.Y;
+                Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + npc.height * 0.5f);
+                float dirX = (npc.oldPos[2].X + npc.width * 0.5f) - center.X;
+                float dirY = (npc.oldPos[2].Y + npc.height * 0.5f) - center.Y;
                 float distance = (float)System.Math.Sqrt(dirX * dirX + dirY * dirY);
                 // This turns the offset into a 2-unit direction, so the dust drifts from the new
                 // spot toward the old one. For an offset of (30, 40) the distance is 50 and the

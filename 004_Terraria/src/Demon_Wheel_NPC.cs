@@ -62,13 +62,13 @@ namespace Terraria
             // Runs the built-in AI for the NPC's own aiStyle before the light is added.
             npc.AI(true);
 
-            float num4 = 1f;
-            float num5 = 0f;
-            float num6 = 1f;
+            float lightR = 1f;
+            float lightG = 0f;
+            float lightB = 1f;
 
             // Adds light at the centre tile every tick with colour (1, 0, 1), i.e. red plus blue,
             // a magenta glow.
-            Lighting.addLight((int)((npc.position.X + (float)(npc.width / 2)) / 16f), (int)((npc.position.Y + (float)(npc.height / 2)) / 16f), num4, num5, num6);
+            Lighting.addLight((int)((npc.position.X + (float)(npc.width / 2)) / 16f), (int)((npc.position.Y + (float)(npc.height / 2)) / 16f), lightR, lightG, lightB);
         }
 
         #endregion AI

@@ -291,16 +291,16 @@ namespace Terraria
         }
         public void NPCLoot()
         {
-            Vector2 vector = new Vector2(npc.position.X + ((float)npc.width * 0.5f), npc.position.Y + (float)(npc.height / 2));
+            Vector2 center = new Vector2(npc.position.X + ((float)npc.width * 0.5f), npc.position.Y + (float)(npc.height / 2));
 
             if (npc.life <= 0)
             {
                 // Each gore piece gets a random velocity of -6 to 6 per axis, in steps of 0.2.
-                Gore.NewGore(vector, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 1", 1f);
-                Gore.NewGore(vector, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 2", 1f);
-                Gore.NewGore(vector, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 2", 1f);
-                Gore.NewGore(vector, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 3", 1f);
-                Gore.NewGore(vector, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 3", 1f);
+                Gore.NewGore(center, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 1", 1f);
+                Gore.NewGore(center, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 2", 1f);
+                Gore.NewGore(center, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 2", 1f);
+                Gore.NewGore(center, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 3", 1f);
+                Gore.NewGore(center, new Vector2(((float)Main.rand.Next(-30, 31) * 0.2f), ((float)Main.rand.Next(-30, 31) * 0.2f)), "Undead Caster Gore 3", 1f);
             }
         }
     }

@@ -20,14 +20,14 @@ namespace Terraria
 			this.projectile.AI(true);
 			// The hitbox is shifted by one tick of velocity, so contact is tested against where
 			// the ball is about to be; the casts truncate each component separately.
-			Rectangle rectangle = new Rectangle
+			Rectangle projectileRect = new Rectangle
 			{
 				X = (int)this.projectile.position.X + (int)this.projectile.velocity.X,
 				Y = (int)this.projectile.position.Y + (int)this.projectile.velocity.Y,
 				Width = this.projectile.width,
 				Height = this.projectile.height
 			};
-			Rectangle value = new Rectangle
+			Rectangle playerRect = new Rectangle
 			{
 				X = (int)Main.player[Main.myPlayer].position.X,
 				Y = (int)Main.player[Main.myPlayer].position.Y,
@@ -36,7 +36,7 @@ namespace Terraria
 			};
 			// Only the local player is tested, so each client applies the debuffs to its own
 			// player; both last 600 ticks.
-			if (rectangle.Intersects(value))
+			if (projectileRect.Intersects(playerRect))
 			{
 				Main.player[Main.myPlayer].AddBuff(20, 600, false);
 				Main.player[Main.myPlayer].AddBuff(22, 600, false);

@@ -81,21 +81,21 @@ namespace Terraria
 			this.projectile.active = false;
 			// This contact test runs after active is cleared but still uses the last position and
 			// velocity, so a player touching the ball as it ends gets the 900-tick debuff.
-			Rectangle rectangle = new Rectangle
+			Rectangle projectileRect = new Rectangle
 			{
 				X = (int)this.projectile.position.X + (int)this.projectile.velocity.X,
 				Y = (int)this.projectile.position.Y + (int)this.projectile.velocity.Y,
 				Width = this.projectile.width,
 				Height = this.projectile.height
 			};
-			Rectangle value = new Rectangle
+			Rectangle playerRect = new Rectangle
 			{
 				X = (int)Main.player[Main.myPlayer].position.X,
 				Y = (int)Main.player[Main.myPlayer].position.Y,
 				Width = Main.player[Main.myPlayer].width,
 				Height = Main.player[Main.myPlayer].height
 			};
-			if (rectangle.Intersects(value))
+			if (projectileRect.Intersects(playerRect))
 			{
 				Main.player[Main.myPlayer].AddBuff(24, 900, false);
 			}

@@ -78,21 +78,21 @@ namespace Terraria
 			this.projectile.active = false;
 			// Tested after deactivation, using the final position pushed ahead by one velocity
 			// step.
-			Rectangle rectangle = new Rectangle
+			Rectangle projectileRect = new Rectangle
 			{
 				X = (int)this.projectile.position.X + (int)this.projectile.velocity.X,
 				Y = (int)this.projectile.position.Y + (int)this.projectile.velocity.Y,
 				Width = this.projectile.width,
 				Height = this.projectile.height
 			};
-			Rectangle value = new Rectangle
+			Rectangle playerRect = new Rectangle
 			{
 				X = (int)Main.player[Main.myPlayer].position.X,
 				Y = (int)Main.player[Main.myPlayer].position.Y,
 				Width = Main.player[Main.myPlayer].width,
 				Height = Main.player[Main.myPlayer].height
 			};
-			if (rectangle.Intersects(value))
+			if (projectileRect.Intersects(playerRect))
 			{
 				Main.player[Main.myPlayer].AddBuff(24, 900, false);
 			}

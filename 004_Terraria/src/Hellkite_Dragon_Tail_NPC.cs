@@ -36,8 +36,8 @@ namespace Terraria {
 			ModGeneric.AIWorm(npc, Config.npcDefs.byName["Hellkite Dragon Head"].type, bodyTypes, Config.npcDefs.byName["Hellkite Dragon Tail"].type, 12, 6f, 9f, 0.25f, true, false, false, true, true);
 			// When the NPC at index ai[1] is gone, the tail dies. Life is set to 0 first so
 			// NPCLoot spawns gore.
-			bool flag = !Main.npc[(int)npc.ai[1]].active;
-			if (flag)
+			bool leaderGone = !Main.npc[(int)npc.ai[1]].active;
+			if (leaderGone)
 			{
 				npc.life = 0;
 				npc.HitEffect(0, 10.0);
@@ -49,12 +49,12 @@ namespace Terraria {
 		public void NPCLoot()
 		{
 			npc.netUpdate = true;
-			Vector2 value = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
-			bool flag = npc.life <= 0;
-			if (flag)
+			Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
+			bool dead = npc.life <= 0;
+			if (dead)
 			{
 				// Velocity axes run from -6 to 6 in steps of 0.2.
-				int num = Gore.NewGore(value, new Vector2((float)Main.rand.Next(-30, 31) * 0.2f, (float)Main.rand.Next(-30, 31) * 0.2f), "Hellkite Dragon Body Gore 2", 1f);
+				Gore.NewGore(center, new Vector2((float)Main.rand.Next(-30, 31) * 0.2f, (float)Main.rand.Next(-30, 31) * 0.2f), "Hellkite Dragon Body Gore 2", 1f);
 			}
 		}
 	}

@@ -183,8 +183,8 @@ namespace Terraria
                      // two clouds head away from each other.
                      dustIndex2 = Dust.NewDust(npc.oldPos[2], npc.width, npc.height, 71, -dirX, -dirY, 200, default(Color), 2f);
                     Main.dust[dustIndex2].noGravity = true;
-                    Dust dust2 = Main.dust[dustIndex2];
-                    dust2.velocity.X = dust2.velocity.X * 2f;
+                    Dust dust = Main.dust[dustIndex2];
+                    dust.velocity.X = dust.velocity.X * 2f;
                 }
 
             }

@@ -53,36 +53,36 @@ namespace Terraria
 			int[] bodyTypes = array;
 			ModGeneric.AIJungleWyvern(npc, Config.npcDefs.byName["Jungle Wyvern Head"].type, bodyTypes, Config.npcDefs.byName["Jungle Wyvern Tail"].type, 23, -1f, 11f, 0.1f, true, false, false, true, true);
 			this.Timer++;
-			bool flag = !Main.npc[(int)npc.ai[1]].active;
+			bool leaderGone = !Main.npc[(int)npc.ai[1]].active;
 			// The segment is removed without calling NPCLoot, so no gore is spawned.
-			if (flag)
+			if (leaderGone)
 			{
 				npc.life = 0;
 				npc.HitEffect(0, 10.0);
 				npc.active = false;
 			}
-			bool flag2 = this.Timer >= 0;
-			if (flag2)
+			bool readyToShoot = this.Timer >= 0;
+			if (readyToShoot)
 			{
 				float Speed = 9f;
-				Vector2 vector = new Vector2((float)npc.position.X + npc.width / 2, (float)npc.position.Y + npc.height / 2);
+				Vector2 center = new Vector2((float)npc.position.X + npc.width / 2, (float)npc.position.Y + npc.height / 2);
 				// This is the angle from the target's center to this segment's center. The -1
 				// factors below reverse it so the shot heads toward the target.
-				float num = (float)Math.Atan2((double)(vector.Y - ((float)Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f)), (double)(vector.X - ((float)Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f)));
+				float angle = (float)Math.Atan2((double)(center.Y - ((float)Main.player[npc.target].position.Y + (float)Main.player[npc.target].height * 0.5f)), (double)(center.X - ((float)Main.player[npc.target].position.X + (float)Main.player[npc.target].width * 0.5f)));
 				// Adds a spread of -0.50 to +0.49 radians, because the upper bound of Next is
 				// exclusive.
-				num += (float)Main.rand.Next(-50, 50) / 100f;
-				int num2 = Projectile.NewProjectile(vector.X, vector.Y, (float)(Math.Cos((double)num) * Speed * -1d), (float)(Math.Sin((double)num) * Speed * -1d), "Enemy Cursed Flamess", 56, 0f, 0);
+				angle += (float)Main.rand.Next(-50, 50) / 100f;
+				int projIndex = Projectile.NewProjectile(center.X, center.Y, (float)(Math.Cos((double)angle) * Speed * -1d), (float)(Math.Sin((double)angle) * Speed * -1d), "Enemy Cursed Flamess", 56, 0f, 0);
 				// The next shot comes after 1200 to 2399 more AI calls.
 				this.Timer = -1200 - Main.rand.Next(1200);
 				npc.netUpdate = true;
 			}
 			// Dust spawns on about half of the ticks.
-			bool flag3 = Main.rand.Next(2) == 0;
-			if (flag3)
+			bool spawnsDust = Main.rand.Next(2) == 0;
+			if (spawnsDust)
 			{
-				int num3 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, Color.White, 2f);
-				Main.dust[num3].noGravity = true;
+				int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, Color.White, 2f);
+				Main.dust[dustIndex].noGravity = true;
 			}
 			npc.AI(true);
 		}

@@ -84,13 +84,13 @@ namespace Terraria
             // The large dust burst and the gores appear only when the head has died.
             if (npc.life <= 0)
             {
-                int num3 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, Color.White, 5f);
-                Main.dust[num3].noGravity = true;
+                int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, Color.White, 5f);
+                Main.dust[dustIndex].noGravity = true;
                 // Next(0, 1) always returns 0, so every gore starts at rest. Next(61, 64) picks
                 // gore type 61, 62 or 63.
-                int num2 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                int num1 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                int num0 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
             }
         }
     }

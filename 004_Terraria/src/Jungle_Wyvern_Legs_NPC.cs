@@ -73,10 +73,10 @@ namespace Terraria
             if (npc.life <= 0)
             {
                 // Four gores per leg. The velocities are always zero because Next(0, 1) returns 0.
-                int num3 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                int num2 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                int num1 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                int num0 = Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(0, 1) * 0.2f, (float)Main.rand.Next(0, 1) * 0.2f), Main.rand.Next(61, 64), 1f);
             }
         }
     }

@@ -37,10 +37,10 @@ namespace Terraria
 			// alive spawns nothing.
 			if (npc.life <= 0)
             {
-				Vector2 vector2_1 = new Vector2((float)(npc.position.X + npc.width * 0.5f), (float)(npc.position.Y + npc.height / 2));
+				Vector2 center = new Vector2((float)(npc.position.X + npc.width * 0.5f), (float)(npc.position.Y + npc.height / 2));
 				// Rand.Next(-30, 31) * 0.2 gives each gore piece a speed of -6 to 6 on each axis.
-				Gore.NewGore(vector2_1, new Vector2((float)(Main.rand.Next(-30, 31) * 0.2f), (float)(Main.rand.Next(-30, 31) * 0.2f)), "Lich King Serpent Body Gore", 1f, -1);
-				Gore.NewGore(vector2_1, new Vector2((float)(Main.rand.Next(-30, 31) * 0.2f), (float)(Main.rand.Next(-30, 31) * 0.2f)), "Lich King Serpent Body Gore", 1f, -1);
+				Gore.NewGore(center, new Vector2((float)(Main.rand.Next(-30, 31) * 0.2f), (float)(Main.rand.Next(-30, 31) * 0.2f)), "Lich King Serpent Body Gore", 1f, -1);
+				Gore.NewGore(center, new Vector2((float)(Main.rand.Next(-30, 31) * 0.2f), (float)(Main.rand.Next(-30, 31) * 0.2f)), "Lich King Serpent Body Gore", 1f, -1);
 			}
 		}
 	}

@@ -71,18 +71,18 @@ namespace Terraria
 			if (!Main.npc[(int)npc.ai[1]].active)
 			{
 				npc.life = 0;
-				for (int index1 = 0; index1 < 50; ++index1)
+				for (int i = 0; i < 50; ++i)
 				{
 					Color color = new Color();
 					// Random.Next(-20, 20) * 2 gives dust speeds of -40 to 38 per axis.
-					int index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
-					Main.dust[index2].noGravity = true;
-					index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
-					Main.dust[index2].noGravity = true;
-					index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
-					Main.dust[index2].noGravity = true;
-					index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, 0.0f, 0.0f, 100, Color.White, 2f);
-					Main.dust[index2].noGravity = true;
+					int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
+					Main.dust[dustIndex].noGravity = true;
+					dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
+					Main.dust[dustIndex].noGravity = true;
+					dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
+					Main.dust[dustIndex].noGravity = true;
+					dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y - 10f), npc.width, npc.height, 6, 0.0f, 0.0f, 100, Color.White, 2f);
+					Main.dust[dustIndex].noGravity = true;
 				}
 
 				npc.HitEffect(0, 10.0);
@@ -92,15 +92,15 @@ namespace Terraria
 			// Shots are not spawned when netMode is 2, the dedicated server.
 			if (Timer >= 0 && Main.netMode != 2)
 			{
-				float num38 = 7f;
-				Vector2 vector2_1 = new Vector2(npc.position.X + npc.width / 2, npc.position.Y + npc.height / 2);
-				float num39 = (float)Math.Atan2((double)(vector2_1.Y - (Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f)), (double)(vector2_1.X - (Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f)));
+				float shotSpeed = 7f;
+				Vector2 center = new Vector2(npc.position.X + npc.width / 2, npc.position.Y + npc.height / 2);
+				float angle = (float)Math.Atan2((double)(center.Y - (Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f)), (double)(center.X - (Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f)));
 				// Next(-50, 50) / 100 adds a spread of -0.50 to 0.49 radians around the line to
 				// the target.
-				float num40 = num39 + Main.rand.Next(-50, 50) / 100f;
+				float aimAngle = angle + Main.rand.Next(-50, 50) / 100f;
 				// The angle points from the player to the segment, so cos and sin are negated to
 				// fire toward the player at 7 per tick.
-				Projectile.NewProjectile(vector2_1.X, vector2_1.Y, (float)(Math.Cos((double)num40) * (double)num38 * -1.0), (float)(Math.Sin((double)num40) * (double)num38 * -1.0), "Crystal Fire", 30, 0f, 0, null);
+				Projectile.NewProjectile(center.X, center.Y, (float)(Math.Cos((double)aimAngle) * (double)shotSpeed * -1.0), (float)(Math.Sin((double)aimAngle) * (double)shotSpeed * -1.0), "Crystal Fire", 30, 0f, 0, null);
 				// The next shot comes 1200 to 2399 ticks later, since the timer restarts from
 				// -1200 to -2399 and counts up to 0.
 				Timer = -1200 - Main.rand.Next(1200);

@@ -69,18 +69,18 @@ namespace Terraria
 			if (!Main.npc[(int)npc.ai[1]].active)
 			{
 				npc.life = 0;
-				for (int index1 = 0; index1 < 50; ++index1)
+				for (int i = 0; i < 50; ++i)
 				{
 					Color color = new Color();
-					int index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, 0.0f, 0.0f, 100, color, 8f);
-					Main.dust[index2].noGravity = true;
-					Main.dust[index2].noGravity = true;
-					index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
-					Main.dust[index2].noGravity = true;
-					index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
-					Main.dust[index2].noGravity = true;
-					index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
-					Main.dust[index2].noGravity = true;
+					int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, 0.0f, 0.0f, 100, color, 8f);
+					Main.dust[dustIndex].noGravity = true;
+					Main.dust[dustIndex].noGravity = true;
+					dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
+					Main.dust[dustIndex].noGravity = true;
+					dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
+					Main.dust[dustIndex].noGravity = true;
+					dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 4f);
+					Main.dust[dustIndex].noGravity = true;
 				}
 
 				npc.HitEffect(0, 10.0);
@@ -90,14 +90,14 @@ namespace Terraria
 			// Shots are not spawned on the dedicated server, where netMode is 2.
 			if (Timer >= 0 && Main.netMode != 2)
 			{
-				float num38 = 7f;
-				Vector2 vector2_1 = new Vector2(npc.position.X + npc.width / 2, npc.position.Y + npc.height / 2);
-				float num39 = (float)Math.Atan2((double)(vector2_1.Y - (Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f)), (double)(vector2_1.X - (Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f)));
+				float shotSpeed = 7f;
+				Vector2 center = new Vector2(npc.position.X + npc.width / 2, npc.position.Y + npc.height / 2);
+				float angle = (float)Math.Atan2((double)(center.Y - (Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f)), (double)(center.X - (Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f)));
 				// The aim is off by -0.50 to 0.49 radians, and the negated cos and sin turn the
 				// player-to-segment angle into a shot aimed at the player.
-				float num40 = num39 + Main.rand.Next(-50, 50) / 100f;
+				float aimAngle = angle + Main.rand.Next(-50, 50) / 100f;
 				// This part's shots deal 15 damage, lighter than the 30 of Body 2.
-				Projectile.NewProjectile(vector2_1.X, vector2_1.Y, (float)(Math.Cos((double)num40) * (double)num38 * -1.0), (float)(Math.Sin((double)num40) * (double)num38 * -1.0), "Crystal Fire", 15, 0f, 0, null);
+				Projectile.NewProjectile(center.X, center.Y, (float)(Math.Cos((double)aimAngle) * (double)shotSpeed * -1.0), (float)(Math.Sin((double)aimAngle) * (double)shotSpeed * -1.0), "Crystal Fire", 15, 0f, 0, null);
 				
 				// Reload is 1200 to 2599 ticks, since Next(1400) reaches 1399.
 				Timer = -1200 - Main.rand.Next(1400);

@@ -80,13 +80,13 @@ namespace Terraria
 			// (netMode 2).
 			if (Timer >= 600 && Main.netMode != 2)
 			{
-				float num38 = 6f;
-				Vector2 vector2_1 = new Vector2(npc.position.X + npc.width / 2, npc.position.Y + npc.height / 2);
-				float num39 = (float)Math.Atan2((double)(vector2_1.Y - (Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f)), (double)(vector2_1.X - (Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f)));
+				float shotSpeed = 6f;
+				Vector2 center = new Vector2(npc.position.X + npc.width / 2, npc.position.Y + npc.height / 2);
+				float angle = (float)Math.Atan2((double)(center.Y - (Main.player[npc.target].position.Y + Main.player[npc.target].height * 0.5f)), (double)(center.X - (Main.player[npc.target].position.X + Main.player[npc.target].width * 0.5f)));
 				// Spread is -0.50 to 0.49 radians; the negation aims the 6-per-tick shot at the
 				// target.
-				float num40 = num39 + Main.rand.Next(-50, 50) / 100f;
-				Projectile.NewProjectile(vector2_1.X, vector2_1.Y, (float)(Math.Cos((double)num40) * (double)num38 * -1.0), (float)(Math.Sin((double)num40) * (double)num38 * -1.0), "Crystal Fire", 20, 0f, 0, null);
+				float aimAngle = angle + Main.rand.Next(-50, 50) / 100f;
+				Projectile.NewProjectile(center.X, center.Y, (float)(Math.Cos((double)aimAngle) * (double)shotSpeed * -1.0), (float)(Math.Sin((double)aimAngle) * (double)shotSpeed * -1.0), "Crystal Fire", 20, 0f, 0, null);
 				
 				// Reset to -600 to -1299, then counting up to 600 gives 1200 to 1899 ticks between
 				// shots.
@@ -106,29 +106,29 @@ namespace Terraria
 		/// </summary>
 		public void NPCLoot()
 		{
-			Vector2 vector2_1 = new Vector2((float)(npc.position.X + npc.width * 0.5f), (float)(npc.position.Y + npc.height / 2));
+			Vector2 center = new Vector2((float)(npc.position.X + npc.width * 0.5f), (float)(npc.position.Y + npc.height / 2));
 
 			// Next(0, 1) is always 0, so the debris starts at rest; the gore type is 61 to 63.
-			Gore.NewGore(vector2_1, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
-			Gore.NewGore(vector2_1, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
-			Gore.NewGore(vector2_1, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
-			Gore.NewGore(vector2_1, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
+			Gore.NewGore(center, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
+			Gore.NewGore(center, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
+			Gore.NewGore(center, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
+			Gore.NewGore(center, new Vector2((float)(Main.rand.Next(0, 1) * 0.2f), (float)(Main.rand.Next(0, 1) * 0.2f)), Main.rand.Next(61, 64), 1f);
 
 			// The 50 rounds spawn 200 dust; the first three kinds keep gravity so they fall away
 			// as debris.
-			for (int index1 = 0; index1 < 50; ++index1)
+			for (int i = 0; i < 50; ++i)
 			{
 				Color color = new Color();
-				int index2;
+				int dustIndex;
 
-				index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 10f);
-				Main.dust[index2].noGravity = false;
-				index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 6f);
-				Main.dust[index2].noGravity = false;
-				index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 54, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 6f);
-				Main.dust[index2].noGravity = false;
-				index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, 0.0f, 0.0f, 100, Color.White, 10f);
-				Main.dust[index2].noGravity = true;
+				dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 10f);
+				Main.dust[dustIndex].noGravity = false;
+				dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 6f);
+				Main.dust[dustIndex].noGravity = false;
+				dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 54, (float)(Main.rand.Next(-20, 20) * 2), (float)(Main.rand.Next(-20, 20) * 2), 100, color, 6f);
+				Main.dust[dustIndex].noGravity = false;
+				dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 6, 0.0f, 0.0f, 100, Color.White, 10f);
+				Main.dust[dustIndex].noGravity = true;
 			}
 		}
 	}

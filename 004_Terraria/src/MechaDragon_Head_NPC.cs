@@ -71,13 +71,13 @@ namespace Terraria
 		public void NPCLoot()
 		{
 			// This center position is computed but never used.
-			Vector2 vector2_1 = new Vector2((float)(npc.position.X + npc.width * 0.5f), (float)(npc.position.Y + npc.height / 2));
+			Vector2 center = new Vector2((float)(npc.position.X + npc.width * 0.5f), (float)(npc.position.Y + npc.height / 2));
 
 			// The burst dust appears only once life has reached 0.
 			if (npc.life <= 0)
 			{			
-				int index2 = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0.0f, 0.0f, 100, Color.White, 5f);
-				Main.dust[index2].noGravity = true;
+				int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0.0f, 0.0f, 100, Color.White, 5f);
+				Main.dust[dustIndex].noGravity = true;
 			}
 		}
 	}

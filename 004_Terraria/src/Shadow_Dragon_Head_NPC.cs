@@ -79,16 +79,16 @@ namespace Terraria
         /// </summary>
         public void NPCLoot()
         {
-            Vector2 position50 = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
+            Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
             if (npc.life <= 0)
             {
                 int num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 17, 0f, 0f, 100, Color.White, 2f);
                 Main.dust[num].noGravity = true;
                 // Main.rand.Next(1) always returns 0, so every gore piece starts with zero
                 // velocity; the type is drawn from 61 to 63.
-                Gore.NewGore(position50, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                Gore.NewGore(position50, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);
-                Gore.NewGore(position50, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);
+                Gore.NewGore(center, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);
             }
         }
         #endregion

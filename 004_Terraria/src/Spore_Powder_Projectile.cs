@@ -17,9 +17,7 @@ namespace Terraria
             // Multiplying by 0.95 each tick makes the cloud decay toward rest instead of flying
             // on.
             this.projectile.velocity = this.projectile.velocity * 0.95f;
-            Projectile projectile = this.projectile;
-            double num1 = projectile.ai[0] + 1.0;
-            projectile.ai[0] = (float) num1;
+            this.projectile.ai[0] = (float) (this.projectile.ai[0] + 1.0);
             // ai[0] counts ticks, and the Kill comes at exactly 180.
             if ((double) this.projectile.ai[0] == 180.0)
                 this.projectile.Kill();

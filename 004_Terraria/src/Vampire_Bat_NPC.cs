@@ -19,12 +19,12 @@ namespace Terraria
 		/// </summary>
 		public static bool SpawnNPC(int x, int y, int playerID)
 		{
-			bool flag5 = (double)y > Main.maxTilesY - 190;
+			bool deepEnough = (double)y > Main.maxTilesY - 190;
 			if (ModWorld.superHardmode && Main.player[playerID].zoneDungeon && Main.rand.Next(8) == 1)
 			{
 				return true;
 			}
-			if (ModWorld.superHardmode && flag5 && Main.rand.Next(15) == 1)
+			if (ModWorld.superHardmode && deepEnough && Main.rand.Next(15) == 1)
 			{
 				return true;
 			}
