@@ -27,12 +27,12 @@ namespace Terraria
         /// </summary>
         public void Teleport(float X, float Y)
         {
-            int n = 0;
+            int dustIndex = 0;
             int num = 0;
             while (num < 20)
             {
-                n = Dust.NewDust(new Vector2(this.npc.position.X, this.npc.position.Y), this.npc.width, this.npc.height, 0x36, (float) Main.rand.Next(-10, 10), (float) Main.rand.Next(-10, 10), 200, (Color) Color.White, 6f);
-                Main.dust[n].noGravity = true;
+                dustIndex = Dust.NewDust(new Vector2(this.npc.position.X, this.npc.position.Y), this.npc.width, this.npc.height, 0x36, (float) Main.rand.Next(-10, 10), (float) Main.rand.Next(-10, 10), 200, (Color) Color.White, 6f);
+                Main.dust[dustIndex].noGravity = true;
                 num++;
             }
             this.npc.position.X = X;
@@ -42,8 +42,8 @@ namespace Terraria
             int i = 0;
             while (i < 20)
             {
-                n = Dust.NewDust(new Vector2(X, Y), this.npc.width, this.npc.height, 0x36, this.npc.velocity.X + ((float) Main.rand.Next(-10, 10)), this.npc.velocity.Y + ((float) Main.rand.Next(-10, 10)), 200, (Color) Color.White, 6f);
-                Main.dust[n].noGravity = true;
+                dustIndex = Dust.NewDust(new Vector2(X, Y), this.npc.width, this.npc.height, 0x36, this.npc.velocity.X + ((float) Main.rand.Next(-10, 10)), this.npc.velocity.Y + ((float) Main.rand.Next(-10, 10)), 200, (Color) Color.White, 6f);
+                Main.dust[dustIndex].noGravity = true;
                 i++;
             }
         }
@@ -121,16 +121,16 @@ namespace Terraria
                 if (!this.phaseStarted)
                 {
                     this.subPhase = Main.rand.Next(2);
-                    int n = 0;
-                    while (n < Main.projectile.Length)
+                    int i = 0;
+                    while (i < Main.projectile.Length)
                     {
                         // While any "Energy Pulse" is active, the ring branch is forced.
-                        if (Main.projectile[n].active && (Main.projectile[n].type == Config.projDefs.byName["Energy Pulse"].type))
+                        if (Main.projectile[i].active && (Main.projectile[i].type == Config.projDefs.byName["Energy Pulse"].type))
                         {
                             this.subPhase = 0;
                             break;
                         }
-                        n++;
+                        i++;
                     }
                     this.lookMode = 0;
                     this.phaseTime = 60;
@@ -177,9 +177,9 @@ namespace Terraria
                     Vector2 newCenter = new Vector2(this.npc.position.X + (this.npc.width * 0.5f), this.npc.position.Y + (this.npc.height / 2));
                     // Angle from the player's centre to the mimic's new centre; the negated
                     // cos/sin below turns it into a 16 px/tick charge toward the player.
-                    float f = (float) Math.Atan2((double) ((newCenter.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((newCenter.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
-                    this.npc.velocity.X = ((float) ((((Math.Cos((double) f) * 16.0) * 1.0) * -1.0) * 1.0)) * 1f;
-                    this.npc.velocity.Y = ((float) ((((Math.Sin((double) f) * 16.0) * 1.0) * -1.0) * 1.0)) * 1f;
+                    float angle = (float) Math.Atan2((double) ((newCenter.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((newCenter.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
+                    this.npc.velocity.X = ((float) ((((Math.Cos((double) angle) * 16.0) * 1.0) * -1.0) * 1.0)) * 1f;
+                    this.npc.velocity.Y = ((float) ((((Math.Sin((double) angle) * 16.0) * 1.0) * -1.0) * 1.0)) * 1f;
                     this.phaseStarted = true;
                 }
                 this.genericTimer2++;
@@ -201,9 +201,9 @@ namespace Terraria
                     this.npc.position.X = Main.player[this.npc.target].position.X + (float) ((((600d * Math.Cos((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0);
                     this.npc.position.Y = Main.player[this.npc.target].position.Y + (float) ((((600d * Math.Sin((double) (float) (Main.rand.Next(360) * 0.017453292519943295))) * 1.0) * -1.0) * 1.0);
                     Vector2 newCenter = new Vector2(this.npc.position.X + (this.npc.width * 0.5f), this.npc.position.Y + (this.npc.height / 2));
-                    float f = (float) Math.Atan2((double) ((newCenter.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((newCenter.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
-                    this.npc.velocity.X = ((float) ((((Math.Cos((double) f) * 14.0) * 1.0) * -1.0) * 1.0)) * 1f;
-                    this.npc.velocity.Y = ((float) ((((Math.Sin((double) f) * 14.0) * 1.0) * -1.0) * 1.0)) * 1f;
+                    float angle = (float) Math.Atan2((double) ((newCenter.Y - (Main.player[this.npc.target].position.Y + (Main.player[this.npc.target].height * 0.5f))) * 1.0), (double) ((newCenter.X - (Main.player[this.npc.target].position.X + (Main.player[this.npc.target].width * 0.5f))) * 1.0));
+                    this.npc.velocity.X = ((float) ((((Math.Cos((double) angle) * 14.0) * 1.0) * -1.0) * 1.0)) * 1f;
+                    this.npc.velocity.Y = ((float) ((((Math.Sin((double) angle) * 14.0) * 1.0) * -1.0) * 1.0)) * 1f;
                     this.phaseStarted = true;
                 }
                 this.genericTimer2++;

@@ -59,11 +59,11 @@ namespace Terraria
                 npc.HitEffect(0, 10.0);
                 npc.active = false;
             }
-            int num;
+            int dustIndex;
             // Nothing returns above, so trail dust still spawns on the frame the segment
             // deactivates. Dust is spawned every frame somewhere within the hitbox.
-            num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
-            Main.dust[num].noGravity = true;
+            dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
+            Main.dust[dustIndex].noGravity = true;
             npc.AI(true);
         }
 

@@ -56,11 +56,11 @@ namespace Terraria
                 npc.HitEffect(0, 10.0);
                 npc.active = false;
             }
-            int num;
+            int dustIndex;
             // The dust area is shifted 10 pixels below the hitbox top, so the trail sits lower
             // than on the legs.
-            num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y + 10f), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
-            Main.dust[num].noGravity = true;
+            dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y + 10f), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
+            Main.dust[dustIndex].noGravity = true;
             npc.AI(true);
         }
     }

@@ -57,8 +57,8 @@ namespace Terraria
             // Same arguments in all three segment files, so head, legs and tail move as one worm;
             // changing one file alone would desynchronise the chain.
             ModGeneric.AIWorm(npc, Config.npcDefs.byName["Shadow Dragon Head"].type, array, Config.npcDefs.byName["Shadow Dragon Tail"].type, 23, -1f, 12f, 0.12f, true, false, false, true, true);
-            int num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
-            Main.dust[num].noGravity = true;
+            int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
+            Main.dust[dustIndex].noGravity = true;
             // npc.ai[1] is read as the index of the segment this one follows; once it is inactive
             // the segment removes itself, so the whole chain unravels one link per tick.
             if (!Main.npc[(int)npc.ai[1]].active)
@@ -82,8 +82,8 @@ namespace Terraria
             Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
             if (npc.life <= 0)
             {
-                int num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 17, 0f, 0f, 100, Color.White, 2f);
-                Main.dust[num].noGravity = true;
+                int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 17, 0f, 0f, 100, Color.White, 2f);
+                Main.dust[dustIndex].noGravity = true;
                 // Main.rand.Next(1) always returns 0, so every gore piece starts with zero
                 // velocity; the type is drawn from 61 to 63.
                 Gore.NewGore(center, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);

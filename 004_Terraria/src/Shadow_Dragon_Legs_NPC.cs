@@ -68,8 +68,8 @@ namespace Terraria
                 NPCLoot();
                 npc.active = false;
             }
-            int num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
-            Main.dust[num].noGravity = true;
+            int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
+            Main.dust[dustIndex].noGravity = true;
         }
         #endregion
         #region Generic_Loot
@@ -82,8 +82,8 @@ namespace Terraria
             Vector2 center = new Vector2(npc.position.X + npc.width * 0.5f, npc.position.Y + (float)(npc.height / 2));
             if (npc.life <= 0)
             {
-                int num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 17, 0f, 0f, 100, Color.White, 2f);
-                Main.dust[num].noGravity = true;
+                int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 17, 0f, 0f, 100, Color.White, 2f);
+                Main.dust[dustIndex].noGravity = true;
                 // Main.rand.Next(1) yields 0, so the gore starts motionless; types range from 61
                 // to 63.
                 Gore.NewGore(center, new Vector2((float)Main.rand.Next(1) * 0.2f, (float)Main.rand.Next(1) * 0.2f), Main.rand.Next(61, 64), 1f);

@@ -62,8 +62,8 @@ namespace Terraria
                 npc.HitEffect(0, 10.0);
                 npc.active = false;
             }
-            int num = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
-            Main.dust[num].noGravity = true;
+            int dustIndex = Dust.NewDust(new Vector2((float)npc.position.X, (float)npc.position.Y), npc.width, npc.height, 62, 0f, 0f, 100, default(Color), 1f);
+            Main.dust[dustIndex].noGravity = true;
         }
         #endregion
     }
