@@ -6,7 +6,7 @@ using XInputMod;
 using Xunit;
 using static Mod009;
 
-public class Part1Tests
+public class ConfigAndPlayTests
 {
   [Fact]
   public void FirstStartWritesTheDefaultFileAndSetsUpOnIt()

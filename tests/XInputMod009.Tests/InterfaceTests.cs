@@ -4,7 +4,7 @@ using XInputMod;
 using Xunit;
 using static Mod009;
 
-public class Part2Tests
+public class InterfaceTests
 {
   private static string[] Texts()
   {
