@@ -30,23 +30,23 @@ namespace XInput
             {
                 if(item == Main.player[Main.myPlayer].inventory[i])
                 {
-                    if (i == 0)
+                    if (i == XInputControl.siX)
                     {
                         ModWorld.RectX = GetRect(i, pos, scale);
                     }
-                    else if (i == 1)
+                    else if (i == XInputControl.siY)
                     {
                         ModWorld.RectY = GetRect(i, pos, scale);
                     }
-                    else if (i == 2)
+                    else if (i == XInputControl.siB)
                     {
                         ModWorld.RectB = GetRect(i, pos, scale);
                     }
-                    else if (i == 3)
+                    else if (i == XInputControl.siLB)
                     {
                         ModWorld.RectLB = GetRect(i, pos, scale);
                     }
-                    else if (i == 4)
+                    else if (i == XInputControl.siRB)
                     {
                         ModWorld.RectRB = GetRect(i, pos, scale);
                     }

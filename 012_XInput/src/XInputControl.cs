@@ -879,31 +879,31 @@ namespace XInput
 						}
 						else if(controller.IsButtonDown(Buttons.X))
 						{
-							MyPlayer.selectedItem = 0;
+							MyPlayer.selectedItem = siX;
 							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.X);
 							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.X);
 						}
 						else if(controller.Buttons.Y == ButtonState.Pressed)
 						{
-							MyPlayer.selectedItem = 1;
+							MyPlayer.selectedItem = siY;
 							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.Y);
 							MyPlayer.releaseUseItem = !oldController.IsButtonDown(Buttons.Y);
 						}
 						else if(controller.Buttons.B == ButtonState.Pressed)
 						{
-							MyPlayer.selectedItem = 2;
+							MyPlayer.selectedItem = siB;
 							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.B);
 							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.B);
 						}
 						else if(controller.Buttons.LeftShoulder == ButtonState.Pressed)
 						{
-							MyPlayer.selectedItem = 3;
+							MyPlayer.selectedItem = siLB;
 							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.LeftShoulder);
 							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.LeftShoulder);
 						}
 						else if(controller.Buttons.RightShoulder == ButtonState.Pressed)
 						{
-							MyPlayer.selectedItem = 4;
+							MyPlayer.selectedItem = siRB;
 							MyPlayer.controlUseItem = controller.IsButtonDown(Buttons.RightShoulder);
 							MyPlayer.releaseUseItem	= !oldController.IsButtonDown(Buttons.RightShoulder);
 						}
